@@ -1,0 +1,10 @@
+namespace Decisions.Silverlight.UI.Tree
+{
+    /// <summary>
+    /// Source of the top level nodes of a tree.
+    /// </summary>
+    public interface ISilverTreeModel
+    {
+        ISilverNodeModel[] Nodes { get; }
+    }
+}

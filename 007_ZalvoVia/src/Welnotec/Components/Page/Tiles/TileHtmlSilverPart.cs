@@ -1,0 +1,20 @@
+using Decisions.Silverlight.UI.Controls;
+using TorveNor.Design.ConfigurationStorage.Attributes;
+using TorveNor.Design.Properties;
+using Decisions.Silverlight.UI.Utilities;
+using TorveNor.Data.Implementations.TitanFramework;
+using TorveNor.Design.Properties.Attributes;
+
+namespace Welnotec.Components.Page.Tiles
+{
+    /// <summary>
+    /// Tile part that adds no members beyond AbstractMetroTileSilverPart.
+    /// </summary>
+    public class TileHtmlSilverPart : AbstractMetroTileSilverPart
+    {
+        public TileHtmlSilverPart()
+            : base()
+        {
+        }
+    }
+}

@@ -1,0 +1,140 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web;
+using System.Web.Mvc;
+using Decisions.Silverlight.UI;
+using Decisions.Silverlight.UI.Forms;
+using TorveNor;
+using TorveNor.Utilities.Reflection;
+using ZalvoVia.Security;
+using TorveNor.Design.Flow;
+using TorveNor.Design.Flow.Mapping;
+using TorveNor.Design.Flow.Service.Execution;
+using TorveNor.ServiceLayer.Services.ConfigurationStorage;
+using TorveNor.ServiceLayer.Services.ContextData;
+using TorveNor.ServiceLayer.Services.Folder;
+using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
+using ZalvoVia.Mvc.Host.Helpers;
+using TorveNor.Utilities;
+using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models.Forms;
+using TorveNor.Design.Form;
+using TorveNor.ServiceLayer.Services.Persistence;
+using TorveNor.Design.ConfigurationStorage.Attributes;
+using TorveNor.ServiceLayer.Services.History;
+using TorveNor.Design.Flow.Runtime;
+using TorveNor.ServiceLayer;
+using Decisions.Silverlight.UI.Forms.Navigation;
+using PartnerComponents;
+using ZalvoVia.Mvc.Host.Models;
+using ZalvoVia.Mvc.Host.Models.ComponentFilter;
+using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models.ElementRegistration;
+
+namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
+{
+    public partial class FormController : Controller
+    {
+        internal Dictionary<string, Tuple<FormVisibilityRule, bool?>> visibilityRulesCache = null;
+        internal Dictionary<string, List<string>> componentVisibilityRules = null;
+        internal Dictionary<string, List<string>> componentEnableRules = null;
+
+        private FormComponentsValidationFactory _componentsValidationFactory = new FormComponentsValidationFactory();
+        private readonly bool isMobileRequest = Helpers.Helpers.IsMobileNotIpad();
+        #region Getting Form Inputs
+
+        /// <summary>
+        /// Each flow input is read from the request by its own name. Only native types can be built
+        /// from a query or form string.
+        /// </summary>
+        private DataPair[] GetInputsFromParameters(DataDescription[] flowInputs)
+        {
+            List<DataPair> inputs = new List<DataPair>();
+            foreach (DataDescription input in flowInputs)
+            {
+                // A value that is required but missing or empty is rejected before its type is
+                // checked, so the error names the absent input.
+                if (!input.CanBeNull && String.IsNullOrEmpty(Request[input.Name]))
+                {
+                    throw new Exception(String.Format("input '{0}' is required and was not passed in",input.Name));
+                }
+
+                DecisionsNativeType decisionsNativeType = input.Type as DecisionsNativeType;
+                if (decisionsNativeType == null)
+                {
+                    throw new Exception(String.Format("input from parameters must be a simple type input. Input Type = '{0}'", input.Type.Name));
+                }
+
+                Type nativeType = decisionsNativeType.ToNativeType();
+
+                string inputValue = Request[input.Name];
+
+                // A nullable input that was not sent stays null. An empty string is passed to
+                // ChangeType, which can throw for numeric or date types. Conversion uses the
+                // current culture, so "1,5" parses differently by locale.
+                object inputObj = inputValue == null ? null : Convert.ChangeType(inputValue, nativeType);
+
+                inputs.Add(new DataPair()
+                {
+                    Name = input.Name,
+                    OutputValue = inputObj
+                });
+            }
+            
+            return inputs.ToArray();
+       
+        }
+        
+        #endregion Getting Form Inputs
+
+        #region Receive Functions
+
+        public ActionResult ResumeFlowWithTrackingId(string flowTrackingId, string stepTrackignId, string instanceID)
+        {
+            FlowExecutionStateInstruction instruction = null;
+
+            FlowExecutionServiceClient client = ServiceHolder.FlowExecutionService;
+            // Restarts the tracked flow at the given step as the current user. OnReceiveResult
+            // then renders the returned instruction for the form instance.
+            instruction = client.RestartAtStep(UserContextHolder.GetCurrentUserContext(), flowTrackingId, stepTrackignId);
+
+            return OnReceiveResult(instruction, instanceID);
+        }
+
+        #endregion Receive Functions
+    }
+
+    #region Private Classes
+
+    internal sealed class FormCustomRuleInputDataComparer : IEqualityComparer<FormCustomRuleInput>
+    {
+        public bool Equals(FormCustomRuleInput x, FormCustomRuleInput y)
+        {
+            // Two nulls count as equal and a null never equals a non-null, as IEqualityComparer
+            // expects.
+            if (x == null && y == null)
+                return true;
+            if (x == null || y == null)
+                return false;
+            if (x.InputType != y.InputType)
+                return false;
+            // Form inputs are identified by FormDataName and all other types by FormInputName, so
+            // the name that is not used never affects equality.
+            if(x.InputType == FormCustomRuleInputType.Form)
+                return x.FormDataName == y.FormDataName;
+            else 
+                return x.FormInputName == y.FormInputName;
+        }
+
+        public int GetHashCode(FormCustomRuleInput obj)
+        {
+            if (obj == null)
+                return 0;
+            // Hashes FormDataName alone, even for non-Form inputs that Equals compares by
+            // FormInputName. Equal items still hash alike because the same type and input name
+            // give the same result, but such inputs may all share one bucket.
+            return (obj.FormDataName ?? string.Empty).GetHashCode();
+        }
+    }
+
+    #endregion Private Classes
+}

@@ -1,0 +1,32 @@
+using TorveNor;
+using System.Web;
+using ZalvoVia.Mvc.Host.Models.Tag;
+using TorveNor.Design.ConfigurationStorage.Attributes;
+using System.Drawing;
+using TorveNor.ServiceLayer.Actions.TypeDefinitions;
+using System.Xml.Serialization;
+using TorveNor.ServiceLayer.Actions.Common;
+using TorveNor.Data.ORMapper;
+using TorveNor.Data.Fragments;
+
+namespace ZalvoVia.MVC.Host.Controllers
+{
+    /// <summary>
+    /// Kinds of theme fragment; the last three hold per-device defaults.
+    /// </summary>
+    public enum FragmentType
+    {
+        Colors,
+        Icons,
+        Gradients,
+        Fonts,
+        Shapes,
+        Brushes,
+        Images,
+        Defaults,
+        DesktopDefaults,
+        MobileDefaults,
+        SlateDefaults
+    }
+
+}

@@ -1,0 +1,49 @@
+using Decisions.Silverlight.UI.Core.FormDesignerModel;
+using Decisions.Silverlight.UI.Forms;
+using TorveNor.Design.Flow;
+using TorveNor.Design.Flow.Mapping;
+using TorveNor.ServiceLayer.Actions.Common;
+using TorveNor.ServiceLayer.Actions.TypeDefinitions;
+using TorveNor.ServiceLayer.Services.Accounts;
+using TorveNor.ServiceLayer.Services.Portal;
+using System.Collections.Generic;
+using System.Xml.Serialization;
+using ZalvoVia.Mvc.Host.Models.Folder;
+using ZalvoVia.Mvc.Host.Models.HtmlStructure;
+using ZalvoVia.Mvc.Host.Models.PropertyGrid;
+using ZalvoVia.MVC.Host.Models.Tag;
+using TorveNor.ComponentData;
+using Welnotec.Components.Page;
+using TorveNor.Data;
+using System.Web.Mvc;
+using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
+
+namespace ZalvoVia.Mvc.Host.Models.Home
+{
+    /// <summary>
+    /// Which scripts a page loads.
+    /// </summary>
+    public enum ScriptLoadType
+    {
+        All,
+        Specific,
+        ForFlow,
+    }
+
+    /// <summary>
+    /// An editor bound to a context provider node.
+    /// </summary>
+    public interface IDesignerContextEditor
+    {
+        ContextProviderNodeModel NodeModel { get; set; }
+    }
+
+    /// <summary>
+    /// Exposes a MessageList to its consumer.
+    /// </summary>
+    public interface IMessageListProvider
+    {
+        MessageList List { get; }
+    }
+   
+}

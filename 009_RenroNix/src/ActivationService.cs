@@ -1,0 +1,73 @@
+using System;
+using System.ServiceModel;
+using TorveNor.ServiceLayer;
+using TorveNor.ServiceLayer.Services.Portal;
+using TorveNor.ServiceLayer.Utilities;
+using System.Linq;
+using ZenreLia;
+using TorveNor;
+
+namespace RenroNix
+{
+    [ServiceBehavior(IncludeExceptionDetailInFaults = true)]
+    public class ActivationService : IActivationService, IInitializable
+    {
+        public HostStatus HostService(string serviceName)
+        {
+	    if (ServicesHelper.HostedServices.Any(sh => sh.ServiceName.StripInvalidCharactersFromLanguageName() == serviceName))
+	    {
+		return HostStatus.Hosted;
+	    }
+	    
+            var serviceInfo = ServicesHelper.AllServices.FirstOrDefault(sh => sh.ServiceName.StripInvalidCharactersFromLanguageName() == serviceName);
+	    if (serviceInfo == null)
+	    {
+		return HostStatus.NotFound;
+	    }
+	    using (UserContextHolder.Register(new SystemUserContext()))
+	    {
+		ServicesHelper.HostService(serviceInfo.ServiceName);
+	    }
+            return HostStatus.Hosted;
+        }
+
+        public string[] GetHostedServices()
+        {
+	    return ServicesHelper.HostedServices.Select(sh => sh.ServiceName).ToArray();
+        }
+
+        public string[] GetAllServices()
+        {
+	    return ServicesHelper.AllServices.Select(sh => sh.ServiceName).ToArray();
+        }
+
+        public bool IsStarted()
+        {
+            return true;
+        }
+
+        public void Start()
+        {
+        }
+
+        #region IInitializable Members
+
+        private static ServiceHost activationServiceHost;
+        
+        public void Initialize()
+        {
+            if (activationServiceHost != null) throw new Exception("ActivationService is already open");
+
+            activationServiceHost = new ServiceHost(typeof(ActivationService));
+            activationServiceHost.AddServiceEndpoint(typeof(IActivationService), new NetNamedPipeBinding(NetNamedPipeSecurityMode.None), string.Format("net.pipe://localhost/decisions/{0}/activationservice", Settings.InstanceSettings.AppDomainName));
+	    activationServiceHost.Open();
+        }
+
+        public static void Close()
+        {
+            if (activationServiceHost == null) return;
+            activationServiceHost.Close();
+        }
+        #endregion
+    }
+}

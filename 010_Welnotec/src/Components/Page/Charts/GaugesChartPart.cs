@@ -1,0 +1,15 @@
+using Decisions.Silverlight.UI.Controls;
+using TorveNor.Design.ConfigurationStorage.Attributes;
+using TorveNor.Design.Properties;
+using TorveNor.Design.Properties.Attributes;
+
+namespace Welnotec.Components.Page.Charts
+{
+    /// <summary>
+    /// Gauges chart; every setting comes from ChartPart.
+    /// </summary>
+    public class GaugesChartPart : ChartPart
+	{
+		public GaugesChartPart() { }
+	}
+}

@@ -1,0 +1,55 @@
+namespace Welnotec.Components
+{
+    using System;
+    using System.ComponentModel;
+    using Decisions.Silverlight.UI.Utilities;
+    using TorveNor;
+    using TorveNor.Design.ConfigurationStorage.Attributes;
+    using TorveNor.Design.Properties;
+    using TorveNor.Design.Properties.Attributes;
+
+    public sealed class SilverDatePicker : DataContentBase<object, DateTime>
+    {
+        [PropertyClassification(0, "Date", new string[] { "Data" })]
+        [WritableValue]
+        [PropertyHiddenByValue(nameof(StaticInput), true, false)]
+        public override DateTime DefaultValue
+        {
+            // DateTime.MinValue means "unset" and is shown as today's date in both directions, so
+            // an unset default is never shown as year 1.
+            get => base.DefaultValue == DateTime.MinValue ? DateTime.Today : base.DefaultValue;
+            set => base.DefaultValue = value == DateTime.MinValue ? DateTime.Today : value;
+        }
+
+        private LabelAlignment alignment;
+
+        [PropertyClassification(0, "Alignment", new string[] { "Common" })]
+        [WritableValue]
+        public LabelAlignment LabelAlignment
+        {
+            // Default alignment is shown as Center; the stored value is kept, so Default is still
+            // saved.
+            get { return alignment == LabelAlignment.Default ? LabelAlignment.Center : alignment; }
+            set
+            {
+                this.alignment = value;
+                OnPropertyChanged(nameof(LabelAlignment));
+            }
+        }
+
+        private LabelVerticalAlignment labelVerticalAlignment;
+
+        [PropertyClassification(1, " Vertical Alignment", new string[] { "Common" })]
+        [WritableValue]
+        public LabelVerticalAlignment LabelVerticalAlignment
+        {
+            // Default vertical alignment is shown as Middle; the stored value is kept unchanged.
+            get { return labelVerticalAlignment == LabelVerticalAlignment.Default ? LabelVerticalAlignment.Middle : labelVerticalAlignment; }
+            set
+            {
+                this.labelVerticalAlignment = value;
+                OnPropertyChanged(nameof(LabelVerticalAlignment));
+            }
+        }
+    }
+}
