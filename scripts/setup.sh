@@ -1,0 +1,10 @@
+#!/bin/bash
+# Installs what the machine lacks (safe to run twice).
+set -e
+need=()
+command -v mono >/dev/null || need+=(mono-complete)
+command -v mono-service >/dev/null || need+=(mono-complete)
+if [ ${#need[@]} -gt 0 ]; then
+  apt-get update -qq
+  DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${need[@]}" >/dev/null
+fi

@@ -1,0 +1,8 @@
+#!/bin/bash
+# Installs what the machine lacks, builds everything and runs all tests.
+set -e
+cd "$(dirname "$0")/.."
+bash scripts/setup.sh
+export MONO_IOMAP=all
+dotnet build All.sln -nologo -v q
+dotnet test All.sln --no-build -nologo -v q
