@@ -1,0 +1,55 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace TorveNor.Utilities
+{
+    /// <summary>
+    /// Finds types across the assemblies loaded in the current AppDomain.
+    /// </summary>
+    public static class TypeUtilities
+    {
+        /// <summary>All public, creatable types of the loaded assemblies that derive from or implement <paramref name="baseType"/>.</summary>
+        public static Type[] FindAllPublicTypes(Type baseType)
+        {
+            return FindAllPublicTypes(baseType, false);
+        }
+
+        public static Type[] FindAllPublicTypes(Type baseType, bool includeAbstract)
+        {
+            List<Type> found = new List<Type>();
+            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                if (assembly.IsDynamic) continue;
+                foreach (Type type in GetLoadableTypes(assembly))
+                {
+                    if (!type.IsPublic || type == baseType || !baseType.IsAssignableFrom(type)) continue;
+                    if (!includeAbstract && (type.IsAbstract || type.IsInterface || type.ContainsGenericParameters)) continue;
+                    found.Add(type);
+                }
+            }
+            return found.ToArray();
+        }
+
+        /// <summary>The type with this full name in any loaded assembly, or null.</summary>
+        public static Type FindTypeByFullName(string fullName)
+        {
+            if (string.IsNullOrEmpty(fullName)) return null;
+            Type type = Type.GetType(fullName, false);
+            if (type != null) return type;
+            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                type = assembly.GetType(fullName, false);
+                if (type != null) return type;
+            }
+            return null;
+        }
+
+        private static IEnumerable<Type> GetLoadableTypes(Assembly assembly)
+        {
+            try { return assembly.GetTypes(); }
+            catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); }
+        }
+    }
+}
