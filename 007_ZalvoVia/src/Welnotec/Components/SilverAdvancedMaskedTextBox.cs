@@ -17,20 +17,6 @@ using System.Text.RegularExpressions;
 namespace Welnotec.Components
 {
     /// <summary>
-    /// Represents the options for the masked text box input type.
-    /// </summary>
-    public enum TextType
-    {
-        Number,
-        EmailAddress,
-        Decimal,
-        Currency,
-        SSN,
-        General,
-        Custom,
-    }
-
-    /// <summary>
     /// The advanced masked textbox with Custom mask and predefined ones also
     /// </summary>
     public class SilverAdvancedMaskedTextBox : DataContentBase<object, string>

@@ -117,6 +117,7 @@ namespace Welnotec.Designers.Forms.Containers
     public sealed class SilverGridRow : SilverGridLayoutEntity { }
 }
 
+#if WELNOTEC010_COPIES // copies: built from 007/src/Welnotec (ComponentEnums.cs, PageEnums.cs, a file per class) and 007/src/Decisions
 namespace Welnotec.Components
 {
     /// <summary>
@@ -574,11 +575,14 @@ namespace Welnotec.Designers.Forms.Containers
     }
 }
 
+#endif
 namespace Welnotec.Components.Page.ReportViewer
 {
+#if WELNOTEC010_COPIES // copies: built from 007/src/Welnotec (ComponentEnums.cs, PageEnums.cs, a file per class) and 007/src/Decisions
     public class TextOutputReportViewer : ReportViewerPart
     {
     }
+#endif
 
     /// <summary>
     /// This is a flags enum, so views are combined with bitwise OR. The lowest value used is 1
@@ -696,6 +700,7 @@ namespace Welnotec.Components.Page.ReportViewer
     }
 }
 
+#if WELNOTEC010_COPIES // copies: built from 007/src/Welnotec (ComponentEnums.cs, PageEnums.cs, a file per class) and 007/src/Decisions
 namespace Welnotec.Components.Page.Charts
 {
     public enum ChartDataSourceMode
@@ -757,6 +762,7 @@ namespace Welnotec.Components.Page.Tagging
     }
 }
 
+#endif
 namespace Welnotec.Components.Page.Components
 {
     public enum ButtonType
@@ -774,6 +780,7 @@ namespace Welnotec.Components.Page.Components
     }
 }
 
+#if WELNOTEC010_COPIES // copies: built from 007/src/Welnotec (ComponentEnums.cs, PageEnums.cs, a file per class) and 007/src/Decisions
 namespace Welnotec.Components.Page
 {
     public enum FolderButtonType
@@ -1048,3 +1055,4 @@ namespace Decisions.Silverlight.UI.Forms
         string ComponentName { get; }
     }
 }
+#endif
