@@ -1,0 +1,18 @@
+using System;
+
+namespace TorveNor.Design.Properties.Attributes
+{
+    /// <summary>Edits a file with a picker of files of <see cref="FileType"/>.</summary>
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, AllowMultiple = false, Inherited = true)]
+    public class FileContentPickerEditorAttribute : Attribute
+    {
+        public FileContentPickerEditorAttribute() : this(FileType.Any) { }
+
+        public FileContentPickerEditorAttribute(FileType fileType)
+        {
+            FileType = fileType;
+        }
+
+        public FileType FileType { get; private set; }
+    }
+}
