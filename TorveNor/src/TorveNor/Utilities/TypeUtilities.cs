@@ -35,6 +35,15 @@ namespace TorveNor.Utilities
         /// <summary>The type with this full name in any loaded assembly, or null.</summary>
         public static Type FindTypeByFullName(string fullName)
         {
+            return FindTypeByFullName(fullName, false);
+        }
+
+        /// <summary>
+        /// As <see cref="FindTypeByFullName(string)"/>; with <paramref name="ignoreAssemblyName"/> an assembly-qualified
+        /// name whose assembly (or version) is not found is looked up again by its full name alone.
+        /// </summary>
+        public static Type FindTypeByFullName(string fullName, bool ignoreAssemblyName)
+        {
             if (string.IsNullOrEmpty(fullName)) return null;
             Type type = Type.GetType(fullName, false);
             if (type != null) return type;
@@ -43,7 +52,8 @@ namespace TorveNor.Utilities
                 type = assembly.GetType(fullName, false);
                 if (type != null) return type;
             }
-            return null;
+            int comma = ignoreAssemblyName && fullName.IndexOf('[') < 0 ? fullName.IndexOf(',') : -1;
+            return comma > 0 ? FindTypeByFullName(fullName.Substring(0, comma).Trim(), false) : null;
         }
 
         private static IEnumerable<Type> GetLoadableTypes(Assembly assembly)
