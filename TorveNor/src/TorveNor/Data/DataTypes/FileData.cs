@@ -1,0 +1,27 @@
+using TorveNor.Design.ConfigurationStorage.Attributes;
+
+namespace TorveNor.Data.DataTypes
+{
+    /// <summary>A file's name and contents, as flow data.</summary>
+    [Writable]
+    public class FileData
+    {
+        public FileData() { }
+
+        public FileData(string fileName, byte[] contents)
+        {
+            FileName = fileName;
+            Contents = contents;
+        }
+
+        [WritableValue]
+        public string FileName { get; set; }
+        [WritableValue]
+        public byte[] Contents { get; set; }
+
+        public long Length
+        {
+            get { return Contents == null ? 0 : Contents.LongLength; }
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace TorveNor.Utilities
+{
+    public static class ArrayUtilities
+    {
+        /// <summary>True for null or a list without items.</summary>
+        public static bool IsEmpty(IEnumerable items)
+        {
+            return items == null || !items.GetEnumerator().MoveNext();
+        }
+
+        /// <summary>True when both are null or hold equal items in the same order.</summary>
+        public static bool AreEqual<T>(T[] a, T[] b)
+        {
+            if (a == null || b == null) return a == null && b == null;
+            return a.SequenceEqual(b, EqualityComparer<T>.Default);
+        }
+    }
+}
