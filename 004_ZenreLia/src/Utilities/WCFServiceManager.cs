@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using System.ServiceModel;
+using TorveNor;
+using TorveNor.ServiceLayer.Services.ServiceManagement;
+
+namespace ZenreLia.Utilities
+{
+    /// <summary>
+    /// Hosts the server's WCF services on their defined endpoints and closes them again.
+    /// </summary>
+    public class WCFServiceManager
+    {
+        private static readonly WCFServiceManager instance = new WCFServiceManager();
+        private readonly Dictionary<string, ServiceHost> hosts = new Dictionary<string, ServiceHost>();
+        private readonly Log log = new Log("WCFServiceManager");
+
+        public static WCFServiceManager GetInstance()
+        {
+            return instance;
+        }
+
+        /// <summary>Hosts the service object on each endpoint; a name already hosted is replaced only when asked.</summary>
+        public void RegisterService(string serviceName, object service, Type contract, EndPointDefinition[] endPoints, bool replaceExisting)
+        {
+            lock (hosts)
+            {
+                if (hosts.ContainsKey(serviceName))
+                {
+                    if (!replaceExisting) throw new Exception(string.Format("service '{0}' is already hosted", serviceName));
+                    UnRegister(serviceName, true, true);
+                }
+                ServiceHost host = new ServiceHost(service);
+                host.Description.Behaviors.Add(new UnHandledErrorCatcherBehavior());
+                host.Description.Behaviors.Add(new CleanUserContextOnExitBehavior());
+                foreach (EndPointDefinition endPoint in endPoints)
+                    host.AddServiceEndpoint(contract, endPoint.CreateBinding(), endPoint.GetUrl(serviceName));
+                host.Open();
+                hosts.Add(serviceName, host);
+                log.LogDebug(null, "service '{0}' hosted", serviceName);
+            }
+        }
+
+        /// <summary>Closes every hosted service; one that fails to close is aborted when abortOnError is set.</summary>
+        public void UnRegisterAll(bool throwOnError, bool abortOnError)
+        {
+            lock (hosts)
+            {
+                foreach (string serviceName in new List<string>(hosts.Keys))
+                    UnRegister(serviceName, throwOnError, abortOnError);
+            }
+        }
+
+        private void UnRegister(string serviceName, bool throwOnError, bool abortOnError)
+        {
+            ServiceHost host = hosts[serviceName];
+            hosts.Remove(serviceName);
+            try
+            {
+                host.Close();
+                log.LogDebug(null, "service '{0}' closed", serviceName);
+            }
+            catch (Exception e)
+            {
+                log.LogError(this, e, "error closing service " + serviceName);
+                if (abortOnError) host.Abort();
+                if (throwOnError) throw;
+            }
+        }
+    }
+}

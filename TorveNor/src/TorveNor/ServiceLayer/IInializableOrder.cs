@@ -1,0 +1,9 @@
+namespace TorveNor.ServiceLayer
+{
+    /// <summary>
+    /// Marks an initializable whose order is given by its ordinal.
+    /// </summary>
+    public interface IInializableOrder
+    {
+    }
+}

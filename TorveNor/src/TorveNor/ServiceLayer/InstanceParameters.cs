@@ -1,0 +1,39 @@
+using System;
+using TorveNor.ServiceLayer.Services.ServiceManagement;
+using TorveNor.ServiceLayer.Utilities;
+
+namespace TorveNor.ServiceLayer
+{
+    /// <summary>
+    /// What an instance is started with; passed by value into the instance's AppDomain.
+    /// </summary>
+    [Serializable]
+    public class InstanceParameters
+    {
+        public InstanceParameters(string appDomainName, string baseDirectory, string databaseConnectString, InstanceType typeOfInstance,
+            string logToDirectory, EndPointDefinition[] definedEndPoints, string virtualDirectory, int socketPort)
+        {
+            AppDomainName = appDomainName;
+            BaseDirectory = baseDirectory;
+            DatabaseConnectString = databaseConnectString;
+            TypeOfInstance = typeOfInstance;
+            LogToDirectory = logToDirectory;
+            DefinedEndPoints = definedEndPoints;
+            VirtualDirectory = virtualDirectory;
+            SocketPort = socketPort;
+            Status = InstanceStatus.NotStarted;
+        }
+
+        public string AppDomainName { get; private set; }
+        /// <summary>An instance is known by the name of its AppDomain.</summary>
+        public string InstanceId => AppDomainName;
+        public string BaseDirectory { get; private set; }
+        public string DatabaseConnectString { get; private set; }
+        public InstanceType TypeOfInstance { get; private set; }
+        public string LogToDirectory { get; private set; }
+        public EndPointDefinition[] DefinedEndPoints { get; set; }
+        public string VirtualDirectory { get; private set; }
+        public int SocketPort { get; private set; }
+        public InstanceStatus Status { get; set; }
+    }
+}

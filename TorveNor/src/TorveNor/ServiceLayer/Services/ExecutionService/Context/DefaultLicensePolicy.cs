@@ -1,0 +1,17 @@
+using System;
+
+namespace TorveNor.ServiceLayer.Services.ExecutionService.Context
+{
+    /// <summary>
+    /// The policy in force when no license plugin was loaded: nothing that needs a license is allowed.
+    /// </summary>
+    public class DefaultLicensePolicy
+    {
+        private readonly Log log = new Log("Licensing");
+
+        public void OnStart() => log.LogWarn(null, "No license loaded: licensed actions are not allowed.");
+        public bool IsAllowed(string action) => false;
+        public void OnUserLogin(string userName) => throw new UnauthorizedAccessException("No license loaded: user " + userName + " cannot log in.");
+        public void OnModuleInstall(string moduleName, string path) => throw new UnauthorizedAccessException("No license loaded: module " + moduleName + " cannot be installed.");
+    }
+}

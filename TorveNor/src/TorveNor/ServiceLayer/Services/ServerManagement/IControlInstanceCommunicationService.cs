@@ -1,0 +1,14 @@
+using System.ServiceModel;
+
+namespace TorveNor.ServiceLayer.Services.ServerManagement
+{
+    /// <summary>
+    /// What instances tell the control instance.
+    /// </summary>
+    [ServiceContract]
+    public interface IControlInstanceCommunicationService
+    {
+        [OperationContract(IsOneWay = true)]
+        void NotifyUserInstanceStarted(string instanceId);
+    }
+}

@@ -1,0 +1,8 @@
+namespace TorveNor.Utilities.Profiler
+{
+    public enum ProfilerType
+    {
+        Server,
+        INITIALIZATION
+    }
+}
