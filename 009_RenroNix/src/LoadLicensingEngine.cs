@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Reflection;
-using Decisions;
+using Torsanix;
 using TorveNor;
 using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Services.ExecutionService.Context;
@@ -42,7 +42,7 @@ namespace RenroNix
 
                     // // Verify that the assembly is correct
                     Verifier verifier = new Verifier();
-                    var hasPluginPassed = verifier.IsAssemblySignedByDecisions(pluginLibraryPath);
+                    var hasPluginPassed = verifier.IsAssemblySignedByTorsanix(pluginLibraryPath);
                     log.LogDebug(null, "Did license plugin pass? " + hasPluginPassed);
 
                     // An unsigned plugin is never loaded; the host still starts but gets a

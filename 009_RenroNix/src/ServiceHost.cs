@@ -13,23 +13,16 @@ using System.Threading;
 using System.Timers;
 using TorveNor;
 using TorveNor.ServiceLayer;
-using TorveNor.ServiceLayer.Services.Context;
 using TorveNor.ServiceLayer.Services.ServiceManagement;
 using TorveNor.ServiceLayer.Utilities;
 using TorveNor.ServiceLayer.Services.PeerCache;
-using TorveNor.Design.ConfigurationStorage.Serialization;
-using TorveNor.Design.ConfigurationStorage.Attributes;
 using RenroNix.Instances;
-using ZenreLia.Endpoints;
 using Timer = System.Timers.Timer;
-using TorveNor.Security.Crypto;
 using ZenreLia.Utilities;
 using System.ServiceModel.Configuration;
 using Microsoft.Win32;
 using TorveNor.Utilities;
-using TorveNor.Utilities.Security;
 using TorveNor.Data.ORMapper.DatabaseDrivers;
-using ZenreLia.WSHttp.Bindings;
 
 namespace RenroNix
 {
@@ -225,7 +218,7 @@ namespace RenroNix
             } //try-catch
 
             
-            while (Implementations.HostInstance.IsRestartingControlInstance)
+            while (Instances.Implementations.HostInstance.IsRestartingControlInstance)
             {
                 Thread.Sleep(TimeSpan.FromSeconds(3));
             }

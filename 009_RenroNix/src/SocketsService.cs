@@ -7,10 +7,6 @@ namespace RenroNix{
 	using System.Runtime.Serialization.Formatters.Binary;
 	using System.ServiceModel;
 	using System.Text;
-	using TorveNor.ServiceLayer.Services.Folder;
-	using TorveNor.ServiceLayer.Services.Folder.Common;
-	using TorveNor.ServiceLayer.Services.Folder.SearchModel;
-	using TorveNor.ServiceLayer.Services.Security;
 	using TorveNor.ServiceLayer.Utilities;
 	using TorveNor.ServiceLayer.Services.ClientEvents;
 	using TorveNor;

@@ -15,6 +15,7 @@ using System.Runtime.ExceptionServices;
 
 namespace RenroNix.Instances
 {
+    using ServiceHost = System.ServiceModel.ServiceHost;
     [ServiceBehavior(AutomaticSessionShutdown = true, UseSynchronizationContext = false, InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple)]
     public class HostInstanceCommunicationService : IHostInstanceCommunicationService
     {
@@ -75,9 +76,9 @@ namespace RenroNix.Instances
             hostInstanceCommunicationServiceHost = new ServiceHost(new HostInstanceCommunicationService());
             hostInstanceCommunicationServiceHost.Description.Behaviors.Add(new UnHandledErrorCatcherBehavior());
             hostInstanceCommunicationServiceHost.Description.Behaviors.Add(new CleanUserContextOnExitBehavior());
-            hostInstanceCommunicationServiceHost.AddServiceEndpoint(typeof(IHostInstanceCommunicationService), new NetNamedPipeBinding(NetNamedPipeSecurityMode.None), "net.pipe://localhost/decisions/HostInstanceCommunicationService");
+            hostInstanceCommunicationServiceHost.AddServiceEndpoint(typeof(IHostInstanceCommunicationService), new NetTcpBinding(SecurityMode.None), Settings.GetSettings().GetHostInstanceCommunicationUrl());
             hostInstanceCommunicationServiceHost.Open();
-            new Log("Server").LogDebug(null, "InstanceManagerService service hosted on net.pipe://localhost/decisions/HostInstanceCommunicationService");
+            new Log("Server").LogDebug(null, "InstanceManagerService service hosted on " + Settings.GetSettings().GetHostInstanceCommunicationUrl());
         }
 
         public static void Close()

@@ -7,31 +7,12 @@ using System.Security.Principal;
 using TorveNor.Utilities;
 using TorveNor;
 using System.Reflection;
-using TorveNor.ServiceLayer.ReleasePackages;
 using TorveNor.ServiceLayer.Utilities;
 using TorveNor.ServiceLayer.Services.BuildVersion;
-using TorveNor.ServiceLayer.Services.Package.ReleasePackageNotification;
 using TorveNor.ServiceLayer.Services.ServerManagement;
 using TorveNor.ServiceLayer.Services.CodeBucket;
-using TorveNor.ServiceLayer.Services.Email;
-using TorveNor.ServiceLayer.ModuleDatabase;
-using TorveNor.ServiceLayer.DitaSupport;
 using TorveNor.Data.ORMapper;
-using TorveNor.ServiceLayer.Services.Session;
-using TorveNor.ServiceLayer.Services.Configuration;
-using TorveNor.ServiceLayer.Actions.Common;
-using TorveNor.ServiceLayer.Services.Account;
-using TorveNor.ServiceLayer.Data.Types;
-using TorveNor.Security;
-using TorveNor.Data.ORMapper.SqlObjectModel;
-using TorveNor.Identity;
-using TorveNor.ServiceLayer.Actions.Common.Utilities;
 using System.ServiceModel;
-using TorveNor.ServiceLayer.Service.Event.EventLog;
-using TorveNor.ServiceLayer.Service.Event;
-using TorveNor.ServiceLayer.Services.Event;
-using TorveNor.ServiceLayer.Services.Folder;
-using TorveNor.ServiceLayer.Services.OpenAPI;
 
 namespace RenroNix.Instances
 {

@@ -12,6 +12,7 @@ using System.ServiceModel.Dispatcher;
 
 namespace RenroNix.Instances
 {
+    using ServiceHost = System.ServiceModel.ServiceHost;
     public static class InstanceManagerServiceHost
     {
         private static ServiceHost instanceManagerServiceHost = null;

@@ -89,7 +89,7 @@ namespace RenroNix.Instances
 
                 log.LogDebug(null, "creating new appdomain '{0}'", parameters.AppDomainName);
 
-                AppDomain appDomain = AppDomain.CreateDomain(parameters.AppDomainName);
+                AppDomain appDomain = AppDomain.CreateDomain(parameters.AppDomainName, null, AppDomain.CurrentDomain.SetupInformation);
 
                 log.LogDebug(null, "setting up appdomain '{0}'", parameters.AppDomainName);
 

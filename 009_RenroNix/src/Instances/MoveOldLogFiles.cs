@@ -2,14 +2,12 @@ using System;
 using TorveNor.ServiceLayer;
 using System.IO;
 using TorveNor;
-using TorveNor.ServiceLayer.Services.Content;
-using TorveNor.ServiceLayer.Data.Types;
 using TorveNor.ServiceLayer.Utilities;
 using TorveNor.Data.ORMapper;
 
 namespace RenroNix.Instances
 {
-    class MoveOldLogFiles : IBootInitializable
+    public class MoveOldLogFiles : IBootInitializable
     {
         public void Initialize()
         {

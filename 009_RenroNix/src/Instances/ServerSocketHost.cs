@@ -1,13 +1,9 @@
 namespace RenroNix.Instances
 {
     using System.ServiceModel;
-    using ZenreLia.SocketManagement;
     using System.ServiceModel.Description;
     using ZenreLia.Utilities;
     using System.ServiceModel.Channels;
-    using TorveNor.ServiceLayer.IDE.ResourceModels;
-    using TorveNor.ServiceLayer.IDE.ResourceModels.Data;
-    using ZenreLia.ServiceAccessors;
     using TorveNor.ServiceLayer.Services.ClientEvents;
 
     public static class ServerSocketHost
@@ -19,7 +15,7 @@ namespace RenroNix.Instances
             host.AddServiceEndpoint(
                 typeof(IServerSocketManagerService),
                 binding,
-                "http://localhost/decisions/socketmanager");
+                string.Format("http://127.0.0.1:{0}/decisions/socketmanager", TorveNor.ServiceLayer.Settings.GetSettings().SocketManagerPort));
 
             host.Open();
         }

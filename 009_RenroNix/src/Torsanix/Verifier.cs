@@ -5,7 +5,6 @@ namespace Torsanix
     using System.Reflection;
     using System.Resources;
     using System.Runtime.InteropServices;
-    using TorveNor.Module;
 
     internal class Verifier
     {

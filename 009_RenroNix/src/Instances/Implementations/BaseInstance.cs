@@ -48,21 +48,14 @@ namespace RenroNix.Instances.Implementations
             }
             if (startupSteps != null)
             {
-                IBootInitializable[] startupStepsWithPriority0 = startupSteps.Where(bs => bs.Environments.Contains(this.Environment) && bs.Phase == InitializablePhase.Business).OrderBy(bs => bs.Ordinal).ToArray();
-                foreach (IBootInitializable bootInitializableStep in startupStepsWithPriority0)
+                // Phases run in the order InitializablePhase declares them.
+                foreach (InitializablePhase phase in Enum.GetValues(typeof(InitializablePhase)).Cast<InitializablePhase>().Distinct())
                 {
-
-                    if(ExecuteBootInitializableStepAndCheckRestart(bootInitializableStep)) return;
-                }
-                IBootInitializable[] startupStepsWithPriority1 = startupSteps.Where(bs => bs.Environments.Contains(this.Environment) && bs.Phase == InitializablePhase.ServiceManagement).OrderBy(bs => bs.Ordinal).ToArray();
-                foreach(IBootInitializable bootInitializableStep in startupStepsWithPriority1)
-                {
-                    if (ExecuteBootInitializableStepAndCheckRestart(bootInitializableStep)) return;
-                }
-                IBootInitializable[] startupStepsWithPriority2 = startupSteps.Where(bs => bs.Environments.Contains(this.Environment) && bs.Phase == InitializablePhase.Communication).OrderBy(bs => bs.Ordinal).ToArray();
-                foreach(IBootInitializable bootInitializableStep in startupStepsWithPriority2)
-                {
-                    if (ExecuteBootInitializableStepAndCheckRestart(bootInitializableStep)) return;
+                    IBootInitializable[] startupStepsOfPhase = startupSteps.Where(bs => bs.Environments.Contains(this.Environment) && bs.Phase == phase).OrderBy(bs => bs.Ordinal).ToArray();
+                    foreach (IBootInitializable bootInitializableStep in startupStepsOfPhase)
+                    {
+                        if (ExecuteBootInitializableStepAndCheckRestart(bootInitializableStep)) return;
+                    }
                 }
             }
            

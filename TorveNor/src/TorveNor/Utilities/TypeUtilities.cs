@@ -35,12 +35,17 @@ namespace TorveNor.Utilities
         /// <summary>The type with this full name in any loaded assembly, or null.</summary>
         public static Type FindTypeByFullName(string fullName)
         {
+            return FindTypeByFullName(fullName, false);
+        }
+
+        public static Type FindTypeByFullName(string fullName, bool ignoreCase)
+        {
             if (string.IsNullOrEmpty(fullName)) return null;
-            Type type = Type.GetType(fullName, false);
+            Type type = Type.GetType(fullName, false, ignoreCase);
             if (type != null) return type;
             foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
             {
-                type = assembly.GetType(fullName, false);
+                type = assembly.GetType(fullName, false, ignoreCase);
                 if (type != null) return type;
             }
             return null;
