@@ -1,0 +1,12 @@
+#!/bin/bash
+# Builds the server (009_RenroNix) and starts it under mono-service.
+# Its log: 009_RenroNix/bin/Debug/Logs/Server.log (host instance), Logs/Decisions.CONTROLINSTANCE.log (control instance).
+# Stop it (runs OnStop): kill $(cat run/server.lock)
+set -e
+cd "$(dirname "$0")/.."
+bash scripts/setup.sh
+dotnet build 009_RenroNix/RenroNix.csproj -nologo -v q
+bin="$PWD/009_RenroNix/bin/Debug"
+mkdir -p run
+MONO_IOMAP=all mono-service -l:"$PWD/run/server.lock" -d:"$bin" "$bin/RenroNix.exe" "$@"
+echo "server started; log: $bin/Logs/Server.log; stop: kill \$(cat run/server.lock)"
