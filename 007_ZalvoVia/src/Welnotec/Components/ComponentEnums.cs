@@ -7,6 +7,7 @@ namespace Welnotec.Components
     /// </summary>
     public enum AutoExitDisplayMode
     {
+        Hide = 0,
         Abortable = 1,
         Visible,
         Invisible
@@ -26,6 +27,7 @@ namespace Welnotec.Components
 
     public enum FileDownloadButtonType
     {
+        UnSelected = 0,
         Link = 1,
         Button
     }
@@ -52,6 +54,7 @@ namespace Welnotec.Components
 
     public enum LabelAlignment
     {
+        Default = 0, ByDefault = 0,
         Left = 1,
         Right,
         Center
@@ -59,6 +62,7 @@ namespace Welnotec.Components
 
     public enum LabelVerticalAlignment
     {
+        NONE = 0, ByDefault = 0,
         Top = 1,
         Middle,
         Bottom

@@ -2,6 +2,7 @@ using System;
 using System.Xml.Serialization;
 using Decisions.Silverlight.UI.Core.FormDesignerModel;
 using Decisions.Silverlight.UI.Forms;
+using TorveNor;
 using TorveNor.Design;
 using TorveNor.Design.ConfigurationStorage;
 using TorveNor.Design.ConfigurationStorage.Attributes;

@@ -1,4 +1,5 @@
 using Decisions.Silverlight.UI.Controls;
+using TorveNor.Design.ConfigurationStorage.Attributes;
 using TorveNor.Design.Properties;
 using TorveNor.Design.Properties.Attributes;
 

@@ -28,6 +28,7 @@ namespace Welnotec.Components
     /// </summary>
     public sealed class CurrentLogoSilverImage : ContentBase<Object>, ISilverFormDataConsumer, IDataConsumer
     {
+        public object ConsumeDataReturnValue { get; set; }
         public void ConsumeData(IDictionary<string, Object> data)
         {
         }

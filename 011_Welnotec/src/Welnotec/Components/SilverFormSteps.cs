@@ -82,6 +82,7 @@ namespace Welnotec.Components
 
         private string[] items;
 
+        public object ConsumeDataReturnValue { get; set; }
         public void ConsumeData(IDictionary<string, object> data)
         {
         }

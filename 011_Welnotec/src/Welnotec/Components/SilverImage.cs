@@ -18,6 +18,7 @@ namespace Welnotec.Components
     {
         private ImageInfo tempImageInfo = null;
 
+        public object ConsumeDataReturnValue { get; set; }
         public void ConsumeData(IDictionary<string, object> data)
         {
         }

@@ -105,6 +105,7 @@ namespace Welnotec.Components.Form
         /// <summary>
         /// Left empty; the incoming data is not kept here.
         /// </summary>
+        public object ConsumeDataReturnValue { get; set; }
         public void ConsumeData(IDictionary<string, Object> data) {
         }
 

@@ -111,5 +111,16 @@ namespace Welnotec.Components.Navigation
                 this.OnPropertyChanged("RootFolderId");
             }
         }
+
+        protected override string GetValue()
+        {
+            return (string)this.ValueObject;
+        }
+
+        protected override void SetValue(string value)
+        {
+            this.ValueObject = value;
+            this.ConsumeDataReturnValue = value;
+        }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TorveNor.Design.ConfigurationStorage;
 using TorveNor.Design.ConfigurationStorage.Attributes;
+using TorveNor.Design.Properties;
 using TorveNor.Design.Form;
 using Decisions.Silverlight.UI.Forms;
 using TorveNor.Utilities;

@@ -1,0 +1,15 @@
+using TorveNor.Design.ConfigurationStorage.Attributes;
+
+namespace Decisions.Silverlight.UI.Utilities
+{
+    /// <summary>A color picked in the designer: a color name or #hex value and its opacity.</summary>
+    [Writable]
+    public class DesignerColor
+    {
+        [WritableValue]
+        public string ColorName { get; set; }
+
+        [WritableValue]
+        public double Opacity { get; set; } = 1.0d;
+    }
+}

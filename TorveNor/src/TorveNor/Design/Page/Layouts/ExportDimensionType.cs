@@ -1,0 +1,10 @@
+namespace TorveNor.Design.Page.Layouts
+{
+    public enum ExportDimensionType
+    {
+        Pixels,
+        Pixel = Pixels,
+        Percent,
+        Auto
+    }
+}

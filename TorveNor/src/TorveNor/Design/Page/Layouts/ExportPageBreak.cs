@@ -1,0 +1,6 @@
+namespace TorveNor.Design.Page.Layouts
+{
+    public class ExportPageBreak : ExportElement
+    {
+    }
+}

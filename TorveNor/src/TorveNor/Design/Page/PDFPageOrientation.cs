@@ -1,0 +1,8 @@
+namespace TorveNor.Design.Page
+{
+    public enum PDFPageOrientation
+    {
+        Portrait,
+        Landscape
+    }
+}

@@ -1,0 +1,12 @@
+namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
+{
+    /// <summary>Kinds of designed elements a picker can offer.</summary>
+    public enum ElementType
+    {
+        Flow,
+        Report,
+        Page,
+        S1Report,
+        RuntimeFlow
+    }
+}
