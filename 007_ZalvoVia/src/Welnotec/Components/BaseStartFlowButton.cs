@@ -7,6 +7,7 @@ using TorveNor.Design.Properties.Attributes;
 using TorveNor.ServiceLayer.Services.ConfigurationStorage;
 using TorveNor.Design;
 using TorveNor.Design.Flow.Mapping;
+using Welnotec.Editors.Attributes;
 
 
 

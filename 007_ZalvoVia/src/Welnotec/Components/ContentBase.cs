@@ -1,6 +1,5 @@
 using Decisions.Silverlight.UI.Forms;
 using TorveNor.Design.Properties;
-using TorveNor.Design.Form.Resources;
 using TorveNor.Design.ConfigurationStorage.Attributes;
 using TorveNor.Design.Properties.Attributes;
 using TorveNor.ServiceLayer.Services.ConfigurationStorage;

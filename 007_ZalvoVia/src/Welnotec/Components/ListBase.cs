@@ -17,7 +17,6 @@ namespace Welnotec.Components
 
    using Decisions.Silverlight.UI.Core.FormDesignerModel;
    using Decisions.Silverlight.UI.Forms;
-   using Decisions.Silverlight.UI.Helpers;
    using Decisions.Silverlight.UI.Properties.Attributes;
 
    [Writable]

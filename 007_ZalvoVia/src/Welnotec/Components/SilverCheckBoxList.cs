@@ -11,7 +11,6 @@ namespace Welnotec.Components
     using TorveNor.ServiceLayer.Services.ConfigurationStorage;
     using Decisions.Silverlight.UI.Utilities;
     using System.ServiceModel;
-    using TorveNor.Design.Flow.Service.Execution;
     using TorveNor.ServiceLayer.Services.ContextData;
 
     public class SilverCheckBoxList : ListBase<object>

@@ -10,7 +10,6 @@ using TorveNor.Design.ConfigurationStorage.Attributes;
 using TorveNor.ServiceLayer;
 using TorveNor.Design.Properties.Attributes;
 using TorveNor.ServiceLayer.Services.Tagging;
-using TorveNor.Data.Associations;
 using System.Xml.Linq;
 using TorveNor.Utilities;
 using System.Web.Script.Serialization;

@@ -5,7 +5,6 @@ namespace Welnotec.Components
     using TorveNor.Design.Properties.Attributes;
     using TorveNor.Design.Properties;
     using TorveNor.Design.ConfigurationStorage.Attributes;
-    using ZalvoVia.Mvc.Host.Helpers;
 
     /// <summary>
     /// Date-and-time picker whose value cannot be null; MinValue means unset.

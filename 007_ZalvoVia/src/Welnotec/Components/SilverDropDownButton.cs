@@ -3,7 +3,6 @@ namespace Welnotec.Components
     using System;
     using TorveNor.Design.ConfigurationStorage.Attributes;
     using TorveNor.Design.Properties;
-    using TorveNor.Design.Ports;
     using Decisions.Silverlight.UI.Forms;
     using Decisions.Silverlight.UI.Core.FormDesignerModel;
     using TorveNor.Design.ConfigurationStorage;

@@ -3,18 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 
 using TorveNor;
-using TorveNor.ServiceLayer.Actions.ContextStorage;
-using TorveNor.ServiceLayer.Annotations;
 using TorveNor.ServiceLayer;
 using TorveNor.Design.Flow.Mapping;
 using TorveNor.Design.ConfigurationStorage.Attributes;
 using TorveNor.Design.Properties;
 using TorveNor.ServiceLayer.Utilities;
 using TorveNor.Data.ORMapper;
-using TorveNor.Data.Internal;
 using TorveNor.ServiceLayer.Services.ContextData;
 using TorveNor.Design.Properties.Attributes;
-using TorveNor.ServiceLayer.Actions.Common;
 using Decisions.Silverlight.UI.Utilities;
 using TorveNor.Utilities.validation.Rules;
 using TorveNor.Design.ConfigurationStorage;

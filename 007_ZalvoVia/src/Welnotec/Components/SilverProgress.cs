@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using TorveNor;
-using TorveNor.ServiceLayer.Actions.ContextStorage;
-using TorveNor.ServiceLayer.Annotations;
 using Decisions.Silverlight.UI.Core.FormDesignerModel;
 using TorveNor.Design.Flow.Mapping;
 using TorveNor.Design.ConfigurationStorage.Attributes;

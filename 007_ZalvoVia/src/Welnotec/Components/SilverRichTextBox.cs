@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using TorveNor;
-using TorveNor.ServiceLayer.Actions.ContextStorage;
-using TorveNor.ServiceLayer.Annotations;
 using Decisions.Silverlight.UI.Core.FormDesignerModel;
 using TorveNor.Design.Flow.Mapping;
 using TorveNor.Design.ConfigurationStorage.Attributes;

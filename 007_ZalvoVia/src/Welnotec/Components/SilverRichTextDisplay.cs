@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using TorveNor;
-using TorveNor.ServiceLayer.Actions.ContextStorage;
-using TorveNor.ServiceLayer.Annotations;
 using Decisions.Silverlight.UI.Core.FormDesignerModel;
 using TorveNor.Design.Flow.Mapping;
 using TorveNor.Design.ConfigurationStorage.Attributes;

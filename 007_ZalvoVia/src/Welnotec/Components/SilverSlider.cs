@@ -1,6 +1,5 @@
 using System;
 using TorveNor.Design.ConfigurationStorage.Attributes;
-using TorveNor.Design.Form;
 using TorveNor.Design.Properties;
 
 namespace Welnotec.Components

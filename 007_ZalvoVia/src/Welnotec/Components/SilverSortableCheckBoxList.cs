@@ -1,11 +1,9 @@
 using System;
 using TorveNor.Data.DataTypes;
 using TorveNor.Design.ConfigurationStorage.Attributes;
-using TorveNor.Design.Form.Validation;
 using TorveNor.Design.Properties;
 using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Services.ContextData;
-using TorveNor.Data.DataTypes.Delegates;
 using TorveNor.Design.ConfigurationStorage;
 using TorveNor;
 using TorveNor.Utilities;

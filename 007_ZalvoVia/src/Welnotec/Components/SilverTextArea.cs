@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using TorveNor;
 using TorveNor.Design.Properties;
 using TorveNor.Design.ConfigurationStorage.Attributes;
-using TorveNor.Design.Form;
-using TorveNor.Design.Form.Validation;
 using System.Web;
 using TorveNor.Utilities;
 

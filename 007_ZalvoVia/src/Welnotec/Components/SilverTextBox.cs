@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using TorveNor;
 using TorveNor.Design.Properties;
 using TorveNor.Design.ConfigurationStorage.Attributes;
-using TorveNor.Design.Form;
-using TorveNor.Design.Form.Validation;
 using System.Web;
 using TorveNor.Utilities;
 using TorveNor.Design.Flow;

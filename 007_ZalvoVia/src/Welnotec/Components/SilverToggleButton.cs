@@ -1,5 +1,4 @@
 using System;
-using Core.Data.PremadeForms;
 using TorveNor.Design.ConfigurationStorage;
 using TorveNor.Design.ConfigurationStorage.Attributes;
 using TorveNor.Design.Properties;

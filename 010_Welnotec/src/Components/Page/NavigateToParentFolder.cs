@@ -9,12 +9,7 @@ using TorveNor.Design.Properties;
 using TorveNor.Design.Properties.Attributes;
 using System.Windows;
 using Decisions.Silverlight.UI.Controls;
-using CoreServicesClients.SilverlightUtilities;
-using TorveNor.Design.Form;
-using System.Windows.Controls;
-using TorveNor.Utilities.data.primitives;
 using Decisions.Silverlight.UI.Utilities;
-using TorveNor.Utilities.caching;
 using System.Runtime.Caching;
 using Welnotec.Components.Page.FolderData;
 

@@ -9,7 +9,6 @@ using TorveNor.Design.Properties.Attributes;
 using TorveNor.ServiceLayer.Services.ConfigurationStorage;
 using TorveNor.ServiceLayer;
 using TorveNor.Utilities.validation.Rules;
-using TorveNor.Design.Properties.Providers;
 using TorveNor.Utilities;
 
 

@@ -4,7 +4,6 @@ using Decisions.Silverlight.UI.Core.FormDesignerModel;
 using TorveNor.Design.Flow.Mapping;
 using TorveNor.Design.Properties;
 using TorveNor.Design.Properties.Attributes;
-using TorveNor.Design.Properties.UndoRedo;
 using TorveNor.Design.ConfigurationStorage.Attributes;
 using System.Linq;
 using Decisions.Silverlight.UI.Forms;

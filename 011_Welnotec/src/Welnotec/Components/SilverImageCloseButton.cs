@@ -1,4 +1,3 @@
-using Decisions.Silverlight.UI.Forms.FormsSkin;
 using TorveNor.Design.ConfigurationStorage.Attributes;
 using TorveNor.Design.Properties;
 using TorveNor.ServiceLayer.Services.Image;

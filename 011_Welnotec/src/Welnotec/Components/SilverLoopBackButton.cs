@@ -1,4 +1,3 @@
-using TorveNor.ServiceLayer.Services.FileSystem;
 using TorveNor.Design.ConfigurationStorage.Attributes;
 using Decisions.Silverlight.UI.Utilities;
 using TorveNor;
@@ -6,12 +5,8 @@ using TorveNor.Design.Properties.Attributes;
 using TorveNor.Design.Flow.Mapping;
 using TorveNor.Utilities.validation.Rules;
 using System.ServiceModel;
-using Silverlight.Basic.Key;
-using Silverlight.Basic.Silverlight.SilverlightFileSystem;
 using System;
 using TorveNor.Design.Properties;
-using Silverlight.Basic.Silverlight;
-using Decisions.Silverlight.UI.DataFlow.Distribute;
 using Decisions.Silverlight.UI.Core.FormDesignerModel;
 
 namespace Welnotec.Components

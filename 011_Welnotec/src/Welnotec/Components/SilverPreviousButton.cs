@@ -6,16 +6,10 @@ using TorveNor.Design.ConfigurationStorage.Attributes;
 using TorveNor.Design.Flow.Mapping;
 using TorveNor.Design.Properties;
 using TorveNor.Design.Properties.Attributes;
-using TorveNor.ServiceLayer.Services.FileSystem;
 using TorveNor.ServiceLayer.Services.Image;
 using TorveNor.Utilities.validation.Rules;
 
-using Silverlight.Basic.Key;
-using Silverlight.Basic.Silverlight;
-using Silverlight.Basic.Silverlight.SilverlightFileSystem;
-using Decisions.Silverlight.UI.DataFlow.Distribute;
 using Decisions.Silverlight.UI.Core.FormDesignerModel;
-using Decisions.Silverlight.UI.PageFlow;
 using Decisions.Silverlight.UI.Utilities;
 
 namespace Welnotec.Components

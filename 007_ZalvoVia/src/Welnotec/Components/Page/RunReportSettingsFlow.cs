@@ -3,9 +3,8 @@ using TorveNor.Design.ConfigurationStorage.Attributes;
 using TorveNor.Design.Properties;
 using TorveNor.Design.Properties.Attributes;
 using TorveNor.ServiceLayer.Services.ConfigurationStorage;
-using Welnotec.Components.Common.Utility.MVC;
-using Welnotec.Components.Common.Utility.MVC.Controllers;
 using Welnotec.Components.Page.Components;
+using Welnotec.Editors.Attributes;
 
 namespace Welnotec.Components.Page
 {

@@ -4,7 +4,6 @@ using TorveNor.Design.Flow;
 using TorveNor.Design.Properties;
 using TorveNor.Design.Properties.Attributes;
 using Decisions.Silverlight.UI.Controls;
-using Welnotec.Components.Common.Utility.MVC.ConfigurationStorage;
 
 namespace Welnotec.Components.Page
 {

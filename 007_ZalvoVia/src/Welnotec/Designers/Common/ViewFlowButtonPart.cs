@@ -1,13 +1,10 @@
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Media.Animation;
 using TorveNor;
 using TorveNor.Design.ConfigurationStorage.Attributes;
 using TorveNor.Design.Properties;
 using TorveNor.Design.Properties.Attributes;
 using Decisions.Silverlight.UI.Controls;
 using Decisions.Silverlight.UI.Utilities;
-using Decisions.Silverlight.UI.Controls.Page;
 using TorveNor.Design.ConfigurationStorage;
 using Decisions.Silverlight.UI.Core.FormDesignerModel;
 

@@ -2,7 +2,6 @@ using Decisions.Silverlight.UI.Controls;
 using TorveNor.Design.ConfigurationStorage.Attributes;
 using System;
 using System.Windows;
-using System.Windows.Controls;
 using Welnotec.Editors.Attributes;
 using Decisions.Silverlight.UI.Utilities;
 using TorveNor.Design.Properties;

@@ -1,6 +1,4 @@
 using Decisions.Silverlight.UI.Controls;
-using TorveNor.Design.Flow.Service;
-using TorveNor.Design.UIGeneration.Services;
 
 namespace Welnotec.Components.CMS
 {

@@ -1,9 +1,6 @@
 using System;
 using System.Web;
 
-using Decisions.Silverlight.UI.PageFlow.Distribute;
-using TorveNor.Design.Flow.CoreSteps;
-using Silverlight.Basic.Silverlight;
 using TorveNor.ServiceLayer;
 
 
@@ -12,7 +9,6 @@ using TorveNor.Design.ConfigurationStorage.Attributes;
 using TorveNor.Design.Properties.Attributes;
 using TorveNor.Design.Properties;
 using System.ServiceModel.Syndication;
-using TorveNor.Utilities.Xml;
 using Decisions.Silverlight.UI.Forms;
 using System.Security.Principal;
 using TorveNor.Utilities;

@@ -4,7 +4,6 @@ using TorveNor.Design.ConfigurationStorage.Attributes;
 using TorveNor.Design.Flow.Mapping;
 using TorveNor.Design.Properties;
 using TorveNor.Design.Properties.Attributes;
-using TorveNor.Design.Properties.UndoRedo;
 using TorveNor.ServiceLayer.Services.Image;
 using TorveNor.Utilities.validation.Rules;
 

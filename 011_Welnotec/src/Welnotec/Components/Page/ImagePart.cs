@@ -1,4 +1,3 @@
-using Decisions.Client;
 using TorveNor;
 using TorveNor.Design;
 using TorveNor.Design.ConfigurationStorage.Attributes;

@@ -5,15 +5,10 @@ using TorveNor.Design.Properties.Attributes;
 using TorveNor.ServiceLayer.Services.ContextData;
 using TorveNor.ServiceLayer.Utilities;
 using System.Windows;
-using System.Windows.Browser;
-using System.Windows.Controls;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
-using Welnotec.Components.Page.PageViewer;
 using TorveNor.Design.ConfigurationStorage;
 using TorveNor.ServiceLayer.Services.ConfigurationStorage;
-using TorveNor.ServiceLayer.Services.UserProfile;
 using TorveNor.Design;
+using Welnotec.Editors.Attributes;
 
 namespace Welnotec.Components.Page
 {

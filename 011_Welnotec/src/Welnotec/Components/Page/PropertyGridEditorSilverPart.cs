@@ -1,8 +1,4 @@
-using Welnotec.ClientControls.Primitives;
-using System.Windows.Controls;
 using System.Windows;
-using Welnotec.ClientControls.Layouts;
-using Welnotec.ClientControls.Layouts.TreeView.Primitives;
 using Decisions.Silverlight.UI.Controls;
 
 namespace Welnotec.Components.Page

@@ -1,4 +1,3 @@
-using Decisions.Silverlight.UI.Images;
 using Decisions.Silverlight.UI.Controls;
 using TorveNor.Design.ConfigurationStorage.Attributes;
 using TorveNor.Design.Properties;
@@ -8,14 +7,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Documents;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 using Welnotec.Components.Page.Components;
-using Welnotec.Components.Page.PageViewer;
 using TorveNor.Design.ConfigurationStorage;
 using TorveNor.Design;
+using Welnotec.Editors.Attributes;
 
 namespace Welnotec.Components.Page
 {

@@ -6,5 +6,11 @@ namespace TorveNor.Design.Properties
     [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, AllowMultiple = false, Inherited = true)]
     public class LinkArrayEditorAttribute : Attribute
     {
+        public LinkArrayEditorAttribute(ArraySortOrder sortOrder)
+        {
+            SortOrder = sortOrder;
+        }
+
+        public ArraySortOrder SortOrder { get; }
     }
 }

@@ -4,9 +4,6 @@ using TorveNor.Design.ConfigurationStorage.Attributes;
 using TorveNor.Design.Properties;
 using TorveNor.Design.Properties.Attributes;
 using TorveNor.ServiceLayer.Services.ConfigurationStorage;
-using Welnotec.Components.Common.Utility.MVC;
-using Welnotec.Components.Common.Utility.MVC.Controllers;
-using Welnotec.Components.Page.ActionButtons.RoleSecurity;
 
 namespace Welnotec.Components.Page.ActionButtons
 {

@@ -3,12 +3,8 @@ using TorveNor.Data.ORMapper;
 using TorveNor.Design.ConfigurationStorage.Attributes;
 using TorveNor.Design.Properties;
 using TorveNor.Design.Properties.Attributes;
-using TorveNor.Design.ViewModels;
 using TorveNor.ServiceLayer.Services.ConfigurationStorage;
-using Welnotec.Components.Common.Utility.Functions;
-using Welnotec.Components.Common.Utility.MVC;
-using Welnotec.Components.Common.Utility.MVC.Controllers;
-using Welnotec.Components.Page.ActionButtons.RoleSecurity;
+using Welnotec.Editors.Attributes;
 
 namespace Welnotec.Components.Page.ActionButtons
 {

@@ -1,15 +1,9 @@
 using System.Collections.Generic;
 using System.Web;
 using TorveNor.Design.Properties;
-using Welnotec.Components.Common.Utility.MVC;
-using Welnotec.Components.Common.Utility.MVC.Controllers;
-using Welnotec.Components.Page.ActionButtons.RoleSecurity;
 using Welnotec.Components.Page.ServiceCatalog;
-using Welnotec.Util.ActionButton;
 using TorveNor.Design.ConfigurationStorage.Attributes;
-using TorveNor.Design.Form;
 using TorveNor.Design.Properties.Attributes;
-using TorveNor.ServiceLayer.ActionButton;
 
 
 namespace Welnotec.Components.Page.ActionButtons

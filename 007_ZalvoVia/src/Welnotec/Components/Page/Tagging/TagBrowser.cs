@@ -1,12 +1,9 @@
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Media.Animation;
 using Decisions.Silverlight.UI.Controls;
 using TorveNor.Design.ConfigurationStorage.Attributes;
 using TorveNor.Design.Properties;
 using TorveNor.Design.Properties.Attributes;
 using Decisions.Silverlight.UI.Utilities;
-using Decisions.Silverlight.UI.Controls.Page;
 using TorveNor.Design.ConfigurationStorage;
 using Decisions.Silverlight.UI.Core.FormDesignerModel;
 using TorveNor;

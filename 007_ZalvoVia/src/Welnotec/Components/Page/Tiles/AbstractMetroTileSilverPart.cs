@@ -4,6 +4,7 @@ using TorveNor.Design.Properties;
 using TorveNor.Design.Properties.Attributes;
 using TorveNor.ServiceLayer.Services.ConfigurationStorage;
 using Decisions.Silverlight.UI.Controls;
+using Welnotec.Editors.Attributes;
 
 namespace Welnotec.Components.Page.Tiles
 {

@@ -2,7 +2,6 @@ using Decisions.Silverlight.UI.Controls;
 using TorveNor.Design.ConfigurationStorage.Attributes;
 using TorveNor.Design.Properties;
 using Decisions.Silverlight.UI.Utilities;
-using TorveNor.Data.Implementations.TitanFramework;
 using TorveNor.Design.Properties.Attributes;
 
 namespace Welnotec.Components.Page.Tiles

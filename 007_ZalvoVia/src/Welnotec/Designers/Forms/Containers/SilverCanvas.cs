@@ -5,16 +5,13 @@ using System.Windows;
 using System.Diagnostics.CodeAnalysis;
 
 using Decisions.Decisions.Components.Silverlight.UI.JSONSchemas;
-using Decisions.Silverlight.UI.Backing;
 using Decisions.Silverlight.UI.Forms;
 using Decisions.Silverlight.UI.Utilities;
 using TorveNor;
 using TorveNor.Design.ConfigurationStorage.Attributes;
-using TorveNor.Design.Form;
 using TorveNor.Design.Properties;
 using TorveNor.Design.Properties.Attributes;
 using TorveNor.ServiceLayer.Utilities;
-using DataNameParser = TorveNor.Utilities.Parsing.DataNameParser;
 using Welnotec.Designers.Forms.Containers;
 using TorveNor.Design.Page.Layouts;
 using TorveNor.Design.Page;

@@ -2,7 +2,6 @@ using System;
 using TorveNor.Design.ConfigurationStorage;
 using TorveNor.Design.ConfigurationStorage.Attributes;
 using TorveNor.Design.Flow;
-using TorveNor.Design.FlowStorage;
 using TorveNor.Design.Page;
 using TorveNor.Utilities;
 using TorveNor.Design.Page.Layouts;

@@ -1,6 +1,5 @@
 using System;
 using TorveNor.Design.ConfigurationStorage;
-using TorveNor.Design.Form;
 using TorveNor.Design.Page;
 using TorveNor.Design.Page.Layouts;
 using TorveNor.Design.ConfigurationStorage.Attributes;

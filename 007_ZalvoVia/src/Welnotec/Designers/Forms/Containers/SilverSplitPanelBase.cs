@@ -4,7 +4,6 @@ using System.Linq;
 using TorveNor.Design.ConfigurationStorage;
 using TorveNor.Design.ConfigurationStorage.Attributes;
 using TorveNor.Design.Properties;
-using TorveNor.Design.Form;
 using Decisions.Silverlight.UI.Forms;
 using TorveNor.Utilities;
 

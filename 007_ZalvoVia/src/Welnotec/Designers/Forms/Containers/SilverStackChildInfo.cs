@@ -1,6 +1,5 @@
 using TorveNor.Design.ConfigurationStorage;
 using TorveNor.Design.ConfigurationStorage.Attributes;
-using TorveNor.Design.Form;
 using Decisions.Silverlight.UI.Forms;
 
 

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using TorveNor.Design.ConfigurationStorage;
 using TorveNor.Design.Properties;
-using TorveNor.Design.Form;
 using Decisions.Silverlight.UI.Forms;
 using Decisions.Silverlight.UI.Utilities;
 using TorveNor.Design.ConfigurationStorage.Attributes;

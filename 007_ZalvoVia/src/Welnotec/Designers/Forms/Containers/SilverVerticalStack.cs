@@ -1,4 +1,3 @@
-using TorveNor.Design.Form;
 using TorveNor.Design.Page;
 using TorveNor.Design.Page.Layouts;
 using TorveNor.Utilities.validation;

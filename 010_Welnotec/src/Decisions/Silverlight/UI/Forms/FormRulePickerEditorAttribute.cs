@@ -1,5 +1,4 @@
 using TorveNor.Design.Properties;
-using TorveNor.Design.Properties.Providers;
 using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Services.ConfigurationStorage;
 

@@ -2,7 +2,6 @@ using TorveNor.Design.ConfigurationStorage.Attributes;
 using TorveNor.Utilities.validation.Rules;
 using System;
 using System.ComponentModel;
-using Decisions.Silverlight.Forms.Common;
 using TorveNor.Design.Properties;
 using TorveNor.Design.Properties.Attributes;
 

@@ -6,16 +6,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using System.Windows.Browser;
-using System.Windows.Controls;
-using System.Windows.Documents;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
-using System.Windows.Shapes;
-using Welnotec.Components.Page.PageViewer;
 using TorveNor.Design.ConfigurationStorage;
 using TorveNor.ServiceLayer.Services.ConfigurationStorage;
 using TorveNor.Design;
+using Welnotec.Editors.Attributes;
 
 namespace Welnotec.Components.Page.ActionButtons
 {

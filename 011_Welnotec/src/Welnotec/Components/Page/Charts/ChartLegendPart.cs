@@ -2,15 +2,11 @@ using TorveNor;
 using Decisions.Silverlight.UI.Controls;
 using TorveNor.Design.ConfigurationStorage;
 using TorveNor.Design.ConfigurationStorage.Attributes;
-using TorveNor.Design.Flow.Service;
 using TorveNor.Design.Page;
 using TorveNor.Design.Page.Layouts;
 using TorveNor.Design.Properties;
 using TorveNor.Design.Properties.Attributes;
-using TorveNor.Design.UIGeneration.Services;
-using TorveNor.ServiceLayer.Actions.Folder;
 using TorveNor.ServiceLayer.Services.Folder;
-using TorveNor.ServiceLayer.Services.Folder.ClientActions;
 using TorveNor.ServiceLayer.Utilities;
 using System;
 

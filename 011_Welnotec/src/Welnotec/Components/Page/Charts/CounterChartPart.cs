@@ -1,6 +1,4 @@
 using TorveNor.Design.ConfigurationStorage.Attributes;
-using TorveNor.Design.Flow.Service;
-using TorveNor.Design.UIGeneration.Services;
 
 namespace Welnotec.Components.Page.Charts
 {

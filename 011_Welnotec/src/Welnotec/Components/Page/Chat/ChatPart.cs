@@ -2,11 +2,8 @@ using Decisions.Silverlight.UI.Controls;
 using TorveNor.Design;
 using TorveNor.Design.ConfigurationStorage;
 using TorveNor.Design.ConfigurationStorage.Attributes;
-using TorveNor.Design.Flow.Service;
 using TorveNor.Design.Properties;
 using TorveNor.Design.Properties.Attributes;
-using TorveNor.Design.UIGeneration.Services;
-using TorveNor.ServiceLayer.Services.Chat;
 
 namespace Welnotec.Components.Page.Chat
 {

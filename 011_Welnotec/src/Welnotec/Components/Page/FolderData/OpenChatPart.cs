@@ -3,8 +3,6 @@ using TorveNor.Design.ConfigurationStorage.Attributes;
 using TorveNor.Design.Properties;
 using TorveNor.Design.Properties.Attributes;
 
-using Silverlight.Basic.Silverlight.SilverlightFileSystem;
-using Silverlight.Basic.Silverlight;
 using Decisions.Silverlight.UI.Utilities;
 using Decisions.Silverlight.UI.Core.FormDesignerModel;
 

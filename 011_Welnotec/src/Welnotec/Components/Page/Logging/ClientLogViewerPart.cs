@@ -1,7 +1,5 @@
 using Decisions.Silverlight.UI.Controls;
 using TorveNor.Design.ConfigurationStorage.Attributes;
-using TorveNor.Design.Flow.Service;
-using TorveNor.Design.UIGeneration.Services;
 
 namespace Welnotec.Components.Page.Logging
 {

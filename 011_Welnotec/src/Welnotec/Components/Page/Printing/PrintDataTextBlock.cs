@@ -1,5 +1,4 @@
 using System.Windows;
-using System.Windows.Controls;
 using TorveNor.Design.Page.Layouts;
 using TorveNor.Design.Page;
 

@@ -3,12 +3,9 @@ using TorveNor.Design.ConfigurationStorage.Attributes;
 using TorveNor.Design.Page;
 using TorveNor.Design.Properties;
  
-using TorveNor.ServiceLayer.Services.Reporting;
 using TorveNor.Utilities;
 using System;
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Media.Animation;
 using TorveNor.Design.ConfigurationStorage;
 using TorveNor.ServiceLayer.Services.ConfigurationStorage;
 using TorveNor.Design.Properties.Attributes;

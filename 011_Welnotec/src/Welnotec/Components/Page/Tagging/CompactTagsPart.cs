@@ -2,12 +2,9 @@ using Decisions.Silverlight.UI.Controls;
 using Decisions.Silverlight.UI.Forms;
 using Decisions.Silverlight.UI.Utilities;
 using TorveNor.Design.ConfigurationStorage.Attributes;
-using TorveNor.Design.Flow.Service;
 using TorveNor.Design.Properties;
 using TorveNor.Design.Properties.Attributes;
-using TorveNor.Design.UIGeneration.Services;
 using TorveNor.ServiceLayer.Services.ContextData;
-using TorveNor.ServiceLayer.Services.ContextData.ContextList;
 using System;
 
 namespace Welnotec.Components.Page.Tagging

@@ -3,6 +3,7 @@ using TorveNor.Design.Properties;
 using TorveNor.Design.Properties.Attributes;
 using Decisions.Silverlight.UI.Controls;
 using TorveNor.ServiceLayer.Services.ConfigurationStorage;
+using Welnotec.Editors.Attributes;
 
 namespace Welnotec.Designers.Flows.Executioner
 {

@@ -1,4 +1,3 @@
-using System.Windows.Controls;
 using TorveNor.Design.Page.Layouts;
 using TorveNor.Design.Page;
 

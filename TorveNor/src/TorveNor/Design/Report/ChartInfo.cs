@@ -1,0 +1,19 @@
+using TorveNor.Design.ConfigurationStorage.Attributes;
+using TorveNor.Design.Report.SubcalcFields;
+
+namespace TorveNor.Design.Report
+{
+    /// <summary>What a chart draws: from the report or its matrix, the series offered and the series shown.</summary>
+    [Writable]
+    public class ChartInfo
+    {
+        [WritableValue]
+        public bool UseMatrixAsSource { get; set; }
+
+        [WritableValue]
+        public SubCalcFieldDefinition[] AvailableSeries { get; set; }
+
+        [WritableValue]
+        public SubCalcFieldDefinition[] FieldsDefinition { get; set; }
+    }
+}
