@@ -11,11 +11,11 @@ namespace TorveNor.Design.Properties
     {
         public PropertyHiddenByValueAttribute(string propertyName, object value) : this(propertyName, value, true) { }
 
-        public PropertyHiddenByValueAttribute(string propertyName, object value, bool hideWhenEqual)
+        public PropertyHiddenByValueAttribute(string propertyName, object value, bool isHidden)
         {
             PropertyName = propertyName;
             Value = value;
-            HideWhenEqual = hideWhenEqual;
+            HideWhenEqual = isHidden;
         }
 
         public string PropertyName { get; private set; }
