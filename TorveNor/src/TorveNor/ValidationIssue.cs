@@ -29,6 +29,11 @@ namespace TorveNor
         /// <summary>The name of the property the issue is about, or null for the whole object.</summary>
         public string ReferenceProperty { get; set; }
 
+        public ValidationIssue Clone()
+        {
+            return (ValidationIssue)MemberwiseClone();
+        }
+
         public override string ToString()
         {
             return Level + ": " + Reason;

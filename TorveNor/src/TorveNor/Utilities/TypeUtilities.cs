@@ -56,6 +56,13 @@ namespace TorveNor.Utilities
             return comma > 0 ? FindTypeByFullName(fullName.Substring(0, comma).Trim(), false) : null;
         }
 
+        /// <summary>A new object of the type named <paramref name="typeName"/> (full or assembly-qualified), or default when the name finds no such type.</summary>
+        public static T InstantiateFromString<T>(string typeName)
+        {
+            Type type = FindTypeByFullName(typeName, true);
+            return type != null && typeof(T).IsAssignableFrom(type) ? (T)Activator.CreateInstance(type) : default(T);
+        }
+
         private static IEnumerable<Type> GetLoadableTypes(Assembly assembly)
         {
             try { return assembly.GetTypes(); }

@@ -1,3 +1,4 @@
+using System.IO;
 using TorveNor.Design.ConfigurationStorage.Attributes;
 
 namespace TorveNor.Data.DataTypes
@@ -18,6 +19,17 @@ namespace TorveNor.Data.DataTypes
         public string FileName { get; set; }
         [WritableValue]
         public byte[] Contents { get; set; }
+
+        public static FileData ReadFileData(string path)
+        {
+            return new FileData(Path.GetFileName(path), File.ReadAllBytes(path));
+        }
+
+        /// <summary>The file's extension without the dot ("csv", "xlsx"), or empty.</summary>
+        public string FileType
+        {
+            get { return string.IsNullOrEmpty(FileName) ? string.Empty : Path.GetExtension(FileName).TrimStart('.'); }
+        }
 
         public long Length
         {

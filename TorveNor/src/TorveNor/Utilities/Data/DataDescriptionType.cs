@@ -7,7 +7,11 @@ namespace TorveNor.Utilities.Data
     public enum DataDescriptionType
     {
         Readable = 1,
+        readable = Readable,
+        Input = Readable,
         Writable = 2,
+        writeable = Writable,
+        Output = Writable,
         ReadWrite = Readable | Writable,
         Properties = Readable,
         DecisionsNative = Readable

@@ -57,7 +57,7 @@ namespace TorveNor.Utilities.Data
                 .Where(p => p.GetIndexParameters().Length == 0
                     && (!kind.HasFlag(DataDescriptionType.Readable) || p.GetGetMethod() != null)
                     && (!kind.HasFlag(DataDescriptionType.Writable) || p.GetSetMethod() != null))
-                .Select(p => Describe(p.PropertyType, p.Name))
+                .Select((p, i) => Describe(p.PropertyType, p.Name, i))
                 .ToArray();
         }
 
@@ -66,14 +66,26 @@ namespace TorveNor.Utilities.Data
             return data == null ? new DataDescription[0] : GetDataDescriptionsForType(data.Type, kind);
         }
 
-        private static DataDescription Describe(Type type, string name)
+        private static DataDescription Describe(Type type, string name, int sortIndex)
         {
             Type item = type != typeof(string) && type != typeof(byte[]) ? (type.IsArray ? type.GetElementType()
                 : type.GetInterfaces().Concat(new[] { type }).Where(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IEnumerable<>))
                     .Select(i => i.GetGenericArguments()[0]).FirstOrDefault()) : null;
             Type single = item ?? type;
             bool canBeNull = !single.IsValueType || Nullable.GetUnderlyingType(single) != null;
-            return new DataDescription(new DecisionsNativeType(Nullable.GetUnderlyingType(single) ?? single), name, item != null, canBeNull);
+            return new DataDescription(new DecisionsNativeType(Nullable.GetUnderlyingType(single) ?? single), name, item != null, canBeNull)
+            {
+                SortIndex = sortIndex,
+                UseField = true,
+                HasReadableSubElements = IsComposite(single),
+                HasWritableSubElements = IsComposite(single)
+            };
+        }
+
+        private static bool IsComposite(Type type)
+        {
+            return !type.IsPrimitive && !type.IsEnum && type != typeof(string) && type != typeof(decimal) && type != typeof(DateTime)
+                && type != typeof(Guid) && type != typeof(TimeSpan) && Nullable.GetUnderlyingType(type) == null;
         }
 
         private static bool TryGetValue(object target, string path, bool ignoreCase, out object value)

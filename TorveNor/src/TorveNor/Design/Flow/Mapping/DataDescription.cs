@@ -31,6 +31,11 @@ namespace TorveNor.Design.Flow.Mapping
         public bool CanBeNull { get; set; }
         [WritableValue]
         public bool IsHidden { get; set; }
+        public string DisplayName { get; set; }
+        public int SortIndex { get; set; }
+        public bool IsHiddenForMerge { get; set; }
+        /// <summary>Whether the description stands for a field of its type's values (as those <see cref="TorveNor.Utilities.Data.DataUtilities"/> gives).</summary>
+        public bool UseField { get; set; }
         public bool HasReadableSubElements { get; set; }
         public bool HasWritableSubElements { get; set; }
 

@@ -10,6 +10,12 @@ namespace TorveNor.Design.Flow.Mapping
         /// <summary>The key that identifies the type: the full type name or the definition id.</summary>
         protected abstract string Key { get; }
 
+        /// <summary>The full type name, or the definition id of a defined type.</summary>
+        public string GetTypeName()
+        {
+            return Key;
+        }
+
         /// <summary>The .NET type the data is held in, or null when it is not loaded.</summary>
         public abstract Type GetNativeType();
 

@@ -1,6 +1,12 @@
+using System;
+using System.Runtime.Serialization;
+using TorveNor.Data.DataTypes;
+
 namespace TorveNor.ServiceLayer.Services.ContextData
 {
-    /// <summary>A named value of flow or form data.</summary>
+    /// <summary>A named value of flow or form data, as services take and give it.</summary>
+    [DataContract]
+    [KnownType("GetKnownTypes")]
     public class DataPair
     {
         public DataPair() { }
@@ -11,8 +17,30 @@ namespace TorveNor.ServiceLayer.Services.ContextData
             OutputValue = outputValue;
         }
 
+        [DataMember]
         public string Name { get; set; }
+        [DataMember]
         public object OutputValue { get; set; }
+
+        public object Value
+        {
+            get { return OutputValue; }
+            set { OutputValue = value; }
+        }
+
+        /// <summary>When set, the value is not sent: the server takes the initial value of this name itself.</summary>
+        [DataMember]
+        public string InitialValueName { get; set; }
+
+        /// <summary>The types a value may have besides the ones every data contract knows.</summary>
+        public static Type[] GetKnownTypes()
+        {
+            return new[]
+            {
+                typeof(FileData), typeof(FileData[]), typeof(DataPair), typeof(DataPair[]), typeof(string[]), typeof(int[]), typeof(long[]),
+                typeof(bool[]), typeof(double[]), typeof(decimal[]), typeof(DateTime[]), typeof(Guid[]), typeof(object[])
+            };
+        }
 
         public override string ToString()
         {
