@@ -16,6 +16,7 @@ namespace Tests.Core
         {
             [WritableValue] public double Percent { get; set; }
             [WritableValue] public DataDescription Output { get; set; }
+            [WritableValue] public System.Collections.Generic.Dictionary<string, string> Tags { get; set; }
             public TabPageInformation[] Pages = new TabPageInformation[0];
             public int Hooks;
 
@@ -49,6 +50,7 @@ namespace Tests.Core
             {
                 Percent = double.NaN,
                 Output = new DataDescription(typeof(int), "Count", true, false),
+                Tags = new System.Collections.Generic.Dictionary<string, string> { { "Priority", "High" } },
                 Pages = new[] { shared, new TabPageInformation { Header = "History" }, shared }
             };
 
@@ -60,6 +62,7 @@ namespace Tests.Core
             Assert.Equal(new DecisionsNativeType(typeof(int)), read.Output.Type);
             Assert.Equal(typeof(int), ((DecisionsNativeType)read.Output.Type).ToNativeType());
             Assert.True(read.Output.IsList);
+            Assert.Equal("High", read.Tags["Priority"]);
             Assert.Equal(11, read.Hooks);
         }
 

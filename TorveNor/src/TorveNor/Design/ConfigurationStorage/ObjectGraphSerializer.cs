@@ -19,12 +19,12 @@ namespace TorveNor.Design.ConfigurationStorage
     /// Writes a graph of objects to XML text and reads it back. A [Writable] object (or one with
     /// [WritableValue] members, or an <see cref="IWritable"/>) is stored as its [WritableValue] members
     /// plus what its <see cref="IWritable.Save"/> adds; any other object as its public read/write
-    /// properties. Lists and arrays keep their items; an object met twice is stored once and referred to.
+    /// properties. Lists, arrays and dictionaries keep their items; an object met twice is stored once and referred to.
     /// <see cref="IBeforeWrite"/>, <see cref="IBeforeRead"/> and <see cref="IReadComplete"/> are called around.
     /// </summary>
     public static class ObjectGraphSerializer
     {
-        internal const string ROOT = "graph", OBJECT = "o", VALUE = "v", ITEM = "i", NAME = "n", TYPE = "t", ID = "id", REF = "ref", NULL = "null";
+        internal const string ROOT = "graph", OBJECT = "o", VALUE = "v", ITEM = "i", ENTRY = "e", KEY = "k", NAME = "n", TYPE = "t", ID = "id", REF = "ref", NULL = "null";
 
         private static readonly Log log = new Log(typeof(ObjectGraphSerializer));
 
@@ -72,6 +72,17 @@ namespace TorveNor.Design.ConfigurationStorage
                 element.SetAttributeValue(TYPE, TypeName(type));
                 if (IsSimple(type)) { element.Value = FormatSimple(value); return; }
                 if (value is Type) { element.Value = ((Type)value).AssemblyQualifiedName; return; }
+                if (value is IDictionary && !IsWritable(type))
+                {
+                    foreach (DictionaryEntry entry in (IDictionary)value)
+                    {
+                        XElement key = new XElement(KEY), item = new XElement(VALUE);
+                        Encode(key, entry.Key);
+                        Encode(item, entry.Value);
+                        element.Add(new XElement(ENTRY, key, item));
+                    }
+                    return;
+                }
                 if (value is IEnumerable && !IsWritable(type))
                 {
                     foreach (object item in (IEnumerable)value)
@@ -115,6 +126,14 @@ namespace TorveNor.Design.ConfigurationStorage
                 }
                 if (IsSimple(type)) return ParseSimple(element.Value, type);
                 if (type == typeof(Type)) return ResolveType(element.Value);
+                if (typeof(IDictionary).IsAssignableFrom(type) && !IsWritable(type))
+                {
+                    IDictionary dictionary = (IDictionary)Create(type);
+                    Type[] types = type.IsGenericType ? type.GetGenericArguments() : new[] { typeof(object), typeof(object) };
+                    foreach (XElement entry in element.Elements(ENTRY))
+                        dictionary[ConvertValue(Decode(entry.Element(KEY), null, null), types[0])] = ConvertValue(Decode(entry.Element(VALUE), null, null), types[1]);
+                    return dictionary;
+                }
                 if (typeof(IEnumerable).IsAssignableFrom(type) && !IsWritable(type))
                     return ConvertValue(element.Elements(ITEM).Select(e => Decode(e, null, null)).ToList(), type);
 
