@@ -52,13 +52,13 @@ namespace RenroNix
 
         #region IInitializable Members
 
-        private static ServiceHost activationServiceHost;
+        private static System.ServiceModel.ServiceHost activationServiceHost;
         
         public void Initialize()
         {
             if (activationServiceHost != null) throw new Exception("ActivationService is already open");
 
-            activationServiceHost = new ServiceHost(typeof(ActivationService));
+            activationServiceHost = new System.ServiceModel.ServiceHost(typeof(ActivationService));
             activationServiceHost.AddServiceEndpoint(typeof(IActivationService), new NetNamedPipeBinding(NetNamedPipeSecurityMode.None), string.Format("net.pipe://localhost/decisions/{0}/activationservice", Settings.InstanceSettings.AppDomainName));
 	    activationServiceHost.Open();
         }
