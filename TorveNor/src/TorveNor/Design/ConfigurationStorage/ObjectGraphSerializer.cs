@@ -268,7 +268,7 @@ namespace TorveNor.Design.ConfigurationStorage
 
         private static Type ResolveType(string name)
         {
-            return string.IsNullOrEmpty(name) ? null : TypeUtilities.FindTypeByFullName(name, true);
+            return string.IsNullOrEmpty(name) ? null : TypeUtilities.FindTypeByFullName(name);
         }
 
         private sealed class ReferenceComparer : IEqualityComparer<object>
