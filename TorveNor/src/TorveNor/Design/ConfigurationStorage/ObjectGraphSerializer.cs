@@ -69,7 +69,7 @@ namespace TorveNor.Design.ConfigurationStorage
             {
                 if (value == null) { element.SetAttributeValue(NULL, true); return; }
                 Type type = value.GetType();
-                element.SetAttributeValue(TYPE, TypeName(type));
+                element.SetAttributeValue(TYPE, TypeName(value is Type ? typeof(Type) : type));
                 if (IsSimple(type)) { element.Value = FormatSimple(value); return; }
                 if (value is Type) { element.Value = ((Type)value).AssemblyQualifiedName; return; }
                 if (value is IDictionary && !IsWritable(type))
