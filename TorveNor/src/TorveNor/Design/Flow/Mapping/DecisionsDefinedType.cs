@@ -30,7 +30,7 @@ namespace TorveNor.Design.Flow.Mapping
 
         public override Type GetNativeType()
         {
-            return TypeUtilities.FindTypeByFullName(DefinitionId, true);
+            return TypeUtilities.FindTypeByFullName(DefinitionId);
         }
     }
 }
