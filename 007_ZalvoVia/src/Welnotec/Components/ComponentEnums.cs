@@ -62,7 +62,7 @@ namespace Welnotec.Components
 
     public enum LabelVerticalAlignment
     {
-        NONE = 0, ByDefault = 0,
+        NONE = 0, Default = 0, ByDefault = 0,
         Top = 1,
         Middle,
         Bottom

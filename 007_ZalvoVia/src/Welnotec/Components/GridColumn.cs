@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using TorveNor.Design.ConfigurationStorage.Attributes;
 using System.ComponentModel;
-using System.Runtime.Serialization;
 using TorveNor.Design.Report;
 using TorveNor.Design.Properties;
 using TorveNor.Utilities.Data;

@@ -21,6 +21,7 @@ namespace Welnotec.Components
     [Writable]
     public class SilverAutoCompleteBox : ListSingleOutputDataContentBase<object,string[]>
     {
+        public SilverAutoCompleteBoxConsumeDataParameter SilverAutoCompleteBoxConsumeDataParameter = new SilverAutoCompleteBoxConsumeDataParameter();
         private string[] inputItems;
         private LabelAttributes labelAttributes;
 

@@ -12,13 +12,15 @@ namespace Welnotec.Components
     using Decisions.Silverlight.UI.Core;
     using TorveNor.Design.Properties.Attributes;
     using TorveNor;
+    using TorveNor.Utilities.validation.Context;
     using TorveNor.Design.ConfigurationStorage.Attributes;
     using Decisions.Silverlight.UI.Utilities;
     using TorveNor.ServiceLayer.Services.ConfigurationStorage;
     using TorveNor.ServiceLayer.Services.ContextData;
+    using TorveNor.Design.Flow.Service.Execution;
     using TorveNor.ServiceLayer;
     using TorveNor.Design.Flow.Mapping;
-    using Welnotec.Editors.Attributes;
+    using ZalvoVia.Security;
 
     public class SilverCombo : ListBase<object>, IDataDependentComponent, IElementLinkProvider
     {

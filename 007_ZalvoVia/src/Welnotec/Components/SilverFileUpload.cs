@@ -9,13 +9,19 @@ using TorveNor.Design.Flow.Mapping;
 using TorveNor.Design.Properties;
 using TorveNor.Design.Properties.Attributes;
 using TorveNor.ServiceLayer;
+using TorveNor.ServiceLayer.Services.FileReference;
 using TorveNor.Utilities;
+using ZalvoVia.Mvc.Host.Helpers;
+using ZalvoVia.Mvc.Host.Models.PropertyGrid;
+using ZalvoVia.Security;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using System.Windows;
+using TorveNor.ServiceLayer.Services.Content;
 using TorveNor.Utilities.validation;
+using Decisions.Silverlight.UI.ConfigurationStorage;
 using TorveNor.Utilities.validation.Rules;
 
 namespace Welnotec.Components

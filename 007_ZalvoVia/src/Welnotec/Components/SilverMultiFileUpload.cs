@@ -11,7 +11,10 @@ using TorveNor.Data.DataTypes;
 using TorveNor.Design.Flow.Mapping;
 using TorveNor.Design.Properties;
 using TorveNor.Design.Properties.Attributes;
+using TorveNor.ServiceLayer.Services.FileReference;
 using TorveNor.Utilities;
+using ZalvoVia.Mvc.Host.Models.PropertyGrid;
+using ZalvoVia.Security;
 
 #endregion
 

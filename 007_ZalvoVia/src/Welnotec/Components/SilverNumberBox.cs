@@ -8,11 +8,13 @@ using TorveNor;
 using TorveNor.Design.ConfigurationStorage;
 using TorveNor.Design.ConfigurationStorage.Attributes;
 using TorveNor.Design.Flow.Mapping;
+using TorveNor.Design.Form;
 using TorveNor.Design.Properties;
 using TorveNor.Design.Properties.Attributes;
 using TorveNor.Utilities;
 using TorveNor.Utilities.Data;
 using TorveNor.Utilities.validation.Rules;
+using ZalvoVia.Mvc.Host.Helpers;
 
 namespace Welnotec.Components
 {

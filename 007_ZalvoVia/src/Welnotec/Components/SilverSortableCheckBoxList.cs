@@ -55,7 +55,7 @@ namespace Welnotec.Components
         public override OutputSelectionType GetOutputType()
         {
             // This list always reports multiple selection as its output kind.
-            return ListBase<object>.OutputSelectionType.MultipleSelect;
+            return OutputSelectionType.MultipleSelect;
         }
 
     }

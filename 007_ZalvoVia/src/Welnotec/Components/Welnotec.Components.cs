@@ -16,6 +16,7 @@ namespace Welnotec.Components
 	using TorveNor.Design.Properties;
 	using TorveNor.Design.ConfigurationStorage;
 	using Decisions.Silverlight.UI.Core.FormDesignerModel;
+	using ZalvoVia.Mvc.Host.Helpers;
 	using Decisions.Silverlight.UI.Forms;
 
 	#region SilverLabel

@@ -7,13 +7,13 @@ namespace TorveNor.Utilities
     public static class ArrayUtilities
     {
         /// <summary>True for null or a list without items.</summary>
-        public static bool IsEmpty(IEnumerable items)
+        public static bool IsEmpty(this IEnumerable items)
         {
             return items == null || !items.GetEnumerator().MoveNext();
         }
 
         /// <summary>True when both are null or hold equal items in the same order.</summary>
-        public static bool AreEqual<T>(T[] a, T[] b)
+        public static bool AreEqual<T>(IEnumerable<T> a, IEnumerable<T> b)
         {
             if (a == null || b == null) return a == null && b == null;
             return a.SequenceEqual(b, EqualityComparer<T>.Default);

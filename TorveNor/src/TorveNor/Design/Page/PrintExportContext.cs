@@ -1,11 +1,12 @@
 using System.Collections.Generic;
+using TorveNor.ServiceLayer.Services.ContextData;
 
 namespace TorveNor.Design.Page
 {
-    /// <summary>What a print export runs against: the folder of the page and the page's runtime data.</summary>
+    /// <summary>What a print export runs against: the folder of the page and, per component id, the page's runtime data.</summary>
     public class PrintExportContext
     {
         public string FolderId { get; set; }
-        public IDictionary<string, object> RuntimeData { get; set; }
+        public Dictionary<string, DataPair[]> RuntimeData { get; set; }
     }
 }

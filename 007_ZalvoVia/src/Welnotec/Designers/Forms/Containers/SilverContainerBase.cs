@@ -212,7 +212,7 @@ namespace Welnotec.Designers.Forms.Containers
                 if (type != null)
                     child = stream.GetValue(String.Format("{0}__body", prefix), type);
                 else
-                    log.LogWarn(null, "Cannot find type '{0}'", new object[] { objType });
+                    log.LogWarn((object)null, "Cannot find type '{0}'", new object[] { objType });
                 if (child == null)
                     continue;
                 // Subclasses receive each restored child here; this base keeps none.

@@ -7,6 +7,7 @@ using TorveNor.Design.Page.Layouts;
 using TorveNor.Design.Properties;
 using TorveNor.Design.Properties.Attributes;
 using TorveNor.ServiceLayer.Services.Folder;
+using TorveNor.ServiceLayer.Services.Folder.ClientActions;
 using TorveNor.ServiceLayer.Utilities;
 using System;
 

@@ -37,6 +37,11 @@ namespace TorveNor.Design.Flow.Mapping
             get { return FullName; }
         }
 
+        public static explicit operator DecisionsNativeType(Type type)
+        {
+            return type == null ? null : new DecisionsNativeType(type);
+        }
+
         public Type ToNativeType()
         {
             return type ?? (type = TypeUtilities.FindTypeByFullName(SilverlightAssemblyQualifiedName ?? FullName));

@@ -19,6 +19,12 @@ namespace TorveNor.Design.Flow.Mapping
         /// <summary>The .NET type the data is held in, or null when it is not loaded.</summary>
         public abstract Type GetNativeType();
 
+        /// <summary>A .NET type as a native Decisions type; null stays null.</summary>
+        public static explicit operator DecisionsType(Type type)
+        {
+            return type == null ? null : new DecisionsNativeType(type);
+        }
+
         public bool Equals(DecisionsType other)
         {
             return !ReferenceEquals(other, null) && other.GetType() == GetType() && string.Equals(other.Key, Key);

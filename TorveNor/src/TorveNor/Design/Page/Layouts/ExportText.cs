@@ -3,7 +3,7 @@ namespace TorveNor.Design.Page.Layouts
     public class ExportText : ExportElement
     {
         public string Text { get; set; }
-        public string HorizontalAlignment { get; set; }
-        public string VerticalAlignment { get; set; }
+        public ExportTextAlignment HorizontalAlignment { get; set; }
+        public ExportTextAlignment VerticalAlignment { get; set; }
     }
 }

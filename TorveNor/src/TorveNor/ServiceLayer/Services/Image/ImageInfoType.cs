@@ -4,6 +4,7 @@ namespace TorveNor.ServiceLayer.Services.Image
 	public enum ImageInfoType
 	{
 		Buffer,
+		BinaryContent = Buffer,
 		Document,
 		Stored,
 		Url

@@ -1,0 +1,9 @@
+namespace TorveNor.Design.Page.Layouts
+{
+    public enum ExportTextAlignment
+    {
+        Left,
+        Center,
+        Right
+    }
+}
