@@ -26,6 +26,7 @@ namespace Welnotec.Designers.Forms.Containers
     public class SilverCanvas : SilverContainerBase,
         TorveNor.Design.ConfigurationStorage.IBeforeRead,
         TorveNor.Design.ConfigurationStorage.IReadComplete,
+        TorveNor.Design.ConfigurationStorage.IBeforeWrite,
         IFormContainer,
         IPrintExport
     {
@@ -91,6 +92,12 @@ namespace Welnotec.Designers.Forms.Containers
         }
 
         #endregion
+
+        // The base class writes ChildrenInfo, so it takes the live children before each write.
+        public void BeforeWrite()
+        {
+            ChildrenInfo = Children.ToArray();
+        }
 
         IFormComponent[] IFormContainer.Children
         {

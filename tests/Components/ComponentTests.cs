@@ -1,0 +1,79 @@
+using System.Collections.Generic;
+using System.Linq;
+using Decisions.Silverlight.UI.Forms;
+using TorveNor.ComponentData;
+using TorveNor.Design.Page;
+using TorveNor.Design.Page.Layouts;
+using TorveNor.ServiceLayer.Services.Image;
+using Welnotec.Components;
+using Welnotec.Components.Page;
+using Welnotec.Designers.Forms.Containers;
+using Xunit;
+
+namespace Tests.Components
+{
+    public class ComponentTests
+    {
+        static SilverTextBox NameBox()
+        {
+            return new SilverTextBox { DataName = "CustomerName", RequiredOnOutputs = new[] { "Submit" } };
+        }
+
+        [Fact]
+        public void FormDefinitionIsSavedAndReadBack()
+        {
+            var stack = new SilverVerticalStack();
+            stack.Children.Add(new SilverStackChildInfo(NameBox()));
+            var canvas = new SilverCanvas();
+            canvas.Children.Add(new SilverCanvasChildInfo(stack, 10, 20));
+            var surface = new FormSurface { FormTitle = "Order", RootContainer = canvas };
+
+            FormSurface back = surface.WriteSurface().ReadSurface();
+
+            Assert.Equal("Order", back.FormTitle);
+            var root = Assert.IsType<SilverCanvas>(back.RootContainer);
+            SilverCanvasChildInfo placed = Assert.Single(root.Children);
+            Assert.Equal(10, placed.Left);
+            Assert.Equal(20, placed.Top);
+            var box = Assert.IsType<SilverTextBox>(Assert.Single(((IFormContainer)placed.Child).Children));
+            Assert.Equal("CustomerName", box.DataName);
+            Assert.Equal(new[] { "Submit" }, box.RequiredOnOutputs);
+        }
+
+        [Fact]
+        public void ComponentConsumesFlowDataAndProducesItsOutcomeData()
+        {
+            SilverTextBox box = NameBox();
+            box.ConsumeData(new Dictionary<string, object> { { "CustomerName", "Ann Lee" } });
+
+            Assert.Equal("Ann Lee", box.ProduceData("Submit")["CustomerName"]);
+            Assert.Empty(box.ProduceData("Cancel"));
+            Assert.Equal("CustomerName", box.OutcomeScenarios.Single().OutputData.Single().Name);
+        }
+
+        [Fact]
+        public void RuntimeValidationReportsAnEmptyRequiredField()
+        {
+            SilverTextBox box = NameBox();
+            box.ConsumeData(new Dictionary<string, object>());
+
+            Assert.Equal("'CustomerName' must be specified", Assert.Single(box.GetRuntimeValidationIssues()).Reason);
+        }
+
+        [Fact]
+        public void PagePartExportsItsPrintElement()
+        {
+            var image = new ImagePart { Image = new ImageInfo { ImageType = ImageInfoType.Stored, ImageId = "img-1" }, RequestedWidth = 120.7, RequestedHeight = 80 };
+            var stack = new SilverVerticalStack();
+            stack.Children.Add(new SilverStackChildInfo(image));
+
+            var layout = Assert.IsType<ExportLayoutStackVertical>(stack.Export(new PrintExportContext { FolderId = "f-1" }));
+
+            var export = Assert.IsType<ExportImage>(Assert.Single(layout.Children));
+            Assert.Equal("img-1", export.Image.ImageId);
+            Assert.Equal(120, export.PixelWidth);
+            Assert.Equal(120.7, export.Width.Value);
+            Assert.Equal(ExportDimensionType.Pixels, export.Height.Type);
+        }
+    }
+}
