@@ -117,7 +117,7 @@ namespace Welnotec.Designers.Forms.Containers
     public sealed class SilverGridRow : SilverGridLayoutEntity { }
 }
 
-#if WELNOTEC010_COPIES // copies: built from 007/src/Welnotec (ComponentEnums.cs, PageEnums.cs, a file per class) and 007/src/Decisions
+#if WELNOTEC010_COPIES // copies: built from 007/src/Welnotec (ComponentEnums.cs, PageEnums.cs, a file per class) and 007/src/Decisions; SilverHorizontalStack from 011
 namespace Welnotec.Components
 {
     /// <summary>
