@@ -1,0 +1,1 @@
+<%@ Application Inherits="ZalvoVia.MVC.Host.MvcApplication" Language="C#" %>

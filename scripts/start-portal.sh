@@ -1,0 +1,30 @@
+#!/bin/bash
+# Starts the web portal (007_ZalvoVia) on http://127.0.0.1:<port>/ (default 8080) in the stand-in ASP.NET host
+# (stubs/AspNetHost), building what changed first. Runs until stopped (Ctrl-C).
+set -e
+cd "$(dirname "$0")/.."
+port="${1:-8080}"
+export MONO_IOMAP=all
+bash scripts/setup.sh
+
+# --- PostgreSQL and the server (009_RenroNix) that the portal talks to start here. ---
+
+dotnet build stubs/AspNetHost/AspNetHost.csproj -nologo -v q
+dotnet build 007_ZalvoVia/ZalvoVia.csproj -nologo -v q
+
+# Folders the portal reads at run time: ThemeData/ for the generated theme CSS, and the KnownTypes folder of the
+# server's default instance ("Control") that the start requires (Global.asax.cs).
+mkdir -p 007_ZalvoVia/ThemeData 007_ZalvoVia/Instances/Control/KnownTypes
+
+mono stubs/AspNetHost/bin/Debug/AspNetHost.exe 007_ZalvoVia "$port" &
+host=$!
+trap 'kill $host 2>/dev/null' EXIT INT TERM
+
+# The application starts on its first request, and its start finds the Instances folder relative to that request's
+# path ("../Instances/..."), which must lie below the root: the first request is /Home/Index.
+until (exec 3<>"/dev/tcp/127.0.0.1/$port" && printf 'GET /Home/Index HTTP/1.0\r\nHost: 127.0.0.1\r\n\r\n' >&3 && cat <&3 >/dev/null) 2>/dev/null; do
+  kill -0 $host 2>/dev/null || exit 1
+  sleep 1
+done
+echo "Web portal: http://127.0.0.1:$port/"
+wait $host
