@@ -38,6 +38,10 @@ namespace TorveNor.Utilities
             return FindTypeByFullName(fullName, false);
         }
 
+        /// <summary>
+        /// As <see cref="FindTypeByFullName(string)"/>, optionally ignoring case. An assembly-qualified name whose
+        /// assembly (or version) is not found is looked up again by its full name alone.
+        /// </summary>
         public static Type FindTypeByFullName(string fullName, bool ignoreCase)
         {
             if (string.IsNullOrEmpty(fullName)) return null;
@@ -48,7 +52,15 @@ namespace TorveNor.Utilities
                 type = assembly.GetType(fullName, false, ignoreCase);
                 if (type != null) return type;
             }
-            return null;
+            int comma = fullName.IndexOf('[') < 0 ? fullName.IndexOf(',') : -1;
+            return comma > 0 ? FindTypeByFullName(fullName.Substring(0, comma).Trim(), ignoreCase) : null;
+        }
+
+        /// <summary>A new object of the type named <paramref name="typeName"/> (full or assembly-qualified), or default when the name finds no such type.</summary>
+        public static T InstantiateFromString<T>(string typeName)
+        {
+            Type type = FindTypeByFullName(typeName);
+            return type != null && typeof(T).IsAssignableFrom(type) ? (T)Activator.CreateInstance(type) : default(T);
         }
 
         private static IEnumerable<Type> GetLoadableTypes(Assembly assembly)
