@@ -4,6 +4,8 @@ set -e
 need=()
 command -v mono >/dev/null || need+=(mono-complete)
 command -v mono-service >/dev/null || need+=(mono-complete)
+# 012: PdfSharpCore's font resolver reads TrueType files under /usr/share/fonts.
+[ -e /usr/share/fonts/truetype/dejavu/DejaVuSans.ttf ] || need+=(fonts-dejavu-core)
 if [ ${#need[@]} -gt 0 ]; then
   apt-get update -qq
   DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${need[@]}" >/dev/null

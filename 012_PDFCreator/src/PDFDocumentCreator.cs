@@ -1,10 +1,11 @@
 using System;
 using System.Drawing;
 
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Tables;
-using MigraDoc.DocumentObjectModel.Shapes;
-using MigraDoc.Rendering;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Tables;
+using MigraDocCore.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.MigraDoc.DocumentObjectModel.Shapes;
+using MigraDocCore.Rendering;
 
 namespace PDFCreator
 {
@@ -26,6 +27,9 @@ namespace PDFCreator
 
         public PDFDocumentCreator(PDFLayout layout)
         {
+            // MigraDocCore reads images through ImageSharp once this is set.
+            if (ImageSource.ImageSourceImpl == null)
+                ImageSource.ImageSourceImpl = new PdfSharpCore.Utils.ImageSharpImageSource<SixLabors.ImageSharp.PixelFormats.Rgba32>();
             this.layout = layout;
             // Construct the array that holds the concrete PDF element
             // and its span info.
@@ -130,7 +134,7 @@ namespace PDFCreator
             // Insert rows
             for (int row = 0; row < layout.Rows; row++)
             {
-                MigraDoc.DocumentObjectModel.Tables.Row tableRow = table.AddRow();
+                MigraDocCore.DocumentObjectModel.Tables.Row tableRow = table.AddRow();
                 double h = (double)table.Borders.DistanceFromTop;
 
                 for (int col = 0; col < layout.Columns.Length; col++)
@@ -208,8 +212,8 @@ namespace PDFCreator
             #region Prepare Renderer and Save
 
             // RENDERER
-            MigraDoc.Rendering.PdfDocumentRenderer renderer
-                = new MigraDoc.Rendering.PdfDocumentRenderer();
+            MigraDocCore.Rendering.PdfDocumentRenderer renderer
+                = new MigraDocCore.Rendering.PdfDocumentRenderer();
             renderer.Document = document;
             renderer.RenderDocument();
             // SAVE
@@ -218,10 +222,10 @@ namespace PDFCreator
             #endregion
         }
 
-        private double DrawGrid(Grid grid, MigraDoc.DocumentObjectModel.Tables.Cell cell)
+        private double DrawGrid(Grid grid, MigraDocCore.DocumentObjectModel.Tables.Cell cell)
         {
-            MigraDoc.DocumentObjectModel.Tables.Table table
-                        = new MigraDoc.DocumentObjectModel.Tables.Table();
+            MigraDocCore.DocumentObjectModel.Tables.Table table
+                        = new MigraDocCore.DocumentObjectModel.Tables.Table();
 
             // Table setup.
             table.Borders.Width = 1;
@@ -249,7 +253,7 @@ namespace PDFCreator
 
             if (grid.showHeader)
             {
-                MigraDoc.DocumentObjectModel.Tables.Row tableRow;
+                MigraDocCore.DocumentObjectModel.Tables.Row tableRow;
 
                 // Add a new row for the header.
                 tableRow = table.AddRow();
@@ -258,7 +262,7 @@ namespace PDFCreator
                 // Format the header.
                 tableRow.HeadingFormat = true;
                 // Converts the ARGB value of a System.Drawing colour to a MigraDoc colour.
-                tableRow.Shading.Color = new MigraDoc.DocumentObjectModel.Color((uint)System.Drawing.Color.LightGray.ToArgb());
+                tableRow.Shading.Color = new MigraDocCore.DocumentObjectModel.Color((uint)System.Drawing.Color.LightGray.ToArgb());
 
                 for (int i = 0; i < grid.columns.Length; i++)
                 {
@@ -279,7 +283,7 @@ namespace PDFCreator
                 // Add a group "title" if told to do so.
                 if (grid.showGrouping)
                 {
-                    MigraDoc.DocumentObjectModel.Tables.Row tableRow;
+                    MigraDocCore.DocumentObjectModel.Tables.Row tableRow;
 
                     tableRow = table.AddRow();
                     CopyFont(group.GroupNameFont, tableRow.Format.Font);
@@ -293,7 +297,7 @@ namespace PDFCreator
 
                 foreach (Row r in group.groupData)
                 {
-                    MigraDoc.DocumentObjectModel.Tables.Row tableRow;
+                    MigraDocCore.DocumentObjectModel.Tables.Row tableRow;
                     // Add a new row.
                     tableRow = table.AddRow();
                     CopyFont(grid.BodyFont, tableRow.Format.Font);
@@ -324,10 +328,10 @@ namespace PDFCreator
             return cellHeight;
         }
         
-        private double DrawMatrix(Matrix matrix, MigraDoc.DocumentObjectModel.Tables.Cell cell)
+        private double DrawMatrix(Matrix matrix, MigraDocCore.DocumentObjectModel.Tables.Cell cell)
         {
-            MigraDoc.DocumentObjectModel.Tables.Table table
-                        = new MigraDoc.DocumentObjectModel.Tables.Table();
+            MigraDocCore.DocumentObjectModel.Tables.Table table
+                        = new MigraDocCore.DocumentObjectModel.Tables.Table();
 
             // Table setup.
             table.Borders.Width = 1;
@@ -368,7 +372,7 @@ namespace PDFCreator
             // Calculate each column's width.
             double columnWidth = (float)cell.Column.Width / (table.Columns.Count);
 
-            foreach (MigraDoc.DocumentObjectModel.Tables.Column column in table.Columns)
+            foreach (MigraDocCore.DocumentObjectModel.Tables.Column column in table.Columns)
             {
                 // Set the correct column width.
                 column.Width = columnWidth;
@@ -377,14 +381,14 @@ namespace PDFCreator
 
             #region Print top header
 
-            MigraDoc.DocumentObjectModel.Tables.Row tableRow;
+            MigraDocCore.DocumentObjectModel.Tables.Row tableRow;
             // Add a new row.
             tableRow = table.AddRow();
             CopyFont(matrix.HeaderFont, tableRow.Format.Font);
 
             // Format the header.
             tableRow.HeadingFormat = true;
-            tableRow.Shading.Color = new MigraDoc.DocumentObjectModel.Color((uint)System.Drawing.Color.LightGray.ToArgb());
+            tableRow.Shading.Color = new MigraDocCore.DocumentObjectModel.Color((uint)System.Drawing.Color.LightGray.ToArgb());
 
             // Print headers.
             int colCount = 1;
@@ -420,7 +424,7 @@ namespace PDFCreator
 
                 // Format the header.
                 tableRow.HeadingFormat = true;
-                tableRow.Shading.Color = new MigraDoc.DocumentObjectModel.Color((uint)System.Drawing.Color.LightGray.ToArgb());
+                tableRow.Shading.Color = new MigraDocCore.DocumentObjectModel.Color((uint)System.Drawing.Color.LightGray.ToArgb());
 
                 // The top-left header cell spans both header rows.
                 table.Rows[0].Cells[0].MergeDown = 1;
@@ -449,7 +453,7 @@ namespace PDFCreator
                 tableRow = table.AddRow();
                 CopyFont(matrix.BodyFont, tableRow.Format.Font);
                 tableRow.Cells[0].Format.Font.Bold = true;
-                tableRow.Cells[0].Shading.Color = new MigraDoc.DocumentObjectModel.Color((uint)System.Drawing.Color.LightGray.ToArgb());
+                tableRow.Cells[0].Shading.Color = new MigraDocCore.DocumentObjectModel.Color((uint)System.Drawing.Color.LightGray.ToArgb());
 
                 tableRow.Cells[0].AddParagraph().AddText(matrix.SideAxis[row].Name);
 
@@ -487,7 +491,7 @@ namespace PDFCreator
             tableRow = table.AddRow();
             CopyFont(matrix.BodyFont, tableRow.Format.Font);
             tableRow.Cells[0].Format.Font.Bold = true;
-            tableRow.Cells[0].Shading.Color = new MigraDoc.DocumentObjectModel.Color((uint)System.Drawing.Color.LightGray.ToArgb());
+            tableRow.Cells[0].Shading.Color = new MigraDocCore.DocumentObjectModel.Color((uint)System.Drawing.Color.LightGray.ToArgb());
 
             // The sum row shows only its label; its data cells stay empty.
             tableRow.Cells[0].AddParagraph().AddText(matrix.SideAxis[matrix.SideAxis.Length - 1].Name);
@@ -500,7 +504,7 @@ namespace PDFCreator
             return cellHeight;
         }
 
-        private double DrawChart(Chart chart, MigraDoc.DocumentObjectModel.Tables.Cell cell)
+        private double DrawChart(Chart chart, MigraDocCore.DocumentObjectModel.Tables.Cell cell)
         {
             #region Determine image height
             // The loaded image is used only to read its size and is not disposed here.
@@ -512,7 +516,7 @@ namespace PDFCreator
             double height = img.Height * ratio;
             #endregion
             
-            MigraDoc.DocumentObjectModel.Shapes.Image image = new MigraDoc.DocumentObjectModel.Shapes.Image(chart.pathToImage);
+            MigraDocCore.DocumentObjectModel.Shapes.Image image = new MigraDocCore.DocumentObjectModel.Shapes.Image { Source = ImageSource.FromFile(chart.pathToImage) };
 
             // if the image width exceeds cell's width, we'll need to shrink the image to fit the width.
             if (width > cell.Column.Width)
@@ -527,16 +531,16 @@ namespace PDFCreator
             return height;
         }
 
-        private double DrawPanel(Panel panel, MigraDoc.DocumentObjectModel.Tables.Cell rootCell)
+        private double DrawPanel(Panel panel, MigraDocCore.DocumentObjectModel.Tables.Cell rootCell)
         {
             //height is useless in this case since everything is placed just like text, on top of the table.
             double height = 0;
-            MigraDoc.DocumentObjectModel.Tables.Table table 
-                = new MigraDoc.DocumentObjectModel.Tables.Table();
+            MigraDocCore.DocumentObjectModel.Tables.Table table 
+                = new MigraDocCore.DocumentObjectModel.Tables.Table();
             // 1 column 1 row to fit the entire cell.
             table.AddColumn(rootCell.Column.Width);
             table.AddRow();
-            MigraDoc.DocumentObjectModel.Tables.Cell cell = table[0, 0];
+            MigraDocCore.DocumentObjectModel.Tables.Cell cell = table[0, 0];
 
             // add the text (basically textFrames)
             foreach (TextOnPanel tEl in panel.textElements)
@@ -572,14 +576,14 @@ namespace PDFCreator
 
                 tf.MarginLeft = iEl.xyPosition.X;
                 tf.MarginTop = iEl.xyPosition.Y;
-                tf.AddImage(iEl.pathToImage);
+                tf.AddImage(ImageSource.FromFile(iEl.pathToImage));
             }
 
             rootCell.Elements.Add(table);
             return height;
         }
 
-        private void CopyFont(Font source, MigraDoc.DocumentObjectModel.Font destination)
+        private void CopyFont(Font source, MigraDocCore.DocumentObjectModel.Font destination)
         {
             // A null font leaves the MigraDoc defaults in place.
             if (source != null)
@@ -589,7 +593,7 @@ namespace PDFCreator
                 destination.Bold = source.Bold;
                 destination.Italic = source.Italic;
                 destination.Underline = source.Underline ? Underline.Single : Underline.None;
-                destination.Color = new MigraDoc.DocumentObjectModel.Color((uint)source.Color.ToArgb());
+                destination.Color = new MigraDocCore.DocumentObjectModel.Color((uint)source.Color.ToArgb());
             }
 
         }
