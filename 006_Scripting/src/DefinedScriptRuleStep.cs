@@ -16,6 +16,7 @@ namespace Scripting
     [Writable]
     public class DefinedScriptRuleStep : InvokeMethodRuleStep, IValidationSource, IExportable
     {
+        [WritableValue]
         private string storageId;
 
         private ScriptStorage storage

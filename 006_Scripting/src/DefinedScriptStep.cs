@@ -15,6 +15,7 @@ namespace Scripting
     [Writable]
     public class DefinedScriptStep : InvokeMethodStep, IValidationSource, IExportable
     {
+        [WritableValue]
         private string storageId;
 
         private ScriptStorage storage

@@ -1,0 +1,8 @@
+namespace TorveNor
+{
+    /// <summary>How badly a validation issue breaks its element.</summary>
+    public enum BreakLevel
+    {
+        Fatal
+    }
+}

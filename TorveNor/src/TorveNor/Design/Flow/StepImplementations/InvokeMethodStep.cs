@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Reflection;
+
+namespace TorveNor.Design.Flow.StepImplementations
+{
+    /// <summary>
+    /// A step that runs one method: its parameters are the step's inputs (by name) and its return
+    /// value is the output "Result" of the outcome "Done".
+    /// </summary>
+    public abstract class InvokeMethodStep : ISyncStep, INotifyPropertyChanged
+    {
+        public const string DoneOutcome = "Done";
+        public const string ResultName = "Result";
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public abstract MethodInfo GetMethodInfo();
+
+        public abstract ValidationIssue[] GetValidationIssues();
+
+        protected void OnPropertyChanged(string propertyName)
+        {
+            if (PropertyChanged != null)
+                PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+        }
+
+        public ResultData Run(StepStartData data)
+        {
+            MethodInfo method = GetMethodInfo();
+            if (method == null)
+                throw new InvalidOperationException("The step has no method to run: " + string.Join("; ", (GetValidationIssues() ?? new ValidationIssue[0]).Select(i => i.Message)));
+            object target = method.IsStatic ? null : Activator.CreateInstance(method.DeclaringType);
+            object[] args = method.GetParameters().Select(p => data.Data[p.Name]).ToArray();
+            object result = method.Invoke(target, args);
+            if (method.ReturnType == typeof(void))
+                return new ResultData(DoneOutcome);
+            return new ResultData(DoneOutcome, new Dictionary<string, object> { { ResultName, result } });
+        }
+    }
+}
