@@ -23,7 +23,7 @@ namespace Tests.Modules
             var step = new ScriptStep { ScriptCode = "public int Broken( { }" };
             ValidationIssue issue = Assert.Single(step.GetValidationIssues());
             Assert.Equal(BreakLevel.Fatal, issue.Level);
-            Assert.Equal("ScriptCode", issue.PropertyName);
+            Assert.Equal("ScriptCode", issue.ReferenceProperty);
             Assert.Null(step.GetMethodInfo());
         }
     }

@@ -1,21 +1,37 @@
 namespace TorveNor
 {
-    /// <summary>One problem found on an element (a property of its source), with its break level.</summary>
+    /// <summary>One problem found on an object: who has it (<see cref="Source"/>), why (<see cref="Reason"/>), how serious and on which property.</summary>
     public class ValidationIssue
     {
-        public ValidationIssue(object source, string message, string details, BreakLevel level, string propertyName)
+        public ValidationIssue() { }
+
+        public ValidationIssue(object source, string reason) : this(source, reason, null, BreakLevel.Error, null) { }
+
+        public ValidationIssue(object source, string reason, string details) : this(source, reason, details, BreakLevel.Error, null) { }
+
+        public ValidationIssue(object source, string reason, string details, BreakLevel level) : this(source, reason, details, level, null) { }
+
+        public ValidationIssue(object source, string reason, string details, BreakLevel level, string referenceProperty)
         {
             Source = source;
-            Message = message;
+            Reason = reason;
             Details = details;
             Level = level;
-            PropertyName = propertyName;
+            ReferenceProperty = referenceProperty;
         }
 
-        public object Source { get; private set; }
-        public string Message { get; private set; }
-        public string Details { get; private set; }
-        public BreakLevel Level { get; private set; }
-        public string PropertyName { get; private set; }
+        public ValidationIssue(string reason, string details, BreakLevel level) : this(null, reason, details, level, null) { }
+
+        public object Source { get; set; }
+        public string Reason { get; set; }
+        public string Details { get; set; }
+        public BreakLevel Level { get; set; }
+        /// <summary>The name of the property the issue is about, or null for the whole object.</summary>
+        public string ReferenceProperty { get; set; }
+
+        public override string ToString()
+        {
+            return Level + ": " + Reason;
+        }
     }
 }

@@ -2,14 +2,15 @@ using System;
 
 namespace TorveNor.Design.Properties
 {
-    /// <summary>Edits a string member in a multi-line box of the given height.</summary>
+    /// <summary>Edits a string in a multi-line box of at least <see cref="MinLines"/> lines.</summary>
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, AllowMultiple = false, Inherited = true)]
     public class LongTextPropertyEditorAttribute : Attribute
     {
-        public LongTextPropertyEditorAttribute(int height)
+        public LongTextPropertyEditorAttribute(int minLines)
         {
-            Height = height;
+            MinLines = minLines;
         }
 
-        public int Height { get; private set; }
+        public int MinLines { get; private set; }
     }
 }

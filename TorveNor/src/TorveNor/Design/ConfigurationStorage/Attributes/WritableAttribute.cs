@@ -2,8 +2,8 @@ using System;
 
 namespace TorveNor.Design.ConfigurationStorage.Attributes
 {
-    /// <summary>Marks a class whose [WritableValue] members are saved with it.</summary>
-    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct)]
+    /// <summary>Marks a class whose objects <see cref="ObjectGraphSerializer"/> writes and reads: its [WritableValue] members, or through <see cref="IWritable"/>.</summary>
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct, AllowMultiple = false, Inherited = false)]
     public class WritableAttribute : Attribute
     {
     }

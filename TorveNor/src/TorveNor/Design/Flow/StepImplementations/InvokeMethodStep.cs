@@ -31,7 +31,7 @@ namespace TorveNor.Design.Flow.StepImplementations
         {
             MethodInfo method = GetMethodInfo();
             if (method == null)
-                throw new InvalidOperationException("The step has no method to run: " + string.Join("; ", (GetValidationIssues() ?? new ValidationIssue[0]).Select(i => i.Message)));
+                throw new InvalidOperationException("The step has no method to run: " + string.Join("; ", (GetValidationIssues() ?? new ValidationIssue[0]).Select(i => i.Reason)));
             object target = method.IsStatic ? null : Activator.CreateInstance(method.DeclaringType);
             object[] args = method.GetParameters().Select(p => data.Data[p.Name]).ToArray();
             object result = method.Invoke(target, args);
