@@ -13,7 +13,7 @@ namespace Tests.Modules
         {
             var step = new ScriptStep { ScriptCode = "public int Add(int a, int b) { return a + b; }" };
             ResultData result = step.Run(new StepStartData(new Dictionary<string, object> { { "a", 2 }, { "b", 3 } }));
-            Assert.Equal("Done", result.OutcomeName);
+            Assert.Equal("Done", result.ExitPointName);
             Assert.Equal(5, result.Data["Result"]);
         }
 

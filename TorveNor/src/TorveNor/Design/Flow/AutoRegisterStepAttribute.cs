@@ -2,7 +2,9 @@ using System;
 
 namespace TorveNor.Design.Flow
 {
-    /// <summary>Registers a step class in the flow designer's toolbox under its name and category path.</summary>
+    /// <summary>
+    /// Registers the class as a flow step named Name in the toolbox under Categories.
+    /// </summary>
     [AttributeUsage(AttributeTargets.Class)]
     public class AutoRegisterStepAttribute : Attribute
     {

@@ -2,20 +2,22 @@ using System.Collections.Generic;
 
 namespace TorveNor.Design.Flow
 {
-    /// <summary>The outcome a step ended in and the output values it hands on, by name.</summary>
+    /// <summary>
+    /// The outcome a step ended in (one of its OutcomeScenarios) and the data it leaves there.
+    /// </summary>
     public class ResultData
     {
-        public ResultData(string outcomeName) : this(outcomeName, new Dictionary<string, object>())
+        public ResultData(string exitPointName) : this(exitPointName, new Dictionary<string, object>())
         {
         }
 
-        public ResultData(string outcomeName, Dictionary<string, object> data)
+        public ResultData(string exitPointName, Dictionary<string, object> data)
         {
-            OutcomeName = outcomeName;
+            ExitPointName = exitPointName;
             Data = data;
         }
 
-        public string OutcomeName { get; private set; }
+        public string ExitPointName { get; private set; }
         public Dictionary<string, object> Data { get; private set; }
     }
 }

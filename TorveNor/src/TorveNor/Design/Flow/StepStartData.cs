@@ -2,7 +2,9 @@ using System.Collections.Generic;
 
 namespace TorveNor.Design.Flow
 {
-    /// <summary>The input values a step starts with, by input name.</summary>
+    /// <summary>
+    /// The input data a step starts with, keyed by the names of its InputData.
+    /// </summary>
     public class StepStartData
     {
         public StepStartData(Dictionary<string, object> data)

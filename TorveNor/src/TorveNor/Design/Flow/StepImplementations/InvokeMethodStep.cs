@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
+using TorveNor.Design.Flow.Mapping;
 
 namespace TorveNor.Design.Flow.StepImplementations
 {
@@ -25,6 +26,28 @@ namespace TorveNor.Design.Flow.StepImplementations
         {
             if (PropertyChanged != null)
                 PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+        }
+
+        public DataDescription[] InputData
+        {
+            get
+            {
+                MethodInfo method = GetMethodInfo();
+                if (method == null)
+                    return new DataDescription[0];
+                return method.GetParameters().Select(p => new DataDescription(p.ParameterType, p.Name)).ToArray();
+            }
+        }
+
+        public OutcomeScenarioData[] OutcomeScenarios
+        {
+            get
+            {
+                MethodInfo method = GetMethodInfo();
+                if (method == null || method.ReturnType == typeof(void))
+                    return new[] { new OutcomeScenarioData(DoneOutcome) };
+                return new[] { new OutcomeScenarioData(DoneOutcome, new DataDescription(method.ReturnType, ResultName)) };
+            }
         }
 
         public ResultData Run(StepStartData data)
