@@ -11,7 +11,7 @@ namespace TorveNor.Design.Flow.StepImplementations
     /// A step that runs one method: its parameters are the step's inputs (by name) and its return
     /// value is the output "Result" of the outcome "Done".
     /// </summary>
-    public abstract class InvokeMethodStep : ISyncStep, INotifyPropertyChanged
+    public abstract class InvokeMethodStep : ISyncStep, IFlowEntity, INotifyPropertyChanged
     {
         public const string DoneOutcome = "Done";
         public const string ResultName = "Result";
