@@ -51,7 +51,7 @@ namespace PDFCreator
             if (ypos + yspan - 1 >= layout.Rows)
                 throw new Exception("The ypos value exceeds number of rows in the layout!");
             if (xpos + xspan - 1 >= layout.Columns.Length)
-                throw new Exception("The ypos value exceeds number of columns in the layout!");
+                throw new Exception("The xpos value exceeds number of columns in the layout!");
 
             // Only one fallback is tried: if the target cell is taken, the element moves one row
             // down, otherwise placement fails.
