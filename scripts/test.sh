@@ -3,6 +3,7 @@
 set -e
 cd "$(dirname "$0")/.."
 bash scripts/setup.sh
+bash scripts/start-db.sh
 export MONO_IOMAP=all
 dotnet build All.sln -nologo -v q
 dotnet test All.sln --no-build -nologo -v q
