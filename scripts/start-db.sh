@@ -1,10 +1,10 @@
 #!/bin/bash
 # Installs PostgreSQL (Debian) when missing and starts a local cluster on 127.0.0.1:5432 with the user,
-# password and database that the settings name (safe to run twice).
+# password and database that 009_RenroNix/Settings.xml names (safe to run twice).
 set -e
-DB_USER=${DB_USER:-torvenor}
-DB_PASSWORD=${DB_PASSWORD:-torvenor}
-DB_NAME=${DB_NAME:-torvenor}
+DB_USER=${DB_USER:-renronix}
+DB_PASSWORD=${DB_PASSWORD:-renronix}
+DB_NAME=${DB_NAME:-renronix}
 if ! ls /usr/lib/postgresql/*/bin/postgres >/dev/null 2>&1; then
   apt-get update -qq
   DEBIAN_FRONTEND=noninteractive apt-get install -y -qq postgresql >/dev/null

@@ -3,7 +3,7 @@ using System;
 namespace TorveNor.ServiceLayer
 {
     /// <summary>
-    /// The parameters of the running instance (only its database connection is written here so far).
+    /// What an instance is started with; passed by value into the instance's AppDomain.
     /// </summary>
     [Serializable]
     public class InstanceParameters

@@ -6,48 +6,48 @@ using TorveNor.Data.ORMapper.DatabaseDrivers;
 namespace TorveNor.ServiceLayer
 {
     /// <summary>
-    /// The server's settings, read from Settings.xml beside the program (defaults where the file or
-    /// a key is missing). Only the database keys are written here so far.
+    /// The server's settings, read from <see cref="FileName"/> beside the server's assemblies, and the
+    /// parameters of the instance running in this AppDomain.
     /// </summary>
+    [XmlRoot("Settings")]
     public class Settings
     {
-        private static Settings current;
+        public const string FileName = "Settings.xml";
+        private static readonly object loadLock = new object();
+        private static Settings settings;
 
+        /// <summary>The parameters of the instance this AppDomain runs.</summary>
         public static InstanceParameters InstanceSettings { get; set; }
-
-        public static string SettingsFilePath => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Settings.xml");
 
         public static Settings GetSettings()
         {
-            if (current == null)
+            lock (loadLock)
             {
-                if (File.Exists(SettingsFilePath))
-                    using (Stream stream = File.OpenRead(SettingsFilePath))
-                        current = (Settings)new XmlSerializer(typeof(Settings)).Deserialize(stream);
-                else
-                    current = new Settings();
+                if (settings == null)
+                {
+                    string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, FileName);
+                    using (FileStream stream = File.OpenRead(path))
+                        settings = (Settings)new XmlSerializer(typeof(Settings)).Deserialize(stream);
+                }
+                return settings;
             }
-            return current;
         }
 
+        public string DatabaseConnectionString { get; set; }
+        public int LogSqlStatementsTakingMoreThanSeconds { get; set; }
+        /// <summary>The database product; its driver speaks to it (PostgreSQL here).</summary>
         public DatabaseType DataBaseType { get; set; } = DatabaseType.PostgreSQL;
-
-        /// <summary>The local cluster that scripts/start-db.sh starts.</summary>
-        public string DatabaseConnectString { get; set; } = "Server=127.0.0.1;Port=5432;Database=torvenor;User Id=torvenor;Password=torvenor";
-
         /// <summary>Used when the primary database server cannot be reached at start.</summary>
-        public string SecondaryDatabaseConnectString { get; set; }
-
-        public int LogSqlStatementsTakingMoreThanSeconds { get; set; } = 10;
+        public string SecondaryDatabaseConnectionString { get; set; }
 
         public string GetDatabaseConnectionString()
         {
-            return DatabaseConnectString;
+            return DatabaseConnectionString;
         }
 
         public string GetSecondaryDatabaseConnectionString()
         {
-            return SecondaryDatabaseConnectString;
+            return SecondaryDatabaseConnectionString;
         }
     }
 }
