@@ -40,6 +40,12 @@ namespace TorveNor.ServiceLayer
         /// <summary>Used when the primary database server cannot be reached at start.</summary>
         public string SecondaryDatabaseConnectionString { get; set; }
 
+        /// <summary>This server's name in the database (its row of the "server" table).</summary>
+        public string ServerName { get; set; }
+        public int ServerHeartBeatIntervalInSeconds { get; set; } = 30;
+        /// <summary>The server's SQL scripts, run into each instance's database at start.</summary>
+        public string SqlInstallationScripts { get; set; } = "SQL";
+
         public string GetDatabaseConnectionString()
         {
             return DatabaseConnectionString;

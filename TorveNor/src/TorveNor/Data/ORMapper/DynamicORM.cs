@@ -198,14 +198,19 @@ namespace TorveNor.Data.ORMapper
 
         internal long Scalar(Func<IDbCommand, string> buildSql)
         {
-            long count = 0;
+            return Convert.ToInt64(QueryScalar(buildSql));
+        }
+
+        internal object QueryScalar(Func<IDbCommand, string> buildSql)
+        {
+            object value = null;
             Run(false, cmd =>
             {
                 cmd.CommandText = buildSql(cmd);
-                count = Convert.ToInt64(Timed(cmd, cmd.ExecuteScalar));
+                value = Timed(cmd, cmd.ExecuteScalar);
                 return 0;
             });
-            return count;
+            return value;
         }
 
         private static object CreateEntity(Type type)

@@ -1,0 +1,10 @@
+namespace TorveNor.ServiceLayer.Utilities
+{
+    /// <summary>
+    /// Shared logs.
+    /// </summary>
+    public static class LogConstants
+    {
+        public static readonly Log SYSTEM = new Log("System");
+    }
+}

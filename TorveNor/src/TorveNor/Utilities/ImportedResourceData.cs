@@ -1,0 +1,26 @@
+using System;
+using System.IO;
+
+namespace TorveNor.Utilities
+{
+    /// <summary>
+    /// A file as it was when imported: a later change of its date or size marks it for import again.
+    /// </summary>
+    [Serializable]
+    public class ImportedResourceData
+    {
+        public string FileName { get; set; }
+        public DateTime ModifiedDate { get; set; }
+        public long FileSize { get; set; }
+
+        public static ImportedResourceData Create(FileInfo file)
+        {
+            return new ImportedResourceData { FileName = file.Name, ModifiedDate = file.LastWriteTimeUtc, FileSize = file.Length };
+        }
+
+        internal bool IsSameAs(FileInfo file)
+        {
+            return ModifiedDate == file.LastWriteTimeUtc && FileSize == file.Length;
+        }
+    }
+}
