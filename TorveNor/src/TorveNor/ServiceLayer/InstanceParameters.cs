@@ -1,4 +1,6 @@
 using System;
+using TorveNor.ServiceLayer.Services.ServiceManagement;
+using TorveNor.ServiceLayer.Utilities;
 
 namespace TorveNor.ServiceLayer
 {
@@ -8,6 +10,30 @@ namespace TorveNor.ServiceLayer
     [Serializable]
     public class InstanceParameters
     {
-        public string DatabaseConnectString { get; set; }
+        public InstanceParameters(string appDomainName, string baseDirectory, string databaseConnectString, InstanceType typeOfInstance,
+            string logToDirectory, EndPointDefinition[] definedEndPoints, string virtualDirectory, int socketPort)
+        {
+            AppDomainName = appDomainName;
+            BaseDirectory = baseDirectory;
+            DatabaseConnectString = databaseConnectString;
+            TypeOfInstance = typeOfInstance;
+            LogToDirectory = logToDirectory;
+            DefinedEndPoints = definedEndPoints;
+            VirtualDirectory = virtualDirectory;
+            SocketPort = socketPort;
+            Status = InstanceStatus.NotStarted;
+        }
+
+        public string AppDomainName { get; private set; }
+        /// <summary>An instance is known by the name of its AppDomain.</summary>
+        public string InstanceId => AppDomainName;
+        public string BaseDirectory { get; private set; }
+        public string DatabaseConnectString { get; private set; }
+        public InstanceType TypeOfInstance { get; private set; }
+        public string LogToDirectory { get; private set; }
+        public EndPointDefinition[] DefinedEndPoints { get; set; }
+        public string VirtualDirectory { get; private set; }
+        public int SocketPort { get; private set; }
+        public InstanceStatus Status { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+<<<<<<< HEAD
 using System;
 using System.Collections.Concurrent;
 
@@ -25,5 +26,16 @@ namespace TorveNor.Data.ORMapper.DatabaseDrivers
                 return new PostgreSqlDatabaseDriver(connectionString, log);
             return drivers.GetOrAdd(connectionString ?? "", c => new PostgreSqlDatabaseDriver(c, null));
         }
+=======
+namespace TorveNor.Data.ORMapper.DatabaseDrivers
+{
+    /// <summary>
+    /// Settings shared by the database drivers.
+    /// </summary>
+    public static class DatabaseDriversInfo
+    {
+        /// <summary>Statements running longer than this are logged (0: none).</summary>
+        public static int LogSqlStatementsTakingMoreThanSeconds { get; set; }
+>>>>>>> server-start
     }
 }
