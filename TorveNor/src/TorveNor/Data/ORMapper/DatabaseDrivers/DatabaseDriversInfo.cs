@@ -1,4 +1,3 @@
-<<<<<<< HEAD
 using System;
 using System.Collections.Concurrent;
 
@@ -26,16 +25,5 @@ namespace TorveNor.Data.ORMapper.DatabaseDrivers
                 return new PostgreSqlDatabaseDriver(connectionString, log);
             return drivers.GetOrAdd(connectionString ?? "", c => new PostgreSqlDatabaseDriver(c, null));
         }
-=======
-namespace TorveNor.Data.ORMapper.DatabaseDrivers
-{
-    /// <summary>
-    /// Settings shared by the database drivers.
-    /// </summary>
-    public static class DatabaseDriversInfo
-    {
-        /// <summary>Statements running longer than this are logged (0: none).</summary>
-        public static int LogSqlStatementsTakingMoreThanSeconds { get; set; }
->>>>>>> server-start
     }
 }
