@@ -1,7 +1,6 @@
 using TorveNor;
 using TorveNor.ServiceLayer;
 using TorveNor.Data.ORMapper;
-using TorveNor.Design.ConfigurationStorage.Attributes;
 using TorveNor.Data.Utilities;
 
 namespace RenroNix.BootInitializers

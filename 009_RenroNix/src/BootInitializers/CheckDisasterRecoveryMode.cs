@@ -1,7 +1,6 @@
 using TorveNor;
 using TorveNor.Data.ORMapper;
 using TorveNor.Data.ORMapper.DatabaseDrivers;
-using TorveNor.Data.ORMapper.DynamicORM;
 using TorveNor.ServiceLayer;
 using System;
 

@@ -42,5 +42,8 @@ namespace RenroNix.BootInitializers
             // Runs in the Pre phase at ordinal 5000.
             get { return 5000; }
         }
+
+        // The interface asks for it: the hosts of the other database checks (EnforceDBExists).
+        public InitializableHost[] Environments => new InitializableHost[] { InitializableHost.WindowsService, InitializableHost.IIS, InitializableHost.Console };
     }
 }

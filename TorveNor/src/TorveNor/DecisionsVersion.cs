@@ -19,6 +19,18 @@ namespace TorveNor
             get { return File.Exists(VersionFile) ? Version.Parse(File.ReadAllText(VersionFile).Trim()) : FULL_VERSION; }
         }
 
+        /// <summary>This build's version as text.</summary>
+        public static string VERSION => FULL_VERSION.ToString();
+
+        /// <summary>The code version (last part of the version) of this build.</summary>
+        public static int CODE_VERSION => FULL_VERSION.Revision;
+
+        /// <summary>The code version being upgraded from; 0 when none was recorded (a new installation).</summary>
+        public static int UPGRADE_FROM_CODE_VERSION
+        {
+            get { return File.Exists(VersionFile) ? Version.Parse(File.ReadAllText(VersionFile).Trim()).Revision : 0; }
+        }
+
         public static void WriteNewVersion()
         {
             File.WriteAllText(VersionFile, FULL_VERSION.ToString());
