@@ -5,6 +5,7 @@
 set -e
 cd "$(dirname "$0")/.."
 bash scripts/setup.sh
+bash scripts/start-db.sh
 dotnet build 009_RenroNix/RenroNix.csproj -nologo -v q
 bin="$PWD/009_RenroNix/bin/Debug"
 mkdir -p run

@@ -2,13 +2,14 @@ namespace TorveNor.ServiceLayer
 {
     /// <summary>
     /// The environment a boot step runs in. The callers spell the server's host instance (the Windows
-    /// service "ServiceHostManager") three ways; those names share one value.
+    /// service "ServiceHostManager") four ways; those names share one value.
     /// </summary>
     public enum InitializableHost
     {
         ServerHost,
         ServiceHostManager = ServerHost,
         ServiceHost = ServerHost,
+        WindowsService = ServerHost,
         ControlInstance,
         ServerUnmanaged,
         User,
@@ -33,7 +34,6 @@ namespace TorveNor.ServiceLayer
         TownHouse,
         WebApplication,
         WebHost,
-        WebInstance,
-        WindowsService
+        WebInstance
     }
 }

@@ -37,9 +37,13 @@ namespace TorveNor.Data.ORMapper.DatabaseDrivers
             serverConnectionString = builder.ConnectionString;
         }
 
+        /// <summary>
+        /// A connection that takes no part in an ambient System.Transactions transaction: the ORM opens its
+        /// own transactions, and CREATE DATABASE cannot run inside one.
+        /// </summary>
         public IDbConnection CreateConnection(string connectionString)
         {
-            return new NpgsqlConnection(connectionString);
+            return new NpgsqlConnection(new NpgsqlConnectionStringBuilder(connectionString) { Enlist = false }.ConnectionString);
         }
     }
 }
