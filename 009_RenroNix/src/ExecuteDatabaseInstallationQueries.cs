@@ -7,7 +7,6 @@ using static TorveNor.ServiceLayer.Settings;
 using System.IO;
 using TorveNor.Utilities;
 using TorveNor.Data.ORMapper;
-using TorveNor.Data.ORMapper.Query;
 
 namespace RenroNix
 {
