@@ -12,6 +12,8 @@ namespace RenroNix.BootInitializers
     {
         public void Initialize()
         {
+            // Its statements are MS SQL's: they run only where the settings name MS SQL.
+            if (Settings.GetSettings().DataBaseType != TorveNor.Data.ORMapper.DatabaseDrivers.DatabaseType.MSSQL) return;
             // The delete trigger is switched off before the deletes and switched back on
             // afterward. A failure between these steps leaves the trigger disabled.
             ORM<EntityHeaderData> store = new ORM<EntityHeaderData>();

@@ -12,6 +12,8 @@ namespace RenroNix.BootInitializers
     {
         public void Initialize()
         {
+            // Its statements are MS SQL's: they run only where the settings name MS SQL.
+            if (Settings.GetSettings().DataBaseType != TorveNor.Data.ORMapper.DatabaseDrivers.DatabaseType.MSSQL) return;
             ORM<EntityHeaderData> store = new ORM<EntityHeaderData>();
             //For deleting system configs need to disable trigger for entity header data.
             store.RunCommandWithoutTransaction(new SqlStatementQuery(@"IF EXISTS (select * from sys.objects where type = 'TR' and name = 'entity_header_data_delete_trigger')
