@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Xml.Serialization;
+using TorveNor.Data.ORMapper.DatabaseDrivers;
 using TorveNor.ServiceLayer.Services.ServiceManagement;
 
 namespace TorveNor.ServiceLayer
@@ -56,9 +57,24 @@ namespace TorveNor.ServiceLayer
         public PushModeStatus PushMode { get; set; }
         public string SocketsAddress { get; set; }
 
+        /// <summary>The database product; its driver speaks to it (PostgreSQL here).</summary>
+        public DatabaseType DataBaseType { get; set; } = DatabaseType.PostgreSQL;
+        /// <summary>Used when the primary database server cannot be reached at start.</summary>
+        public string SecondaryDatabaseConnectionString { get; set; }
+        /// <summary>This server's name in the database (its row of the "server" table).</summary>
+        public string ServerName { get; set; }
+        public int ServerHeartBeatIntervalInSeconds { get; set; } = 30;
+        /// <summary>The server's SQL scripts, run into each instance's database at start.</summary>
+        public string SqlInstallationScripts { get; set; } = "SQL";
+
         public string GetDatabaseConnectionString()
         {
             return DatabaseConnectionString;
+        }
+
+        public string GetSecondaryDatabaseConnectionString()
+        {
+            return SecondaryDatabaseConnectionString;
         }
 
         public string GetHostInstanceCommunicationUrl()
