@@ -1,9 +1,0 @@
-namespace TorveNor.Design.Report
-{
-    public enum TextAlignment
-    {
-        Left,
-        Center,
-        Right
-    }
-}
