@@ -3,8 +3,6 @@ namespace TorveNor.Design.Page.Layouts
     public enum ExportDimensionType
     {
         Pixels,
-        Pixel = Pixels,
-        Percent,
-        Auto
+        Pixel = Pixels
     }
 }

@@ -3,9 +3,6 @@ namespace TorveNor.Design.Page.Layouts
     /// <summary>Which page datum a print template shows.</summary>
     public enum PrintPageTemplateDataType
     {
-        Page,
-        PageCount,
-        Date,
-        Time
+        Page
     }
 }
