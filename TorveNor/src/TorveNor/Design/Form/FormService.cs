@@ -1,0 +1,39 @@
+using System;
+using System.Linq;
+using TorveNor.Design.Flow.Service.Execution;
+using TorveNor.ServiceLayer.Services.ContextData;
+using TorveNor.ServiceLayer.Utilities;
+
+namespace TorveNor.Design.Form
+{
+    /// <summary>Shows and submits the form a running flow waits at, through the flow engine.</summary>
+    public class FormService : IFormService
+    {
+        public static FormService Instance { get; } = new FormService();
+
+        public DataPair[] GetFormData(AbstractUserContext userContext, string flowTrackingId, string stepTrackingId)
+        {
+            return FlowEngine.GetFormData(flowTrackingId, stepTrackingId);
+        }
+
+        public FlowExecutionStateInstruction ProcessForm(AbstractUserContext userContext, string flowTrackingId, string stepTrackingId, string outcomePath, DataPair[] data)
+        {
+            return FlowEngine.ProcessForm(flowTrackingId, stepTrackingId, outcomePath, data);
+        }
+
+        public FlowExecutionStateInstruction GetCurrentInstructions(AbstractUserContext userContext, string flowTrackingId)
+        {
+            return FlowEngine.GetCurrentInstruction(flowTrackingId);
+        }
+
+        /// <summary>Runs the stored flow to its end with the data; its answer is the first true/false value it ends with.</summary>
+        public bool RunRuleOrFlow(AbstractUserContext userContext, string flowTrackingId, string ruleId, DataPair[] data)
+        {
+            FlowCompletedInstruction result = FlowExecutionService.Instance.RunSyncFlowWithData(userContext, ruleId, data);
+            DataPair answer = (result.ResultData ?? new DataPair[0]).FirstOrDefault(p => p.OutputValue is bool);
+            if (answer == null)
+                throw new InvalidOperationException(string.Format("flow '{0}' ended with no true/false value", ruleId));
+            return (bool)answer.OutputValue;
+        }
+    }
+}

@@ -1,0 +1,89 @@
+using System.Linq;
+using Scripting;
+using TorveNor.Data.ORMapper;
+using TorveNor.Design.ConfigurationStorage;
+using TorveNor.Design.Flow;
+using TorveNor.Design.Flow.CoreSteps.Form;
+using TorveNor.Design.Flow.Mapping;
+using TorveNor.Design.Flow.Service.Execution;
+using TorveNor.Design.Form;
+using TorveNor.ServiceLayer.Services.ConfigurationStorage;
+using TorveNor.ServiceLayer.Services.ContextData;
+using TorveNor.ServiceLayer.Utilities;
+using Xunit;
+
+namespace Tests.Flow
+{
+    /// <summary>Stored flows run by the engine through its services; needs the local PostgreSQL of scripts/start-db.sh.</summary>
+    public class FlowEngineTests
+    {
+        private static readonly AbstractUserContext user = new SystemUserContext();
+
+        private static string Store(TorveNor.Design.Flow.Flow flow)
+        {
+            ElementRegistration registration = new ElementRegistration { EntityName = flow.Name };
+            registration.SetData(ObjectGraphSerializer.Serialize(flow));
+            new ORM<ElementRegistration>().Store(registration);
+            return registration.ComponentRegistrationId;
+        }
+
+        private static FlowStep Step(string id, object step, string next, params FlowStepInputMapping[] mappings)
+        {
+            return new FlowStep { StepId = id, Step = step, InputMappings = mappings, OutcomePaths = new[] { new FlowStepOutcomePath { OutcomeName = "Done", NextStepId = next } } };
+        }
+
+        [Fact]
+        public void AStoredFlowRunsItsStepsAlongTheOutcomePath()
+        {
+            string flowId = Store(new TorveNor.Design.Flow.Flow
+            {
+                Name = "Add then double",
+                InputData = new[] { new DataDescription(typeof(int), "a"), new DataDescription(typeof(int), "b") },
+                StartStepId = "add",
+                Steps = new[]
+                {
+                    Step("double", new ScriptStep { ScriptCode = "public int Double(int x) { return 2 * x; }" }, null,
+                        new FlowStepInputMapping { InputName = "x", DataName = "Result" }),
+                    Step("add", new ScriptStep { ScriptCode = "public int Add(int a, int b) { return a + b; }" }, "double"),
+                }
+            });
+
+            Assert.Equal(new[] { "a", "b" }, FlowExecutionService.Instance.GetFlowInputs(user, flowId).Select(d => d.Name));
+            FlowCompletedInstruction done = FlowExecutionService.Instance.RunSyncFlowWithData(user, flowId, new[] { new DataPair("a", 2), new DataPair("b", 3) });
+            Assert.Equal(10, Assert.Single(done.ResultData).OutputValue);
+        }
+
+        [Fact]
+        public void AFormStepWaitsAndTheFlowResumesByTrackingIdWithTheFormsData()
+        {
+            FormStep form = new FormStep
+            {
+                FormId = "greeting form",
+                InputData = new[] { new DataDescription(typeof(string), "name") },
+                OutcomeScenarios = new[] { new OutcomeScenarioData("Submit", new DataDescription(typeof(string), "greeting")) }
+            };
+            string flowId = Store(new TorveNor.Design.Flow.Flow
+            {
+                Name = "Ask then answer",
+                StartStepId = "ask",
+                Steps = new[]
+                {
+                    new FlowStep { StepId = "ask", Step = form, OutcomePaths = new[] { new FlowStepOutcomePath { OutcomeName = "Submit", NextStepId = "answer" } } },
+                    Step("answer", new ScriptStep { ScriptCode = "public string Answer(string greeting, string name) { return greeting + \", \" + name; }" }, null),
+                }
+            });
+
+            var waiting = Assert.IsType<NextFormInSessionInstruction>(
+                FlowExecutionService.Instance.StartFlowWithData(user, flowId, new[] { new DataPair("name", "Ann") }));
+            Assert.Equal("greeting form", waiting.FormID);
+            Assert.Equal("Ann", Assert.Single(FormService.Instance.GetFormData(user, waiting.FlowTrackingId, waiting.StepTrackingId)).OutputValue);
+
+            var done = Assert.IsType<FlowCompletedInstruction>(FormService.Instance.ProcessForm(
+                user, waiting.FlowTrackingId, waiting.StepTrackingId, "Submit", new[] { new DataPair("greeting", "Hello") }));
+            Assert.Equal("Hello, Ann", Assert.Single(done.ResultData).OutputValue);
+            Assert.IsType<FlowCompletedInstruction>(FormService.Instance.GetCurrentInstructions(user, waiting.FlowTrackingId));
+            Assert.Throws<System.InvalidOperationException>(() => FormService.Instance.ProcessForm(
+                user, waiting.FlowTrackingId, waiting.StepTrackingId, "Submit", new DataPair[0]));
+        }
+    }
+}
