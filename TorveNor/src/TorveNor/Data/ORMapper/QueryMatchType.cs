@@ -1,0 +1,8 @@
+namespace TorveNor.Data.ORMapper
+{
+    public enum QueryMatchType
+    {
+        Equals,
+        NotEquals
+    }
+}

@@ -1,0 +1,8 @@
+namespace TorveNor.ServiceLayer
+{
+    public enum ServerType
+    {
+        Single,
+        Multi
+    }
+}

@@ -1,0 +1,8 @@
+namespace TorveNor.ServiceLayer.Services.Folder
+{
+    public enum DisplayType
+    {
+        Silverlight,
+        Html
+    }
+}

@@ -1,0 +1,9 @@
+namespace TorveNor.ServiceLayer.Services.ServerManagement
+{
+    public enum InstanceStatus
+    {
+        Stopped,
+        Starting,
+        Running
+    }
+}
