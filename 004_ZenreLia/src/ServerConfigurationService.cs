@@ -54,6 +54,12 @@ namespace ZenreLia
             result.ClientStorageQuota = Settings.GetSettings().ClientStorageQuota;
             result.DefaultAdministratorEmailAddress = Settings.GetSettings().DefaultAccountEmailAddress;
             result.IsUsingDefaultCredentials = AccountService.Instance.IsInstanceUsingDefaultSettings();
+            result.VirtualDirectory = Settings.GetSettings().VirtualDirectoryName;
+            result.DefaultInstanceName = Settings.GetSettings().DefaultInstanceName;
+            result.InstanceNames = new string[] { result.DefaultInstanceName };
+            result.ProductTitle = PortalSettingsService.Instance.GetPortalSettings().ProductTitle;
+            result.EnableGuestAccount = PortalSettingsService.Instance.GetPortalSettings().EnableGuestAccount;
+            result.HideForgotPassword = PortalSettingsService.Instance.GetPortalSettings().HideForgotPassword;
             return result;
         }
 

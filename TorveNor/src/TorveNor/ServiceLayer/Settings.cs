@@ -1,47 +1,68 @@
 using System;
 using System.IO;
 using System.Xml.Serialization;
+using TorveNor.ServiceLayer.Services.ServiceManagement;
 
 namespace TorveNor.ServiceLayer
 {
     /// <summary>
-    /// The server's settings, read from Settings.xml beside the program (every address 127.0.0.1).
-    /// Only the members the server configuration service, its client and the client generation read.
+    /// The server's settings, read from <see cref="FileName"/> beside the server's assemblies, and the
+    /// parameters of the instance running in this AppDomain.
     /// </summary>
+    [XmlRoot("Settings")]
     public class Settings
     {
+        public const string FileName = "Settings.xml";
+        private static readonly object loadLock = new object();
         private static Settings settings;
-        private static readonly object settingsLock = new object();
 
-        public static string SettingsFilePath { get; set; } = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Settings.xml");
+        /// <summary>The parameters of the instance this AppDomain runs.</summary>
+        public static InstanceParameters InstanceSettings { get; set; }
 
         public static Settings GetSettings()
         {
-            lock (settingsLock)
+            lock (loadLock)
             {
                 if (settings == null)
                 {
-                    if (File.Exists(SettingsFilePath))
-                    {
-                        using (Stream stream = File.OpenRead(SettingsFilePath))
-                            settings = (Settings)new XmlSerializer(typeof(Settings)).Deserialize(stream);
-                        settings.LoadedFromFile = true;
-                    }
-                    else
-                        settings = new Settings();
+                    string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, FileName);
+                    using (FileStream stream = File.OpenRead(path))
+                        settings = (Settings)new XmlSerializer(typeof(Settings)).Deserialize(stream);
                 }
                 return settings;
             }
         }
 
-        [XmlIgnore] public bool LoadedFromFile { get; private set; }
+        public string InstanceBaseDirectory { get; set; } = "Instances";
+        public string DatabaseConnectionString { get; set; }
+        public string VirtualDirectoryName { get; set; }
+        public ServerType ServerType { get; set; } = ServerType.ServiceHost;
+        public EndPointDefinition[] ControlInstanceEndpoints { get; set; } = new EndPointDefinition[0];
+        public bool AsyncBootup { get; set; }
+        public bool WaitForDebugger { get; set; }
+        public bool UseTimeZoneTranslation { get; set; }
+        public bool SplitInstancesToProcesses { get; set; }
+        public long LogFileMaxSize { get; set; } = 10 * 1024 * 1024;
+        public int LogMaxBackups { get; set; } = 5;
+        public int LogSqlStatementsTakingMoreThanSeconds { get; set; }
+        /// <summary>Loopback port the SHM watcher connects to.</summary>
+        public int WatcherSocketPort { get; set; }
+        /// <summary>Loopback port of the host instance's communication service.</summary>
+        public int HostInstanceCommunicationPort { get; set; }
+        /// <summary>Loopback port of the control instance's communication service.</summary>
+        public int ControlInstanceCommunicationPort { get; set; }
+        /// <summary>Loopback port of the socket manager service.</summary>
+        public int SocketManagerPort { get; set; }
+        public PushModeStatus PushMode { get; set; }
+        public string SocketsAddress { get; set; }
 
+        /// <summary>The administrator account a new installation is created with.</summary>
+        public const string DEFAULT_ACCOUNT_EMAIL = "admin@localhost";
         public string ServerName { get; set; } = "localhost";
-        public ServerType ServerType { get; set; } = ServerType.Single;
         public string DefaultInstanceName { get; set; } = "Control";
-        public string VirtualDirectoryName { get; set; } = "decisions";
         public int? HttpEndpointPort { get; set; } = 8080;
         public int? HttpsEndpointPort { get; set; }
+        /// <summary>Loopback address and port of the server configuration service (ZenreLia), read by the web portal.</summary>
         public string ServerConfigurationAddress { get; set; } = "127.0.0.1";
         public int ServerConfigurationPort { get; set; } = 8734;
         public bool UseClientFastCall { get; set; }
@@ -49,12 +70,30 @@ namespace TorveNor.ServiceLayer
         public bool ShowUnhandledExceptionDialog { get; set; }
         public bool AutoSignIn { get; set; }
         public double ClientStorageQuota { get; set; } = 10;
-        public string DefaultAccountEmailAddress { get; set; } = "admin@localhost";
+        public string DefaultAccountEmailAddress { get; set; } = DEFAULT_ACCOUNT_EMAIL;
         public bool GenerateServiceClientsAssemblyDebugInfo { get; set; }
-        public string DatabaseConnectString { get; set; } = "Host=127.0.0.1;Port=5432;Database=decisions;Username=decisions;Password=decisions";
 
         public int GetHttpEndPointPort() { return HttpEndpointPort ?? -1; }
         public int GetHttpsEndPointPort() { return HttpsEndpointPort ?? -1; }
-        public string GetDatabaseConnectionString() { return DatabaseConnectString; }
+
+        public string GetDatabaseConnectionString()
+        {
+            return DatabaseConnectionString;
+        }
+
+        public string GetHostInstanceCommunicationUrl()
+        {
+            return string.Format("net.tcp://127.0.0.1:{0}/decisions/HostInstanceCommunicationService", HostInstanceCommunicationPort);
+        }
+
+        public string GetServerConfigurationUrl()
+        {
+            return string.Format("net.tcp://{0}:{1}/decisions/ServiceConfiguration", ServerConfigurationAddress, ServerConfigurationPort);
+        }
+
+        public string GetControlInstanceCommunicationUrl()
+        {
+            return string.Format("net.tcp://127.0.0.1:{0}/decisions/ControlInstanceCommunicationService", ControlInstanceCommunicationPort);
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using TorveNor.ServiceLayer.Utilities;
 
 namespace TorveNor.ServiceLayer.Services.Accounts
 {
@@ -10,10 +11,10 @@ namespace TorveNor.ServiceLayer.Services.Accounts
     {
         public static readonly AccountService Instance = new AccountService();
 
-        /// <summary>True while the instance still runs on the settings it was shipped with (no settings file written).</summary>
+        /// <summary>True while the settings still name the administrator account a new installation is created with.</summary>
         public bool IsInstanceUsingDefaultSettings()
         {
-            return !Settings.GetSettings().LoadedFromFile;
+            return Settings.GetSettings().DefaultAccountEmailAddress == Settings.DEFAULT_ACCOUNT_EMAIL;
         }
 
         public void CheckUserContext(AbstractUserContext userContext)

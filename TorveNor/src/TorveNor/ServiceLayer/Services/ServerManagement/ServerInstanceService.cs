@@ -1,4 +1,5 @@
 using System;
+using TorveNor.ServiceLayer.Utilities;
 
 namespace TorveNor.ServiceLayer.Services.ServerManagement
 {

@@ -1,9 +1,11 @@
 using System.ServiceModel;
+using TorveNor.ServiceLayer.Services.ServerManagement;
+using TorveNor.ServiceLayer.Utilities;
 
-namespace TorveNor.ServiceLayer.Services.ServerManagement
+namespace ZenreLia
 {
     /// <summary>
-    /// The server's local configuration service (ZenreLia.ServerConfigurationService). Name and
+    /// The server's local configuration service (ServerConfigurationService). Name and
     /// namespace are WCF's defaults, the same as the client's copy in ZalvoVia.Security.
     /// </summary>
     [ServiceContract]

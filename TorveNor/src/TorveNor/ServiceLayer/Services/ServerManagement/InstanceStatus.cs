@@ -1,9 +1,0 @@
-namespace TorveNor.ServiceLayer.Services.ServerManagement
-{
-    public enum InstanceStatus
-    {
-        Stopped,
-        Starting,
-        Running
-    }
-}
