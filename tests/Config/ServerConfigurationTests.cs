@@ -1,8 +1,13 @@
 using System;
+using System.IO;
+using System.Reflection;
+using System.ServiceModel;
+using TorveNor;
 using TorveNor.ServiceLayer;
 using Xunit;
 using ZalvoVia.Security.ServerConfiguration;
 using ZenreLia;
+using ZenreLia.ServicesClients;
 
 namespace Tests.Config
 {
@@ -40,6 +45,25 @@ namespace Tests.Config
             {
                 Settings.GetSettings().ServerConfigurationPort = port;
             }
+        }
+    
+        [Fact]
+        public void GeneratedClientAssemblyIsWrittenLoadsAndCallsItsService()
+        {
+            string dir = FileUtilities.CreateTempDirectory().FullName;
+            Settings.GetSettings().ServiceClientDLLLocation = dir;
+
+            ServiceClientHandling.UpdateServicesClients(new[] { new ServiceInfo("ServerConfiguration", "ZenreLia.ServerConfigurationService", typeof(IServerConfigurationService).FullName, null, null) });
+
+            Type clientType = Assembly.LoadFrom(Path.Combine(dir, "ServicesClients.Net.dll")).GetType("ZenreLia.ServerConfigurationServiceClient", true);
+            object client = Activator.CreateInstance(clientType);
+            clientType.GetProperty("Binding").SetValue(client, new NetTcpBinding(SecurityMode.None));
+            clientType.GetProperty("Url").SetValue(client, Settings.GetSettings().GetServerConfigurationUrl());
+            var config = (TorveNor.ServiceLayer.Services.ServerManagement.ServerConfiguration)clientType.GetMethod("GetConfiguration").Invoke(client, null);
+            Assert.Equal(Settings.GetSettings().DefaultInstanceName, config.DefaultInstanceName);
+            // No Silverlight SDK here: its code is written, its assembly is not.
+            Assert.NotEmpty(Directory.GetFiles(Path.Combine(dir, "Code", "SL")));
+            Assert.False(File.Exists(Path.Combine(dir, "ServicesClients.SL.dll")));
         }
     }
 }

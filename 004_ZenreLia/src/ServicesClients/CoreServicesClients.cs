@@ -56,12 +56,13 @@ namespace ZenreLia.ServicesClients
             try
             {
                 log.LogDebug(null, "generating code...");
-                CoreServicesClientsCodeGenerator codeGenerator = new CoreServicesClientsCodeGenerator(FrontendFrameworkDll);
+                ServicesClientsCodeGenerator codeGenerator = new ServicesClientsCodeGenerator(typeof(TorveNor.ServiceLayer.Services.Folder.IFolderService).Assembly);
                 codeGenerator.Platform = Platform;
                 // SilverlightLibsDirectory matters only for the Silverlight target and is checked
                 // again in CompileForSL.
                 if (Platform == TargetFramework.Silverlight)
                     codeGenerator.SilverlightLibsDirectory = SilverlightLibsDirectory;
+                codeGenerator.KnownTypes = Platform == TargetFramework.DotNet ? TorveNor.Utilities.AssemblyParser.AssemblyTypesParser.ParseDotNetAssemblies(new[] { FrontendFrameworkDll }) : TorveNor.Utilities.AssemblyParser.AssemblyTypesParser.ParseSLAssemblies(new[] { FrontendFrameworkDll }, SilverlightLibsDirectory);
                 codeGenerator.MaxDegreeOfParallelism = MaxDegreeOfParallelism;
                 codeGenerator.GenerateServicesClientsCode(tmpDir.FullName);
 

@@ -80,11 +80,9 @@ namespace ZenreLia.ServicesClients
 				if(Platform == TargetFramework.Silverlight)
 					generator.SilverlightLibsDirectory = SilverlightLibsDirectory;
 
+				generator.MaxDegreeOfParallelism = MaxDegreeOfParallelism;
 				generator.GenerateCode(codeDir.FullName);
 
-				// Set after GenerateCode has already run, so this value cannot affect the
-				// generation that just happened.
-				generator.MaxDegreeOfParallelism = MaxDegreeOfParallelism;
 				// An empty code directory means the assembly exposed nothing to generate, and
 				// compiling it would give an empty dll, so this stops the build with
 				// NoCodeGeneratedException instead.

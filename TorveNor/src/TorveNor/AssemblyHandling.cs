@@ -23,5 +23,21 @@ namespace TorveNor
             }
             return null;
         }
+
+        /// <summary>The assembly of a file path, or of a framework file name such as "System.dll"; null when it cannot be loaded.</summary>
+        public static Assembly TryLoad(string name)
+        {
+            try
+            {
+                if (File.Exists(name)) return Assembly.LoadFrom(name);
+#pragma warning disable 618
+                return Assembly.LoadWithPartialName(Path.GetFileNameWithoutExtension(name));
+#pragma warning restore 618
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 
 namespace TorveNor
@@ -9,6 +10,17 @@ namespace TorveNor
         {
             if (!string.IsNullOrEmpty(path) && !Directory.Exists(path))
                 Directory.CreateDirectory(path);
+        }
+
+        /// <summary>A new, empty directory under the system's temp folder.</summary>
+        public static DirectoryInfo CreateTempDirectory()
+        {
+            return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "TorveNor_" + Guid.NewGuid().ToString("N")));
+        }
+
+        public static void DirectoryDelete(string path, bool recursive)
+        {
+            Directory.Delete(path, recursive);
         }
     }
 }

@@ -94,7 +94,7 @@ namespace ZenreLia.ServicesClients.Generators
                 generator.KnownTypes = knownTypes ?? new string[0];
                 generator.Platform = this.Platform;
 
-                if (this.Platform == TargetFramework.SilverLight)
+                if (this.Platform == TargetFramework.Silverlight)
                     generator.SilverlightLibsDirectory = this.SilverlightLibsDirectory;
 
                 string outFile = Path.Combine(outputDir, "DataTypes.cs");

@@ -72,6 +72,14 @@ namespace TorveNor.ServiceLayer
         public double ClientStorageQuota { get; set; } = 10;
         public string DefaultAccountEmailAddress { get; set; } = DEFAULT_ACCOUNT_EMAIL;
         public bool GenerateServiceClientsAssemblyDebugInfo { get; set; }
+        /// <summary>Where the generated services clients and their code are written.</summary>
+        public string ServiceClientDLLLocation { get; set; } = "ServiceClientDlls";
+        /// <summary>The web portal's libraries, which receive the .NET services clients.</summary>
+        public string WebLibsLocation { get; set; }
+        /// <summary>The Silverlight libraries served to the browser client, which receive the Silverlight services clients.</summary>
+        public string SLLibsLocation { get; set; } = "SLLibs";
+        /// <summary>The Silverlight SDK's reference assemblies the Silverlight services clients compile against (none on this machine).</summary>
+        public string SilverlightSdkLocation { get; set; }
 
         public int GetHttpEndPointPort() { return HttpEndpointPort ?? -1; }
         public int GetHttpsEndPointPort() { return HttpsEndpointPort ?? -1; }

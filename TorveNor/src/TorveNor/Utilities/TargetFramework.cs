@@ -1,0 +1,8 @@
+namespace TorveNor.Utilities
+{
+    public enum TargetFramework
+    {
+        DotNet,
+        Silverlight
+    }
+}
