@@ -15,6 +15,7 @@ namespace Tests.Config
     {
         static ServerConfigurationTests()
         {
+            Settings.GetSettings().ServerConfigurationPort = 18734;
             ServerConfigurationServiceHost.Open();
         }
 
