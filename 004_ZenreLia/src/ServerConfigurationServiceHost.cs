@@ -1,11 +1,12 @@
 using System;
 using System.ServiceModel;
 using TorveNor;
+using TorveNor.ServiceLayer;
 
 namespace ZenreLia
 {
     /// <summary>
-    /// Hosts the server configuration service on a local named pipe.
+    /// Hosts the server configuration service over TCP on the loopback (address and port from the settings).
     /// </summary>
     public static class ServerConfigurationServiceHost
     {
@@ -25,12 +26,12 @@ namespace ZenreLia
             serviceHost = new ServiceHost(new ServerConfigurationService());
             serviceHost.Description.Behaviors.Add(new ZenreLia.Utilities.UnHandledErrorCatcherBehavior());
             serviceHost.Description.Behaviors.Add(new ZenreLia.Utilities.CleanUserContextOnExitBehavior());
-            // Named pipe with security mode None: reachable only from the local machine, with no
-            // transport authentication or encryption.
-            serviceHost.AddServiceEndpoint(typeof(IServerConfigurationService), new NetNamedPipeBinding(NetNamedPipeSecurityMode.None), "net.pipe://localhost/decisions/ServiceConfiguration");
+            // TCP with security mode None on the loopback address the settings give: no transport
+            // authentication or encryption.
+            serviceHost.AddServiceEndpoint(typeof(IServerConfigurationService), new NetTcpBinding(SecurityMode.None), Settings.GetSettings().GetServerConfigurationUrl());
             serviceHost.Open();
             Log log = new Log("ServerConfigurationServiceHost::Open");
-            log.LogDebug(null, "ServerConfiguration service hosted on net.pipe://localhost/decisions/ServiceConfiguration");
+            log.LogDebug(null, "ServerConfiguration service hosted on " + Settings.GetSettings().GetServerConfigurationUrl());
         }
 
         /// <summary>
