@@ -38,17 +38,29 @@ namespace TorveNor.Utilities
             return FindTypeByFullName(fullName, false);
         }
 
-        public static Type FindTypeByFullName(string fullName, bool ignoreCase)
+        /// <summary>
+        /// As <see cref="FindTypeByFullName(string)"/>; with <paramref name="ignoreAssemblyName"/> an assembly-qualified
+        /// name whose assembly (or version) is not found is looked up again by its full name alone.
+        /// </summary>
+        public static Type FindTypeByFullName(string fullName, bool ignoreAssemblyName)
         {
             if (string.IsNullOrEmpty(fullName)) return null;
-            Type type = Type.GetType(fullName, false, ignoreCase);
+            Type type = Type.GetType(fullName, false);
             if (type != null) return type;
             foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
             {
-                type = assembly.GetType(fullName, false, ignoreCase);
+                type = assembly.GetType(fullName, false);
                 if (type != null) return type;
             }
-            return null;
+            int comma = ignoreAssemblyName && fullName.IndexOf('[') < 0 ? fullName.IndexOf(',') : -1;
+            return comma > 0 ? FindTypeByFullName(fullName.Substring(0, comma).Trim(), false) : null;
+        }
+
+        /// <summary>A new object of the type named <paramref name="typeName"/> (full or assembly-qualified), or default when the name finds no such type.</summary>
+        public static T InstantiateFromString<T>(string typeName)
+        {
+            Type type = FindTypeByFullName(typeName, true);
+            return type != null && typeof(T).IsAssignableFrom(type) ? (T)Activator.CreateInstance(type) : default(T);
         }
 
         private static IEnumerable<Type> GetLoadableTypes(Assembly assembly)
