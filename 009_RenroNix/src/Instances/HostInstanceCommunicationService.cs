@@ -64,6 +64,16 @@ namespace RenroNix.Instances
                 HostInstance.IsRestartingControlInstance = false;
             }
         }
+
+        public void NotifyControlInstanceStarted()
+        {
+            HostInstance.IsRestartingControlInstance = false;
+        }
+
+        public void NotifyToRestartControlInstance()
+        {
+            RestartControlInstance();
+        }
     }
     public static class HostInstanceCommunicationServiceHost
     {

@@ -17,5 +17,11 @@ namespace RenroNix.Instances
         /// </summary>
         [OperationContract(IsOneWay = true)]
         void RestartControlInstance();
+
+        [OperationContract(IsOneWay = true)]
+        void NotifyControlInstanceStarted();
+
+        [OperationContract(IsOneWay = true)]
+        void NotifyToRestartControlInstance();
     }
 }

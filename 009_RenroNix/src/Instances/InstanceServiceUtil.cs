@@ -6,6 +6,7 @@ using System.ServiceProcess;
 using TorveNor.ServiceLayer;
 using System.ServiceModel.Channels;
 using System.ServiceModel;
+using TorveNor;
 
 namespace RenroNix.Instances
 {
@@ -99,7 +100,7 @@ namespace RenroNix.Instances
 
         private static IHostInstanceCommunicationService GetHostInstanceProxy()
         {
-            var factory = new ChannelFactory<IHostInstanceCommunicationService>(new NetNamedPipeBinding(NetNamedPipeSecurityMode.None), "net.pipe://localhost/decisions/HostInstanceCommunicationService");
+            var factory = new ChannelFactory<IHostInstanceCommunicationService>(new NetTcpBinding(SecurityMode.None), Settings.GetSettings().GetHostInstanceCommunicationUrl());
             var proxy = factory.CreateChannel();
 
             return proxy;

@@ -42,12 +42,12 @@ namespace RenroNix.Instances
             Start(typeof(T).FullName, parameters);
         }
 
-        public void StartUserInstance(InstanceParameters parameters)
+        public virtual void StartUserInstance(InstanceParameters parameters)
         {
             Start(typeof(UserInstance).FullName, parameters);
         }
 
-        public void StopUserInstance(InstanceParameters parameters)
+        public virtual void StopUserInstance(InstanceParameters parameters)
         {
 
             lock (lockObject)
@@ -64,7 +64,7 @@ namespace RenroNix.Instances
             }
         }
 
-        public bool IsInstanceRunning(string appDomainName)
+        public virtual bool IsInstanceRunning(string appDomainName)
         {
             return appDomains.ContainsKey(appDomainName);
         }
@@ -73,19 +73,7 @@ namespace RenroNix.Instances
         {
             lock (lockObject)
             {
-                if (parameters == null)
-                    throw new ArgumentNullException("parameters");
-
-                if (string.IsNullOrEmpty(parameters.AppDomainName))
-                    throw new Exception("AppDomainName cannot be null nor empty");
-
-                if (IsInstanceRunning(parameters.AppDomainName))
-                    throw new Exception(string.Format("instance '{0}' is running already", parameters.AppDomainName));
-
-
-                FileUtilities.CheckExistsAndCreateDir(parameters.BaseDirectory);
-
-                FileUtilities.CheckExistsAndCreateDir(parameters.LogToDirectory);
+                BeforeStart(instanceTypeName, parameters);
 
                 log.LogDebug(null, "creating new appdomain '{0}'", parameters.AppDomainName);
 
@@ -104,6 +92,28 @@ namespace RenroNix.Instances
                 setup.Start(instanceTypeName);
 
             }
+        }
+
+        protected void BeforeStart(string instanceTypeName, InstanceParameters parameters)
+        {
+                if (parameters == null)
+                    throw new ArgumentNullException("parameters");
+
+                if (string.IsNullOrEmpty(parameters.AppDomainName))
+                    throw new Exception("AppDomainName cannot be null nor empty");
+
+                if (IsInstanceRunning(parameters.AppDomainName))
+                    throw new Exception(string.Format("instance '{0}' is running already", parameters.AppDomainName));
+
+
+                FileUtilities.CheckExistsAndCreateDir(parameters.BaseDirectory);
+
+                FileUtilities.CheckExistsAndCreateDir(parameters.LogToDirectory);
+        }
+
+        protected void AfterStopped(string appDomainName)
+        {
+            appDomains.Remove(appDomainName);
         }
 
         public void StopAll()
@@ -132,7 +142,7 @@ namespace RenroNix.Instances
             log.LogDebug(null, "unloading appdomain '{0}'", appDomainName);
             AppDomain.Unload(appDomains[appDomainName]);
 
-            appDomains.Remove(appDomainName);
+            AfterStopped(appDomainName);
         }
 
     }

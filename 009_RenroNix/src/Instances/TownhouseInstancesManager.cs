@@ -2,7 +2,7 @@ using System;
 using System.ServiceProcess;
 using TorveNor;
 using TorveNor.ServiceLayer;
-using TorveNor.ServiceLayer.Services.ServerManagement.Communication;
+using TorveNor.ServiceLayer.Services.ServerManagement;
 using TorveNor.Utilities;
 using RenroNix.Instances.Implementations;
 
@@ -47,9 +47,8 @@ namespace RenroNix.Instances
 
             log.Debug("stopping instance '{0}'", parameters.AppDomainName);
 
-            // A service that does not answer the stop request is forced down rather than left
-            // running.
-            InstanceServiceUtil.Stop(parameters.AppDomainName, forceIfNotResponding: true);
+            // Waits until the service has stopped.
+            InstanceServiceUtil.Stop(parameters.AppDomainName, waitForStopped: true);
             // AfterStopped runs only after Stop returns; if Stop throws, this step is skipped.
             AfterStopped(parameters.AppDomainName);
         }
@@ -60,7 +59,7 @@ namespace RenroNix.Instances
         /// the uninstall will fail.
         /// </summary>
         /// <param name="parameters"></param>
-        public override void UninstallUserInstance(InstanceParameters parameters)
+        public void UninstallUserInstance(InstanceParameters parameters)
         {
             if (parameters == null)
                 throw new ArgumentNullException("parameters");
@@ -93,7 +92,7 @@ namespace RenroNix.Instances
             }
         }
 
-        public override bool IsInstanceInstalled(string instanceName)
+        public bool IsInstanceInstalled(string instanceName)
         {
             return InstanceServiceUtil.IsInstalled(instanceName);
         }

@@ -1,7 +1,7 @@
 using TorveNor;
 using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Services.PeerCache;
-using TorveNor.ServiceLayer.Services.ServerManagement.Communication;
+using TorveNor.ServiceLayer.Services.ServerManagement;
 using TorveNor.Utilities;
 using RenroNix.Instances.Implementations;
 using ZenreLia.Utilities;

@@ -72,6 +72,14 @@ namespace TorveNor.ServiceLayer
             return DatabaseConnectionString;
         }
 
+        /// <summary>The password of the account the instances' Windows services run as (split-process mode).</summary>
+        public string ServiceAccountPassword { get; set; }
+
+        public string GetServiceAccountPassword()
+        {
+            return ServiceAccountPassword;
+        }
+
         public string GetSecondaryDatabaseConnectionString()
         {
             return SecondaryDatabaseConnectionString;

@@ -165,7 +165,7 @@ namespace TorveNor.ServiceLayer.Services.ClientEvents
                 Interlocked.Exchange(ref lWorkingSockets, _lstSockets);
                 // Because of ||, a null snapshot would be dereferenced; SocketsChanged always
                 // assigns a list, so the snapshot is not null.
-                if (lWorkingSockets != null || lWorkingSockets.Count > 0)
+                if (lWorkingSockets != null && lWorkingSockets.Count > 0)
                 {
                     foreach (SocketClient socket in lWorkingSockets)
                     {

@@ -9,10 +9,20 @@ namespace TorveNor.ServiceLayer.Services.ServerManagement
     {
         public static void NotifyUserInstanceStarted(string instanceId)
         {
+            Call(service => service.NotifyUserInstanceStarted(instanceId));
+        }
+
+        public static void SetUserInstanceStatus(string instanceId, InstanceStatus status, string message)
+        {
+            Call(service => service.SetUserInstanceStatus(instanceId, status, message));
+        }
+
+        private static void Call(System.Action<IControlInstanceCommunicationService> call)
+        {
             var factory = new ChannelFactory<IControlInstanceCommunicationService>(new NetTcpBinding(SecurityMode.None), Settings.GetSettings().GetControlInstanceCommunicationUrl());
             try
             {
-                factory.CreateChannel().NotifyUserInstanceStarted(instanceId);
+                call(factory.CreateChannel());
             }
             finally
             {

@@ -10,5 +10,8 @@ namespace TorveNor.ServiceLayer.Services.ServerManagement
     {
         [OperationContract(IsOneWay = true)]
         void NotifyUserInstanceStarted(string instanceId);
+
+        [OperationContract(IsOneWay = true)]
+        void SetUserInstanceStatus(string instanceId, InstanceStatus status, string message);
     }
 }
