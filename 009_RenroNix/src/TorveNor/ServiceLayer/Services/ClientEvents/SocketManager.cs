@@ -163,8 +163,6 @@ namespace TorveNor.ServiceLayer.Services.ClientEvents
             {
                 List<SocketClient> lWorkingSockets = null;
                 Interlocked.Exchange(ref lWorkingSockets, _lstSockets);
-                // Because of ||, a null snapshot would be dereferenced; SocketsChanged always
-                // assigns a list, so the snapshot is not null.
                 if (lWorkingSockets != null && lWorkingSockets.Count > 0)
                 {
                     foreach (SocketClient socket in lWorkingSockets)
