@@ -35,11 +35,17 @@ namespace Torsanix
 
 		private bool IsAssemblyStrongNamed(Assembly asmbly)
         {
+#if MONO
+            // Mono has no mscoree.dll: its own strong-name verifier checks the signature against the assembly's public key.
+            byte[] key = asmbly.GetName().GetPublicKey();
+            return key != null && key.Length > 0 && new Mono.Security.StrongName(key).Verify(asmbly.Location);
+#else
             bool wasVerified = false;
             // Passing false for force verification lets the runtime skip the check when the
             // assembly is listed as exempt from verification.
             bool isStrongNamed = StrongNameSignatureVerificationEx(asmbly.Location, false, ref wasVerified);
             return isStrongNamed;
+#endif
         }
 		private bool IsAssemblySignedWith(Assembly asmbly)
         {
