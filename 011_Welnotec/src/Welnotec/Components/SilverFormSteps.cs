@@ -4,7 +4,6 @@ using Decisions.Silverlight.UI.Core.FormDesignerModel;
 using TorveNor.Design.Flow.Mapping;
 using TorveNor.Design.Properties;
 using TorveNor.Design.Properties.Attributes;
-using TorveNor.Design.Properties.UndoRedo;
 using TorveNor.Design.ConfigurationStorage.Attributes;
 using System.Linq;
 using Decisions.Silverlight.UI.Forms;
@@ -82,6 +81,7 @@ namespace Welnotec.Components
 
         private string[] items;
 
+        public object ConsumeDataReturnValue { get; set; }
         public void ConsumeData(IDictionary<string, object> data)
         {
         }

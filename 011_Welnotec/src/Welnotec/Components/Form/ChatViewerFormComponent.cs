@@ -8,15 +8,9 @@ using TorveNor.Design;
 using TorveNor.Design.ConfigurationStorage.Attributes;
 using TorveNor.Design.ConfigurationStorage;
 using TorveNor.Design.Flow;
-using TorveNor.Design.Flow.CoreSteps;
 using TorveNor.Design.Flow.Mapping;
-using TorveNor.Design.Flow.Service;
 using TorveNor.Design.Properties;
 using TorveNor.Design.Properties.Attributes;
-using TorveNor.Design.UIGeneration.FolderElements;
-using TorveNor.Design.UIGeneration.Services;
-using TorveNor.Design.ProcessStorage;
-using TorveNor.Design.ProcessStorage.Data;
 using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Services.Folder;
 using TorveNor.Utilities;
@@ -105,6 +99,7 @@ namespace Welnotec.Components.Form
         /// <summary>
         /// Left empty; the incoming data is not kept here.
         /// </summary>
+        public object ConsumeDataReturnValue { get; set; }
         public void ConsumeData(IDictionary<string, Object> data) {
         }
 

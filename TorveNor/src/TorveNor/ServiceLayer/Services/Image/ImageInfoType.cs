@@ -1,0 +1,12 @@
+namespace TorveNor.ServiceLayer.Services.Image
+{
+	/// <summary>Where an image's bytes come from.</summary>
+	public enum ImageInfoType
+	{
+		Buffer,
+		BinaryContent = Buffer,
+		Document,
+		Stored,
+		Url
+	}
+}
