@@ -21,7 +21,7 @@ namespace ZenreLia.ServicesClients.Generators
     /// </summary>
     public abstract class AbstractServiceClientGenerator
     {
-        private const string ServiceClientFactoryFullName = "TorveNor.ServiceLayer.Services.ServiceManagement.ServiceClientFactory";
+        private const string ServiceClientFactoryFullName = "TorveNor.ServiceClientFactory";
 
         protected readonly Log log;
         private readonly string codeDirectory;

@@ -3,6 +3,7 @@ namespace TorveNor.Data.ORMapper
     /// <summary>
     /// Base of the stored entities. <see cref="BeforeSave"/> is called by the ORM before each store.
     /// </summary>
+    [System.Serializable]
     public abstract class BaseORMEntity : IORMEntity
     {
         /// <summary>

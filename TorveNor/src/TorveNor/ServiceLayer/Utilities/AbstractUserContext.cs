@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace TorveNor.ServiceLayer.Utilities
 {
@@ -6,6 +7,8 @@ namespace TorveNor.ServiceLayer.Utilities
     /// Who a piece of server work runs as.
     /// </summary>
     [Serializable]
+    [KnownType(typeof(SessionUserContext)), KnownType(typeof(PasswordCredentialsUserContext)), KnownType(typeof(GuestUserContext)),
+     KnownType(typeof(SecuredUserContext)), KnownType(typeof(ImpersonateUserContext)), KnownType(typeof(LocalMachineUserContext)), KnownType(typeof(SystemUserContext))]
     public abstract class AbstractUserContext
     {
         public abstract string UserName { get; }

@@ -1,8 +1,13 @@
 namespace TorveNor.ServiceLayer.Services.Folder
 {
+    /// <summary>How the portal shows things to a user (the ContextDisplayType cookie holds its number).</summary>
     public enum DisplayType
     {
-        Silverlight,
-        Html
+        Desktop,
+        Mobile,
+        Tablet,
+        NoSLTablet,
+        NoSILVERLIGHT,
+        HTMLWithSLRuntimeForms
     }
 }

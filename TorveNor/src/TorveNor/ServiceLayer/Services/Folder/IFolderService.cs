@@ -1,10 +1,16 @@
+using System.ServiceModel;
+using TorveNor.ServiceLayer.Utilities;
+
 namespace TorveNor.ServiceLayer.Services.Folder
 {
-    /// <summary>
-    /// The folder service's contract, owned by the folders' area; written here with none of its
-    /// operations because ZenreLia only names it to find the core's assembly.
-    /// </summary>
+    /// <summary>The folder service's contract; only the operations the portal calls.</summary>
+    [ServiceContract]
     public interface IFolderService
     {
+        [OperationContract] FolderForTree[] GetMyRootFoldersForTree(AbstractUserContext userContext);
+        [OperationContract] FolderForTree[] GetSubFoldersForTree(AbstractUserContext userContext, string folderId);
+        [OperationContract] FolderForTree GetFolderForTreeById(AbstractUserContext userContext, string folderId);
+        [OperationContract] FolderForTree GetFolderForTreeByPath(AbstractUserContext userContext, string path);
+        [OperationContract] bool HasSubFoldersInTree(AbstractUserContext userContext, string folderId);
     }
 }

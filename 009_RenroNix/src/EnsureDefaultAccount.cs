@@ -1,0 +1,32 @@
+using TorveNor.ServiceLayer;
+using TorveNor.ServiceLayer.Services.Accounts;
+using TorveNor.ServiceLayer.Services.Folder;
+
+namespace RenroNix
+{
+    /// <summary>
+    /// A new installation's first account: the administrator named by the settings' DefaultAccountEmailAddress
+    /// (admin@localhost), password "admin" (ServerConfiguration.IsUsingDefaultCredentials tells while it is in
+    /// use), with its home folder, and the public root folder.
+    /// </summary>
+    public class EnsureDefaultAccount : IBootInitializable
+    {
+        public const string DEFAULT_ACCOUNT_PASSWORD = "admin";
+
+        public void Initialize()
+        {
+            string email = Settings.GetSettings().DefaultAccountEmailAddress;
+            FolderService.Instance.EnsureFolder(SystemFolder.PublicFolder.ToString(), "Public", null);
+            Folder home = FolderService.Instance.EnsureFolder(email + " HOME", email, null);
+            AccountService.Instance.EnsureAccount(email, email, DEFAULT_ACCOUNT_PASSWORD, home.FolderID);
+        }
+
+        public int Ordinal => 2300;
+
+        public InitializableHost[] Environments => new InitializableHost[] { InitializableHost.ServerHost };
+
+        public InitializablePhase Phase => InitializablePhase.Service;
+
+        public string Name => "Ensure Default Account";
+    }
+}

@@ -1,0 +1,46 @@
+using System;
+using System.Reflection;
+using TorveNor;
+using TorveNor.ServiceLayer;
+using TorveNor.ServiceLayer.Services.ServiceManagement;
+using TorveNor.ServiceLayer.Utilities;
+using TorveNor.Utilities;
+using ZenreLia.Utilities;
+
+namespace RenroNix
+{
+    /// <summary>
+    /// Hosts the core's services ([AutoRegisterService] classes of TorveNor) on BasicHttp, where the web portal's
+    /// services clients reach them: http://localhost:{HttpEndpointPort}/{VirtualDirectoryName}/{DefaultInstanceName}/API/{name}.
+    /// </summary>
+    public class HostCoreServices : IBootInitializable
+    {
+        Log log = new Log("BootInitialization");
+
+        public void Initialize()
+        {
+            Settings settings = Settings.GetSettings();
+            BasicHTTPEndPointDefinition endPoint = new BasicHTTPEndPointDefinition()
+            {
+                Port = settings.GetHttpEndPointPort(),
+                BasePath = (string.IsNullOrEmpty(settings.VirtualDirectoryName) ? "" : settings.VirtualDirectoryName + "/") + settings.DefaultInstanceName + "/API"
+            };
+            foreach (Type type in ServiceTypeUtility.FindAllServiceTypes(typeof(AutoRegisterServiceAttribute).Assembly))
+            {
+                AutoRegisterServiceAttribute attribute = (AutoRegisterServiceAttribute)type.GetCustomAttributes(typeof(AutoRegisterServiceAttribute), false)[0];
+                FieldInfo instance = type.GetField("Instance", BindingFlags.Public | BindingFlags.Static);
+                object service = instance != null ? instance.GetValue(null) : Activator.CreateInstance(type);
+                WCFServiceManager.GetInstance().RegisterService(attribute.Name, service, attribute.GetInterfaceFor(type), new EndPointDefinition[] { endPoint }, true);
+                log.LogDebug(null, "service {0} hosted at {1}", attribute.Name, endPoint.GetUrl(attribute.Name));
+            }
+        }
+
+        public int Ordinal => 2400;
+
+        public InitializableHost[] Environments => new InitializableHost[] { InitializableHost.ServerHost };
+
+        public InitializablePhase Phase => InitializablePhase.Service;
+
+        public string Name => "Host Core Services";
+    }
+}

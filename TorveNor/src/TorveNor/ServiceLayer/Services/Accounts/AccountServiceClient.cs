@@ -1,0 +1,14 @@
+using TorveNor.ServiceLayer.Utilities;
+
+namespace TorveNor.ServiceLayer.Services.Accounts
+{
+    public class AccountServiceClient : ServiceClient<IAccountService>
+    {
+        public void CheckUserContext(AbstractUserContext userContext) { Call(s => s.CheckUserContext(userContext)); }
+        public SessionUserContext LoginUser(AbstractUserContext userContext) { return Call(s => s.LoginUser(userContext)); }
+        public SessionUserContext LoginUserWithIP(AbstractUserContext userContext, string ipAddress) { return Call(s => s.LoginUserWithIP(userContext, ipAddress)); }
+        public Account GetCurrentAccount(AbstractUserContext userContext) { return Call(s => s.GetCurrentAccount(userContext)); }
+        public string GetCurrentAccountID(AbstractUserContext userContext) { return Call(s => s.GetCurrentAccountID(userContext)); }
+        public string GetAuthenticationId(AbstractUserContext userContext) { return Call(s => s.GetAuthenticationId(userContext)); }
+    }
+}

@@ -1,0 +1,16 @@
+using System.ServiceModel;
+using TorveNor.ServiceLayer.Utilities;
+
+namespace TorveNor.ServiceLayer.Services.Accounts
+{
+    [ServiceContract]
+    public interface IAccountService
+    {
+        [OperationContract] void CheckUserContext(AbstractUserContext userContext);
+        [OperationContract] SessionUserContext LoginUser(AbstractUserContext userContext);
+        [OperationContract] SessionUserContext LoginUserWithIP(AbstractUserContext userContext, string ipAddress);
+        [OperationContract] Account GetCurrentAccount(AbstractUserContext userContext);
+        [OperationContract] string GetCurrentAccountID(AbstractUserContext userContext);
+        [OperationContract] string GetAuthenticationId(AbstractUserContext userContext);
+    }
+}

@@ -1,0 +1,27 @@
+using System.Runtime.Serialization;
+using TorveNor.Data.ORMapper;
+
+namespace TorveNor.ServiceLayer.Services.Folder
+{
+    /// <summary>A folder of the instance; EntityFolderID is its parent (null for a root folder).</summary>
+    [ORMEntity("folder")]
+    [DataContract]
+    public class Folder : BaseORMEntity
+    {
+        [ORMPrimaryKeyField("folder_id")]
+        [DataMember] public string FolderID { get; set; }
+
+        [ORMField("entity_name")]
+        [DataMember] public string EntityName { get; set; }
+
+        [ORMField("entity_folder_id")]
+        [DataMember] public string EntityFolderID { get; set; }
+
+        /// <summary>Its names from the root down, joined by '/'.</summary>
+        [ORMField("full_path")]
+        [DataMember] public string FullPath { get; set; }
+
+        [ORMField("show_in_tree")]
+        [DataMember] public bool ShowInTree { get; set; } = true;
+    }
+}

@@ -1,0 +1,90 @@
+using System.Linq;
+using System.ServiceModel;
+using TorveNor.Data.ORMapper;
+using TorveNor.ServiceLayer.Services.Accounts;
+using TorveNor.ServiceLayer.Utilities;
+
+namespace TorveNor.ServiceLayer.Services.Folder
+{
+    /// <summary>
+    /// The folders, kept through the ORM (table folder). A user's root folders are the folders without a parent,
+    /// and the user's home folder.
+    /// </summary>
+    [AutoRegisterService("FolderService", typeof(IFolderService))]
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, IncludeExceptionDetailInFaults = true)]
+    public class FolderService : IFolderService
+    {
+        public static readonly FolderService Instance = new FolderService();
+
+        private readonly ORM<Folder> folders = new ORM<Folder>();
+
+        private Folder[] GetChildren(string folderId)
+        {
+            return folders.Fetch(new WhereCondition[] {
+                new FieldWhereCondition("entity_folder_id", folderId == null ? QueryMatchType.IsNull : QueryMatchType.Equals, folderId == null ? (object)true : folderId),
+                new FieldWhereCondition("show_in_tree", QueryMatchType.Equals, true) }, false, true);
+        }
+
+        private FolderForTree ForTree(Folder folder)
+        {
+            if (folder == null) return null;
+            return new FolderForTree()
+            {
+                FolderID = folder.FolderID,
+                FolderName = folder.EntityName,
+                EntityFolderID = folder.EntityFolderID,
+                FullPath = folder.FullPath,
+                ShowInTree = folder.ShowInTree,
+                HasSubFolders = GetChildren(folder.FolderID).Length > 0,
+                NestingLevel = string.IsNullOrEmpty(folder.FullPath) ? 1 : folder.FullPath.Split('/').Length,
+                AvailableForDisplayType = true
+            };
+        }
+
+        [RegisterUser]
+        public FolderForTree[] GetMyRootFoldersForTree(AbstractUserContext userContext)
+        {
+            string homeFolderId = AccountService.Instance.GetCurrentAccount(userContext).HomeFolderID;
+            return GetChildren(null).Where(f => f.FolderID != homeFolderId).OrderBy(f => f.EntityName).Select(ForTree).ToArray();
+        }
+
+        [RegisterUser]
+        public FolderForTree[] GetSubFoldersForTree(AbstractUserContext userContext, string folderId)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            return GetChildren(folderId).OrderBy(f => f.EntityName).Select(ForTree).ToArray();
+        }
+
+        [RegisterUser]
+        public FolderForTree GetFolderForTreeById(AbstractUserContext userContext, string folderId)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            return ForTree(folders.Fetch(folderId));
+        }
+
+        [RegisterUser]
+        public FolderForTree GetFolderForTreeByPath(AbstractUserContext userContext, string path)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            return ForTree(folders.Fetch(new WhereCondition[] { new FieldWhereCondition("full_path", QueryMatchType.Equals, (path ?? "").Trim('/')) }, false, true).FirstOrDefault());
+        }
+
+        [RegisterUser]
+        public bool HasSubFoldersInTree(AbstractUserContext userContext, string folderId)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            return GetChildren(folderId).Length > 0;
+        }
+
+        /// <summary>Makes the folder unless it exists; its full path follows its parent's.</summary>
+        public Folder EnsureFolder(string folderId, string name, string parentFolderId)
+        {
+            Folder folder = folders.Fetch(folderId);
+            if (folder != null) return folder;
+            Folder parent = parentFolderId == null ? null : folders.Fetch(parentFolderId);
+            folder = new Folder() { FolderID = folderId, EntityName = name, EntityFolderID = parentFolderId, FullPath = parent == null ? name : parent.FullPath + "/" + name };
+            folders.Store(folder);
+            return folder;
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using TorveNor.ServiceLayer.Utilities;
+
+namespace TorveNor.ServiceLayer.Services.Folder
+{
+    public class FolderServiceClient : ServiceClient<IFolderService>
+    {
+        public FolderForTree[] GetMyRootFoldersForTree(AbstractUserContext userContext) { return Call(s => s.GetMyRootFoldersForTree(userContext)); }
+        public FolderForTree[] GetSubFoldersForTree(AbstractUserContext userContext, string folderId) { return Call(s => s.GetSubFoldersForTree(userContext, folderId)); }
+        public FolderForTree GetFolderForTreeById(AbstractUserContext userContext, string folderId) { return Call(s => s.GetFolderForTreeById(userContext, folderId)); }
+        public FolderForTree GetFolderForTreeByPath(AbstractUserContext userContext, string path) { return Call(s => s.GetFolderForTreeByPath(userContext, path)); }
+        public bool HasSubFoldersInTree(AbstractUserContext userContext, string folderId) { return Call(s => s.HasSubFoldersInTree(userContext, folderId)); }
+    }
+}

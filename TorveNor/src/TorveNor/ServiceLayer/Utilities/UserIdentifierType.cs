@@ -1,0 +1,8 @@
+namespace TorveNor.ServiceLayer.Utilities
+{
+    public enum UserIdentifierType
+    {
+        AccountId,
+        GROUP_DISTRIBUTION_NAME
+    }
+}

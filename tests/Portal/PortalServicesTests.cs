@@ -1,0 +1,56 @@
+using System;
+using System.Linq;
+using System.ServiceModel;
+using RenroNix;
+using TorveNor;
+using TorveNor.ServiceLayer;
+using TorveNor.ServiceLayer.Services.Accounts;
+using TorveNor.ServiceLayer.Services.Folder;
+using TorveNor.ServiceLayer.Services.ServiceManagement;
+using TorveNor.ServiceLayer.Utilities;
+using Xunit;
+
+namespace Tests.Portal
+{
+    /// <summary>
+    /// The server's boot steps make the first account and host the core services; the portal's clients reach them
+    /// over BasicHttp as ServiceClientsAspNetHelper points them. Needs the local PostgreSQL of scripts/start-db.sh.
+    /// </summary>
+    public class PortalServicesTests
+    {
+        static readonly string email = Settings.GetSettings().DefaultAccountEmailAddress;
+
+        static PortalServicesTests()
+        {
+            Settings.GetSettings().HttpEndpointPort = 18093;
+            new EnsureDefaultAccount().Initialize();
+            new HostCoreServices().Initialize();
+            Settings s = Settings.GetSettings();
+            ServiceClientFactory.Setup(string.Format("http://localhost:{0}/{1}/{2}/API/ServiceFetcher", s.HttpEndpointPort, s.VirtualDirectoryName, s.DefaultInstanceName), BindingType.NetHTTP);
+            ServiceClientFactory.GetInstance();
+        }
+
+        [Fact]
+        public void LogsInByPasswordAndRefusesAWrongOne()
+        {
+            AccountServiceClient client = new AccountServiceClient();
+            SessionUserContext session = client.LoginUser(new PasswordCredentialsUserContext() { UserID = email, Password = EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD });
+            client.CheckUserContext(session);
+            Assert.Equal(email, client.GetCurrentAccount(session).EmailAddress);
+
+            Assert.ThrowsAny<FaultException>(() => client.CheckUserContext(new PasswordCredentialsUserContext() { UserID = email, Password = "wrong" }));
+        }
+
+        [Fact]
+        public void HomeFolderTreeOfTheUser()
+        {
+            SessionUserContext session = new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext() { UserID = email, Password = EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD });
+            FolderServiceClient folders = new FolderServiceClient();
+
+            FolderForTree[] roots = folders.GetMyRootFoldersForTree(session);
+            Assert.Contains(roots, f => f.FolderID == SystemFolder.PublicFolder.ToString() && f.NestingLevel == 1);
+            Assert.DoesNotContain(roots, f => f.FolderName == email);
+            Assert.Equal(email, folders.GetFolderForTreeByPath(session, "/" + email).FolderName);
+        }
+    }
+}
