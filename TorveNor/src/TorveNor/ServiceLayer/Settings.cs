@@ -67,9 +67,44 @@ namespace TorveNor.ServiceLayer
         /// <summary>The server's SQL scripts, run into each instance's database at start.</summary>
         public string SqlInstallationScripts { get; set; } = "SQL";
 
+        /// <summary>The administrator account a new installation is created with.</summary>
+        public const string DEFAULT_ACCOUNT_EMAIL = "admin@localhost";
+        public string DefaultInstanceName { get; set; } = "Control";
+        public int? HttpEndpointPort { get; set; } = 8080;
+        public int? HttpsEndpointPort { get; set; }
+        /// <summary>Loopback address and port of the server configuration service (ZenreLia), read by the web portal.</summary>
+        public string ServerConfigurationAddress { get; set; } = "127.0.0.1";
+        public int ServerConfigurationPort { get; set; } = 8734;
+        public bool UseClientFastCall { get; set; }
+        public bool UseGPUAcceleration { get; set; }
+        public bool ShowUnhandledExceptionDialog { get; set; }
+        public bool AutoSignIn { get; set; }
+        public double ClientStorageQuota { get; set; } = 10;
+        public string DefaultAccountEmailAddress { get; set; } = DEFAULT_ACCOUNT_EMAIL;
+        public bool GenerateServiceClientsAssemblyDebugInfo { get; set; }
+        /// <summary>Where the generated services clients and their code are written.</summary>
+        public string ServiceClientDLLLocation { get; set; } = "ServiceClientDlls";
+        /// <summary>The web portal's libraries, which receive the .NET services clients.</summary>
+        public string WebLibsLocation { get; set; }
+        /// <summary>The Silverlight libraries served to the browser client, which receive the Silverlight services clients.</summary>
+        public string SLLibsLocation { get; set; } = "SLLibs";
+        /// <summary>The Silverlight SDK's reference assemblies the Silverlight services clients compile against (none on this machine).</summary>
+        public string SilverlightSdkLocation { get; set; }
+
+        public int GetHttpEndPointPort() { return HttpEndpointPort ?? -1; }
+        public int GetHttpsEndPointPort() { return HttpsEndpointPort ?? -1; }
+
         public string GetDatabaseConnectionString()
         {
             return DatabaseConnectionString;
+        }
+
+        /// <summary>The password of the account the instances' Windows services run as (split-process mode).</summary>
+        public string ServiceAccountPassword { get; set; }
+
+        public string GetServiceAccountPassword()
+        {
+            return ServiceAccountPassword;
         }
 
         public string GetSecondaryDatabaseConnectionString()
@@ -80,6 +115,11 @@ namespace TorveNor.ServiceLayer
         public string GetHostInstanceCommunicationUrl()
         {
             return string.Format("net.tcp://127.0.0.1:{0}/decisions/HostInstanceCommunicationService", HostInstanceCommunicationPort);
+        }
+
+        public string GetServerConfigurationUrl()
+        {
+            return string.Format("net.tcp://{0}:{1}/decisions/ServiceConfiguration", ServerConfigurationAddress, ServerConfigurationPort);
         }
 
         public string GetControlInstanceCommunicationUrl()
