@@ -1,4 +1,6 @@
 using System.Linq;
+using System.Runtime.CompilerServices;
+using System.ServiceModel;
 using Scripting;
 using TorveNor.Data.ORMapper;
 using TorveNor.Design.ConfigurationStorage;
@@ -14,10 +16,20 @@ using Xunit;
 
 namespace Tests.Flow
 {
-    /// <summary>Stored flows run by the engine through its services; needs the local PostgreSQL of scripts/start-db.sh.</summary>
+    /// <summary>
+    /// Stored flows run by the engine, through the services' clients over WCF (hosted as the portal tests host the core's
+    /// services). Needs the local PostgreSQL of scripts/start-db.sh.
+    /// </summary>
     public class FlowEngineTests
     {
         private static readonly AbstractUserContext user = new SystemUserContext();
+        private static readonly FlowExecutionServiceClient flows = new FlowExecutionServiceClient();
+        private static readonly FormServiceClient forms = new FormServiceClient();
+
+        static FlowEngineTests()
+        {
+            RuntimeHelpers.RunClassConstructor(typeof(Tests.Portal.PortalServicesTests).TypeHandle);
+        }
 
         private static string Store(TorveNor.Design.Flow.Flow flow)
         {
@@ -48,8 +60,8 @@ namespace Tests.Flow
                 }
             });
 
-            Assert.Equal(new[] { "a", "b" }, FlowExecutionService.Instance.GetFlowInputs(user, flowId).Select(d => d.Name));
-            FlowCompletedInstruction done = FlowExecutionService.Instance.RunSyncFlowWithData(user, flowId, new[] { new DataPair("a", 2), new DataPair("b", 3) });
+            Assert.Equal(new[] { "a", "b" }, flows.GetFlowInputs(user, flowId).Select(d => d.Name));
+            FlowCompletedInstruction done = flows.RunSyncFlowWithData(user, flowId, new[] { new DataPair("a", 2), new DataPair("b", 3) });
             Assert.Equal(10, Assert.Single(done.ResultData).OutputValue);
         }
 
@@ -74,16 +86,20 @@ namespace Tests.Flow
             });
 
             var waiting = Assert.IsType<NextFormInSessionInstruction>(
-                FlowExecutionService.Instance.StartFlowWithData(user, flowId, new[] { new DataPair("name", "Ann") }));
+                flows.StartFlowWithData(user, flowId, new[] { new DataPair("name", "Ann") }));
             Assert.Equal("greeting form", waiting.FormID);
-            Assert.Equal("Ann", Assert.Single(FormService.Instance.GetFormData(user, waiting.FlowTrackingId, waiting.StepTrackingId)).OutputValue);
+            Assert.Equal("Ann", Assert.Single(forms.GetFormData(user, waiting.FlowTrackingId, waiting.StepTrackingId)).OutputValue);
 
-            var done = Assert.IsType<FlowCompletedInstruction>(FormService.Instance.ProcessForm(
+            var done = Assert.IsType<FlowCompletedInstruction>(forms.ProcessForm(
                 user, waiting.FlowTrackingId, waiting.StepTrackingId, "Submit", new[] { new DataPair("greeting", "Hello") }));
             Assert.Equal("Hello, Ann", Assert.Single(done.ResultData).OutputValue);
-            Assert.IsType<FlowCompletedInstruction>(FormService.Instance.GetCurrentInstructions(user, waiting.FlowTrackingId));
-            Assert.Throws<System.InvalidOperationException>(() => FormService.Instance.ProcessForm(
+            Assert.IsType<FlowCompletedInstruction>(forms.GetCurrentInstructions(user, waiting.FlowTrackingId));
+            Assert.ThrowsAny<FaultException>(() => forms.ProcessForm(
                 user, waiting.FlowTrackingId, waiting.StepTrackingId, "Submit", new DataPair[0]));
+
+            var again = Assert.IsType<NextFormInSessionInstruction>(flows.RestartAtStep(user, waiting.FlowTrackingId, waiting.StepTrackingId));
+            Assert.Equal("greeting form", again.FormID);
+            Assert.NotEqual(waiting.StepTrackingId, again.StepTrackingId);
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.ServiceModel;
 using TorveNor.Design.Flow.Service.Execution;
 using TorveNor.ServiceLayer.Services.ContextData;
 using TorveNor.ServiceLayer.Utilities;
@@ -7,9 +8,11 @@ using TorveNor.ServiceLayer.Utilities;
 namespace TorveNor.Design.Form
 {
     /// <summary>Shows and submits the form a running flow waits at, through the flow engine.</summary>
+    [AutoRegisterService("FormService", typeof(IFormService))]
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, IncludeExceptionDetailInFaults = true)]
     public class FormService : IFormService
     {
-        public static FormService Instance { get; } = new FormService();
+        public static readonly FormService Instance = new FormService();
 
         public DataPair[] GetFormData(AbstractUserContext userContext, string flowTrackingId, string stepTrackingId)
         {

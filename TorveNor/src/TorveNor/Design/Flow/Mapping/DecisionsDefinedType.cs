@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 using TorveNor.Design.ConfigurationStorage.Attributes;
 using TorveNor.Utilities;
 
@@ -6,6 +7,7 @@ namespace TorveNor.Design.Flow.Mapping
 {
     /// <summary>Flow data of a user-defined data structure, known by its definition id (the full name of the type built for it).</summary>
     [Writable]
+    [DataContract]
     public class DecisionsDefinedType : DecisionsType
     {
         public DecisionsDefinedType() { }
@@ -16,6 +18,7 @@ namespace TorveNor.Design.Flow.Mapping
         }
 
         [WritableValue]
+        [DataMember]
         public string DefinitionId { get; set; }
 
         public override string Name

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 using TorveNor.Design.ConfigurationStorage.Attributes;
 using TorveNor.Utilities;
 
@@ -6,6 +7,7 @@ namespace TorveNor.Design.Flow.Mapping
 {
     /// <summary>Flow data held in a .NET type, known by its full name.</summary>
     [Writable]
+    [DataContract]
     public class DecisionsNativeType : DecisionsType
     {
         [NonSerialized]
@@ -21,10 +23,12 @@ namespace TorveNor.Design.Flow.Mapping
         }
 
         [WritableValue]
+        [DataMember]
         public string FullName { get; private set; }
 
         /// <summary>The full name and assembly name (no version), as the browser client loads the type.</summary>
         [WritableValue]
+        [DataMember]
         public string SilverlightAssemblyQualifiedName { get; private set; }
 
         public override string Name

@@ -1,8 +1,12 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace TorveNor.Design.Flow.Mapping
 {
     /// <summary>The type of a piece of flow data: a .NET type (<see cref="DecisionsNativeType"/>) or a user-defined structure (<see cref="DecisionsDefinedType"/>). Two are equal when they name the same type.</summary>
+    [DataContract]
+    [KnownType(typeof(DecisionsNativeType))]
+    [KnownType(typeof(DecisionsDefinedType))]
     public abstract class DecisionsType : IEquatable<DecisionsType>
     {
         public abstract string Name { get; }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ServiceModel;
 using TorveNor.Design.Flow.Mapping;
 using TorveNor.ServiceLayer.Services.ContextData;
 using TorveNor.ServiceLayer.Utilities;
@@ -7,9 +8,11 @@ using TorveNor.ServiceLayer.Utilities;
 namespace TorveNor.Design.Flow.Service.Execution
 {
     /// <summary>The flow engine as a service: starts stored flows with their inputs and restarts running ones.</summary>
+    [AutoRegisterService("FlowExecutionService", typeof(IFlowExecutionService))]
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, IncludeExceptionDetailInFaults = true)]
     public class FlowExecutionService : IFlowExecutionService
     {
-        public static FlowExecutionService Instance { get; } = new FlowExecutionService();
+        public static readonly FlowExecutionService Instance = new FlowExecutionService();
 
         public DataDescription[] GetFlowInputs(AbstractUserContext userContext, string flowId)
         {
