@@ -8,3 +8,5 @@ if [ ${#need[@]} -gt 0 ]; then
   apt-get update -qq
   DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${need[@]}" >/dev/null
 fi
+# The directory 005_ActiveDirectory's step talks to (slapd on 127.0.0.1).
+bash "$(dirname "$0")/setup-ldap.sh"

@@ -4,7 +4,7 @@ using System.IO;
 using Decisions.CLI.UI.Interfaces;
 using Decisions.CLI.UI;
 using TorveNor.ServiceLayer;
-using TorveNor.Security;
+//TEMP using TorveNor.Security;
 using TorveNor;
 using TorveNor.ServiceLayer.Actions;
 using TorveNor.ServiceLayer.Actions.Common;

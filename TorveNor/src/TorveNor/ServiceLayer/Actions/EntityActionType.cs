@@ -1,0 +1,7 @@
+namespace TorveNor.ServiceLayer.Actions
+{
+    public enum EntityActionType
+    {
+        All
+    }
+}

@@ -1,0 +1,59 @@
+using System;
+using System.DirectoryServices;
+using System.Runtime.Serialization;
+using System.Text.RegularExpressions;
+
+namespace TorveNor.ServiceLayer.Services.Accounts.ActiveDirectory
+{
+    /// <summary>
+    /// A directory server whose accounts the platform uses: reached over LDAP at Server, under
+    /// BaseDN, bound as the elevated user.
+    /// </summary>
+    [DataContract]
+    public class ActiveDirectoryServerRegistation
+    {
+        [DataMember]
+        public string Id { get; set; }
+        [DataMember]
+        public string Server { get; set; }
+        [DataMember]
+        public string BaseDN { get; set; }
+        [DataMember]
+        public string DomainName { get; set; }
+        [DataMember]
+        public string DomainLoginPrefix { get; set; }
+        [DataMember]
+        public string DefaultEmailDomain { get; set; }
+        [DataMember]
+        public string ElevatedUserName { get; set; }
+        [DataMember]
+        public string ElevatedUserPassword { get; set; }
+
+        /// <summary>
+        /// The entry of the account whose sAMAccountName or userPrincipalName is userName, or null.
+        /// </summary>
+        public SearchResult FindUser(string userName)
+        {
+            string name = Regex.Replace(userName, @"[\\*()\x00]", m => "\\" + ((int)m.Value[0]).ToString("x2"));
+            using (DirectoryEntry root = new DirectoryEntry("LDAP://" + Server + "/" + BaseDN, ElevatedUserName, ElevatedUserPassword))
+            using (DirectorySearcher searcher = new DirectorySearcher(root, "(|(sAMAccountName=" + name + ")(userPrincipalName=" + name + "))"))
+                return searcher.FindOne();
+        }
+
+        /// <summary>
+        /// Replaces the account's password with an LDAP modify of its userPassword (ADSI's
+        /// SetPassword is not there under Mono).
+        /// </summary>
+        public void SetUserPassword(string userName, string password)
+        {
+            SearchResult user = FindUser(userName);
+            if (user == null)
+                throw new Exception(string.Format("user '{0}' was not found on '{1}'", userName, Server));
+            using (DirectoryEntry entry = new DirectoryEntry(user.Path, ElevatedUserName, ElevatedUserPassword))
+            {
+                entry.Properties["userPassword"].Value = password;
+                entry.CommitChanges();
+            }
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System.ServiceModel;
+using TorveNor.ServiceLayer.Actions;
+using TorveNor.ServiceLayer.Utilities;
+
+namespace TorveNor.ServiceLayer.Services.Folder
+{
+    [ServiceContract]
+    public interface IFolderService
+    {
+        /// <summary>
+        /// The actions of the given types that the user may run on the entity (or folder) entityId of type entityTypeName.
+        /// </summary>
+        [OperationContract]
+        BaseActionType[] GetActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId);
+    }
+}

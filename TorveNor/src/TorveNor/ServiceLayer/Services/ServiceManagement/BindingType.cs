@@ -1,0 +1,9 @@
+namespace TorveNor.ServiceLayer.Services.ServiceManagement
+{
+    public enum BindingType
+    {
+        NetTCP,
+        NetHTTP,
+        NetNamedPipe
+    }
+}
