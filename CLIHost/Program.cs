@@ -27,13 +27,6 @@ namespace Decisions.CLI.Host
     {
         private static readonly Log log = new Log(typeof(Program));
 
-        // The command class the native actions module has for each kind of action handler.
-        private static readonly KeyValuePair<Func<BaseActionType, bool>, string>[] actionCommands =
-        {
-            new KeyValuePair<Func<BaseActionType, bool>, string>(a => a.CLIActionHandler != null, "Decisions.CLI.Host.Actions.Native.CLIEntityActionCommand"),
-            new KeyValuePair<Func<BaseActionType, bool>, string>(a => a.WebFormActionHandler != null, "Decisions.CLI.Host.Actions.Native.WebFormEntityActionCommand")
-        };
-
         private readonly Dictionary<string, ICommand> commands = new Dictionary<string, ICommand>();
 
         public Program()
@@ -97,8 +90,9 @@ namespace Decisions.CLI.Host
         {
             foreach (BaseActionType action in actions)
             {
-                string className = actionCommands.Where(c => c.Key(action)).Select(c => c.Value).FirstOrDefault();
-                Type type = TypeUtilities.FindTypeByFullName(className);
+                // The command class the native actions module has for the action's kind of handler.
+                Type type = TypeUtilities.FindTypeByFullName(action.CLIActionHandler != null ? "Decisions.CLI.Host.Actions.Native.CLIEntityActionCommand"
+                    : action.WebFormActionHandler != null ? "Decisions.CLI.Host.Actions.Native.WebFormEntityActionCommand" : null);
                 if (type == null) continue;
                 ICommand command = (ICommand)Activator.CreateInstance(type, action);
                 commands[command.Name] = command;
