@@ -1,13 +1,13 @@
-using System.Runtime.Serialization;
+using System;
 
 namespace TorveNor.ServiceLayer.Utilities
 {
     /// <summary>
-    /// Who a service call is made for.
+    /// Who a piece of server work runs as.
     /// </summary>
-    [DataContract]
-    [KnownType(typeof(SessionUserContext))]
+    [Serializable]
     public abstract class AbstractUserContext
     {
+        public abstract string UserName { get; }
     }
 }

@@ -11,6 +11,7 @@ namespace TorveNor.ServiceLayer.Services.Folder
         /// The actions of the given types that the user may run on the entity (or folder) entityId of type entityTypeName.
         /// </summary>
         [OperationContract]
+        [ServiceKnownType(typeof(SessionUserContext))]
         BaseActionType[] GetActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId);
     }
 }
