@@ -5,7 +5,7 @@ using Decisions.CLI.Host.Utilities;
 using Decisions.CLI.UI;
 using Decisions.CLI.UI.Interfaces;
 using TorveNor;
-//TEMP using TorveNor.Data.ORMapper;
+using TorveNor.Data.ORMapper;
 using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Actions;
 using TorveNor.ServiceLayer.Services.Folder;

@@ -4,7 +4,6 @@ using System.IO;
 using Decisions.CLI.UI.Interfaces;
 using Decisions.CLI.UI;
 using TorveNor.ServiceLayer;
-//TEMP using TorveNor.Security;
 using TorveNor;
 using TorveNor.ServiceLayer.Actions;
 using TorveNor.ServiceLayer.Actions.Common;
