@@ -1,17 +1,28 @@
+using TorveNor.Design.ConfigurationStorage.Attributes;
+
 namespace TorveNor.Design.Flow.Mapping
 {
-    /// <summary>
-    /// One outcome path of a step and the data it gives out on that path.
-    /// </summary>
+    /// <summary>The data a step gives when it leaves by one outcome path.</summary>
+    [Writable]
     public class OutcomeScenarioData
     {
+        private OutcomeScenarioData() { }
+
         public OutcomeScenarioData(string exitPointName, params DataDescription[] outputData)
         {
             ExitPointName = exitPointName;
-            OutputData = outputData;
+            OutputData = outputData ?? new DataDescription[0];
         }
 
-        public string ExitPointName { get; private set; }
-        public DataDescription[] OutputData { get; private set; }
+        [WritableValue]
+        public string ExitPointName { get; set; }
+
+        public string OutcomeName
+        {
+            get { return ExitPointName; }
+        }
+
+        [WritableValue]
+        public DataDescription[] OutputData { get; set; }
     }
 }
