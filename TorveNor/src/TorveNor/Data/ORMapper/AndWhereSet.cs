@@ -1,13 +1,22 @@
+using System.Data;
+
 namespace TorveNor.Data.ORMapper
 {
-    /// <summary>Conditions that must all hold.</summary>
-    public class AndWhereSet
+    /// <summary>
+    /// Conditions that must all hold.
+    /// </summary>
+    public class AndWhereSet : WhereCondition
     {
-        public AndWhereSet(FieldWhereCondition[] conditions)
+        public AndWhereSet(params WhereCondition[] conditions)
         {
-            Conditions = conditions ?? new FieldWhereCondition[0];
+            Conditions = conditions ?? new WhereCondition[0];
         }
 
-        public FieldWhereCondition[] Conditions { get; private set; }
+        public WhereCondition[] Conditions { get; set; }
+
+        internal override string ToSql(IDbCommand command)
+        {
+            return Conditions.Length == 0 ? "TRUE" : JoinAll(command, Conditions, " AND ");
+        }
     }
 }

@@ -1,51 +1,38 @@
 using System.Collections.Generic;
-using System.Data.Common;
+using System.Data;
 using System.Linq;
 
 namespace TorveNor.Data.ORMapper
 {
     /// <summary>
-    /// A select on one table: rows match when any of the AndWhereSets holds. Values go in as
-    /// parameters; column and table names are the program's own.
+    /// SELECT from one table: rows that match any of its where-sets (all rows when it has none),
+    /// with the named columns, or all columns when none are named.
     /// </summary>
     public class SimpleSelectStatement
     {
-        public SimpleSelectStatement(string tableName, AndWhereSet[] whereSets, List<string> fields)
+        public SimpleSelectStatement(string tableName, AndWhereSet whereSet)
+            : this(tableName, whereSet == null ? null : new[] { whereSet }, null) { }
+
+        public SimpleSelectStatement(string tableName, AndWhereSet[] whereSets, List<string> fieldNames)
         {
             TableName = tableName;
             WhereSets = whereSets ?? new AndWhereSet[0];
-            Fields = fields ?? new List<string>();
+            FieldNames = fieldNames ?? new List<string>();
         }
 
-        public string TableName { get; private set; }
-        public AndWhereSet[] WhereSets { get; private set; }
-        public List<string> Fields { get; private set; }
+        public string TableName { get; set; }
 
-        /// <summary>The WHERE clause (empty when there is none); its values are added to the command as parameters.</summary>
-        internal string BuildWhere(DbCommand command)
+        public AndWhereSet[] WhereSets { get; set; }
+
+        public List<string> FieldNames { get; set; }
+
+        internal string ToSql(IDbCommand command, string selectList)
         {
-            List<string> ors = new List<string>();
-            foreach (AndWhereSet set in WhereSets)
-            {
-                List<string> ands = new List<string>();
-                foreach (FieldWhereCondition condition in set.Conditions)
-                {
-                    bool equals = condition.MatchType == QueryMatchType.Equals;
-                    if (condition.Value == null)
-                    {
-                        ands.Add(condition.FieldName + (equals ? " IS NULL" : " IS NOT NULL"));
-                        continue;
-                    }
-                    DbParameter parameter = command.CreateParameter();
-                    parameter.ParameterName = "p" + command.Parameters.Count;
-                    parameter.Value = condition.Value;
-                    command.Parameters.Add(parameter);
-                    ands.Add(condition.FieldName + (equals ? " = @" : " <> @") + parameter.ParameterName);
-                }
-                if (ands.Count > 0)
-                    ors.Add("(" + string.Join(" AND ", ands) + ")");
-            }
-            return ors.Count == 0 ? "" : " WHERE " + string.Join(" OR ", ors);
+            if (selectList == null)
+                selectList = FieldNames.Count == 0 ? "*" : string.Join(", ", FieldNames.Select(DynamicORM.QuoteName));
+            string sql = "SELECT " + selectList + " FROM " + DynamicORM.QuoteName(TableName);
+            string where = WhereCondition.JoinAll(command, WhereSets, " OR ");
+            return where.Length == 0 ? sql : sql + " WHERE " + where;
         }
     }
 }
