@@ -3,9 +3,13 @@ using System.IO;
 using System.Reflection;
 using System.ServiceModel;
 using TorveNor;
+using TorveNor.Data.ORMapper;
 using TorveNor.ServiceLayer;
+using TorveNor.ServiceLayer.Services.ServerManagement;
+using HostServer = TorveNor.ServiceLayer.Services.ServerManagement.Server;
 using Xunit;
-using ZalvoVia.Security.ServerConfiguration;
+using ServerConfiguration = ZalvoVia.Security.ServerConfiguration.ServerConfiguration;
+using ServerConfigurationClient = ZalvoVia.Security.ServerConfiguration.ServerConfigurationClient;
 using ZenreLia;
 using ZenreLia.ServicesClients;
 
@@ -65,6 +69,31 @@ namespace Tests.Config
             // No Silverlight SDK here: its code is written, its assembly is not.
             Assert.NotEmpty(Directory.GetFiles(Path.Combine(dir, "Code", "SL")));
             Assert.False(File.Exists(Path.Combine(dir, "ServicesClients.SL.dll")));
+        }
+    
+        /// <summary>Needs the local PostgreSQL of scripts/start-db.sh.</summary>
+        [Fact]
+        public void ServerHostingInstanceIsReadFromServerInstances()
+        {
+            string id = Guid.NewGuid().ToString("N");
+            HostServer server = new HostServer { EntityName = "server" + id };
+            Instance instance = new Instance { InstanceId = id, InstanceName = "instance" + id };
+            ServerInstances row = new ServerInstances { Id = id, ServerId = server.EntityName, InstanceId = id, Status = InstanceStatus.Running };
+            new ORM<HostServer>().Store(server);
+            new ORM<Instance>().Store(instance);
+            new ORM<ServerInstances>().Store(row);
+            try
+            {
+                IServerConfigurationService proxy = new ChannelFactory<IServerConfigurationService>(new NetTcpBinding(SecurityMode.None), Settings.GetSettings().GetServerConfigurationUrl()).CreateChannel();
+                Assert.Equal(server.EntityName, proxy.GetServerHostingInstance(null, instance.InstanceName).EntityName);
+                Assert.Null(proxy.GetServerHostingInstance(null, "no" + id));
+            }
+            finally
+            {
+                new ORM<ServerInstances>().Delete(row);
+                new ORM<Instance>().Delete(instance);
+                new ORM<HostServer>().Delete(server);
+            }
         }
     }
 }

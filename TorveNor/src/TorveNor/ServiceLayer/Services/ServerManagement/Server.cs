@@ -1,12 +1,14 @@
 using System.Runtime.Serialization;
+using TorveNor.Data.ORMapper;
 
 namespace TorveNor.ServiceLayer.Services.ServerManagement
 {
-    /// <summary>A server of the installation, as the server_instances rows point at it.</summary>
+    /// <summary>A server of the installation: its row of the "server" table, by name (server_instances.server_id).</summary>
     [DataContract]
+    [ORMEntity("server")]
     public class Server
     {
-        [DataMember] public string ServerId { get; set; }
-        [DataMember] public string ServerName { get; set; }
+        [ORMPrimaryKeyField]
+        [DataMember] public string EntityName { get; set; }
     }
 }
