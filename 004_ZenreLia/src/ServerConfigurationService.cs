@@ -56,7 +56,7 @@ namespace ZenreLia
             result.IsUsingDefaultCredentials = AccountService.Instance.IsInstanceUsingDefaultSettings();
             result.VirtualDirectory = Settings.GetSettings().VirtualDirectoryName;
             result.DefaultInstanceName = Settings.GetSettings().DefaultInstanceName;
-            result.InstanceNames = new string[] { result.DefaultInstanceName };
+            result.InstanceNames = result.IsMultiInstances ? new ORM<Instance>().Fetch().Select(i => i.InstanceName).ToArray() : new string[] { result.DefaultInstanceName };
             result.ProductTitle = PortalSettingsService.Instance.GetPortalSettings().ProductTitle;
             result.EnableGuestAccount = PortalSettingsService.Instance.GetPortalSettings().EnableGuestAccount;
             result.HideForgotPassword = PortalSettingsService.Instance.GetPortalSettings().HideForgotPassword;
