@@ -1,11 +1,9 @@
 using System;
 using TorveNor.Data.DataTypes;
 using TorveNor.Design.ConfigurationStorage.Attributes;
-using TorveNor.Design.Form.Validation;
 using TorveNor.Design.Properties;
 using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Services.ContextData;
-using TorveNor.Data.DataTypes.Delegates;
 using TorveNor.Design.ConfigurationStorage;
 using TorveNor;
 using TorveNor.Utilities;
@@ -57,7 +55,7 @@ namespace Welnotec.Components
         public override OutputSelectionType GetOutputType()
         {
             // This list always reports multiple selection as its output kind.
-            return ListBase<object>.OutputSelectionType.MultipleSelect;
+            return OutputSelectionType.MultipleSelect;
         }
 
     }

@@ -9,5 +9,11 @@ namespace TorveNor.ServiceLayer.Utilities
     public abstract class AbstractUserContext
     {
         public abstract string UserName { get; }
+
+        /// <summary>How the portal shows things to this user (the ContextDisplayType cookie).</summary>
+        public TorveNor.ServiceLayer.Services.Folder.DisplayType DisplayType { get; set; }
+
+        /// <summary>The portal session's id under which client events are searched.</summary>
+        public string ClientEventSessionId { get; set; }
     }
 }

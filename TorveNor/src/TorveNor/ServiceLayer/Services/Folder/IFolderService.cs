@@ -4,6 +4,10 @@ using TorveNor.ServiceLayer.Utilities;
 
 namespace TorveNor.ServiceLayer.Services.Folder
 {
+    /// <summary>
+    /// The folder service's contract, owned by the folders' area; here with the one operation the CLI host calls
+    /// (ZenreLia also names it to find the core's assembly).
+    /// </summary>
     [ServiceContract]
     public interface IFolderService
     {

@@ -1,0 +1,14 @@
+using System.Runtime.Serialization;
+using TorveNor.Data.ORMapper;
+
+namespace TorveNor.ServiceLayer.Services.ServerManagement
+{
+    /// <summary>A server of the installation: its row of the "server" table, by name (server_instances.server_id).</summary>
+    [DataContract]
+    [ORMEntity("server")]
+    public class Server
+    {
+        [ORMPrimaryKeyField]
+        [DataMember] public string EntityName { get; set; }
+    }
+}
