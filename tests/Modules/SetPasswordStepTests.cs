@@ -2,22 +2,23 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using ActiveDirectory;
+using TorveNor.Data.ORMapper;
 using TorveNor.Design.Flow;
 using TorveNor.ServiceLayer.Services.Accounts.ActiveDirectory;
 using Xunit;
 
 namespace Tests.Modules
 {
-    // Needs slapd on 127.0.0.1 as scripts/setup-ldap.sh sets it up (scripts/setup.sh runs it).
+    // Needs slapd on 127.0.0.1 as scripts/setup-ldap.sh sets it up (scripts/setup.sh runs it) and the database of scripts/start-db.sh.
     public class SetPasswordStepTests
     {
         public SetPasswordStepTests()
         {
-            ActiveDirectoryUtilities.TEMP = new[] { new ActiveDirectoryServerRegistation
+            new ORM<ActiveDirectoryServerRegistation>().Store(new ActiveDirectoryServerRegistation
             {
-                Server = "127.0.0.1:389", BaseDN = "ou=Users,dc=corp,dc=local", DomainName = "CORP", DomainLoginPrefix = "corp",
+                Id = "tests-corp", Server = "127.0.0.1:389", BaseDN = "ou=Users,dc=corp,dc=local", DomainName = "CORP", DomainLoginPrefix = "corp",
                 DefaultEmailDomain = "corp.local", ElevatedUserName = "cn=admin,dc=corp,dc=local", ElevatedUserPassword = "admin"
-            } };
+            });
         }
 
         private static ResultData SetPassword(string userName, string password)

@@ -2,6 +2,7 @@ using System;
 using System.DirectoryServices;
 using System.Runtime.Serialization;
 using System.Text.RegularExpressions;
+using TorveNor.Data.ORMapper;
 
 namespace TorveNor.ServiceLayer.Services.Accounts.ActiveDirectory
 {
@@ -10,23 +11,32 @@ namespace TorveNor.ServiceLayer.Services.Accounts.ActiveDirectory
     /// BaseDN, bound as the elevated user.
     /// </summary>
     [DataContract]
+    [ORMEntity]
     public class ActiveDirectoryServerRegistation
     {
         [DataMember]
+        [ORMPrimaryKeyField]
         public string Id { get; set; }
         [DataMember]
+        [ORMField]
         public string Server { get; set; }
         [DataMember]
+        [ORMField]
         public string BaseDN { get; set; }
         [DataMember]
+        [ORMField]
         public string DomainName { get; set; }
         [DataMember]
+        [ORMField]
         public string DomainLoginPrefix { get; set; }
         [DataMember]
+        [ORMField]
         public string DefaultEmailDomain { get; set; }
         [DataMember]
+        [ORMField]
         public string ElevatedUserName { get; set; }
         [DataMember]
+        [ORMField]
         public string ElevatedUserPassword { get; set; }
 
         /// <summary>
