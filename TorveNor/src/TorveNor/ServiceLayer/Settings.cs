@@ -57,16 +57,6 @@ namespace TorveNor.ServiceLayer
         public PushModeStatus PushMode { get; set; }
         public string SocketsAddress { get; set; }
 
-        /// <summary>The database product; its driver speaks to it (PostgreSQL here).</summary>
-        public DatabaseType DataBaseType { get; set; } = DatabaseType.PostgreSQL;
-        /// <summary>Used when the primary database server cannot be reached at start.</summary>
-        public string SecondaryDatabaseConnectionString { get; set; }
-        /// <summary>This server's name in the database (its row of the "server" table).</summary>
-        public string ServerName { get; set; }
-        public int ServerHeartBeatIntervalInSeconds { get; set; } = 30;
-        /// <summary>The server's SQL scripts, run into each instance's database at start.</summary>
-        public string SqlInstallationScripts { get; set; } = "SQL";
-
         /// <summary>The administrator account a new installation is created with.</summary>
         public const string DEFAULT_ACCOUNT_EMAIL = "admin@localhost";
         public string DefaultInstanceName { get; set; } = "Control";
@@ -93,6 +83,15 @@ namespace TorveNor.ServiceLayer
 
         public int GetHttpEndPointPort() { return HttpEndpointPort ?? -1; }
         public int GetHttpsEndPointPort() { return HttpsEndpointPort ?? -1; }
+        /// <summary>The database product; its driver speaks to it (PostgreSQL here).</summary>
+        public DatabaseType DataBaseType { get; set; } = DatabaseType.PostgreSQL;
+        /// <summary>Used when the primary database server cannot be reached at start.</summary>
+        public string SecondaryDatabaseConnectionString { get; set; }
+        /// <summary>This server's name in the database (its row of the "server" table).</summary>
+        public string ServerName { get; set; }
+        public int ServerHeartBeatIntervalInSeconds { get; set; } = 30;
+        /// <summary>The server's SQL scripts, run into each instance's database at start.</summary>
+        public string SqlInstallationScripts { get; set; } = "SQL";
 
         public string GetDatabaseConnectionString()
         {

@@ -1,6 +1,7 @@
 using System.Linq;
 using System.ServiceModel;
 using TorveNor.Data.ORMapper;
+using TorveNor.ServiceLayer.Actions;
 using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Utilities;
 
@@ -85,6 +86,14 @@ namespace TorveNor.ServiceLayer.Services.Folder
             folder = new Folder() { FolderID = folderId, EntityName = name, EntityFolderID = parentFolderId, FullPath = parent == null ? name : parent.FullPath + "/" + name };
             folders.Store(folder);
             return folder;
+        }
+
+        /// <summary>The actions an entity offers come from the actions' area (folder behaviours); none is in the build yet.</summary>
+        [RegisterUser]
+        public BaseActionType[] GetActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            return new BaseActionType[0];
         }
     }
 }

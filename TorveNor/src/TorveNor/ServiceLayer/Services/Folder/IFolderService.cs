@@ -1,4 +1,5 @@
 using System.ServiceModel;
+using TorveNor.ServiceLayer.Actions;
 using TorveNor.ServiceLayer.Utilities;
 
 namespace TorveNor.ServiceLayer.Services.Folder
@@ -12,5 +13,11 @@ namespace TorveNor.ServiceLayer.Services.Folder
         [OperationContract] FolderForTree GetFolderForTreeById(AbstractUserContext userContext, string folderId);
         [OperationContract] FolderForTree GetFolderForTreeByPath(AbstractUserContext userContext, string path);
         [OperationContract] bool HasSubFoldersInTree(AbstractUserContext userContext, string folderId);
+        /// <summary>
+        /// The actions of the given types that the user may run on the entity (or folder) entityId of type entityTypeName.
+        /// </summary>
+        [OperationContract]
+        [ServiceKnownType(typeof(SessionUserContext))]
+        BaseActionType[] GetActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId);
     }
 }
