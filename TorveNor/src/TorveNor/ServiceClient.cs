@@ -9,7 +9,7 @@ namespace TorveNor
     /// </summary>
     public abstract class ServiceClient<TContract>
     {
-        protected string ServiceName
+        protected virtual string ServiceName
         {
             get { return GetType().Name.Substring(0, GetType().Name.Length - "Client".Length); }
         }

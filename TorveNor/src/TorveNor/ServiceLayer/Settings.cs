@@ -90,6 +90,8 @@ namespace TorveNor.ServiceLayer
         public string SLLibsLocation { get; set; } = "SLLibs";
         /// <summary>The Silverlight SDK's reference assemblies the Silverlight services clients compile against (none on this machine).</summary>
         public string SilverlightSdkLocation { get; set; }
+        /// <summary>The web portal's folder, from the server's folder; its ThemeData/ receives the generated theme stylesheets.</summary>
+        public string WebHostLocation { get; set; }
 
         public int GetHttpEndPointPort() { return HttpEndpointPort ?? -1; }
         public int GetHttpsEndPointPort() { return HttpsEndpointPort ?? -1; }

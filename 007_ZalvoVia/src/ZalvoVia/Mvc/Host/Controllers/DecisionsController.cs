@@ -12,7 +12,6 @@ using TorveNor.ServiceLayer.Services.Theme;
 using TorveNor.ServiceLayer.Utilities;
 using TorveNor.Utilities;
 using ZalvoVia.Mvc.Host.Models.Theme;
-using TraceLevel = TorveNor.TraceLevel;
 
 namespace ZalvoVia.Mvc.Host.Controllers
 {

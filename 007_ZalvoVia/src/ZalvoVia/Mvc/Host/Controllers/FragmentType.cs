@@ -1,13 +1,10 @@
 using TorveNor;
 using System.Web;
-using ZalvoVia.Mvc.Host.Models.Tag;
 using TorveNor.Design.ConfigurationStorage.Attributes;
 using System.Drawing;
-using TorveNor.ServiceLayer.Actions.TypeDefinitions;
 using System.Xml.Serialization;
 using TorveNor.ServiceLayer.Actions.Common;
 using TorveNor.Data.ORMapper;
-using TorveNor.Data.Fragments;
 
 namespace ZalvoVia.MVC.Host.Controllers
 {

@@ -20,27 +20,17 @@ using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
 using ZalvoVia.Mvc.Host.Helpers;
 using ZalvoVia.Mvc.Host.Models;
 using ZalvoVia.Mvc.Host.Models.Home;
-using ZalvoVia.Mvc.Host.Models.Lookups;
 using ZalvoVia.MVC.Host.Models.Home;
 using TorveNor.ServiceLayer.Utilities;
-using TorveNor.ServiceLayer.Services.Environment;
 using ZalvoVia.Mvc.Host.Controllers;
-using ZalvoVia.Mvc.Host.Models.Layers;
 using ZalvoVia.Security;
 using TorveNor.ServiceLayer.Services.Portal;
 using TorveNor.ServiceLayer.Actions;
-using ZalvoVia.MVC.Host.Models.AppStore;
 using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.Design.ConfigurationStorage;
 using TorveNor.Design.Flow;
-using TorveNor.Design.Flow.Service.Runtime;
 using TorveNor.Utilities;
-using TorveNor.ServiceLayer.Utilities.DataTiming;
-using TorveNor.Utilities.Reflection;
-using ZalvoVia.Mvc.Host.Models.Widgets;
 using TorveNor.ServiceLayer.Services.ConfigurationStorage;
-using TorveNor.ServiceLayer.Services.Rule;
-using ZalvoVia.MVC.Host.Models.Tasks;
 namespace ZalvoVia.MVC.Host.Controllers
 {
     public class HomeController : DecisionsController

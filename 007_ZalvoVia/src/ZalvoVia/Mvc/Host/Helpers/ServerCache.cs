@@ -1,17 +1,12 @@
-using ZalvoVia.Mvc.Host.Areas.DesignerAuthentication;
 using ZalvoVia.MVC.Host.Controllers;
 using ZalvoVia.Security;
 using TorveNor;
-using TorveNor.Configuration;
 using TorveNor.Design;
 using TorveNor.ServiceLayer;
-using TorveNor.ServiceLayer.Actions.Scheduling;
-using TorveNor.ServiceLayer.MetaData;
 using TorveNor.ServiceLayer.Services;
 using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Services.ConfigurationStorage;
 using TorveNor.ServiceLayer.Services.Portal;
-using TorveNor.ServiceLayer.Services.System;
 using TorveNor.ServiceLayer.Services.Theme;
 using TorveNor.ServiceLayer.Utilities;
 using System;

@@ -1,5 +1,4 @@
 using Welnotec.Components.Page;
-using Welnotec.Components.WebControls;
 using System.Web;
 
 namespace ZalvoVia.Mvc.Host.Models

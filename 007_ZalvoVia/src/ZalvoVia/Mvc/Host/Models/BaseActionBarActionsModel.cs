@@ -3,7 +3,6 @@ using TorveNor.Design.Properties;
 using TorveNor.Design.Report;
 using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Actions;
-using TorveNor.ServiceLayer.Services.Maps;
 using Welnotec.Components.Page;
 using System.Web;
 

@@ -1,10 +1,8 @@
 using TorveNor;
 using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Services.ContextData;
-using TorveNor.ServiceLayer.Services.CurrentOptions;
 using TorveNor.ServiceLayer.Services.Portal;
 using TorveNor.ServiceLayer.Utilities;
-using TorveNor.Utilities.Messaging;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -15,13 +13,10 @@ using System.Web.Routing;
 using System.Web.Security;
 using System.Threading;
 using ZalvoVia.Mvc.Host.Helpers;
-using ZalvoVia.Mvc.Host.Models.Folder;
 using TorveNor.ServiceLayer.Services.Folder;
 using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.Design.Flow;
-using TorveNor.ServiceLayer.Utilities.Proxies;
 using System.ServiceModel;
-using TorveNor.ServiceLayer.Actions.TypeDefinitions;
 
 namespace ZalvoVia.Mvc.Host.Utilities
 {

@@ -15,5 +15,7 @@ namespace TorveNor.ServiceLayer.Services.Folder
         /// <summary>1 for a root folder, one more per level down.</summary>
         [DataMember] public int NestingLevel { get; set; }
         [DataMember] public bool AvailableForDisplayType { get; set; }
+        [DataMember] public SubMenuBehavior SubMenuBehavior { get; set; }
+        [DataMember] public string SubMenuGroupName { get; set; }
     }
 }

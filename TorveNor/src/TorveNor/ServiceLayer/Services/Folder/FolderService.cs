@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
 using TorveNor.Data.ORMapper;
+using TorveNor.ServiceLayer.Actions;
 using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Utilities;
 
@@ -74,6 +76,33 @@ namespace TorveNor.ServiceLayer.Services.Folder
         {
             AccountService.Instance.CheckUserContext(userContext);
             return GetChildren(folderId).Length > 0;
+        }
+
+        /// <summary>The folder with its parents (nearest first). Its pages and actions come from the stored pages
+        /// and actions of the folder, which this build does not keep yet: none are listed.</summary>
+        [RegisterUser]
+        public FolderViewData GetFolderViewData(AbstractUserContext userContext, string folderId, EntityActionType[] actionTypes)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            Folder folder = folders.Fetch(folderId);
+            if (folder == null) return null;
+            List<ParentFolderData> parents = new List<ParentFolderData>();
+            for (Folder parent = folder.EntityFolderID == null ? null : folders.Fetch(folder.EntityFolderID); parent != null;
+                parent = parent.EntityFolderID == null ? null : folders.Fetch(parent.EntityFolderID))
+                parents.Add(new ParentFolderData() { FolderId = parent.FolderID, FolderName = parent.EntityName });
+            return new FolderViewData() { FolderID = folder.FolderID, FolderName = folder.EntityName, ShowInTree = folder.ShowInTree, Parents = parents.ToArray() };
+        }
+
+        /// <summary>READ on the public folder and the folders below it, and on an account's home folder for that account.</summary>
+        public FolderPermission GetAccountEffectivePermission(AbstractUserContext userContext, string folderId, string accountId)
+        {
+            Folder folder = folders.Fetch(folderId);
+            if (folder == null) return FolderPermission.NONE;
+            Folder publicFolder = folders.Fetch(SystemFolder.PublicFolder.ToString());
+            bool isPublic = publicFolder != null && (folder.FullPath == publicFolder.FullPath || folder.FullPath.StartsWith(publicFolder.FullPath + "/"));
+            Account account = accountId == null ? null : new ORM<Account>().Fetch(accountId);
+            bool isHome = account != null && account.HomeFolderID == folderId;
+            return isPublic || isHome ? FolderPermission.READ : FolderPermission.NONE;
         }
 
         /// <summary>Makes the folder unless it exists; its full path follows its parent's.</summary>

@@ -1,3 +1,4 @@
+using TorveNor.ServiceLayer.Actions;
 using TorveNor.ServiceLayer.Utilities;
 
 namespace TorveNor.ServiceLayer.Services.Folder
@@ -9,5 +10,7 @@ namespace TorveNor.ServiceLayer.Services.Folder
         public FolderForTree GetFolderForTreeById(AbstractUserContext userContext, string folderId) { return Call(s => s.GetFolderForTreeById(userContext, folderId)); }
         public FolderForTree GetFolderForTreeByPath(AbstractUserContext userContext, string path) { return Call(s => s.GetFolderForTreeByPath(userContext, path)); }
         public bool HasSubFoldersInTree(AbstractUserContext userContext, string folderId) { return Call(s => s.HasSubFoldersInTree(userContext, folderId)); }
+        public FolderViewData GetFolderViewData(AbstractUserContext userContext, string folderId, EntityActionType[] actionTypes) { return Call(s => s.GetFolderViewData(userContext, folderId, actionTypes)); }
+        public FolderPermission GetAccountEffectivePermission(AbstractUserContext userContext, string folderId, string accountId) { return Call(s => s.GetAccountEffectivePermission(userContext, folderId, accountId)); }
     }
 }

@@ -1,4 +1,5 @@
 using System.ServiceModel;
+using TorveNor.ServiceLayer.Actions;
 using TorveNor.ServiceLayer.Utilities;
 
 namespace TorveNor.ServiceLayer.Services.Folder
@@ -12,5 +13,7 @@ namespace TorveNor.ServiceLayer.Services.Folder
         [OperationContract] FolderForTree GetFolderForTreeById(AbstractUserContext userContext, string folderId);
         [OperationContract] FolderForTree GetFolderForTreeByPath(AbstractUserContext userContext, string path);
         [OperationContract] bool HasSubFoldersInTree(AbstractUserContext userContext, string folderId);
+        [OperationContract] FolderViewData GetFolderViewData(AbstractUserContext userContext, string folderId, EntityActionType[] actionTypes);
+        [OperationContract] FolderPermission GetAccountEffectivePermission(AbstractUserContext userContext, string folderId, string accountId);
     }
 }

@@ -1,19 +1,73 @@
 using System.Runtime.Serialization;
+using TorveNor.Data.ORMapper;
 
 namespace TorveNor.ServiceLayer.Services.Portal
 {
-    /// <summary>The portal's settings (entity PortalSettings__INSTANCE); only the members read here.</summary>
+    /// <summary>The portal's settings: one row (id PortalSettings__INSTANCE) of table portal_settings.</summary>
+    [ORMEntity("portal_settings")]
     [DataContract]
-    public class PortalSettings
+    public class PortalSettings : BaseORMEntity
     {
+        public const string INSTANCE_ID = "PortalSettings__INSTANCE";
+
+        [ORMPrimaryKeyField("id")]
+        [DataMember] public string Id { get; set; } = INSTANCE_ID;
+        [ORMField("title")]
         [DataMember] public string Title { get; set; } = "Decisions";
+        [ORMField("product_title")]
         [DataMember] public string ProductTitle { get; set; } = "Decisions";
+        [ORMField("can_register_users")]
         [DataMember] public bool CanRegisterUsers { get; set; }
+        [ORMField("show_remember_me")]
         [DataMember] public bool ShowRememberMe { get; set; } = true;
+        [ORMField("enable_guest_account")]
         [DataMember] public bool EnableGuestAccount { get; set; }
+        [ORMField("hide_forgot_password")]
         [DataMember] public bool HideForgotPassword { get; set; }
+        [ORMField("contact_us_url")]
         [DataMember] public string ContactUsURL { get; set; }
+        [ORMField("help_url")]
         [DataMember] public string HelpURL { get; set; }
+        [ORMField("news_feed")]
         [DataMember] public string NewsFeed { get; set; }
+        [ORMField("theme")]
+        [DataMember] public string Theme { get; set; } = "Default";
+        [ORMField("logo")]
+        [DataMember] public byte[] Logo { get; set; }
+        [ORMField("slogan_text")]
+        [DataMember] public string SloganText { get; set; }
+        [ORMField("show_home_folder")]
+        [DataMember] public bool ShowHomeFolder { get; set; } = true;
+        [ORMField("pinned_folder_id")]
+        [DataMember] public string PinnedFolderId { get; set; }
+        [ORMField("browse_page_name")]
+        [DataMember] public string BrowsePageName { get; set; }
+        [ORMField("action_location")]
+        [DataMember] public MainActionLocation ActionLocation { get; set; }
+        [ORMField("auto_lock_relogin_appearance")]
+        [DataMember] public AutoLockReloginAppearance AutoLockReloginAppearance { get; set; }
+        [DataMember] public ShortcutInfo LockPortalShortcut { get; set; }
+        [ORMField("inline_search_result_limit")]
+        [DataMember] public int InlineSearchResultLimit { get; set; } = 10;
+        [ORMField("min_portal_height")]
+        [DataMember] public double MinPortalHeight { get; set; }
+        [ORMField("min_portal_width")]
+        [DataMember] public double MinPortalWidth { get; set; }
+        [ORMField("notification_timeout")]
+        [DataMember] public System.TimeSpan NotificationTimeout { get; set; } = System.TimeSpan.FromSeconds(5);
+        [ORMField("show_development_actions")]
+        [DataMember] public bool ShowDevelopmentActions { get; set; }
+        [ORMField("show_developer_level_errors")]
+        [DataMember] public bool ShowDeveloperLevelErrors { get; set; }
+        [ORMField("show_spinner_for_flow_runtime")]
+        [DataMember] public bool ShowSpinnerForFlowRuntime { get; set; } = true;
+        [ORMField("default_number_decimal_digits")]
+        [DataMember] public int DefaultNumberDecimalDigits { get; set; } = 2;
+        [ORMField("number_group_separator")]
+        [DataMember] public string NumberGroupSeparator { get; set; } = ",";
+        [ORMField("use_number_group_separator")]
+        [DataMember] public bool UseNumberGroupSeparator { get; set; }
+        [ORMField("number_format_source")]
+        [DataMember] public NumberFormatSource NumberFormatSource { get; set; }
     }
 }

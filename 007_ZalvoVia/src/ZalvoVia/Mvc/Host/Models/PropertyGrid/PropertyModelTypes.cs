@@ -1,5 +1,3 @@
-using ZalvoVia.Mvc.Host.Models.Accounts;
-using ZalvoVia.Mvc.Host.Welnotec.Designers;
 using TorveNor;
 using TorveNor.ComponentData;
 using TorveNor.Design.Flow;
@@ -7,7 +5,6 @@ using TorveNor.Design.Flow.Mapping;
 using TorveNor.Utilities;
 using System;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
-using ZalvoVia.Mvc.Host.Models.Shared;
 using TorveNor.Design.ConfigurationStorage.Attributes;
 using System.Data.SqlTypes;
 

@@ -1,12 +1,10 @@
 namespace ZalvoVia.Mvc.Host.Models.Search;
 
 
-using TorveNor.ServiceLayer.DataTypes;
 using TorveNor.ServiceLayer.Services.Folder;
 using TorveNor.ServiceLayer.Utilities;
 using TorveNor.Utilities;
 
-using Silverlight.WPF.Controls.DataGridClasses;
 
 
 /// <summary>

@@ -4,18 +4,14 @@ using TorveNor.Data.ORMapper;
 using TorveNor.ServiceLayer.Utilities;
 using TorveNor;
 using TorveNor.ComponentData;
-using ZalvoVia.Mvc.Host.Welnotec.Designers;
-using TorveNor.Data.Fragments;
 using TorveNor.Design.Flow.Mapping;
 using TorveNor.Design.ConfigurationStorage.Attributes;
 using System.Xml.Serialization;
 using TorveNor.Utilities;
 using TorveNor.Design.Properties;
-using TorveNor.Utilities.ObjectMetadata;
 using Decisions.Silverlight.UI.Controls.Matrix;
 using Decisions.Silverlight.UI.Core;
 using Welnotec.Components.Page.Charts;
-using TorveNor.Utilities.Files;
 using TorveNor.Design.Form;
 
 namespace ZalvoVia.Mvc.Host.Models.Tree

@@ -1,4 +1,5 @@
 using System.Runtime.Serialization;
+using TorveNor.Design.Report;
 using TorveNor.ServiceLayer.Services.ContextData;
 
 namespace TorveNor.Design.Report.Service.Comunication
@@ -9,5 +10,11 @@ namespace TorveNor.Design.Report.Service.Comunication
 	{
 		[DataMember]
 		public DataPair[] Data { get; set; }
+
+		[DataMember]
+		public EntityReportAction[] EntityActions { get; set; }
+
+		[DataMember]
+		public string PreviewText { get; set; }
 	}
 }

@@ -19,7 +19,6 @@ using ZalvoVia.Mvc.Host.Models;
 using TorveNor.ServiceLayer.Services.ContextData;
 using TorveNor.ServiceLayer.Services.Folder;
 using TorveNor.ServiceLayer.Services.Portal;
-using TorveNor.ServiceLayer.Services.Support;
 
 namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
 {

@@ -5,7 +5,6 @@ using TorveNor.ServiceLayer.Services.Folder;
 using Decisions.Silverlight.UI.Forms;
 using TorveNor.Utilities;
 using ZalvoVia.Mvc.Host.Models;
-using Decisions.Silverlight.UI.Core.Utilities;
 using Decisions.Silverlight.UI.Core.FormDesignerModel;
 
 namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Models

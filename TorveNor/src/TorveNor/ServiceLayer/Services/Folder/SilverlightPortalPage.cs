@@ -1,0 +1,13 @@
+using System.Runtime.Serialization;
+
+namespace TorveNor.ServiceLayer.Services.Folder
+{
+    /// <summary>A folder's page designed as a stored page configuration.</summary>
+    [DataContract]
+    public class SilverlightPortalPage : ViewPageData
+    {
+        [DataMember] public string ConfigurationStorageID { get; set; }
+        [DataMember] public bool IsDefault { get; set; }
+        [DataMember] public int Order { get; set; }
+    }
+}

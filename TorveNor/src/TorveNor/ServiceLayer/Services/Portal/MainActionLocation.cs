@@ -1,0 +1,9 @@
+namespace TorveNor.ServiceLayer.Services.Portal
+{
+    public enum MainActionLocation
+    {
+        Top,
+        Left,
+        Right
+    }
+}

@@ -1,0 +1,8 @@
+namespace TorveNor.ServiceLayer.Services.Portal
+{
+    public enum NumberFormatSource
+    {
+        PortalSettings,
+        Culture
+    }
+}
