@@ -9,9 +9,14 @@ using TorveNor.Design.Flow.CoreSteps.Form;
 using TorveNor.Design.Flow.Mapping;
 using TorveNor.Design.Flow.Service.Execution;
 using TorveNor.Design.Form;
+using TorveNor.ServiceLayer;
+using TorveNor.ServiceLayer.Actions;
+using TorveNor.ServiceLayer.Services.Accounts;
+using TorveNor.ServiceLayer.Services.Assignments;
 using TorveNor.ServiceLayer.Services.ConfigurationStorage;
 using TorveNor.ServiceLayer.Services.ContextData;
 using TorveNor.ServiceLayer.Utilities;
+using RenroNix;
 using Xunit;
 
 namespace Tests.Flow
@@ -100,6 +105,29 @@ namespace Tests.Flow
             var again = Assert.IsType<NextFormInSessionInstruction>(flows.RestartAtStep(user, waiting.FlowTrackingId, waiting.StepTrackingId));
             Assert.Equal("greeting form", again.FormID);
             Assert.NotEqual(waiting.StepTrackingId, again.StepTrackingId);
+        }
+
+        [Fact]
+        public void AnAssignedFormIsTakenByItsAccountAndClosedWhenSubmitted()
+        {
+            string email = Settings.GetSettings().DefaultAccountEmailAddress;
+            SessionUserContext session = new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext() { UserID = email, Password = EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD });
+            FormStep form = new FormStep { FormId = "approval", AssignedTo = email, OutcomeScenarios = new[] { new OutcomeScenarioData("Approve") } };
+            string flowId = Store(new TorveNor.Design.Flow.Flow
+            {
+                Name = "Approve",
+                StartStepId = "approve",
+                Steps = new[] { new FlowStep { StepId = "approve", Step = form } }
+            });
+            FlowExecutionStateInstruction started = flows.StartFlow(session, flowId);
+            Assignment assignment = Assert.Single(new ORM<Assignment>().Fetch(new WhereCondition[] {
+                new FieldWhereCondition("flow_tracking_id", QueryMatchType.Equals, started.FlowTrackingId) }, false, true));
+
+            AssignmentServiceClient assignments = new AssignmentServiceClient();
+            var action = Assert.IsType<RunFlowWithFormAction>(assignments.GetAssignmentAction(session, assignment.AssignmentId, "approval"));
+            forms.LockAssignedForm(session, action.Intruction.FormForAssignmentId);
+            Assert.IsType<FlowCompletedInstruction>(forms.ProcessForm(session, action.Intruction.FlowTrackingId, action.Intruction.StepTrackingId, "Approve", new DataPair[0]));
+            Assert.Empty(assignments.GetPrimaryAssignmentActions(session, assignment.AssignmentId));
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.ServiceModel;
 using TorveNor.Design.Flow.Service.Execution;
+using TorveNor.ServiceLayer.Services.Assignments;
 using TorveNor.ServiceLayer.Services.ContextData;
 using TorveNor.ServiceLayer.Utilities;
 
@@ -21,12 +22,20 @@ namespace TorveNor.Design.Form
 
         public FlowExecutionStateInstruction ProcessForm(AbstractUserContext userContext, string flowTrackingId, string stepTrackingId, string outcomePath, DataPair[] data)
         {
-            return FlowEngine.ProcessForm(flowTrackingId, stepTrackingId, outcomePath, data);
+            FlowExecutionStateInstruction next = FlowEngine.ProcessForm(flowTrackingId, stepTrackingId, outcomePath, data);
+            AssignmentService.Instance.Complete(stepTrackingId);
+            return next;
         }
 
         public FlowExecutionStateInstruction GetCurrentInstructions(AbstractUserContext userContext, string flowTrackingId)
         {
             return FlowEngine.GetCurrentInstruction(flowTrackingId);
+        }
+
+        /// <summary>The user takes the form's assignment, so that no other account fills it.</summary>
+        public void LockAssignedForm(AbstractUserContext userContext, string formForAssignmentId)
+        {
+            AssignmentService.Instance.Lock(userContext, formForAssignmentId);
         }
 
         /// <summary>Runs the stored flow to its end with the data; its answer is the first true/false value it ends with.</summary>

@@ -9,6 +9,7 @@ namespace TorveNor.Design.Form
         public DataPair[] GetFormData(AbstractUserContext userContext, string flowTrackingId, string stepTrackingId) { return Call(s => s.GetFormData(userContext, flowTrackingId, stepTrackingId)); }
         public FlowExecutionStateInstruction ProcessForm(AbstractUserContext userContext, string flowTrackingId, string stepTrackingId, string outcomePath, DataPair[] data) { return Call(s => s.ProcessForm(userContext, flowTrackingId, stepTrackingId, outcomePath, data)); }
         public FlowExecutionStateInstruction GetCurrentInstructions(AbstractUserContext userContext, string flowTrackingId) { return Call(s => s.GetCurrentInstructions(userContext, flowTrackingId)); }
+        public void LockAssignedForm(AbstractUserContext userContext, string formForAssignmentId) { Call(s => s.LockAssignedForm(userContext, formForAssignmentId)); }
         public bool RunRuleOrFlow(AbstractUserContext userContext, string flowTrackingId, string ruleId, DataPair[] data) { return Call(s => s.RunRuleOrFlow(userContext, flowTrackingId, ruleId, data)); }
     }
 }

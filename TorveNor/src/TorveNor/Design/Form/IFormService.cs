@@ -19,6 +19,9 @@ namespace TorveNor.Design.Form
         FlowExecutionStateInstruction GetCurrentInstructions(AbstractUserContext userContext, string flowTrackingId);
 
         [OperationContract]
+        void LockAssignedForm(AbstractUserContext userContext, string formForAssignmentId);
+
+        [OperationContract]
         bool RunRuleOrFlow(AbstractUserContext userContext, string flowTrackingId, string ruleId, DataPair[] data);
     }
 }

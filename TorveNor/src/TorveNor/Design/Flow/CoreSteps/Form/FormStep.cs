@@ -16,5 +16,8 @@ namespace TorveNor.Design.Flow.CoreSteps.Form
         public DataDescription[] InputData { get; set; }
         [WritableValue]
         public OutcomeScenarioData[] OutcomeScenarios { get; set; }
+        /// <summary>The accounts (email addresses, comma-separated) the form is assigned to; empty: whoever runs the flow fills it.</summary>
+        [WritableValue]
+        public string AssignedTo { get; set; }
     }
 }

@@ -5,6 +5,7 @@ using TorveNor.Data.ORMapper;
 using TorveNor.Design.ConfigurationStorage;
 using TorveNor.Design.ConfigurationStorage.DataGraph;
 using TorveNor.Design.Flow.CoreSteps.Form;
+using TorveNor.ServiceLayer.Services.Assignments;
 using TorveNor.ServiceLayer.Services.ConfigurationStorage;
 using TorveNor.ServiceLayer.Services.ContextData;
 
@@ -13,7 +14,7 @@ namespace TorveNor.Design.Flow.Service.Execution
     /// <summary>
     /// Runs stored flows: from the start step along the outcome paths, passing each step the flow's
     /// data and adding what it gives. At a form step the flow's state is stored and the form is
-    /// returned; the flow goes on when the form is submitted by its tracking ids.
+    /// returned (and assigned to the accounts it names); the flow goes on when the form is submitted by its tracking ids.
     /// </summary>
     public static class FlowEngine
     {
@@ -103,6 +104,8 @@ namespace TorveNor.Design.Flow.Service.Execution
                 state.StepTrackingId = Guid.NewGuid().ToString();
                 steps[state.StepTrackingId] = stepId;
                 Save(state, data, steps, null);
+                if (!string.IsNullOrEmpty(form.AssignedTo))
+                    AssignmentService.Instance.Assign(state.FlowTrackingId, state.StepTrackingId, form);
                 log.LogDebug("flow {0} waits at form '{1}' (step {2})", state.FlowTrackingId, form.FormId, stepId);
                 return FormInstruction(state, form, inputs);
             }
