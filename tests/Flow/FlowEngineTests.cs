@@ -71,6 +71,19 @@ namespace Tests.Flow
         }
 
         [Fact]
+        public void AFlowRunAsAFormRuleAnswersWithItsTrueFalseResult()
+        {
+            string flowId = Store(new TorveNor.Design.Flow.Flow
+            {
+                Name = "Is adult",
+                StartStepId = "check",
+                Steps = new[] { Step("check", new ScriptStep { ScriptCode = "public bool IsAdult(int age) { return age >= 18; }" }, null) }
+            });
+            Assert.True(forms.RunRuleOrFlow(user, null, flowId, new[] { new DataPair("age", 20) }));
+            Assert.False(forms.RunRuleOrFlow(user, null, flowId, new[] { new DataPair("age", 12) }));
+        }
+
+        [Fact]
         public void AFormStepWaitsAndTheFlowResumesByTrackingIdWithTheFormsData()
         {
             FormStep form = new FormStep

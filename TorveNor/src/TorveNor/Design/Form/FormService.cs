@@ -41,11 +41,16 @@ namespace TorveNor.Design.Form
         /// <summary>Runs the stored flow to its end with the data; its answer is the first true/false value it ends with.</summary>
         public bool RunRuleOrFlow(AbstractUserContext userContext, string flowTrackingId, string ruleId, DataPair[] data)
         {
-            FlowCompletedInstruction result = FlowExecutionService.Instance.RunSyncFlowWithData(userContext, ruleId, data);
-            DataPair answer = (result.ResultData ?? new DataPair[0]).FirstOrDefault(p => p.OutputValue is bool);
+            DataPair answer = RunComplexRuleOrFlow(userContext, flowTrackingId, ruleId, data).FirstOrDefault(p => p.OutputValue is bool);
             if (answer == null)
                 throw new InvalidOperationException(string.Format("flow '{0}' ended with no true/false value", ruleId));
             return (bool)answer.OutputValue;
+        }
+
+        /// <summary>Runs the stored flow to its end with the data (a form's data flow); its result is the data it ends with.</summary>
+        public DataPair[] RunComplexRuleOrFlow(AbstractUserContext userContext, string flowTrackingId, string flowId, DataPair[] data)
+        {
+            return FlowExecutionService.Instance.RunSyncFlowWithData(userContext, flowId, data).ResultData ?? new DataPair[0];
         }
     }
 }

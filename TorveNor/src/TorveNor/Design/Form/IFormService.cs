@@ -23,5 +23,8 @@ namespace TorveNor.Design.Form
 
         [OperationContract]
         bool RunRuleOrFlow(AbstractUserContext userContext, string flowTrackingId, string ruleId, DataPair[] data);
+
+        [OperationContract]
+        DataPair[] RunComplexRuleOrFlow(AbstractUserContext userContext, string flowTrackingId, string flowId, DataPair[] data);
     }
 }
