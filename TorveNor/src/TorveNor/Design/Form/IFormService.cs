@@ -19,6 +19,12 @@ namespace TorveNor.Design.Form
         FlowExecutionStateInstruction GetCurrentInstructions(AbstractUserContext userContext, string flowTrackingId);
 
         [OperationContract]
+        void LockAssignedForm(AbstractUserContext userContext, string formForAssignmentId);
+
+        [OperationContract]
         bool RunRuleOrFlow(AbstractUserContext userContext, string flowTrackingId, string ruleId, DataPair[] data);
+
+        [OperationContract]
+        DataPair[] RunComplexRuleOrFlow(AbstractUserContext userContext, string flowTrackingId, string flowId, DataPair[] data);
     }
 }

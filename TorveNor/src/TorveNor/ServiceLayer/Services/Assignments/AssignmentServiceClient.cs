@@ -1,7 +1,11 @@
+using TorveNor.ServiceLayer.Actions;
+using TorveNor.ServiceLayer.Utilities;
+
 namespace TorveNor.ServiceLayer.Services.Assignments
 {
-    /// <summary>The client of the AssignmentService. The portal's ServiceHolder hands it out; its operations come with the jobs that call them.</summary>
-    public class AssignmentServiceClient
+    public class AssignmentServiceClient : ServiceClient<IAssignmentService>
     {
+        public BaseActionType[] GetPrimaryAssignmentActions(AbstractUserContext userContext, string assignmentId) { return Call(s => s.GetPrimaryAssignmentActions(userContext, assignmentId)); }
+        public BaseActionType GetAssignmentAction(AbstractUserContext userContext, string assignmentId, string actionName) { return Call(s => s.GetAssignmentAction(userContext, assignmentId, actionName)); }
     }
 }
