@@ -1,0 +1,46 @@
+using System.Linq;
+using RenroNix;
+using TorveNor.Design.Form;
+using TorveNor.Design.Properties;
+using TorveNor.ServiceLayer;
+using TorveNor.ServiceLayer.Services.Accounts;
+using TorveNor.ServiceLayer.Services.ContextData;
+using TorveNor.ServiceLayer.Utilities;
+using Welnotec.Components;
+using Xunit;
+
+namespace Tests.Portal
+{
+    /// <summary>The property grid's server side: an editor over a form component opened for editing. Needs the local PostgreSQL.</summary>
+    public class ActionPropertyGridTests
+    {
+        static readonly SessionUserContext session;
+
+        static ActionPropertyGridTests()
+        {
+            new EnsureDefaultAccount().Initialize();
+            session = AccountService.Instance.LoginUser(new PasswordCredentialsUserContext() { UserID = Settings.GetSettings().DefaultAccountEmailAddress, Password = EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD });
+        }
+
+        [Fact]
+        public void GridFollowsClassificationAndHiddenByValueAndSetsValuesBack()
+        {
+            SilverVideo video = new SilverVideo() { VideoURL = "http://localhost/a.mp4" };
+            string editing = FormEditService.Instance.GetEditObjectContext(session, new DataPair("Input", video));
+            string editor = ContextProviderService.Instance.RegisterEditor(session, editing);
+
+            ContextProviderNode category = ContextProviderService.Instance.GetSnapshot(session, editor).Children.Single(c => c.Node.Name == "Video Data");
+            Assert.IsType<ContextCategoryNode>(category.Node);
+            Assert.Equal(new[] { "PickVideoFile", "VideoURL" }, category.Children.Select(c => c.Node.Name).OrderBy(n => n));
+            Assert.Equal("Video URL", category.Children.Single(c => c.Node.Name == "VideoURL").Node.DisplayName);
+            Assert.DoesNotContain(ContextProviderService.Instance.GetSnapshot(session, editor).Children, c => c.Node.Name == "TabOrder");
+
+            ContextProviderService.Instance.SetValue(session, editor, new[] { "Video Data", "PickVideoFile" }, new DataPair("value", "True"));
+            Assert.True(video.PickVideoFile);
+            ContextProviderNode file = ContextProviderService.Instance.GetPartialSnapshot(session, editor, new[] { "Video Data", "VideoData" });
+            Assert.Equal("FileContentPickerEditor", ((ContextPropertyNode)file.Node).EditorTypeName);
+            Assert.Contains(file.EditorConfigurationValues, p => p.Name == "FileType");
+            Assert.Throws<System.ArgumentException>(() => ContextProviderService.Instance.GetPartialSnapshot(session, editor, new[] { "Video Data", "VideoURL" }));
+        }
+    }
+}
