@@ -17,5 +17,6 @@ namespace TorveNor.ServiceLayer.Actions
         public CLIActionHandler CLIActionHandler { get; set; }
         [DataMember]
         public WebFormActionHandler WebFormActionHandler { get; set; }
+        [DataMember] public string ActionUniqueName { get; set; }
     }
 }

@@ -19,5 +19,7 @@ namespace TorveNor.ServiceLayer.Services.Folder
         [OperationContract]
         [ServiceKnownType(typeof(SessionUserContext))]
         BaseActionType[] GetActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId);
+        [OperationContract] FolderViewData GetFolderViewData(AbstractUserContext userContext, string folderId, EntityActionType[] actionTypes);
+        [OperationContract] FolderPermission GetAccountEffectivePermission(AbstractUserContext userContext, string folderId, string accountId);
     }
 }
