@@ -6,5 +6,7 @@ namespace TorveNor.Design
     [DataContract]
     public class DesignerSettings
     {
+        [DataMember] public bool ShowCurrentFolderInPickers { get; set; }
+        [DataMember] public bool ShowParentFolderInPickers { get; set; }
     }
 }

@@ -18,5 +18,11 @@ namespace TorveNor.Utilities
             if (a == null || b == null) return a == null && b == null;
             return a.SequenceEqual(b, EqualityComparer<T>.Default);
         }
+
+        /// <summary>The items of all the lists, in order; null lists give nothing.</summary>
+        public static IEnumerable<T> ExpandLists<T>(this IEnumerable<IEnumerable<T>> lists)
+        {
+            return lists.Where(l => l != null).SelectMany(l => l);
+        }
     }
 }

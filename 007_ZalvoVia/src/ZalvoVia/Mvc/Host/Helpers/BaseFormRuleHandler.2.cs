@@ -14,6 +14,7 @@ using ZalvoVia.Mvc.Host.Helpers.Welnotec.Designers.Forms.Runtime;
 
 namespace ZalvoVia.Mvc.Host.Helpers
 {
+#if BASEFORMRULEHANDLER_2 // another version of BaseFormRuleHandler; the one built is BaseFormRuleHandler.cs (its subclasses fit it)
     /// <summary>Custom Rule Execution context Handler</summary>
     public abstract class BaseFormRuleHandler : IFormRuleHandler
     {
@@ -34,11 +35,11 @@ namespace ZalvoVia.Mvc.Host.Helpers
         {
             // A rerun while a run is active detaches the status handler so a late reply from the
             // earlier run cannot change this run's state.
-            if (State == FormRuleHandlerState.Running)
+            if (State == FormRuleHandlerState.Waiting)
             {
                 Decisions.Silverlight.UI.Services.RuleServiceClient.GetFlowStatusCompleted -= ruleService_GetRuleStatusCompleted;
             }
-            State = FormRuleHandlerState.Running;
+            State = FormRuleHandlerState.Waiting;
 
             String flowTrackingID = FlowController.GenerateFlowInstanceID();
 	        
@@ -51,7 +52,7 @@ namespace ZalvoVia.Mvc.Host.Helpers
 			if (result)
 				State = FormRuleHandlerState.Completed;
 			else
-				State = FormRuleHandlerState.Error;
+				State = FormRuleHandlerState.Failed;
 	            
             return flowTrackingID;
         }
@@ -71,7 +72,7 @@ namespace ZalvoVia.Mvc.Host.Helpers
                     State = FormRuleHandlerState.Completed;
                     break;
                 default:
-                    State = FormRuleHandlerState.Error;
+                    State = FormRuleHandlerState.Failed;
                     break;
             }
         }
@@ -123,6 +124,7 @@ namespace ZalvoVia.Mvc.Host.Helpers
         }
     }
 
+#endif
     /// <summary>Target shared Data between all rules in group</summary>
     internal sealed class OutcomeRuleHandler : BaseFormRuleHandler
     {

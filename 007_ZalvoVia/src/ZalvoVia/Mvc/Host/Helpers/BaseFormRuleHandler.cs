@@ -1,6 +1,5 @@
 using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Services.ContextData;
-using TorveNor.ServiceLayer.Services.File;
 using TorveNor.ServiceLayer.Services.Folder;
 using TorveNor.ServiceLayer.Utilities;
 using Decisions.Silverlight.UI.Forms;

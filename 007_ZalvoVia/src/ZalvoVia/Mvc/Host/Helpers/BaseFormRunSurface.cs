@@ -364,7 +364,7 @@ namespace ZalvoVia.Mvc.Host.Helpers
 
             // Rules get all stored form data plus what the chosen producers produce, using
             // rule-specific production where a producer offers it.
-            Dictionary<string, object> formData = GetFormData((involvedProducers ?? producers), true, true);
+            Dictionary<string, object> formData = GetFormData((involvedProducers ?? producers.ToArray()), true, true);
 
             // Written after the data is gathered so this key always holds the button history and
             // cannot be overwritten by a producer.

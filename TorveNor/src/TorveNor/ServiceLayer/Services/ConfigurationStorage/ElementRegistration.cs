@@ -1,4 +1,8 @@
+using System.Runtime.Serialization;
 using TorveNor.Data.ORMapper;
+using TorveNor.Design.ConfigurationStorage;
+using TorveNor.Design.ConfigurationStorage.DataGraph;
+using TorveNor.Design.Flow.Mapping;
 
 namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
 {
@@ -8,15 +12,19 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
     /// Only the members the flow engine uses.
     /// </summary>
     [ORMEntity]
+    [DataContract]
     public class ElementRegistration : BaseORMEntity
     {
         [ORMPrimaryKeyField]
+        [DataMember]
         public string ComponentRegistrationId { get; set; }
 
         [ORMField]
+        [DataMember]
         public string EntityName { get; set; }
 
         [ORMField]
+        [DataMember]
         private byte[] componentRegistrationData;
 
         public bool HasConfiguratonData
@@ -32,6 +40,26 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
         public void SetData(byte[] data)
         {
             componentRegistrationData = data;
+        }
+
+        /// <summary>The folder the element is kept in.</summary>
+        [ORMField]
+        [DataMember]
+        public string EntityFolderID { get; set; }
+
+        [ORMField]
+        [DataMember]
+        public ElementType ElementType { get; set; }
+
+        [ORMField]
+        [DataMember]
+        private byte[] outcomeData;
+
+        /// <summary>The outcome paths of the element (a form's) with the data each gives.</summary>
+        public OutcomeScenarioData[] OutcomeData
+        {
+            get { return outcomeData == null ? null : (OutcomeScenarioData[])ObjectGraphSerializer.Deserialize(outcomeData, ReferenceUpdatePolicy.NeverUpdate); }
+            set { outcomeData = value == null ? null : ObjectGraphSerializer.Serialize(value); }
         }
     }
 }

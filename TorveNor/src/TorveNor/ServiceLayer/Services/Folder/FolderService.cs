@@ -123,5 +123,48 @@ namespace TorveNor.ServiceLayer.Services.Folder
             AccountService.Instance.CheckUserContext(userContext);
             return new BaseActionType[0];
         }
+
+        [RegisterUser]
+        public Folder GetByID(AbstractUserContext userContext, string folderId)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            return folders.Fetch(folderId);
+        }
+
+        /// <summary>The folder's parents, nearest first.</summary>
+        [RegisterUser]
+        public ParentFolderData[] GetParentFolders(AbstractUserContext userContext, string folderId)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            List<ParentFolderData> parents = new List<ParentFolderData>();
+            Folder folder = folders.Fetch(folderId);
+            for (Folder parent = folder == null || folder.EntityFolderID == null ? null : folders.Fetch(folder.EntityFolderID); parent != null;
+                parent = parent.EntityFolderID == null ? null : folders.Fetch(parent.EntityFolderID))
+                parents.Add(new ParentFolderData() { FolderId = parent.FolderID, FolderName = parent.EntityName, FolderDisplayName = parent.EntityName, ShowInTree = parent.ShowInTree });
+            return parents.ToArray();
+        }
+
+        [RegisterUser]
+        public Folder[] GetSubFolders(AbstractUserContext userContext, string folderId)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            return GetChildren(folderId).OrderBy(f => f.EntityName).ToArray();
+        }
+
+        /// <summary>The user's root folders (as GetMyRootFoldersForTree lists them).</summary>
+        [RegisterUser]
+        public Folder[] GetMyRootFolders(AbstractUserContext userContext)
+        {
+            return GetMyRootFoldersForTree(userContext).Select(f => folders.Fetch(f.FolderID)).ToArray();
+        }
+
+        /// <summary>The id of the system folder; null for the root, which is the folders without a parent.</summary>
+        [RegisterUser]
+        public string GetSystemFolderID(AbstractUserContext userContext, SystemFolder systemFolder)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            Folder folder = folders.Fetch(systemFolder.ToString());
+            return folder == null ? null : folder.FolderID;
+        }
     }
 }

@@ -12,5 +12,10 @@ namespace TorveNor.ServiceLayer.Services.Folder
         public bool HasSubFoldersInTree(AbstractUserContext userContext, string folderId) { return Call(s => s.HasSubFoldersInTree(userContext, folderId)); }
         public FolderViewData GetFolderViewData(AbstractUserContext userContext, string folderId, EntityActionType[] actionTypes) { return Call(s => s.GetFolderViewData(userContext, folderId, actionTypes)); }
         public FolderPermission GetAccountEffectivePermission(AbstractUserContext userContext, string folderId, string accountId) { return Call(s => s.GetAccountEffectivePermission(userContext, folderId, accountId)); }
+        public Folder GetByID(AbstractUserContext userContext, string folderId) { return Call(s => s.GetByID(userContext, folderId)); }
+        public ParentFolderData[] GetParentFolders(AbstractUserContext userContext, string folderId) { return Call(s => s.GetParentFolders(userContext, folderId)); }
+        public Folder[] GetSubFolders(AbstractUserContext userContext, string folderId) { return Call(s => s.GetSubFolders(userContext, folderId)); }
+        public Folder[] GetMyRootFolders(AbstractUserContext userContext) { return Call(s => s.GetMyRootFolders(userContext)); }
+        public string GetSystemFolderID(AbstractUserContext userContext, SystemFolder systemFolder) { return Call(s => s.GetSystemFolderID(userContext, systemFolder)); }
     }
 }

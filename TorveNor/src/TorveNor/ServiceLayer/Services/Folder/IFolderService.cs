@@ -21,5 +21,10 @@ namespace TorveNor.ServiceLayer.Services.Folder
         BaseActionType[] GetActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId);
         [OperationContract] FolderViewData GetFolderViewData(AbstractUserContext userContext, string folderId, EntityActionType[] actionTypes);
         [OperationContract] FolderPermission GetAccountEffectivePermission(AbstractUserContext userContext, string folderId, string accountId);
+        [OperationContract] Folder GetByID(AbstractUserContext userContext, string folderId);
+        [OperationContract] ParentFolderData[] GetParentFolders(AbstractUserContext userContext, string folderId);
+        [OperationContract] Folder[] GetSubFolders(AbstractUserContext userContext, string folderId);
+        [OperationContract] Folder[] GetMyRootFolders(AbstractUserContext userContext);
+        [OperationContract] string GetSystemFolderID(AbstractUserContext userContext, SystemFolder systemFolder);
     }
 }

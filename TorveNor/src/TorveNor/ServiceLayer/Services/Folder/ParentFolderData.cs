@@ -8,5 +8,7 @@ namespace TorveNor.ServiceLayer.Services.Folder
     {
         [DataMember] public string FolderId { get; set; }
         [DataMember] public string FolderName { get; set; }
+        [DataMember] public string FolderDisplayName { get; set; }
+        [DataMember] public bool ShowInTree { get; set; }
     }
 }

@@ -10,5 +10,17 @@ namespace TorveNor.Design.Flow.Service.Execution
         public string StepTrackingId { get; set; }
         [DataMember]
         public string FormID { get; set; }
+        [DataMember] public string FormTitle { get; set; }
+        [DataMember] public bool OverrideFormTitle { get; set; }
+        [DataMember] public bool OwnWindowSetSizeOnlyIfNotSpecified { get; set; }
+        [DataMember] public SizeType SizeTypeInOwnWindow { get; set; }
+        [DataMember] public int OwnWindowWidth { get; set; }
+        [DataMember] public int OwnWindowHeight { get; set; }
+        [DataMember] public bool SubDialogSetSizeOnlyIfNotSpecified { get; set; }
+        [DataMember] public SizeType SizeTypeInSubDialog { get; set; }
+        [DataMember] public int SubDialogWidth { get; set; }
+        [DataMember] public int SubDialogHeight { get; set; }
+        [DataMember] public FormPositionType SubDialogPositionType { get; set; }
+        [DataMember] public bool DoNotAllowResize { get; set; }
     }
 }

@@ -1,7 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.ServiceModel;
+using TorveNor.Data.ORMapper;
+using TorveNor.Design.ConfigurationStorage;
+using TorveNor.Design.Form;
 using TorveNor.Design.Flow.Mapping;
+using TorveNor.ServiceLayer.Services.ConfigurationStorage;
 using TorveNor.ServiceLayer.Services.ContextData;
 using TorveNor.ServiceLayer.Utilities;
 
@@ -61,6 +66,35 @@ namespace TorveNor.Design.Flow.Service.Execution
         public FlowExecutionStateInstruction RestartAtStep(AbstractUserContext userContext, string flowTrackingId, string stepTrackingId)
         {
             return FlowEngine.RestartAtStep(flowTrackingId, stepTrackingId);
+        }
+
+        /// <summary>Opens the flow's inputs (one value per input, none set) for editing; the id is what StartFlowWithEditingData takes.</summary>
+        public string RegisterContextProviderForInputs(AbstractUserContext userContext, string flowId)
+        {
+            DynamicObject inputs = new DynamicObject { Data = GetFlowInputs(userContext, flowId).Select(i => new DataPair(i.Name, null)).ToArray() };
+            return FormEditService.Instance.GetEditObjectContext(userContext, new DataPair("Input", inputs));
+        }
+
+        /// <summary>Starts the flow with the inputs edited under contextId.</summary>
+        public FlowExecutionStateInstruction StartFlowWithEditingData(AbstractUserContext userContext, string flowId, string contextId)
+        {
+            return StartFlowWithEditingDataAndTrackingId(userContext, flowId, contextId, null);
+        }
+
+        public FlowExecutionStateInstruction StartFlowWithEditingDataAndTrackingId(AbstractUserContext userContext, string flowId, string contextId, string flowTrackingId)
+        {
+            DynamicObject inputs = (DynamicObject)FormEditService.Instance.GetEditedObject(userContext, contextId).OutputValue;
+            return FlowEngine.Start(flowId, FlowEngine.ToDictionary(inputs.Data), flowTrackingId);
+        }
+
+        /// <summary>Starts the flow a stored flow-input registration names, with its saved inputs.</summary>
+        public FlowExecutionStateInstruction StartFlowFromStoredData(AbstractUserContext userContext, string flowInputId)
+        {
+            ElementRegistration registration = new ORM<ElementRegistration>().Fetch(flowInputId);
+            if (registration == null || !registration.HasConfiguratonData)
+                throw new ArgumentException(string.Format("no flow inputs are stored as '{0}'", flowInputId));
+            StoredFlowData stored = ObjectGraphSerializer.Deserialize(registration.GetData(false), new StoredFlowData());
+            return FlowEngine.Start(stored.FlowId, FlowEngine.ToDictionary(stored.Data), null);
         }
     }
 }

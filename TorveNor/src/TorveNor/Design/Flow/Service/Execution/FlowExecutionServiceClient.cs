@@ -14,5 +14,9 @@ namespace TorveNor.Design.Flow.Service.Execution
         public FlowExecutionStateInstruction StartFlowWithPositionalData(AbstractUserContext userContext, string flowId, DataPair[] data) { return Call(s => s.StartFlowWithPositionalData(userContext, flowId, data)); }
         public FlowCompletedInstruction RunSyncFlowWithData(AbstractUserContext userContext, string flowId, DataPair[] data) { return Call(s => s.RunSyncFlowWithData(userContext, flowId, data)); }
         public FlowExecutionStateInstruction RestartAtStep(AbstractUserContext userContext, string flowTrackingId, string stepTrackingId) { return Call(s => s.RestartAtStep(userContext, flowTrackingId, stepTrackingId)); }
+        public string RegisterContextProviderForInputs(AbstractUserContext userContext, string flowId) { return Call(s => s.RegisterContextProviderForInputs(userContext, flowId)); }
+        public FlowExecutionStateInstruction StartFlowWithEditingData(AbstractUserContext userContext, string flowId, string contextId) { return Call(s => s.StartFlowWithEditingData(userContext, flowId, contextId)); }
+        public FlowExecutionStateInstruction StartFlowWithEditingDataAndTrackingId(AbstractUserContext userContext, string flowId, string contextId, string flowTrackingId) { return Call(s => s.StartFlowWithEditingDataAndTrackingId(userContext, flowId, contextId, flowTrackingId)); }
+        public FlowExecutionStateInstruction StartFlowFromStoredData(AbstractUserContext userContext, string flowInputId) { return Call(s => s.StartFlowFromStoredData(userContext, flowInputId)); }
     }
 }

@@ -32,5 +32,17 @@ namespace TorveNor.Design.Flow.Service.Execution
 
         [OperationContract]
         FlowExecutionStateInstruction RestartAtStep(AbstractUserContext userContext, string flowTrackingId, string stepTrackingId);
+
+        [OperationContract]
+        string RegisterContextProviderForInputs(AbstractUserContext userContext, string flowId);
+
+        [OperationContract]
+        FlowExecutionStateInstruction StartFlowWithEditingData(AbstractUserContext userContext, string flowId, string contextId);
+
+        [OperationContract]
+        FlowExecutionStateInstruction StartFlowWithEditingDataAndTrackingId(AbstractUserContext userContext, string flowId, string contextId, string flowTrackingId);
+
+        [OperationContract]
+        FlowExecutionStateInstruction StartFlowFromStoredData(AbstractUserContext userContext, string flowInputId);
     }
 }

@@ -8,5 +8,6 @@ namespace TorveNor.Design.Flow.Service.Execution
     {
         [DataMember]
         public string FormForAssignmentId { get; set; }
+        [DataMember] public string MessageIfFormOrFlowIsNotCurrent { get; set; }
     }
 }

@@ -5,28 +5,20 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web.Mvc;
 using TorveNor.ServiceLayer;
-using TorveNor.ServiceLayer.Services.CurrentAccount;
-using ZalvoVia.Mvc.Host.Controllers;
-using ZalvoVia.Mvc.Host.Filters;
-using ZalvoVia.Mvc.Host.Core.Presentation;
 using TorveNor.Design.Flow;
 using TorveNor.Design.Flow.Mapping;
 using TorveNor.ServiceLayer.Services.ContextData;
 using ZalvoVia.Mvc.Host.Models.PropertyGrid;
-using ZalvoVia.Mvc.Host.Util;
 using System.Reflection;
 using TorveNor.Utilities;
 using ZalvoVia.Mvc.Host.Models;
-using Decisions.Logging.Common.Logging;
 using System.Web;
 using TypeUtilities = TorveNor.Utilities.TypeUtilities;
 using System.Reflection.Emit;
 using TorveNor;
 using System.Web.Routing;
 using Newtonsoft.Json.Linq;
-using TorveNor.Data.RepositoryUtils;
 using System.Security.Cryptography;
-using ZalvoVia.Mvc.Host.Models.Filtering;
 
 #endregion
 

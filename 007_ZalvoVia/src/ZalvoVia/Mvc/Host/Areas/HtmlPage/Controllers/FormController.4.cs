@@ -7,22 +7,15 @@ using System.Web.Mvc;
 using TorveNor;
 using TorveNor.Data;
 using TorveNor.Data.ORMapper;
-using TorveNor.Data.ORMapper.Helpers;
-using TorveNor.Data.Rules;
 using TorveNor.ServiceLayer;
 using TorveNor.Utilities;
 using ZalvoVia.Mvc.Host.Models;
-using ZalvoVia.Mvc.Host.Models.Formdata;
 using ZalvoVia.Mvc.Host.Models.PropertyGrid;
 using TorveNor.ServiceLayer.Utilities;
 using System.Web.Script.Serialization;
 using ZalvoVia.Mvc.Host.Helpers;
-using TorveNor.Data.Messages;
 using System.Data;
-using Decisions.HtmlPage.Core.PropertyCollections.CustomControls.PropertyControls;
 using TorveNor.Data.DataTypes;
-using TorveNor.ServiceLayer.Utilities.Admin;
-using TorveNor.Data.Database;
 using System.Data.SqlClient;
 using System.Net.Mime;
 using System.Net.Mail;
@@ -103,7 +96,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
 							int j = 0;
 							foreach (int s in targetItems)
 							{
-								foundItem.SetValue(dynamicItems[s], j);
+								foundItem.SetValue(((Array)dynamicItems).GetValue(s), j);
 								j++;
 							}
 						}

@@ -7,30 +7,16 @@ using System.Linq;
 using System.Reflection;
 using System.Web;
 using System.Web.Mvc;
-using Decisions.Mvc.Host.Helpers;
-using Decisions.Mvc.Host.Models;
-using Decisions.Mvc.Host.Utilities;
 using ZalvoVia.Mvc.Host.Helpers;
 using TorveNor;
 using TorveNor.Data.DataTypes;
-using TorveNor.ServiceLayer.Actions.Pages;
-using TorveNor.ServiceLayer.Actions.Rules;
-using TorveNor.ServiceLayer.DataBrowser.Tables;
 using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Services.ContextData;
-using TorveNor.ServiceLayer.Services.DataBrowser;
-using TorveNor.ServiceLayer.Services.EnumDefinition;
 using TorveNor.ServiceLayer.Services.Folder;
-using TorveNor.ServiceLayer.Services.LookupType;
-using TorveNor.ServiceLayer.Services.StandardParameters;
 using TorveNor.ServiceLayer.Utilities;
-using TorveNor.Utilities.ObjectPersistence;
 using Newtonsoft.Json;
 using Welnotec.Components;
-using Decisions.Silverlight.Shared.DataTypes;
 using Decisions.Silverlight.UI.Forms;
-using ZalvoVia.Mvc.Host.Areas.HtmlPage.Repositories;
-using ZalvoVia.Mvc.Host.Configuration;
 
 
 namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers

@@ -8,7 +8,6 @@ using TorveNor;
 using TorveNor.Design.Flow.Mapping;
 using TorveNor.Design.Flow.Service.Execution;
 using TorveNor.Design.Properties;
-using TorveNor.MVC.Web.Common.Controllers;
 using TorveNor.ServiceLayer.Services.ConfigurationStorage;
 using TorveNor.ServiceLayer.Services.ContextData;
 using TorveNor.ServiceLayer.Services.Folder;
@@ -291,7 +290,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers{
             SilverFormComponentBase silverFormComponentBase = null;
             // The component is searched among the descendants of the form root by component id. An
             // empty id or no match makes the action return null.
-            if (!string.IsNullOrEmpty(componentId)){silverFormComponentBase = baseFormRunSurface.FormObject.Root.GetChildren<SilverFormComponentBase>().FirstOrDefault(x => x.ComponentId == componentId);}
+            if (!string.IsNullOrEmpty(componentId)){silverFormComponentBase = baseFormRunSurface.FormObject.Root.GetChildren<SilverFormComponentBase>().FirstOrDefault(x => x.ComponentId.ToString() == componentId);}
             
             if (silverFormComponentBase !=null){
                 double heightValue = double.NaN, widthValue = double.NaN;
@@ -321,7 +320,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers{
             BaseFormRunSurface baseFormRunSurface = null;
             if (UserDataCache.ContainsKey(flowTrackingId, formId, "BaseFormRunSurface")) { baseFormRunSurface = UserDataCache.GetValue<BaseFormRunSurface>(flowTrackingId, formId, "BaseFormRunSurface"); } else { return null; }
             SilverFormComponentBase silverFormComponentBase = null;
-            if (!string.IsNullOrEmpty(componentId)) { silverFormComponentBase = baseFormRunSurface.FormObject.Root.GetChildren<SilverFormComponentBase>().FirstOrDefault(x => x.ComponentId == componentId); }
+            if (!string.IsNullOrEmpty(componentId)) { silverFormComponentBase = baseFormRunSurface.FormObject.Root.GetChildren<SilverFormComponentBase>().FirstOrDefault(x => x.ComponentId.ToString() == componentId); }
 
             if (silverFormComponentBase != null)
             {

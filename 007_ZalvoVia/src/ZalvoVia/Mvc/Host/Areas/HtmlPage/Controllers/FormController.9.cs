@@ -6,7 +6,6 @@ using System.Web.Mvc;
 using Decisions.Silverlight.UI;
 using Decisions.Silverlight.UI.Forms;
 using TorveNor;
-using TorveNor.Utilities.Reflection;
 using ZalvoVia.Security;
 using TorveNor.Design.Flow;
 using TorveNor.Design.Flow.Mapping;
@@ -17,18 +16,10 @@ using TorveNor.ServiceLayer.Services.Folder;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
 using ZalvoVia.Mvc.Host.Helpers;
 using TorveNor.Utilities;
-using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models.Forms;
 using TorveNor.Design.Form;
-using TorveNor.ServiceLayer.Services.Persistence;
 using TorveNor.Design.ConfigurationStorage.Attributes;
-using TorveNor.ServiceLayer.Services.History;
-using TorveNor.Design.Flow.Runtime;
 using TorveNor.ServiceLayer;
-using Decisions.Silverlight.UI.Forms.Navigation;
-using PartnerComponents;
 using ZalvoVia.Mvc.Host.Models;
-using ZalvoVia.Mvc.Host.Models.ComponentFilter;
-using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models.ElementRegistration;
 
 namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
 {

@@ -1,7 +1,6 @@
 using TorveNor.ServiceLayer.Services.Folder;
 using ZalvoVia.Mvc.Host.Helpers;
 using ZalvoVia.Security;
-using TorveNor.ServiceLayer.Services.Folder.EntityReferrers;
 using TorveNor.Design.Properties.Attributes;
 using ZalvoVia.Mvc.Host.Tree;
 

@@ -1,17 +1,12 @@
 using TorveNor.Design.Form;
-using TorveNor.ServiceLayer.Actions.Constants;
 using TorveNor.ServiceLayer.Services.ContextData;
-using TorveNor.ServiceLayer.Services.Rules;
 using TorveNor.ServiceLayer.Utilities;
-using ZalvoVia.Mvc.Host.Models.Home.DataLoader;
 using System.Collections.Generic;
 using Decisions.Silverlight.UI.Forms;
 using TorveNor;
 using TorveNor.Utilities;
-using TorveNor.Utilities.Diagnostics;
 using TorveNor.Data;
 using System.Collections;
-using TorveNor.ServiceLayer.Utilities.Proxies;
 using System.ServiceModel;
 
 namespace ZalvoVia.Mvc.Host.Helpers.Welnotec.Designers.Forms.Runtime

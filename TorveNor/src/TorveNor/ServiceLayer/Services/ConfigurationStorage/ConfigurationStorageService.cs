@@ -1,0 +1,92 @@
+using System;
+using System.Linq;
+using System.ServiceModel;
+using TorveNor.Data.ORMapper;
+using TorveNor.ServiceLayer.Services.Accounts;
+using TorveNor.ServiceLayer.Utilities;
+
+namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
+{
+    /// <summary>
+    /// The element registrations kept through the ORM, by id and by folder; an element picker sees a folder's sub-folders
+    /// and the registrations of the asked types that its filter offers.
+    /// </summary>
+    [AutoRegisterService("ConfigurationStorageService", typeof(IConfigurationStorageService))]
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, IncludeExceptionDetailInFaults = true)]
+    public class ConfigurationStorageService : IConfigurationStorageService
+    {
+        private readonly ORM<ElementRegistration> registrations = new ORM<ElementRegistration>();
+        private readonly ORM<Folder.Folder> folders = new ORM<Folder.Folder>();
+
+        [RegisterUser]
+        public ElementRegistration GetByID(AbstractUserContext userContext, string id)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            return registrations.Fetch(id);
+        }
+
+        [RegisterUser]
+        public byte[] GetConfigurationData(AbstractUserContext userContext, string id)
+        {
+            ElementRegistration registration = GetByID(userContext, id);
+            if (registration == null)
+                throw new ArgumentException(string.Format("no element is stored as '{0}'", id));
+            return registration.GetData(false);
+        }
+
+        private ElementRegistration[] InFolder(string folderId, ElementType[] types, BaseElementRegistrationFilter filter)
+        {
+            return registrations.Fetch(new WhereCondition[] { new FieldWhereCondition("entity_folder_id", folderId == null ? QueryMatchType.IsNull : QueryMatchType.Equals, folderId == null ? (object)true : folderId) }, false, true)
+                .Where(r => (types == null || types.Contains(r.ElementType)) && (filter == null || filter.Matches(r))).ToArray();
+        }
+
+        private Folder.Folder[] SubFolders(string folderId)
+        {
+            return folders.Fetch(new WhereCondition[] { new FieldWhereCondition("entity_folder_id", folderId == null ? QueryMatchType.IsNull : QueryMatchType.Equals, folderId == null ? (object)true : folderId) }, false, true)
+                .Where(f => f.ShowInTree).OrderBy(f => f.EntityName).ToArray();
+        }
+
+        [RegisterUser]
+        public ElementRegistration[] FindConfigurationsInFolderByQuery(AbstractUserContext userContext, string folderId, BaseElementRegistrationFilter filter)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            return InFolder(folderId, null, filter);
+        }
+
+        /// <summary>The root folders under which (at any depth) a registration the filter offers is kept.</summary>
+        [RegisterUser]
+        public Folder.Folder[] FindRootFoldersWithConfigurationsByQuery(AbstractUserContext userContext, BaseElementRegistrationFilter filter)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            return SubFolders(null).Where(root => HasElements(root.FolderID, null, filter)).ToArray();
+        }
+
+        private bool HasElements(string folderId, ElementType[] types, BaseElementRegistrationFilter filter)
+        {
+            return InFolder(folderId, types, filter).Length > 0 || SubFolders(folderId).Any(f => HasElements(f.FolderID, types, filter));
+        }
+
+        [RegisterUser]
+        public ElementForTree[] GetElementsForTree(AbstractUserContext userContext, string[] folderIds, bool includeEmptyFolders, bool withChildren, ElementType[] types, BaseElementRegistrationFilter filter)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            return (folderIds ?? new string[0]).Select(id => folders.Fetch(id)).Where(f => f != null && (includeEmptyFolders || HasElements(f.FolderID, types, filter)))
+                .Select(f => new ElementForTree { Id = f.FolderID, Name = f.EntityName, Children = withChildren ? SubElements(f.FolderID, includeEmptyFolders, types, filter) : new ElementForTree[0] }).ToArray();
+        }
+
+        [RegisterUser]
+        public ElementForTree[] GetSubElementsForTree(AbstractUserContext userContext, string folderId, bool includeEmptyFolders, ElementType[] types, BaseElementRegistrationFilter filter)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            return SubElements(folderId, includeEmptyFolders, types, filter);
+        }
+
+        private ElementForTree[] SubElements(string folderId, bool includeEmptyFolders, ElementType[] types, BaseElementRegistrationFilter filter)
+        {
+            return SubFolders(folderId).Where(f => includeEmptyFolders || HasElements(f.FolderID, types, filter))
+                .Select(f => new ElementForTree { Id = f.FolderID, Name = f.EntityName, Children = new ElementForTree[0] })
+                .Concat(InFolder(folderId, types, filter).OrderBy(r => r.EntityName).Select(r => new ElementForTree { Id = r.ComponentRegistrationId, Name = r.EntityName, IsElement = true, Children = new ElementForTree[0] }))
+                .ToArray();
+        }
+    }
+}
