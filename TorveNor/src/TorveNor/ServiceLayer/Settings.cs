@@ -92,6 +92,8 @@ namespace TorveNor.ServiceLayer
         public string SilverlightSdkLocation { get; set; }
         /// <summary>The web portal's folder, from the server's folder; its ThemeData/ receives the generated theme stylesheets.</summary>
         public string WebHostLocation { get; set; }
+        /// <summary>The passphrase of the installation's default encryption key (EncryptionHelper).</summary>
+        public string EncryptionKey { get; set; }
 
         public int GetHttpEndPointPort() { return HttpEndpointPort ?? -1; }
         public int GetHttpsEndPointPort() { return HttpsEndpointPort ?? -1; }

@@ -16,6 +16,7 @@ using System.Threading;
 using TorveNor.ServiceLayer;
 using ZalvoVia.Mvc.Host.Helpers;
 using ZalvoVia.Security;
+using ZalvoVia.Security.Security;
 using System.ComponentModel.DataAnnotations;
 using Newtonsoft.Json.Linq;
 using TorveNor.ServiceLayer.Services.Folder;

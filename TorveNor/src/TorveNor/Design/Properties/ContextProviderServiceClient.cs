@@ -1,7 +1,10 @@
+using TorveNor.ServiceLayer.Utilities;
+
 namespace TorveNor.Design.Properties
 {
-    /// <summary>The client of the ContextProviderService. The portal's ServiceHolder hands it out; its operations come with the jobs that call them.</summary>
-    public class ContextProviderServiceClient
+    public class ContextProviderServiceClient : ServiceClient<IContextProviderService>
     {
+        public string RegisterEditor(AbstractUserContext userContext, string contextId) { return Call(s => s.RegisterEditor(userContext, contextId)); }
+        public ContextProviderNode GetSnapshot(AbstractUserContext userContext, string editingContextId) { return Call(s => s.GetSnapshot(userContext, editingContextId)); }
     }
 }

@@ -2,12 +2,9 @@ using System.Runtime.Serialization;
 
 namespace TorveNor.ServiceLayer.Actions
 {
-    /// <summary>An action the portal runs on an entity.</summary>
+    /// <summary>An action the portal runs on an entity; its header is what lists show of it.</summary>
     [DataContract]
-    public class BaseActionType
+    public class BaseActionType : ActionHeader
     {
-        [DataMember] public string Name { get; set; }
-        [DataMember] public string Category { get; set; }
-        [DataMember] public string ActionUniqueName { get; set; }
     }
 }

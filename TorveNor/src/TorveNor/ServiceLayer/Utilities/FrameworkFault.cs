@@ -6,7 +6,7 @@ namespace TorveNor.ServiceLayer.Utilities
     [DataContract]
     public class FrameworkFault
     {
-        [DataMember] public string ErrorCode { get; set; }
+        [DataMember] public int ErrorCode { get; set; }
         [DataMember] public string Message { get; set; }
     }
 }

@@ -31,6 +31,8 @@ using TorveNor.Design.ConfigurationStorage;
 using TorveNor.Design.Flow;
 using TorveNor.Utilities;
 using TorveNor.ServiceLayer.Services.ConfigurationStorage;
+using Helpers = ZalvoVia.Mvc.Host.Helpers;
+using DisplayType = TorveNor.ServiceLayer.Services.Folder.DisplayType;
 namespace ZalvoVia.MVC.Host.Controllers
 {
     public class HomeController : DecisionsController

@@ -92,7 +92,7 @@ namespace ZalvoVia.MVC.Host.Controllers
 
             // The name is passed by ref, so the theme loader may replace it with the name it
             // actually resolved.
-            ThemeData Data = ServerCache.GetUserThemeData(ref themeName, waitForThemeToLoad: true, myThemeHelper: ThemeHelper);
+            ThemeData Data = ServerCache.GetUserThemeData(ref themeName, loadThemeIfNotPresent: true, themeHelper: ThemeHelper);
 
             dynamic model = new ThemeViewModel(Data, ThemeHelper);
 
@@ -159,7 +159,7 @@ namespace ZalvoVia.MVC.Host.Controllers
             if (Request.Browser.Browser.IndexOf("IE") == -1)
                 return null;
 
-            ThemeData Data = ServerCache.GetUserThemeData(ref themeName, waitForThemeToLoad: true, myThemeHelper: ThemeHelper);
+            ThemeData Data = ServerCache.GetUserThemeData(ref themeName, loadThemeIfNotPresent: true, themeHelper: ThemeHelper);
 
             dynamic model = new ThemeViewModel(Data, ThemeHelper);
 

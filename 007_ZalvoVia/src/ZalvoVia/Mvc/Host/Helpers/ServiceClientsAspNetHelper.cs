@@ -4,6 +4,7 @@ using TorveNor;
 using TorveNor.ServiceLayer.Services.ServiceManagement;
 using ZalvoVia.Security.ServerConfiguration;
 using ZalvoVia.Security;
+using ZalvoVia.Security.Security;
 
 namespace ZalvoVia.Mvc.Host.Helpers
 {

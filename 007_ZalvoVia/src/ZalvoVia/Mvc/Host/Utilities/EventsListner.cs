@@ -17,6 +17,9 @@ using TorveNor.ServiceLayer.Services.Folder;
 using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.Design.Flow;
 using System.ServiceModel;
+using TorveNor.ServiceLayer.Actions.TypeDefinitions;
+using ZalvoVia.Mvc.Host.Models.Folder;
+using TorveNor.Utilities.Messaging;
 
 namespace ZalvoVia.Mvc.Host.Utilities
 {

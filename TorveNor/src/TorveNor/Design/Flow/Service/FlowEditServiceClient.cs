@@ -1,7 +1,11 @@
+using TorveNor.ServiceLayer.Services.ConfigurationStorage;
+using TorveNor.ServiceLayer.Utilities;
+
 namespace TorveNor.Design.Flow.Service
 {
-    /// <summary>The client of the FlowEditService. The portal's ServiceHolder hands it out; its operations come with the jobs that call them.</summary>
-    public class FlowEditServiceClient
+    public class FlowEditServiceClient : ServiceClient<IFlowEditService>
     {
+        public ExternalFormStepInfo GetExternalFormStepInfoForFlowInSession(AbstractUserContext userContext, string flowSessionId, string stepId) { return Call(s => s.GetExternalFormStepInfoForFlowInSession(userContext, flowSessionId, stepId)); }
+        public ExternalFormStepInfo GetExternalFormStepInfoForFlow(AbstractUserContext userContext, string flowId, string stepId) { return Call(s => s.GetExternalFormStepInfoForFlow(userContext, flowId, stepId)); }
     }
 }

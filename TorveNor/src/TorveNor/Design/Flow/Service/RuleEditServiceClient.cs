@@ -1,7 +1,10 @@
+using TorveNor.ServiceLayer.Utilities;
+
 namespace TorveNor.Design.Flow.Service
 {
-    /// <summary>The client of the RuleEditService. The portal's ServiceHolder hands it out; its operations come with the jobs that call them.</summary>
-    public class RuleEditServiceClient
+    public class RuleEditServiceClient : ServiceClient<IRuleEditService>
     {
+        public string OpenRuleForEditing(AbstractUserContext userContext, string ruleId) { return Call(s => s.OpenRuleForEditing(userContext, ruleId)); }
+        public string GetEditContextForRule(AbstractUserContext userContext, string ruleSessionId) { return Call(s => s.GetEditContextForRule(userContext, ruleSessionId)); }
     }
 }

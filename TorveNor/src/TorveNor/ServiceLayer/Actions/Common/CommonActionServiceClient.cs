@@ -1,7 +1,9 @@
+using TorveNor.ServiceLayer.Utilities;
+
 namespace TorveNor.ServiceLayer.Actions.Common
 {
-    /// <summary>The client of the CommonActionService. The portal's ServiceHolder hands it out; its operations come with the jobs that call them.</summary>
-    public class CommonActionServiceClient
+    public class CommonActionServiceClient : ServiceClient<ICommonActionService>
     {
+        public ActionHeader[] GetGlobalActionHeaders(AbstractUserContext userContext, EntityActionType[] actionTypes) { return Call(s => s.GetGlobalActionHeaders(userContext, actionTypes)); }
     }
 }

@@ -103,6 +103,24 @@ namespace TorveNor.ServiceLayer.Services.Accounts
             return LoginUser(userContext).SessionValue;
         }
 
+        /// <summary>The accounts the user may act as.</summary>
+        [RegisterUser]
+        public EntityIdentifier[] GetAccountIdsICanImpersonate(AbstractUserContext userContext)
+        {
+            string accountId = GetAccount(userContext).AccountID;
+            return new ORM<AccountImpersonation>().Fetch(new WhereCondition[] { new FieldWhereCondition("account_id", QueryMatchType.Equals, accountId) }, false, true)
+                .Select(i => accounts.Fetch(i.ImpersonatedAccountId)).Where(a => a != null)
+                .Select(a => new EntityIdentifier() { Id = a.AccountID, Name = a.EmailAddress }).ToArray();
+        }
+
+        [RegisterUser]
+        public void SetCurrentAccountCulture(AbstractUserContext userContext, string cultureName)
+        {
+            Account account = GetAccount(userContext);
+            account.UserCulture = cultureName;
+            accounts.Store(account);
+        }
+
         /// <summary>Makes the account unless it exists (the server's boot steps make the first accounts).</summary>
         public Account EnsureAccount(string accountId, string emailAddress, string password, string homeFolderId)
         {

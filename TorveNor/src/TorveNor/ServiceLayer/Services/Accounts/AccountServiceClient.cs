@@ -10,5 +10,7 @@ namespace TorveNor.ServiceLayer.Services.Accounts
         public Account GetCurrentAccount(AbstractUserContext userContext) { return Call(s => s.GetCurrentAccount(userContext)); }
         public string GetCurrentAccountID(AbstractUserContext userContext) { return Call(s => s.GetCurrentAccountID(userContext)); }
         public string GetAuthenticationId(AbstractUserContext userContext) { return Call(s => s.GetAuthenticationId(userContext)); }
+        public EntityIdentifier[] GetAccountIdsICanImpersonate(AbstractUserContext userContext) { return Call(s => s.GetAccountIdsICanImpersonate(userContext)); }
+        public void SetCurrentAccountCulture(AbstractUserContext userContext, string cultureName) { Call(s => s.SetCurrentAccountCulture(userContext, cultureName)); }
     }
 }

@@ -12,5 +12,7 @@ namespace TorveNor.ServiceLayer.Services.Accounts
         [OperationContract] Account GetCurrentAccount(AbstractUserContext userContext);
         [OperationContract] string GetCurrentAccountID(AbstractUserContext userContext);
         [OperationContract] string GetAuthenticationId(AbstractUserContext userContext);
+        [OperationContract] EntityIdentifier[] GetAccountIdsICanImpersonate(AbstractUserContext userContext);
+        [OperationContract] void SetCurrentAccountCulture(AbstractUserContext userContext, string cultureName);
     }
 }

@@ -1,7 +1,13 @@
+using TorveNor.ServiceLayer.Actions;
+using TorveNor.ServiceLayer.Utilities;
+
 namespace TorveNor.ServiceLayer.Services.Assignments
 {
-    /// <summary>The client of the AssignmentService. The portal's ServiceHolder hands it out; its operations come with the jobs that call them.</summary>
-    public class AssignmentServiceClient
+    public class AssignmentServiceClient : ServiceClient<IAssignmentService>
     {
+        public Assignment[] GetMyStartupAssignments(AbstractUserContext userContext) { return Call(s => s.GetMyStartupAssignments(userContext)); }
+        public bool IsAccountEffectivelyAssignedTo(AbstractUserContext userContext, string accountId, string assignmentId) { return Call(s => s.IsAccountEffectivelyAssignedTo(userContext, accountId, assignmentId)); }
+        public BaseActionType GetAssignmentAction(AbstractUserContext userContext, string assignmentId, string actionName) { return Call(s => s.GetAssignmentAction(userContext, assignmentId, actionName)); }
+        public BaseActionType[] GetPrimaryAssignmentActions(AbstractUserContext userContext, string assignmentId) { return Call(s => s.GetPrimaryAssignmentActions(userContext, assignmentId)); }
     }
 }

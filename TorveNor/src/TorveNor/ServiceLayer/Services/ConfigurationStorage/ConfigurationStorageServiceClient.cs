@@ -1,7 +1,12 @@
+using TorveNor.ServiceLayer.Utilities;
+
 namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
 {
-    /// <summary>The client of the ConfigurationStorageService. The portal's ServiceHolder hands it out; its operations come with the jobs that call them.</summary>
-    public class ConfigurationStorageServiceClient
+    public class ConfigurationStorageServiceClient : ServiceClient<IConfigurationStorageService>
     {
+        public byte[] GetConfigurationData(AbstractUserContext userContext, string configurationId) { return Call(s => s.GetConfigurationData(userContext, configurationId)); }
+        public byte[] GetAnyConfigurationData(AbstractUserContext userContext, string configurationId) { return Call(s => s.GetAnyConfigurationData(userContext, configurationId)); }
+        public ElementRegistration GetByID(AbstractUserContext userContext, string id) { return Call(s => s.GetByID(userContext, id)); }
+        public UserCustomPageInfo[] GetUserCustomPages(AbstractUserContext userContext) { return Call(s => s.GetUserCustomPages(userContext)); }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
@@ -91,6 +92,39 @@ namespace TorveNor.ServiceLayer.Services.Folder
                 parent = parent.EntityFolderID == null ? null : folders.Fetch(parent.EntityFolderID))
                 parents.Add(new ParentFolderData() { FolderId = parent.FolderID, FolderName = parent.EntityName });
             return new FolderViewData() { FolderID = folder.FolderID, FolderName = folder.EntityName, ShowInTree = folder.ShowInTree, Parents = parents.ToArray() };
+        }
+
+        /// <summary>The folders whose path starts with the given one ('/' or '\\' separated, any case).</summary>
+        [RegisterUser]
+        public SubFolderData[] GetFoldersByPath(AbstractUserContext userContext, string path)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            string prefix = (path ?? "").Replace('\\', '/').Trim('/');
+            return folders.Fetch(false, true).Where(f => f.FullPath != null && f.FullPath.StartsWith(prefix, StringComparison.OrdinalIgnoreCase))
+                .OrderBy(f => f.FullPath).Select(f => new SubFolderData() { FolderId = f.FolderID, FolderDisplayName = f.FullPath }).ToArray();
+        }
+
+        /// <summary>The stored entities (their header rows) that match every given criterion.</summary>
+        [RegisterUser]
+        public EntityHeaderData[] SearchEntities(AbstractUserContext userContext, string textToSearch, EntityTypeInfo[] entityTypes, bool excludeHidden, bool searchDescription,
+            DateTime? olderThan, DateTime? newerThan, bool createdByMe, bool lastUpdatedByMe, DateTime? updatedWithinDays, DateTime? notUpdatedWithinDays, string[] tags, string rootFolderId, FolderSearchType? folderSearchType)
+        {
+            string accountId = AccountService.Instance.GetCurrentAccountID(userContext);
+            string text = textToSearch ?? "";
+            Folder root = rootFolderId == null ? null : folders.Fetch(rootFolderId);
+            string[] rootFolderIds = root == null ? null : folders.Fetch(false, true).Where(f => f.FolderID == root.FolderID || (f.FullPath ?? "").StartsWith(root.FullPath + "/")).Select(f => f.FolderID).ToArray();
+            string[] typeNames = (entityTypes ?? new EntityTypeInfo[0]).Select(t => t.EntityTypeName).ToArray();
+            ORM<Tagging.EntityTag> tagOrm = new ORM<Tagging.EntityTag>();
+            return new ORM<EntityHeaderData>().Fetch(false, true).Where(e =>
+                ((e.EntityName ?? "").IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0 || (searchDescription && (e.EntityDescription ?? "").IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0))
+                && (typeNames.Length == 0 || typeNames.Contains(e.TypeName) || typeNames.Contains(e.ShortTypeName))
+                && (!excludeHidden || !e.Hidden)
+                && (olderThan == null || e.CreatedOnDate < olderThan) && (newerThan == null || e.CreatedOnDate > newerThan)
+                && (!createdByMe || e.CreatedBy == accountId) && (!lastUpdatedByMe || e.ModifiedBy == accountId)
+                && (updatedWithinDays == null || e.ModifiedDate >= updatedWithinDays) && (notUpdatedWithinDays == null || e.ModifiedDate < notUpdatedWithinDays)
+                && (rootFolderIds == null || rootFolderIds.Contains(e.FolderID))
+                && (tags == null || tags.Length == 0 || tags.All(t => tagOrm.Fetch(new WhereCondition[] { new FieldWhereCondition("entity_id", QueryMatchType.Equals, e.Id), new FieldWhereCondition("tag", QueryMatchType.Equals, t) }, false, true).Length > 0)))
+                .OrderBy(e => e.EntityName).ToArray();
         }
 
         /// <summary>READ on the public folder and the folders below it, and on an account's home folder for that account.</summary>

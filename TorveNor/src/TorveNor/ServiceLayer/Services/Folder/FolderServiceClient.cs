@@ -1,3 +1,5 @@
+using System;
+using TorveNor.Data.ORMapper;
 using TorveNor.ServiceLayer.Actions;
 using TorveNor.ServiceLayer.Utilities;
 
@@ -11,6 +13,13 @@ namespace TorveNor.ServiceLayer.Services.Folder
         public FolderForTree GetFolderForTreeByPath(AbstractUserContext userContext, string path) { return Call(s => s.GetFolderForTreeByPath(userContext, path)); }
         public bool HasSubFoldersInTree(AbstractUserContext userContext, string folderId) { return Call(s => s.HasSubFoldersInTree(userContext, folderId)); }
         public FolderViewData GetFolderViewData(AbstractUserContext userContext, string folderId, EntityActionType[] actionTypes) { return Call(s => s.GetFolderViewData(userContext, folderId, actionTypes)); }
+        public SubFolderData[] GetFoldersByPath(AbstractUserContext userContext, string path) { return Call(s => s.GetFoldersByPath(userContext, path)); }
+        public EntityHeaderData[] SearchEntities(AbstractUserContext userContext, string textToSearch, EntityTypeInfo[] entityTypes, bool excludeHidden, bool searchDescription,
+            DateTime? olderThan, DateTime? newerThan, bool createdByMe, bool lastUpdatedByMe, DateTime? updatedWithinDays, DateTime? notUpdatedWithinDays, string[] tags, string rootFolderId, FolderSearchType? folderSearchType)
+        {
+            return Call(s => s.SearchEntities(userContext, textToSearch, entityTypes, excludeHidden, searchDescription, olderThan, newerThan, createdByMe, lastUpdatedByMe,
+                updatedWithinDays, notUpdatedWithinDays, tags, rootFolderId, folderSearchType));
+        }
         public FolderPermission GetAccountEffectivePermission(AbstractUserContext userContext, string folderId, string accountId) { return Call(s => s.GetAccountEffectivePermission(userContext, folderId, accountId)); }
     }
 }

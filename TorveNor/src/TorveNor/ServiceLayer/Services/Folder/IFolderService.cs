@@ -1,4 +1,6 @@
+using System;
 using System.ServiceModel;
+using TorveNor.Data.ORMapper;
 using TorveNor.ServiceLayer.Actions;
 using TorveNor.ServiceLayer.Utilities;
 
@@ -14,6 +16,9 @@ namespace TorveNor.ServiceLayer.Services.Folder
         [OperationContract] FolderForTree GetFolderForTreeByPath(AbstractUserContext userContext, string path);
         [OperationContract] bool HasSubFoldersInTree(AbstractUserContext userContext, string folderId);
         [OperationContract] FolderViewData GetFolderViewData(AbstractUserContext userContext, string folderId, EntityActionType[] actionTypes);
+        [OperationContract] SubFolderData[] GetFoldersByPath(AbstractUserContext userContext, string path);
+        [OperationContract] EntityHeaderData[] SearchEntities(AbstractUserContext userContext, string textToSearch, EntityTypeInfo[] entityTypes, bool excludeHidden, bool searchDescription,
+            DateTime? olderThan, DateTime? newerThan, bool createdByMe, bool lastUpdatedByMe, DateTime? updatedWithinDays, DateTime? notUpdatedWithinDays, string[] tags, string rootFolderId, FolderSearchType? folderSearchType);
         [OperationContract] FolderPermission GetAccountEffectivePermission(AbstractUserContext userContext, string folderId, string accountId);
     }
 }

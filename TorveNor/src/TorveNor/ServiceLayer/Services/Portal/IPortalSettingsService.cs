@@ -13,6 +13,7 @@ namespace TorveNor.ServiceLayer.Services.Portal
         [OperationContract] DesignerSettings GetDesignerSettings(AbstractUserContext userContext);
         [OperationContract] DecisionsSettingInfo GetDecisionsSettingInfo(AbstractUserContext userContext);
         [OperationContract] string GetDefaultTheme();
+        [OperationContract] string GetDefaultThemeFromUserOrGroup(AbstractUserContext userContext);
         [OperationContract] string[] GetTimeZoneList();
     }
 }

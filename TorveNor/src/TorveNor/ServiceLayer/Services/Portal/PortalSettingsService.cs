@@ -77,6 +77,14 @@ namespace TorveNor.ServiceLayer.Services.Portal
             return GetPortalSettings().Theme;
         }
 
+        /// <summary>The user's own theme, else the portal's.</summary>
+        [RegisterUser]
+        public string GetDefaultThemeFromUserOrGroup(AbstractUserContext userContext)
+        {
+            string theme = AccountService.Instance.GetCurrentAccount(userContext).Theme;
+            return string.IsNullOrEmpty(theme) ? GetDefaultTheme() : theme;
+        }
+
         public string[] GetTimeZoneList()
         {
             return TimeZoneInfo.GetSystemTimeZones().Select(z => z.Id).ToArray();

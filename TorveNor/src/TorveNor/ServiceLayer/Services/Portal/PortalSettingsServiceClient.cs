@@ -11,6 +11,7 @@ namespace TorveNor.ServiceLayer.Services.Portal
         public DesignerSettings GetDesignerSettings(AbstractUserContext userContext) { return Call(s => s.GetDesignerSettings(userContext)); }
         public DecisionsSettingInfo GetDecisionsSettingInfo(AbstractUserContext userContext) { return Call(s => s.GetDecisionsSettingInfo(userContext)); }
         public string GetDefaultTheme() { return Call(s => s.GetDefaultTheme()); }
+        public string GetDefaultThemeFromUserOrGroup(AbstractUserContext userContext) { return Call(s => s.GetDefaultThemeFromUserOrGroup(userContext)); }
         public string[] GetTimeZoneList() { return Call(s => s.GetTimeZoneList()); }
     }
 }

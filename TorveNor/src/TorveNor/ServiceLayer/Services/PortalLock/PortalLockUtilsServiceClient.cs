@@ -1,7 +1,9 @@
+using TorveNor.ServiceLayer.Utilities;
+
 namespace TorveNor.ServiceLayer.Services.PortalLock
 {
-    /// <summary>The client of the PortalLockUtilsService. The portal's ServiceHolder hands it out; its operations come with the jobs that call them.</summary>
-    public class PortalLockUtilsServiceClient
+    public class PortalLockUtilsServiceClient : ServiceClient<IPortalLockUtilsService>
     {
+        public bool IsPortalLocked(AbstractUserContext userContext, string sessionId) { return Call(s => s.IsPortalLocked(userContext, sessionId)); }
     }
 }

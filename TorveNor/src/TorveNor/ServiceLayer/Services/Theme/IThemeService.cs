@@ -10,5 +10,7 @@ namespace TorveNor.ServiceLayer.Services.Theme
         [OperationContract] ThemeData GetThemeDataByName(AbstractUserContext userContext, string themeName);
         [OperationContract] void GenerateCssFromTheme(string themeName, string css);
         [OperationContract] ThemeCss GetMobileTheme(string themeName);
+        [OperationContract] ThemeCss GetThemeCss(string themeName);
+        [OperationContract] byte[] GetDocumentData(string documentId);
     }
 }

@@ -80,13 +80,36 @@ namespace TorveNor.ServiceLayer.Services.Theme
                 return (ThemeData)serializer.ReadObject(reader);
         }
 
+        private static string GetCssPath(string themeName)
+        {
+            string directory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Settings.GetSettings().WebHostLocation ?? "", "ThemeData");
+            string path = Path.GetFullPath(Path.Combine(directory, themeName + ".css"));
+            if (!path.StartsWith(Path.GetFullPath(directory))) throw new ArgumentException("invalid theme name " + themeName);
+            return path;
+        }
+
+        /// <summary>The stylesheet generated for the theme, with its first and last colors; null until one is generated.</summary>
+        public ThemeCss GetThemeCss(string themeName)
+        {
+            string path = GetCssPath(themeName);
+            if (!File.Exists(path)) return null;
+            ThemeCss css = GetMobileTheme(themeName);
+            css.Css = File.ReadAllText(path);
+            return css;
+        }
+
+        /// <summary>A theme's image (its documents are kept in table theme_document).</summary>
+        public byte[] GetDocumentData(string documentId)
+        {
+            ThemeDocument document = new ORM<ThemeDocument>().Fetch(documentId);
+            return document == null ? null : document.Data;
+        }
+
         /// <summary>Writes the stylesheet rendered for a theme as ThemeData/{themeName}.css of the web portal.</summary>
         public void GenerateCssFromTheme(string themeName, string css)
         {
-            string directory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Settings.GetSettings().WebHostLocation ?? "", "ThemeData");
-            Directory.CreateDirectory(directory);
-            string path = Path.GetFullPath(Path.Combine(directory, themeName + ".css"));
-            if (!path.StartsWith(Path.GetFullPath(directory))) throw new ArgumentException("invalid theme name " + themeName);
+            string path = GetCssPath(themeName);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllText(path, css);
         }
 

@@ -13,6 +13,7 @@ using Welnotec.Components.Page;
 using TorveNor.Data;
 using System.Web.Mvc;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
+using ZalvoVia.Mvc.Host.Models.Folder;
 
 namespace ZalvoVia.Mvc.Host.Models.Home
 {

@@ -70,7 +70,7 @@ namespace ZalvoVia.Mvc.Host.Models.Theme
             }
 
             // Normalize the Hex string.
-            if (Helpers.Helpers.IsIEBrowser())
+            if (ZalvoVia.Mvc.Host.Helpers.Helpers.IsIEBrowser())
             {
                 // It is an IE Browser
                 if (hex.Length > 7)
@@ -134,7 +134,7 @@ namespace ZalvoVia.Mvc.Host.Models.Theme
         /// </summary>
         public override string ToString()
         {
-            if (Helpers.Helpers.IsIEBrowser())
+            if (ZalvoVia.Mvc.Host.Helpers.Helpers.IsIEBrowser())
             {
                 return GetArgbFromColor(Color, _themeData);
             }

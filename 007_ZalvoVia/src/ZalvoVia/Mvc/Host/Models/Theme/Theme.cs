@@ -318,6 +318,8 @@ namespace ZalvoVia.Mvc.Host.Models.Theme
     {
         private ThemeGradientBreak _themeGradientBreak;
 
+        public ThemeGradientBreakViewModel(ThemeGradientBreak themeGradientBreak, ThemeData themeData) : base(() => themeGradientBreak.Color, themeData) { _themeGradientBreak = themeGradientBreak; }
+
         public double Offset
         {
             get { return _themeGradientBreak.Offset; }

@@ -10,6 +10,8 @@ namespace ZalvoVia.Mvc.Host.Models.Theme
     /// </summary>
     public class ThemeColorBrushViewModel : AbstractThemeColorModel
     {
+        public ThemeColorBrushViewModel(ThemeBrush themeBrush, ThemeData themeData, ThemeHelper themeHelper) : base(() => GetColor(themeData, themeHelper, themeBrush), themeData) { }
+
         /// <summary>
         /// Gets a color string for the given brush
         /// </summary>

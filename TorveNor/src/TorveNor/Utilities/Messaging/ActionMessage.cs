@@ -1,0 +1,13 @@
+using System.Runtime.Serialization;
+using TorveNor.ServiceLayer.Actions.TypeDefinitions;
+
+namespace TorveNor.Utilities.Messaging
+{
+    /// <summary>The event of a finished action: the entities it ran on and what the clients refresh.</summary>
+    [DataContract]
+    public class ActionMessage
+    {
+        [DataMember] public RefreshScope RefreshScope { get; set; }
+        [DataMember] public EntityActionInfo[] Entities { get; set; }
+    }
+}
