@@ -2,7 +2,8 @@ namespace TorveNor.ServiceLayer
 {
     /// <summary>
     /// The environment a boot step runs in. The callers spell the server's host instance (the Windows
-    /// service "ServiceHostManager") four ways; those names share one value.
+    /// service "ServiceHostManager") four ways; those names share one value. The control instance is the one
+    /// serving the portal: the steps name it Instance, Designer and WebInstance.
     /// </summary>
     public enum InitializableHost
     {
@@ -11,6 +12,9 @@ namespace TorveNor.ServiceLayer
         ServiceHost = ServerHost,
         WindowsService = ServerHost,
         ControlInstance,
+        Instance = ControlInstance,
+        Designer = ControlInstance,
+        WebInstance = ControlInstance,
         ServerUnmanaged,
         User,
         Agent,
@@ -19,12 +23,10 @@ namespace TorveNor.ServiceLayer
         BootInitializerInstanceHost,
         Console,
         ControlHost,
-        Designer,
         DesktopInstance,
         HostApplication,
         Hosting,
         IIS,
-        Instance,
         InstanceHost,
         InstanceService,
         MultiUserInstance,
@@ -33,7 +35,6 @@ namespace TorveNor.ServiceLayer
         Service,
         TownHouse,
         WebApplication,
-        WebHost,
-        WebInstance
+        WebHost
     }
 }
