@@ -10,7 +10,7 @@ namespace RenroNix.BootInitializers
     {
         public void Initialize()
         {
-            SyncAndLoadCodeBucketsAssemblies.CleanUpCodeBucketsDirectories();
+            CodeBucketHelper.CleanUpCodeBucketsDirectories();
 
             // A pending ".next" assembly is renamed to ".upgrade.next" by copy and delete,
             // overwriting any earlier copy.

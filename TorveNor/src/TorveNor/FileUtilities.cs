@@ -10,5 +10,14 @@ namespace TorveNor
             if (!string.IsNullOrEmpty(path) && !Directory.Exists(path))
                 Directory.CreateDirectory(path);
         }
+
+        /// <summary>Copies the file to "name.1" after moving the older copies up by one ("name.1" to "name.2"...); keeps that many.</summary>
+        public static void BackupFile(FileInfo file, int copiesToKeep)
+        {
+            if (!file.Exists) return;
+            for (int i = copiesToKeep - 1; i >= 1; i--)
+                if (File.Exists(file.FullName + "." + i)) File.Copy(file.FullName + "." + i, file.FullName + "." + (i + 1), true);
+            file.CopyTo(file.FullName + ".1", true);
+        }
     }
 }

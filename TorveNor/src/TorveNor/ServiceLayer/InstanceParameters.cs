@@ -35,5 +35,11 @@ namespace TorveNor.ServiceLayer
         public string VirtualDirectory { get; private set; }
         public int SocketPort { get; private set; }
         public InstanceStatus Status { get; set; }
+        public string ServiceDlls => System.IO.Path.Combine(BaseDirectory, "ServiceDlls");
+        public string ServiceClientDlls => System.IO.Path.Combine(BaseDirectory, "ServiceClientDlls");
+        /// <summary>The code buckets' sources, written there to be compiled.</summary>
+        public string CodeBucketsDirectory => System.IO.Path.Combine(BaseDirectory, "CodeBuckets");
+        /// <summary>The code buckets' assembly (GeneratedCodeBuckets.dll), its staged ".next" and its backups.</summary>
+        public string CodeBucketsAssembliesDirectory => System.IO.Path.Combine(BaseDirectory, "CodeBucketsAssemblies");
     }
 }
