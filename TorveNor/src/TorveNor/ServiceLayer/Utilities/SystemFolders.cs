@@ -1,0 +1,40 @@
+using TorveNor.Data.ORMapper;
+using TorveNor.ServiceLayer.Services.Folder;
+
+namespace TorveNor.ServiceLayer.Utilities
+{
+    /// <summary>
+    /// The folders the server and the portal name by fixed ids, under the "System" root.
+    /// </summary>
+    public static class SystemFolders
+    {
+        private static readonly Folder[] folders =
+        {
+            new Folder("SYSTEM FOLDER", "System", null),
+            new Folder("ACCOUNTS FOLDER", "Accounts", "SYSTEM FOLDER"),
+            new Folder("GROUPS FOLDER", "Groups", "SYSTEM FOLDER"),
+            new Folder("INTEGRATIONS FOLDER", "Integrations", "SYSTEM FOLDER"),
+            new Folder("COMPONENTS FOLDER", "Components", "SYSTEM FOLDER"),
+            new Folder("APP STORE FOLDER", "App Store", "SYSTEM FOLDER"),
+            new Folder("DESIGNERS FOLDER", "Designers", "SYSTEM FOLDER"),
+            new Folder("DATA STRUCTURES FOLDER", "Data Structures", "DESIGNERS FOLDER"),
+            new Folder("JSON DATA STRUCTURES FOLDER", "Json Data Structures", "DATA STRUCTURES FOLDER"),
+        };
+
+        /// <summary>Stores each system folder that is missing and puts a moved one back under its parent.</summary>
+        public static void CheckAndInitialize()
+        {
+            ORM<Folder> orm = new ORM<Folder>();
+            foreach (Folder folder in folders)
+            {
+                Folder stored = orm.Fetch(folder.FolderID);
+                if (stored == null) orm.Store(new Folder(folder.FolderID, folder.EntityName, folder.EntityFolderID));
+                else if (stored.EntityFolderID != folder.EntityFolderID)
+                {
+                    stored.EntityFolderID = folder.EntityFolderID;
+                    orm.Store(stored);
+                }
+            }
+        }
+    }
+}
