@@ -23,5 +23,12 @@ namespace TorveNor
             }
             return null;
         }
+
+        /// <summary>Moves a file (a DLL that may be in use) into <paramref name="toDirectory"/> under a new unique name, out of the way of its replacement.</summary>
+        public static void MoveFile(string path, string toDirectory)
+        {
+            FileUtilities.CheckExistsAndCreateDir(toDirectory);
+            File.Move(path, Path.Combine(toDirectory, Path.GetFileName(path) + "." + Guid.NewGuid().ToString("N")));
+        }
     }
 }

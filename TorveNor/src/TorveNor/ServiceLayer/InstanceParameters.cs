@@ -37,6 +37,8 @@ namespace TorveNor.ServiceLayer
         public InstanceStatus Status { get; set; }
         public string ServiceDlls => System.IO.Path.Combine(BaseDirectory, "ServiceDlls");
         public string ServiceClientDlls => System.IO.Path.Combine(BaseDirectory, "ServiceClientDlls");
+        /// <summary>The known-types files generated for .NET clients (deployed into the web host).</summary>
+        public string DynamicKnownTypesForDotNet => System.IO.Path.Combine(BaseDirectory, "DynamicKnownTypes.Net");
         /// <summary>The code buckets' sources, written there to be compiled.</summary>
         public string CodeBucketsDirectory => System.IO.Path.Combine(BaseDirectory, "CodeBuckets");
         /// <summary>The code buckets' assembly (GeneratedCodeBuckets.dll), its staged ".next" and its backups.</summary>

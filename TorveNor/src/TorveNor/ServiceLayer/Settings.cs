@@ -72,6 +72,9 @@ namespace TorveNor.ServiceLayer
             return DatabaseConnectionString;
         }
 
+        /// <summary>Where DLLs replaced in the web host's Bin are moved.</summary>
+        public string MovedDLLLocation { get; set; } = "MovedDlls";
+
         /// <summary>The password of the account the instances' Windows services run as (split-process mode).</summary>
         public string ServiceAccountPassword { get; set; }
 

@@ -18,6 +18,12 @@ namespace TorveNor.Utilities
             return new ImportedResourceData { FileName = file.Name, ModifiedDate = file.LastWriteTimeUtc, FileSize = file.Length };
         }
 
+        /// <summary>True when the file has not changed since it was imported.</summary>
+        public bool Equals(FileInfo file)
+        {
+            return IsSameAs(file);
+        }
+
         internal bool IsSameAs(FileInfo file)
         {
             return ModifiedDate == file.LastWriteTimeUtc && FileSize == file.Length;

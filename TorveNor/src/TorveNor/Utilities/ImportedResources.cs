@@ -51,6 +51,25 @@ namespace TorveNor.Utilities
             AddResource(file);
         }
 
+        public static ImportedResourceData GetImportedDataSourceForPathAndFileName(string path, string fileName)
+        {
+            return new ImportedResources(path).resources.FirstOrDefault(r => String.Equals(r.FileName, fileName, StringComparison.OrdinalIgnoreCase));
+        }
+
+        public static void DeleteImportedResources(string path, string fileName)
+        {
+            ImportedResources imported = new ImportedResources(path);
+            imported.resources.RemoveAll(r => String.Equals(r.FileName, fileName, StringComparison.OrdinalIgnoreCase));
+            imported.Save();
+        }
+
+        public static void StoreImportedDataResource(string path, ImportedResourceData data)
+        {
+            ImportedResources imported = new ImportedResources(path);
+            imported.resources.Add(data);
+            imported.Save();
+        }
+
         private void Save()
         {
             using (Stream stream = File.Create(Path.Combine(path, FileName)))
