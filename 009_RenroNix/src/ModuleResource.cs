@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using TorveNor.Data.ORMapper;
 
 namespace RenroNix
@@ -69,6 +70,31 @@ namespace RenroNix
             // key.
             Id = MakeID(Type, ModuleName, FileName);
         }
+        // The object an imported file created (set by the module import).
+        [ORMField("object_id")]
+        public string ObjectId { get; set; }
+        [ORMField("object_type")]
+        public string ObjectType { get; set; }
+        [ORMField("entity_name")]
+        public string EntityName { get; set; }
+        [ORMField("entity_short_name")]
+        public string EntityShortName { get; set; }
+
+        /// <summary>
+        /// True when the file was never installed for the module, or changed (size, or written after it was saved) since.
+        /// </summary>
+        public static bool NeedsInstallation(ResourceType type, FileInfo file, string moduleName)
+        {
+            ModuleResource saved = new ORM<ModuleResource>().Fetch(MakeID(type, moduleName, file.Name));
+            return saved == null || saved.FileSize != file.Length || file.LastWriteTime > saved.ModifiedDate;
+        }
+
+        public static void SaveResource(ResourceType type, FileInfo file, string moduleName, string objectId = null, string objectType = null, string entityName = null, string entityShortName = null)
+        {
+            new ORM<ModuleResource>().Store(new ModuleResource { Type = type, ModuleName = moduleName, FileName = file.Name, FileSize = file.Length,
+                ObjectId = objectId, ObjectType = objectType, EntityName = entityName, EntityShortName = entityShortName });
+        }
+
         public static string MakeID(ResourceType type, string moduleName, string fileName)
         {
             // Module name comes first and the kind's enum name sits in the middle, e.g. module

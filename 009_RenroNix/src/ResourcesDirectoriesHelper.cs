@@ -179,7 +179,7 @@ namespace RenroNix
                     continue;
                 if (onlyIfNewer)
                 {
-                    if (!ModuleResource.NeedsInstallation(ResourceType.Object, aFile, moduleName))
+                    if (!ModuleResource.NeedsInstallation(ResourceType.ImportObject, aFile, moduleName))
                     {
                         log.LogDebug("object file '{0}' is up to date", aFile.Name);
                         continue;
@@ -243,7 +243,7 @@ namespace RenroNix
                                 // imported, so a later failure in ProcessImportedObjects does not
                                 // make onlyIfNewer pick this file up again. .decobj files and the
                                 // direct path record nothing here.
-                                ModuleResource.SaveResource(ResourceType.Object, new FileInfo(Path.Combine(objectsDir, fileData.FileName)), moduleName);
+                                ModuleResource.SaveResource(ResourceType.ImportObject, new FileInfo(Path.Combine(objectsDir, fileData.FileName)), moduleName);
                             }
                             else
                             {
@@ -473,7 +473,7 @@ namespace RenroNix
             {
                 if (onlyIfNewer)
                 {
-                    if (!ModuleResource.NeedsInstallation(ResourceType.SQL, scriptFile, moduleName))
+                    if (!ModuleResource.NeedsInstallation(ResourceType.SQLScript, scriptFile, moduleName))
                     {
                         log.LogDebug("sql script '{0}' is up to date", scriptFile.Name);
                         continue;
@@ -525,7 +525,7 @@ namespace RenroNix
                 if (log.IsDebugEnabled) log.LogDebug("sql script file '{0}' installed successfully", scriptFile.FullName);
                 if (onlyIfNewer)
                 {
-                    ModuleResource.SaveResource(ResourceType.SQL, scriptFile, moduleName, null, null);
+                    ModuleResource.SaveResource(ResourceType.SQLScript, scriptFile, moduleName, null, null);
                 }
             }
         }
@@ -552,7 +552,7 @@ namespace RenroNix
             {
                 foreach (FileInfo scriptFile in files)
                 {
-                    if (ModuleResource.NeedsInstallation(ResourceType.Script, scriptFile, moduleName))
+                    if (ModuleResource.NeedsInstallation(ResourceType.CLIScript, scriptFile, moduleName))
                     {
                         hasScriptsToInstall = true;
                         break;
@@ -577,7 +577,7 @@ namespace RenroNix
                     {
                         if (onlyIfNewer)
                         {
-                            if (!ModuleResource.NeedsInstallation(ResourceType.Script, scriptFile, moduleName))
+                            if (!ModuleResource.NeedsInstallation(ResourceType.CLIScript, scriptFile, moduleName))
                             {
                                 log.LogDebug("script '{0}' is up to date", scriptFile.Name);
                                 continue;
@@ -589,7 +589,7 @@ namespace RenroNix
                         {
                             // The script is recorded only after it has executed. A failure leaves
                             // it and every later script unrecorded.
-                            ModuleResource.SaveResource(ResourceType.Script, scriptFile, moduleName, null, null);
+                            ModuleResource.SaveResource(ResourceType.CLIScript, scriptFile, moduleName, null, null);
                         }
                     }
                 }

@@ -779,7 +779,7 @@ namespace RenroNix.Modules
                         // are skipped.
                         if (id == null)
                             continue;
-                        ModuleResource.SaveResource(ResourceType.Object, new FileInfo(info.FileName), info.ModuleName, ORMPrimaryKeyFieldAttribute.GetKeyOnObject(pair.Key, true), pair.Key.GetType().FullName, pair.Key is AbstractEntity ? (pair.Key as AbstractEntity).EntityName : null, pair.Key is AbstractEntity ? (pair.Key as AbstractEntity).GetEntityShortName() : null);
+                        ModuleResource.SaveResource(ResourceType.ImportObject, new FileInfo(info.FileName), info.ModuleName, ORMPrimaryKeyFieldAttribute.GetKeyOnObject(pair.Key, true), pair.Key.GetType().FullName, pair.Key is AbstractEntity ? (pair.Key as AbstractEntity).EntityName : null, pair.Key is AbstractEntity ? (pair.Key as AbstractEntity).GetEntityShortName() : null);
                     }
                 }
                 catch (Exception err)
