@@ -7,7 +7,6 @@ using TorveNor;
 using ZenreLia.Utilities;
 using IServicesInstaller = TorveNor.ServiceLayer.Services.ServiceManagement.IServiceInstaller;
 using TorveNor.ServiceLayer.Services.ServiceManagement;
-using TorveNor.ServiceLayer.Services.Ping;
 
 namespace RenroNix
 {

@@ -541,7 +541,7 @@ namespace RenroNix
             if (log.IsDebugEnabled) log.LogDebug(null, "uninstalling {0} {1}", typeOfResource, id);
             DynamicORM newOrm = new DynamicORM();
             // Existence is checked before the fetch so an unknown id fails with a clear message.
-            if (!newOrm.Exists(id, false, true))
+            if (!newOrm.Exists(typeOfResource, id, false, true))
             {
                 if (log.IsErrorEnabled) log.LogError(null, typeOfResource.ToString() + " with id " + id + " does not exist");
                 throw new Exception(typeOfResource.ToString() + " with id " + id + " does not exist");

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
+using System.ServiceModel.Description;
 using TorveNor;
 using TorveNor.ServiceLayer.Services.ServiceManagement;
 
@@ -14,6 +16,9 @@ namespace ZenreLia.Utilities
         private static readonly WCFServiceManager instance = new WCFServiceManager();
         private readonly Dictionary<string, ServiceHost> hosts = new Dictionary<string, ServiceHost>();
         private readonly Log log = new Log("WCFServiceManager");
+
+        /// <summary>While on, services are hosted only on the settings' initialization endpoint.</summary>
+        public static bool IsInitilizationOn { get; set; }
 
         public static WCFServiceManager GetInstance()
         {
@@ -31,6 +36,8 @@ namespace ZenreLia.Utilities
                     UnRegister(serviceName, true, true);
                 }
                 ServiceHost host = new ServiceHost(service);
+                // The service object is hosted as it is: one instance for every call.
+                host.Description.Behaviors.Find<ServiceBehaviorAttribute>().InstanceContextMode = InstanceContextMode.Single;
                 host.Description.Behaviors.Add(new UnHandledErrorCatcherBehavior());
                 host.Description.Behaviors.Add(new CleanUserContextOnExitBehavior());
                 foreach (EndPointDefinition endPoint in endPoints)
@@ -39,6 +46,28 @@ namespace ZenreLia.Utilities
                 hosts.Add(serviceName, host);
                 log.LogDebug(null, "service '{0}' hosted", serviceName);
             }
+        }
+
+        /// <summary>The address of the hosted endpoint of the contract (full or short name) over the binding type; null when there is none.</summary>
+        public string GetServiceUrl(string contractName, BindingType bindingType)
+        {
+            lock (hosts)
+            {
+                foreach (ServiceHost host in hosts.Values)
+                    foreach (ServiceEndpoint endPoint in host.Description.Endpoints)
+                        if ((endPoint.Contract.ContractType.FullName == contractName || endPoint.Contract.Name == contractName) && GetBindingType(endPoint.Binding) == bindingType)
+                            return endPoint.Address.Uri.AbsoluteUri;
+                return null;
+            }
+        }
+
+        private static BindingType? GetBindingType(Binding binding)
+        {
+            if (binding is BasicHttpBinding) return BindingType.NetHTTP;
+            if (binding is WSHttpBinding) return BindingType.WSHTTP;
+            if (binding is NetTcpBinding) return BindingType.NetTCP;
+            if (binding is NetNamedPipeBinding) return BindingType.NetNamedPipe;
+            return null;
         }
 
         /// <summary>Closes every hosted service; one that fails to close is aborted when abortOnError is set.</summary>

@@ -72,6 +72,9 @@ namespace TorveNor.ServiceLayer
             return DatabaseConnectionString;
         }
 
+        /// <summary>The only endpoint services are hosted on while initialization is on (WCFServiceManager.IsInitilizationOn).</summary>
+        public EndPointDefinition InitializationEndPoint { get; set; }
+
         /// <summary>Where DLLs replaced in the web host's Bin are moved.</summary>
         public string MovedDLLLocation { get; set; } = "MovedDlls";
 

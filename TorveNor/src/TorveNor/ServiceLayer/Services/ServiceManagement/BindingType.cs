@@ -1,0 +1,10 @@
+namespace TorveNor.ServiceLayer.Services.ServiceManagement
+{
+    public enum BindingType
+    {
+        NetTCP,
+        NetHTTP,
+        NetNamedPipe,
+        WSHTTP
+    }
+}
