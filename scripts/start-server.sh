@@ -7,6 +7,7 @@ cd "$(dirname "$0")/.."
 bash scripts/setup.sh
 bash scripts/start-db.sh
 dotnet build 009_RenroNix/RenroNix.csproj -nologo -v q
+bash scripts/register-webhost.sh
 bin="$PWD/009_RenroNix/bin/Debug"
 mkdir -p run
 MONO_IOMAP=all mono-service -l:"$PWD/run/server.lock" -d:"$bin" "$bin/RenroNix.exe" "$@"

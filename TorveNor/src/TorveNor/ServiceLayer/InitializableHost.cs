@@ -3,7 +3,7 @@ namespace TorveNor.ServiceLayer
     /// <summary>
     /// The environment a boot step runs in. The callers spell the server's host instance (the Windows
     /// service "ServiceHostManager") four ways; those names share one value. The control instance is the one
-    /// serving the portal: the steps name it Instance, Designer and WebInstance.
+    /// serving the portal: the steps name it Instance and Designer.
     /// </summary>
     public enum InitializableHost
     {
@@ -14,7 +14,6 @@ namespace TorveNor.ServiceLayer
         ControlInstance,
         Instance = ControlInstance,
         Designer = ControlInstance,
-        WebInstance = ControlInstance,
         ServerUnmanaged,
         User,
         Agent,
@@ -35,6 +34,7 @@ namespace TorveNor.ServiceLayer
         Service,
         TownHouse,
         WebApplication,
-        WebHost
+        WebHost,
+        WebInstance
     }
 }

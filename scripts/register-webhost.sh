@@ -1,0 +1,14 @@
+#!/bin/bash
+# Registers the web host in Mono's registry as its installer would (safe to run twice): the server deploys into
+# run/HUI (WebHostLocalPath) and into its sibling H, which is the portal (007_ZalvoVia); modules are read from the
+# server's folder (RENRONIX_DIRECTORY).
+set -e
+cd "$(dirname "$0")/.."
+mkdir -p run/HUI/Bin 009_RenroNix/bin/Debug/Modules
+ln -sfn ../007_ZalvoVia run/H
+csharp -e "
+var web = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(\"SOFTWARE\\\\Decisions\\\\Web Host\");
+web.SetValue(\"WebHostLocalPath\", \"$PWD/run/HUI\");
+var shm = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(\"SOFTWARE\\\\Decisions\\\\Service Host Manager\");
+shm.SetValue(\"RENRONIX_DIRECTORY\", \"$PWD/009_RenroNix/bin/Debug\");
+" >/dev/null
