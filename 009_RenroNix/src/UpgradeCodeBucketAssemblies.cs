@@ -7,7 +7,6 @@ using TorveNor.ServiceLayer.Utilities;
 using System.Xml.Linq;
 using System.Web.Services.Description;
 using System.Linq;
-using TorveNor.ServiceLayer.Services.CodeBuckets;
 using TorveNor.Utilities.CodeGeneration.CodeBucket;
 
 namespace RenroNix

@@ -19,6 +19,9 @@ namespace TorveNor
             get { return File.Exists(VersionFile) ? Version.Parse(File.ReadAllText(VersionFile).Trim()) : FULL_VERSION; }
         }
 
+        /// <summary>The version being upgraded from, as text.</summary>
+        public static string UPGRADE_FROM_VERSION => UPGRADE_FULL_VERSION.ToString();
+
         /// <summary>This build's version as text.</summary>
         public static string VERSION => FULL_VERSION.ToString();
 
