@@ -2,6 +2,7 @@ using System;
 using System.Runtime.Serialization;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
+using TorveNor.ServiceLayer;
 
 namespace ZalvoVia.Security.ServerConfiguration
 {
@@ -205,7 +206,7 @@ namespace ZalvoVia.Security.ServerConfiguration
 
     /// <summary>
     /// The WCF contract for the local configuration service; the name and operation must match what
-    /// the server exposes on the pipe.
+    /// the server exposes (TCP on the loopback).
     /// </summary>
     [ServiceContract]
     internal interface IServerConfigurationService
@@ -252,13 +253,16 @@ namespace ZalvoVia.Security.ServerConfiguration
                 {
                     // A new channel per fetch; the factory is shared but each channel is closed or
                     // aborted below.
-                    IServerConfigurationService proxy = GetFactory().CreateChannel(new EndpointAddress("net.pipe://localhost/decisions/ServiceConfiguration"));
+                    IServerConfigurationService proxy = null;
 
                     try
                     {
+                        // Mono's TCP channel connects here, so a refused connection surfaces as a
+                        // SocketException from CreateChannel rather than EndpointNotFoundException.
+                        proxy = GetFactory().CreateChannel(new EndpointAddress(Settings.GetSettings().GetServerConfigurationUrl()));
                         serverConfig = proxy.GetConfiguration();
                     }
-                    catch (EndpointNotFoundException ex)
+                    catch (Exception ex) when (ex is EndpointNotFoundException || ex is System.Net.Sockets.SocketException)
                     {
                         // Only a missing endpoint is caught here; other communication errors
                         // propagate regardless of throwIfError.
@@ -271,7 +275,7 @@ namespace ZalvoVia.Security.ServerConfiguration
                     {
                         // A faulted channel cannot be closed cleanly, so it is aborted; Close on
                         // it would throw.
-                        if (((ICommunicationObject)proxy).State == CommunicationState.Faulted)
+                        if (proxy != null && ((ICommunicationObject)proxy).State == CommunicationState.Faulted)
                         {
                             try
                             {
@@ -281,7 +285,7 @@ namespace ZalvoVia.Security.ServerConfiguration
                             {
                             }
                         }
-                        else
+                        else if (proxy != null)
                         {
                             // Close errors are swallowed so they never mask the fetch result or
                             // the exception already in flight.
@@ -309,7 +313,7 @@ namespace ZalvoVia.Security.ServerConfiguration
             // Not locked; this is only reached inside serverConfigLock, which keeps the factory
             // from being created twice.
             if (factory == null)
-                factory = new ChannelFactory<IServerConfigurationService>(new NetNamedPipeBinding(NetNamedPipeSecurityMode.None));
+                factory = new ChannelFactory<IServerConfigurationService>(new NetTcpBinding(SecurityMode.None));
             return factory;
         }
     }

@@ -30,5 +30,21 @@ namespace TorveNor
             FileUtilities.CheckExistsAndCreateDir(toDirectory);
             File.Move(path, Path.Combine(toDirectory, Path.GetFileName(path) + "." + Guid.NewGuid().ToString("N")));
         }
+
+        /// <summary>The assembly of a file path, or of a framework file name such as "System.dll"; null when it cannot be loaded.</summary>
+        public static Assembly TryLoad(string name)
+        {
+            try
+            {
+                if (File.Exists(name)) return Assembly.LoadFrom(name);
+#pragma warning disable 618
+                return Assembly.LoadWithPartialName(Path.GetFileNameWithoutExtension(name));
+#pragma warning restore 618
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 
 namespace TorveNor
@@ -18,6 +19,17 @@ namespace TorveNor
             for (int i = copiesToKeep - 1; i >= 1; i--)
                 if (File.Exists(file.FullName + "." + i)) File.Copy(file.FullName + "." + i, file.FullName + "." + (i + 1), true);
             file.CopyTo(file.FullName + ".1", true);
+        }
+
+        /// <summary>A new, empty directory under the system's temp folder.</summary>
+        public static DirectoryInfo CreateTempDirectory()
+        {
+            return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "TorveNor_" + Guid.NewGuid().ToString("N")));
+        }
+
+        public static void DirectoryDelete(string path, bool recursive)
+        {
+            Directory.Delete(path, recursive);
         }
     }
 }

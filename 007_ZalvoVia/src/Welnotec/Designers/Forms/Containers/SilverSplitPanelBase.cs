@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TorveNor.Design.ConfigurationStorage;
 using TorveNor.Design.ConfigurationStorage.Attributes;
-using TorveNor.Design.Form;
+using TorveNor.Design.Properties;
 using Decisions.Silverlight.UI.Forms;
 using TorveNor.Utilities;
 
