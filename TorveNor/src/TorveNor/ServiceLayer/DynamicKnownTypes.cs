@@ -2,13 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using TorveNor.Utilities;
 
 namespace TorveNor.ServiceLayer
 {
     /// <summary>
     /// The types an instance's services exchange beyond those their contracts name: the server writes their
-    /// names, one per line, into the files of the instance's KnownTypes folder, which a client reads at its start.
+    /// names into the XML files of the instance's KnownTypes folder (&lt;types&gt;&lt;type&gt;name&lt;/type&gt;...),
+    /// which a client reads at its start.
     /// </summary>
     public class DynamicKnownTypes
     {
@@ -26,7 +28,7 @@ namespace TorveNor.ServiceLayer
         {
             List<Type> types = new List<Type>();
             foreach (string file in Directory.GetFiles(knownTypesDirectory))
-                foreach (string name in File.ReadAllLines(file).Select(l => l.Trim()).Where(l => l.Length > 0))
+                foreach (string name in XElement.Load(file).Elements().Select(e => e.Value.Trim()).Where(l => l.Length > 0))
                 {
                     Type type = TypeUtilities.FindTypeByFullName(name, false);
                     if (type != null) types.Add(type);

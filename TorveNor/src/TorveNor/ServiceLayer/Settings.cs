@@ -57,16 +57,6 @@ namespace TorveNor.ServiceLayer
         public PushModeStatus PushMode { get; set; }
         public string SocketsAddress { get; set; }
 
-        /// <summary>The database product; its driver speaks to it (PostgreSQL here).</summary>
-        public DatabaseType DataBaseType { get; set; } = DatabaseType.PostgreSQL;
-        /// <summary>Used when the primary database server cannot be reached at start.</summary>
-        public string SecondaryDatabaseConnectionString { get; set; }
-        /// <summary>This server's name in the database (its row of the "server" table).</summary>
-        public string ServerName { get; set; }
-        public int ServerHeartBeatIntervalInSeconds { get; set; } = 30;
-        /// <summary>The server's SQL scripts, run into each instance's database at start.</summary>
-        public string SqlInstallationScripts { get; set; } = "SQL";
-
         /// <summary>The administrator account a new installation is created with.</summary>
         public const string DEFAULT_ACCOUNT_EMAIL = "admin@localhost";
         public string DefaultInstanceName { get; set; } = "Control";
@@ -97,11 +87,26 @@ namespace TorveNor.ServiceLayer
 
         public int GetHttpEndPointPort() { return HttpEndpointPort ?? -1; }
         public int GetHttpsEndPointPort() { return HttpsEndpointPort ?? -1; }
+        /// <summary>The database product; its driver speaks to it (PostgreSQL here).</summary>
+        public DatabaseType DataBaseType { get; set; } = DatabaseType.PostgreSQL;
+        /// <summary>Used when the primary database server cannot be reached at start.</summary>
+        public string SecondaryDatabaseConnectionString { get; set; }
+        /// <summary>This server's name in the database (its row of the "server" table).</summary>
+        public string ServerName { get; set; }
+        public int ServerHeartBeatIntervalInSeconds { get; set; } = 30;
+        /// <summary>The server's SQL scripts, run into each instance's database at start.</summary>
+        public string SqlInstallationScripts { get; set; } = "SQL";
 
         public string GetDatabaseConnectionString()
         {
             return DatabaseConnectionString;
         }
+
+        /// <summary>The only endpoint services are hosted on while initialization is on (WCFServiceManager.IsInitilizationOn).</summary>
+        public EndPointDefinition InitializationEndPoint { get; set; }
+
+        /// <summary>Where DLLs replaced in the web host's Bin are moved.</summary>
+        public string MovedDLLLocation { get; set; } = "MovedDlls";
 
         /// <summary>The password of the account the instances' Windows services run as (split-process mode).</summary>
         public string ServiceAccountPassword { get; set; }

@@ -14,6 +14,20 @@ namespace TorveNor.Utilities
     {
         private static readonly Log log = new Log("CodeCompiler");
 
+        /// <summary>The compiled assembly; throws with the compiler's error lines when the code does not compile.</summary>
+        public static Assembly CompileCode(string code)
+        {
+            using (CSharpCodeProvider provider = new CSharpCodeProvider())
+            {
+                CompilerParameters parameters = new CompilerParameters(new[] { "System.dll", "System.Core.dll" }) { GenerateInMemory = true };
+                CompilerResults results = provider.CompileAssemblyFromSource(parameters, code);
+                CompilerError[] errors = results.Errors.Cast<CompilerError>().Where(e => !e.IsWarning).ToArray();
+                if (errors.Length > 0)
+                    throw new Exception(string.Join(Environment.NewLine, errors.Select(e => string.Format("({0},{1}): {2}", e.Line, e.Column, e.ErrorText))));
+                return results.CompiledAssembly;
+            }
+        }
+
         /// <summary>
         /// Compiles every .cs file of codeDirectory into outputAssembly. A Silverlight target needs its
         /// reference assemblies on disk: where they are missing nothing is compiled or written, and the
@@ -41,20 +55,6 @@ namespace TorveNor.Utilities
                 CompilerError[] errors = results.Errors.Cast<CompilerError>().Where(e => !e.IsWarning).ToArray();
                 if (errors.Length > 0)
                     throw new Exception(string.Join(Environment.NewLine, errors.Select(e => string.Format("{0}({1},{2}): {3}", Path.GetFileName(e.FileName), e.Line, e.Column, e.ErrorText))));
-            }
-        }
-
-        /// <summary>The compiled assembly; throws with the compiler's error lines when the code does not compile.</summary>
-        public static Assembly CompileCode(string code)
-        {
-            using (CSharpCodeProvider provider = new CSharpCodeProvider())
-            {
-                CompilerParameters parameters = new CompilerParameters(new[] { "System.dll", "System.Core.dll" }) { GenerateInMemory = true };
-                CompilerResults results = provider.CompileAssemblyFromSource(parameters, code);
-                CompilerError[] errors = results.Errors.Cast<CompilerError>().Where(e => !e.IsWarning).ToArray();
-                if (errors.Length > 0)
-                    throw new Exception(string.Join(Environment.NewLine, errors.Select(e => string.Format("({0},{1}): {2}", e.Line, e.Column, e.ErrorText))));
-                return results.CompiledAssembly;
             }
         }
     }

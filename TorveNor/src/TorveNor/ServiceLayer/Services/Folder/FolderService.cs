@@ -4,6 +4,7 @@ using System.Linq;
 using System.ServiceModel;
 using TorveNor.Data.ORMapper;
 using TorveNor.ServiceLayer.Actions;
+using TorveNor.ServiceLayer.Actions.Common;
 using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Utilities;
 
@@ -137,6 +138,55 @@ namespace TorveNor.ServiceLayer.Services.Folder
             Account account = accountId == null ? null : new ORM<Account>().Fetch(accountId);
             bool isHome = account != null && account.HomeFolderID == folderId;
             return isPublic || isHome ? FolderPermission.READ : FolderPermission.NONE;
+        }
+
+        /// <summary>The actions offered on any entity (the global actions) of the given types.</summary>
+        [RegisterUser]
+        public BaseActionType[] GetActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId)
+        {
+            return CommonActionService.Instance.GetGlobalActionHeaders(userContext, types)
+                .Select(h => new BaseActionType() { ActionUniqueName = h.ActionUniqueName, Name = h.Name, Category = h.Category }).ToArray();
+        }
+
+        /// <summary>Stores the folder (a new one gets an id); its full path follows its parent's.</summary>
+        public void Save(AbstractUserContext userContext, Folder folder)
+        {
+            if (string.IsNullOrEmpty(folder.FolderID)) folder.FolderID = Guid.NewGuid().ToString();
+            Folder parent = folder.EntityFolderID == null ? null : folders.Fetch(folder.EntityFolderID);
+            folder.FullPath = parent == null ? folder.EntityName : parent.FullPath + "/" + folder.EntityName;
+            folders.Store(folder);
+        }
+
+        public Folder GetByID(AbstractUserContext userContext, string folderId)
+        {
+            return folders.Fetch(folderId);
+        }
+
+        public Folder[] GetSubFolders(AbstractUserContext userContext, string folderId)
+        {
+            WhereCondition parent = string.IsNullOrEmpty(folderId)
+                ? new FieldWhereCondition("entity_folder_id", QueryMatchType.IsNull, null)
+                : new FieldWhereCondition("entity_folder_id", QueryMatchType.Equals, folderId);
+            return folders.Fetch(new[] { parent }, false, true);
+        }
+
+        public Folder GetFolderByPath(AbstractUserContext userContext, string path)
+        {
+            Folder folder = null;
+            foreach (string name in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                folder = GetSubFolders(userContext, folder?.FolderID).FirstOrDefault(f => f.EntityName == name);
+                if (folder == null) return null;
+            }
+            return folder;
+        }
+
+        public void DeleteFolder(AbstractUserContext userContext, string folderId, bool deleteEntities)
+        {
+            foreach (Folder sub in GetSubFolders(userContext, folderId))
+                DeleteFolder(userContext, sub.FolderID, deleteEntities);
+            Folder folder = folders.Fetch(folderId);
+            if (folder != null) folders.Delete(folder);
         }
 
         /// <summary>Makes the folder unless it exists; its full path follows its parent's.</summary>

@@ -19,6 +19,12 @@ namespace TorveNor.ServiceLayer.Services.Folder
         [OperationContract] SubFolderData[] GetFoldersByPath(AbstractUserContext userContext, string path);
         [OperationContract] EntityHeaderData[] SearchEntities(AbstractUserContext userContext, string textToSearch, EntityTypeInfo[] entityTypes, bool excludeHidden, bool searchDescription,
             DateTime? olderThan, DateTime? newerThan, bool createdByMe, bool lastUpdatedByMe, DateTime? updatedWithinDays, DateTime? notUpdatedWithinDays, string[] tags, string rootFolderId, FolderSearchType? folderSearchType);
+        /// <summary>
+        /// The actions of the given types that the user may run on the entity (or folder) entityId of type entityTypeName.
+        /// </summary>
+        [OperationContract]
+        [ServiceKnownType(typeof(SessionUserContext))]
+        BaseActionType[] GetActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId);
         [OperationContract] FolderPermission GetAccountEffectivePermission(AbstractUserContext userContext, string folderId, string accountId);
     }
 }
