@@ -82,6 +82,8 @@ namespace TorveNor.ServiceLayer
         public string SilverlightSdkLocation { get; set; }
         /// <summary>The web portal's folder, from the server's folder; its ThemeData/ receives the generated theme stylesheets.</summary>
         public string WebHostLocation { get; set; }
+        /// <summary>The passphrase of the installation's default encryption key (EncryptionHelper).</summary>
+        public string EncryptionKey { get; set; }
 
         public int GetHttpEndPointPort() { return HttpEndpointPort ?? -1; }
         public int GetHttpsEndPointPort() { return HttpsEndpointPort ?? -1; }
@@ -99,6 +101,12 @@ namespace TorveNor.ServiceLayer
         {
             return DatabaseConnectionString;
         }
+
+        /// <summary>The only endpoint services are hosted on while initialization is on (WCFServiceManager.IsInitilizationOn).</summary>
+        public EndPointDefinition InitializationEndPoint { get; set; }
+
+        /// <summary>Where DLLs replaced in the web host's Bin are moved.</summary>
+        public string MovedDLLLocation { get; set; } = "MovedDlls";
 
         /// <summary>The password of the account the instances' Windows services run as (split-process mode).</summary>
         public string ServiceAccountPassword { get; set; }

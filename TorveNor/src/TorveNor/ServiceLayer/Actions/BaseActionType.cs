@@ -4,19 +4,13 @@ using TorveNor.ServiceLayer.Actions.Common;
 namespace TorveNor.ServiceLayer.Actions
 {
     /// <summary>
-    /// An action the server offers on an entity or folder, with the handler that runs it in each client.
+    /// An action the server offers on an entity or folder, with the handler that runs it in each client; its
+    /// header is what lists show of it.
     /// </summary>
     [DataContract]
     [KnownType(typeof(TorveNor.Design.Flow.Service.Execution.RunFlowWithFormAction))]
-    public class BaseActionType
+    public class BaseActionType : ActionHeader
     {
-        [DataMember]
-        public string Name { get; set; }
-        [DataMember]
-        public string Category { get; set; }
-        /// <summary>The name the action is known by among all actions (what the portal runs it by).</summary>
-        [DataMember]
-        public string ActionUniqueName { get; set; }
         [DataMember]
         public CLIActionHandler CLIActionHandler { get; set; }
         [DataMember]

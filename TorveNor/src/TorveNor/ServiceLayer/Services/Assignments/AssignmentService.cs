@@ -4,7 +4,6 @@ using System.ServiceModel;
 using TorveNor.Data.ORMapper;
 using TorveNor.Design.Flow.CoreSteps.Form;
 using TorveNor.Design.Flow.Service.Execution;
-using TorveNor.Design.Flow.Service.Runtime;
 using TorveNor.ServiceLayer.Actions;
 using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Utilities;
@@ -81,6 +80,21 @@ namespace TorveNor.ServiceLayer.Services.Assignments
         public BaseActionType GetAssignmentAction(AbstractUserContext userContext, string assignmentId, string actionName)
         {
             return GetPrimaryAssignmentActions(userContext, assignmentId).FirstOrDefault(a => a.Name == actionName);
+        }
+
+        [RegisterUser]
+        public Assignment[] GetMyStartupAssignments(AbstractUserContext userContext)
+        {
+            string accountId = AccountService.Instance.GetCurrentAccountID(userContext);
+            return assignments.Fetch(new WhereCondition[] {
+                new FieldWhereCondition("assigned_account_id", QueryMatchType.Equals, accountId),
+                new FieldWhereCondition("show_at_startup", QueryMatchType.Equals, true) }, false, true);
+        }
+
+        public bool IsAccountEffectivelyAssignedTo(AbstractUserContext userContext, string accountId, string assignmentId)
+        {
+            Assignment assignment = assignments.Fetch(assignmentId);
+            return assignment != null && assignment.AssignedAccountId == accountId;
         }
     }
 }

@@ -13,5 +13,7 @@ namespace TorveNor.ServiceLayer.Services.Assignments
 
         [OperationContract]
         BaseActionType GetAssignmentAction(AbstractUserContext userContext, string assignmentId, string actionName);
+        [OperationContract] Assignment[] GetMyStartupAssignments(AbstractUserContext userContext);
+        [OperationContract] bool IsAccountEffectivelyAssignedTo(AbstractUserContext userContext, string accountId, string assignmentId);
     }
 }

@@ -88,5 +88,20 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
                 .Concat(InFolder(folderId, types, filter).OrderBy(r => r.EntityName).Select(r => new ElementForTree { Id = r.ComponentRegistrationId, Name = r.EntityName, IsElement = true, Children = new ElementForTree[0] }))
                 .ToArray();
         }
+
+        /// <summary>The definition of any stored element, whatever its folder.</summary>
+        [RegisterUser]
+        public byte[] GetAnyConfigurationData(AbstractUserContext userContext, string configurationId)
+        {
+            return GetConfigurationData(userContext, configurationId);
+        }
+
+        /// <summary>The user's own copies of pages; this build keeps none (pages are not copied per user).</summary>
+        [RegisterUser]
+        public UserCustomPageInfo[] GetUserCustomPages(AbstractUserContext userContext)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            return new UserCustomPageInfo[0];
+        }
     }
 }

@@ -11,5 +11,7 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
         public Folder.Folder[] FindRootFoldersWithConfigurationsByQuery(AbstractUserContext userContext, BaseElementRegistrationFilter filter) { return Call(s => s.FindRootFoldersWithConfigurationsByQuery(userContext, filter)); }
         public ElementForTree[] GetElementsForTree(AbstractUserContext userContext, string[] folderIds, bool includeEmptyFolders, bool withChildren, ElementType[] types, BaseElementRegistrationFilter filter) { return Call(s => s.GetElementsForTree(userContext, folderIds, includeEmptyFolders, withChildren, types, filter)); }
         public ElementForTree[] GetSubElementsForTree(AbstractUserContext userContext, string folderId, bool includeEmptyFolders, ElementType[] types, BaseElementRegistrationFilter filter) { return Call(s => s.GetSubElementsForTree(userContext, folderId, includeEmptyFolders, types, filter)); }
+        public byte[] GetAnyConfigurationData(AbstractUserContext userContext, string configurationId) { return Call(s => s.GetAnyConfigurationData(userContext, configurationId)); }
+        public UserCustomPageInfo[] GetUserCustomPages(AbstractUserContext userContext) { return Call(s => s.GetUserCustomPages(userContext)); }
     }
 }

@@ -61,5 +61,13 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
             get { return outcomeData == null ? null : (OutcomeScenarioData[])ObjectGraphSerializer.Deserialize(outcomeData, ReferenceUpdatePolicy.NeverUpdate); }
             set { outcomeData = value == null ? null : ObjectGraphSerializer.Serialize(value); }
         }
+
+        /// <summary>The names some callers use for the id and the name.</summary>
+        public string Id { get { return ComponentRegistrationId; } set { ComponentRegistrationId = value; } }
+        public string Name { get { return EntityName; } set { EntityName = value; } }
+
+        [ORMField]
+        [DataMember]
+        public string HistoryFolderID { get; set; }
     }
 }

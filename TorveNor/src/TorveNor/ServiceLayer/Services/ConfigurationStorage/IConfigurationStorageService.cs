@@ -13,5 +13,7 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
         [OperationContract] Folder.Folder[] FindRootFoldersWithConfigurationsByQuery(AbstractUserContext userContext, BaseElementRegistrationFilter filter);
         [OperationContract] ElementForTree[] GetElementsForTree(AbstractUserContext userContext, string[] folderIds, bool includeEmptyFolders, bool withChildren, ElementType[] types, BaseElementRegistrationFilter filter);
         [OperationContract] ElementForTree[] GetSubElementsForTree(AbstractUserContext userContext, string folderId, bool includeEmptyFolders, ElementType[] types, BaseElementRegistrationFilter filter);
+        [OperationContract] byte[] GetAnyConfigurationData(AbstractUserContext userContext, string configurationId);
+        [OperationContract] UserCustomPageInfo[] GetUserCustomPages(AbstractUserContext userContext);
     }
 }

@@ -1,8 +1,10 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
 using TorveNor.Data.ORMapper;
 using TorveNor.ServiceLayer.Actions;
+using TorveNor.ServiceLayer.Actions.Common;
 using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Utilities;
 
@@ -93,6 +95,39 @@ namespace TorveNor.ServiceLayer.Services.Folder
             return new FolderViewData() { FolderID = folder.FolderID, FolderName = folder.EntityName, ShowInTree = folder.ShowInTree, Parents = parents.ToArray() };
         }
 
+        /// <summary>The folders whose path starts with the given one ('/' or '\\' separated, any case).</summary>
+        [RegisterUser]
+        public SubFolderData[] GetFoldersByPath(AbstractUserContext userContext, string path)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            string prefix = (path ?? "").Replace('\\', '/').Trim('/');
+            return folders.Fetch(false, true).Where(f => f.FullPath != null && f.FullPath.StartsWith(prefix, StringComparison.OrdinalIgnoreCase))
+                .OrderBy(f => f.FullPath).Select(f => new SubFolderData() { FolderId = f.FolderID, FolderDisplayName = f.FullPath }).ToArray();
+        }
+
+        /// <summary>The stored entities (their header rows) that match every given criterion.</summary>
+        [RegisterUser]
+        public EntityHeaderData[] SearchEntities(AbstractUserContext userContext, string textToSearch, EntityTypeInfo[] entityTypes, bool excludeHidden, bool searchDescription,
+            DateTime? olderThan, DateTime? newerThan, bool createdByMe, bool lastUpdatedByMe, DateTime? updatedWithinDays, DateTime? notUpdatedWithinDays, string[] tags, string rootFolderId, FolderSearchType? folderSearchType)
+        {
+            string accountId = AccountService.Instance.GetCurrentAccountID(userContext);
+            string text = textToSearch ?? "";
+            Folder root = rootFolderId == null ? null : folders.Fetch(rootFolderId);
+            string[] rootFolderIds = root == null ? null : folders.Fetch(false, true).Where(f => f.FolderID == root.FolderID || (f.FullPath ?? "").StartsWith(root.FullPath + "/")).Select(f => f.FolderID).ToArray();
+            string[] typeNames = (entityTypes ?? new EntityTypeInfo[0]).Select(t => t.EntityTypeName).ToArray();
+            ORM<Tagging.EntityTag> tagOrm = new ORM<Tagging.EntityTag>();
+            return new ORM<EntityHeaderData>().Fetch(false, true).Where(e =>
+                ((e.EntityName ?? "").IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0 || (searchDescription && (e.EntityDescription ?? "").IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0))
+                && (typeNames.Length == 0 || typeNames.Contains(e.TypeName) || typeNames.Contains(e.ShortTypeName))
+                && (!excludeHidden || !e.Hidden)
+                && (olderThan == null || e.CreatedOnDate < olderThan) && (newerThan == null || e.CreatedOnDate > newerThan)
+                && (!createdByMe || e.CreatedBy == accountId) && (!lastUpdatedByMe || e.ModifiedBy == accountId)
+                && (updatedWithinDays == null || e.ModifiedDate >= updatedWithinDays) && (notUpdatedWithinDays == null || e.ModifiedDate < notUpdatedWithinDays)
+                && (rootFolderIds == null || rootFolderIds.Contains(e.FolderID))
+                && (tags == null || tags.Length == 0 || tags.All(t => tagOrm.Fetch(new WhereCondition[] { new FieldWhereCondition("entity_id", QueryMatchType.Equals, e.Id), new FieldWhereCondition("tag", QueryMatchType.Equals, t) }, false, true).Length > 0)))
+                .OrderBy(e => e.EntityName).ToArray();
+        }
+
         /// <summary>READ on the public folder and the folders below it, and on an account's home folder for that account.</summary>
         public FolderPermission GetAccountEffectivePermission(AbstractUserContext userContext, string folderId, string accountId)
         {
@@ -103,6 +138,55 @@ namespace TorveNor.ServiceLayer.Services.Folder
             Account account = accountId == null ? null : new ORM<Account>().Fetch(accountId);
             bool isHome = account != null && account.HomeFolderID == folderId;
             return isPublic || isHome ? FolderPermission.READ : FolderPermission.NONE;
+        }
+
+        /// <summary>The actions offered on any entity (the global actions) of the given types.</summary>
+        [RegisterUser]
+        public BaseActionType[] GetActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId)
+        {
+            return CommonActionService.Instance.GetGlobalActionHeaders(userContext, types)
+                .Select(h => new BaseActionType() { ActionUniqueName = h.ActionUniqueName, Name = h.Name, Category = h.Category }).ToArray();
+        }
+
+        /// <summary>Stores the folder (a new one gets an id); its full path follows its parent's.</summary>
+        public void Save(AbstractUserContext userContext, Folder folder)
+        {
+            if (string.IsNullOrEmpty(folder.FolderID)) folder.FolderID = Guid.NewGuid().ToString();
+            Folder parent = folder.EntityFolderID == null ? null : folders.Fetch(folder.EntityFolderID);
+            folder.FullPath = parent == null ? folder.EntityName : parent.FullPath + "/" + folder.EntityName;
+            folders.Store(folder);
+        }
+
+        public Folder GetByID(AbstractUserContext userContext, string folderId)
+        {
+            return folders.Fetch(folderId);
+        }
+
+        public Folder[] GetSubFolders(AbstractUserContext userContext, string folderId)
+        {
+            WhereCondition parent = string.IsNullOrEmpty(folderId)
+                ? new FieldWhereCondition("entity_folder_id", QueryMatchType.IsNull, null)
+                : new FieldWhereCondition("entity_folder_id", QueryMatchType.Equals, folderId);
+            return folders.Fetch(new[] { parent }, false, true);
+        }
+
+        public Folder GetFolderByPath(AbstractUserContext userContext, string path)
+        {
+            Folder folder = null;
+            foreach (string name in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                folder = GetSubFolders(userContext, folder?.FolderID).FirstOrDefault(f => f.EntityName == name);
+                if (folder == null) return null;
+            }
+            return folder;
+        }
+
+        public void DeleteFolder(AbstractUserContext userContext, string folderId, bool deleteEntities)
+        {
+            foreach (Folder sub in GetSubFolders(userContext, folderId))
+                DeleteFolder(userContext, sub.FolderID, deleteEntities);
+            Folder folder = folders.Fetch(folderId);
+            if (folder != null) folders.Delete(folder);
         }
 
         /// <summary>Makes the folder unless it exists; its full path follows its parent's.</summary>
@@ -116,21 +200,6 @@ namespace TorveNor.ServiceLayer.Services.Folder
             return folder;
         }
 
-        /// <summary>The actions an entity offers come from the actions' area (folder behaviours); none is in the build yet.</summary>
-        [RegisterUser]
-        public BaseActionType[] GetActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId)
-        {
-            AccountService.Instance.CheckUserContext(userContext);
-            return new BaseActionType[0];
-        }
-
-        [RegisterUser]
-        public Folder GetByID(AbstractUserContext userContext, string folderId)
-        {
-            AccountService.Instance.CheckUserContext(userContext);
-            return folders.Fetch(folderId);
-        }
-
         /// <summary>The folder's parents, nearest first.</summary>
         [RegisterUser]
         public ParentFolderData[] GetParentFolders(AbstractUserContext userContext, string folderId)
@@ -142,13 +211,6 @@ namespace TorveNor.ServiceLayer.Services.Folder
                 parent = parent.EntityFolderID == null ? null : folders.Fetch(parent.EntityFolderID))
                 parents.Add(new ParentFolderData() { FolderId = parent.FolderID, FolderName = parent.EntityName, FolderDisplayName = parent.EntityName, ShowInTree = parent.ShowInTree });
             return parents.ToArray();
-        }
-
-        [RegisterUser]
-        public Folder[] GetSubFolders(AbstractUserContext userContext, string folderId)
-        {
-            AccountService.Instance.CheckUserContext(userContext);
-            return GetChildren(folderId).OrderBy(f => f.EntityName).ToArray();
         }
 
         /// <summary>The user's root folders (as GetMyRootFoldersForTree lists them).</summary>

@@ -4,6 +4,7 @@ namespace TorveNor.ServiceLayer.Services.ServiceManagement
     {
         NetTCP,
         NetHTTP,
-        NetNamedPipe
+        NetNamedPipe,
+        WSHTTP
     }
 }
