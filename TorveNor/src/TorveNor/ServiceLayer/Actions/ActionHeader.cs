@@ -4,10 +4,13 @@ namespace TorveNor.ServiceLayer.Actions
 {
     /// <summary>An action offered on an entity or folder, as the portal lists it.</summary>
     [DataContract]
+    [KnownType(typeof(BaseActionType))]
     public class ActionHeader
     {
         [DataMember] public string Name { get; set; }
         [DataMember] public string Category { get; set; }
         [DataMember] public string ActionUniqueName { get; set; }
+        [DataMember] public string[] Categories { get; set; }
+        [DataMember] public bool IsDefaultGridAction { get; set; }
     }
 }

@@ -1,22 +1,23 @@
 using System.Runtime.Serialization;
 using TorveNor.ServiceLayer.Actions.Common;
+using TorveNor.ServiceLayer.Actions.TypeDefinitions;
 
 namespace TorveNor.ServiceLayer.Actions
 {
     /// <summary>
     /// An action the server offers on an entity or folder, with the handler that runs it in each client.
+    /// Its header (name, category, unique name) is what the portal lists.
     /// </summary>
     [DataContract]
-    public class BaseActionType
+    public class BaseActionType : ActionHeader
     {
-        [DataMember]
-        public string Name { get; set; }
-        [DataMember]
-        public string Category { get; set; }
         [DataMember]
         public CLIActionHandler CLIActionHandler { get; set; }
         [DataMember]
         public WebFormActionHandler WebFormActionHandler { get; set; }
-        [DataMember] public string ActionUniqueName { get; set; }
+        /// <summary>The portal's view that runs the action (its handler name); none: the view named after the action's type.</summary>
+        [DataMember] public MvcActionHandler MvcActionHandler { get; set; }
+        [DataMember] public RefreshScope RefreshScope { get; set; }
+        [DataMember] public bool RequiresLeaseCheck { get; set; }
     }
 }

@@ -1,5 +1,4 @@
 using ZalvoVia.Mvc.Host.Models;
-using ZalvoVia.Mvc.Host.Models.Action;
 using ZalvoVia.Mvc.Host.Models.Folder;
 using ZalvoVia.Mvc.Host.Models.PropertyGrid;
 using System.Collections.Generic;
@@ -14,27 +13,15 @@ using TorveNor.ServiceLayer.Services.Folder;
 using TorveNor.ServiceLayer.Services.Theme;
 using System.Web.Script.Serialization;
 using ZalvoVia.Mvc.Host.Helpers;
-using ZalvoVia.Mvc.Host.FrameworkExtensions;
 using TorveNor.ServiceLayer;
-using TorveNor.Utilities.Extensions;
 using TorveNor.Data.ORMapper;
-using ZalvoVia.Mvc.Host.Attributes;
 using ZalvoVia.Security;
 using TorveNor.ServiceLayer.Utilities;
 using TorveNor.ServiceLayer.Actions;
-using TorveNor.Security.Activity;
-using TorveNor.Identity;
-using TorveNor.Tables;
 using TorveNor.ServiceLayer.Services.ConfigurationStorage;
 using TorveNor.ServiceLayer.Services.ContextData;
-using TorveNor.ServiceLayer.Services.ContextData.Types;
-using TorveNor.ServiceLayer.Store;
-using TorveNor.ServiceLayer.Services.ApplicationHealth ;
 using TorveNor.Design.ConfigurationStorage;
-using TorveNor.Design.ConfigurationStorage.GraphConnections;
-using TorveNor.Design.Flow.CoreServices.Prompts;
 using TorveNor.Design.Properties;
-using TorveNor.Documentation;
 
 namespace ZalvoVia.Mvc.Host.Controllers
 {

@@ -1,3 +1,4 @@
+using ZalvoVia.Mvc.Host.Models.Tree;
 namespace ZalvoVia.Mvc.Host.Tree
 {
 	/// <summary>
