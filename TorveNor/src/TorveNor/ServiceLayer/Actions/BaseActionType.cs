@@ -19,5 +19,6 @@ namespace TorveNor.ServiceLayer.Actions
         [DataMember] public MvcActionHandler MvcActionHandler { get; set; }
         [DataMember] public RefreshScope RefreshScope { get; set; }
         [DataMember] public bool RequiresLeaseCheck { get; set; }
+        [DataMember] public ServerActionHandler ServerActionHandler { get; set; }
     }
 }

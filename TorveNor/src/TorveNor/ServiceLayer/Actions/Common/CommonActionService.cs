@@ -1,8 +1,11 @@
+using System;
 using System.Linq;
 using System.ServiceModel;
 using TorveNor.Data.ORMapper;
 using TorveNor.ServiceLayer.Services.Accounts;
+using TorveNor.ServiceLayer.Services.Folder;
 using TorveNor.ServiceLayer.Utilities;
+using TorveNor.Utilities;
 
 namespace TorveNor.ServiceLayer.Actions.Common
 {
@@ -21,6 +24,49 @@ namespace TorveNor.ServiceLayer.Actions.Common
             bool all = actionTypes == null || actionTypes.Contains(EntityActionType.All);
             return new ORM<GlobalAction>().Fetch(false, true).Where(a => all || actionTypes.Contains(a.ActionType)).OrderBy(a => a.Category).ThenBy(a => a.Name)
                 .Select(a => new ActionHeader() { ActionUniqueName = a.ActionUniqueName, Name = a.Name, Category = a.Category }).ToArray();
+        }
+
+        /// <summary>
+        /// Runs, on each entity, the action it offers under the given unique name, through the action's server handler,
+        /// with the user's answer; an action the entity does not offer (or without a server handler) fails.
+        /// </summary>
+        private void RunOnEntities(AbstractUserContext userContext, EntityAction[] entities, object answer)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            foreach (EntityAction entity in entities ?? new EntityAction[0])
+            {
+                BaseActionType action = FolderService.Instance.GetActionByUniqueName(userContext, entity.ActionUniqueName);
+                if (action == null || action.ServerActionHandler == null)
+                    throw new InvalidOperationException(string.Format("Action {0} cannot run on the server", entity.ActionUniqueName));
+                TypeUtilities.InstantiateFromString<IServerActionHandler>(action.ServerActionHandler.ClassName).Run(userContext, action, entity, answer);
+            }
+        }
+
+        [RegisterUser]
+        public void ProcessMultiConfirmAction(AbstractUserContext userContext, EntityAction[] entities) { RunOnEntities(userContext, entities, null); }
+
+        [RegisterUser]
+        public void ProcessMultiApproveAction(AbstractUserContext userContext, EntityAction[] entities, string notes) { RunOnEntities(userContext, entities, notes); }
+
+        [RegisterUser]
+        public void ProcessMultiRejectAction(AbstractUserContext userContext, EntityAction[] entities, string notes) { RunOnEntities(userContext, entities, notes); }
+
+        [RegisterUser]
+        public void ProcessMultiConfirmGoToFolderAction(AbstractUserContext userContext, EntityAction[] entities) { RunOnEntities(userContext, entities, null); }
+
+        [RegisterUser]
+        public void ProcessMultiIntAction(AbstractUserContext userContext, EntityAction[] entities, int answer) { RunOnEntities(userContext, entities, answer); }
+
+        /// <summary>Deletes each entity from its type's table, and its header row.</summary>
+        [RegisterUser]
+        public void DeleteMultiEntityAction(AbstractUserContext userContext, EntityAction[] entities)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            foreach (EntityAction entity in entities ?? new EntityAction[0])
+            {
+                new DynamicORM().Delete(TypeUtilities.FindTypeByFullName(entity.EntityTypeName), entity.EntityId);
+                new DynamicORM().Delete(typeof(EntityHeaderData), entity.EntityId);
+            }
         }
     }
 }

@@ -150,12 +150,42 @@ namespace TorveNor.ServiceLayer.Services.Folder
             return folder;
         }
 
-        /// <summary>The actions an entity offers come from the actions' area (folder behaviours); none is in the build yet.</summary>
+        /// <summary>The actions stored for the entity's type, of the given kinds (All, the default: every kind).</summary>
         [RegisterUser]
         public BaseActionType[] GetActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId)
         {
             AccountService.Instance.CheckUserContext(userContext);
-            return new BaseActionType[0];
+            bool all = types == null || types.Contains(EntityActionType.All);
+            return new ORM<EntityTypeAction>().Fetch(new WhereCondition[] { new FieldWhereCondition("entity_type_name", QueryMatchType.Equals, entityTypeName) }, false, true)
+                .Where(a => all || types.Contains(a.ActionType)).OrderBy(a => a.Category).ThenBy(a => a.Name).Select(a => a.ToAction()).ToArray();
+        }
+
+        [RegisterUser]
+        public EntityDescriptionAndActions GetDescriptionAndActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId)
+        {
+            BaseActionType[] actions = GetActionsForAnyEntity(userContext, types, entityTypeName, entityId);
+            EntityHeaderData entity = GetEntityByID(userContext, entityId);
+            return new EntityDescriptionAndActions() { Actions = actions, ActionHeaders = actions, Description = entity == null ? null : entity.EntityDescription };
+        }
+
+        [RegisterUser]
+        public BaseActionType GetActionByUniqueName(AbstractUserContext userContext, string actionUniqueName)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            EntityTypeAction action = new ORM<EntityTypeAction>().Fetch(actionUniqueName);
+            return action == null ? null : action.ToAction();
+        }
+
+        /// <summary>The entity's header row; a folder's is made from the folder.</summary>
+        [RegisterUser]
+        public EntityHeaderData GetEntityByID(AbstractUserContext userContext, string entityId)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            EntityHeaderData entity = new ORM<EntityHeaderData>().Fetch(entityId);
+            Folder folder = entity == null ? folders.Fetch(entityId) : null;
+            if (folder != null)
+                entity = new EntityHeaderData() { Id = folder.FolderID, EntityName = folder.EntityName, FolderID = folder.EntityFolderID, TypeName = typeof(Folder).FullName, ShortTypeName = typeof(Folder).Name };
+            return entity;
         }
     }
 }

@@ -21,5 +21,9 @@ namespace TorveNor.ServiceLayer.Services.Folder
                 updatedWithinDays, notUpdatedWithinDays, tags, rootFolderId, folderSearchType));
         }
         public FolderPermission GetAccountEffectivePermission(AbstractUserContext userContext, string folderId, string accountId) { return Call(s => s.GetAccountEffectivePermission(userContext, folderId, accountId)); }
+        public BaseActionType[] GetActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId) { return Call(s => s.GetActionsForAnyEntity(userContext, types, entityTypeName, entityId)); }
+        public EntityDescriptionAndActions GetDescriptionAndActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId) { return Call(s => s.GetDescriptionAndActionsForAnyEntity(userContext, types, entityTypeName, entityId)); }
+        public BaseActionType GetActionByUniqueName(AbstractUserContext userContext, string actionUniqueName) { return Call(s => s.GetActionByUniqueName(userContext, actionUniqueName)); }
+        public EntityHeaderData GetEntityByID(AbstractUserContext userContext, string entityId) { return Call(s => s.GetEntityByID(userContext, entityId)); }
     }
 }

@@ -26,5 +26,8 @@ namespace TorveNor.ServiceLayer.Services.Folder
         [OperationContract] EntityHeaderData[] SearchEntities(AbstractUserContext userContext, string textToSearch, EntityTypeInfo[] entityTypes, bool excludeHidden, bool searchDescription,
             DateTime? olderThan, DateTime? newerThan, bool createdByMe, bool lastUpdatedByMe, DateTime? updatedWithinDays, DateTime? notUpdatedWithinDays, string[] tags, string rootFolderId, FolderSearchType? folderSearchType);
         [OperationContract] FolderPermission GetAccountEffectivePermission(AbstractUserContext userContext, string folderId, string accountId);
+        [OperationContract] EntityDescriptionAndActions GetDescriptionAndActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId);
+        [OperationContract] BaseActionType GetActionByUniqueName(AbstractUserContext userContext, string actionUniqueName);
+        [OperationContract] EntityHeaderData GetEntityByID(AbstractUserContext userContext, string entityId);
     }
 }
