@@ -10,8 +10,9 @@ using ZenreLia.Utilities;
 namespace RenroNix
 {
     /// <summary>
-    /// Hosts the core's services ([AutoRegisterService] classes of TorveNor) on BasicHttp, where the web portal's
-    /// services clients reach them: http://localhost:{HttpEndpointPort}/{VirtualDirectoryName}/{DefaultInstanceName}/API/{name}.
+    /// Hosts the core's services ([AutoRegisterService] classes of TorveNor) in the control instance, which serves
+    /// the web portal (the settings' DefaultInstanceName), on BasicHttp where the portal's services clients reach
+    /// them: http://127.0.0.1:{HttpEndpointPort}/{VirtualDirectoryName}/{instance}/API/{name}.
     /// </summary>
     public class HostCoreServices : IBootInitializable
     {
@@ -19,12 +20,7 @@ namespace RenroNix
 
         public void Initialize()
         {
-            Settings settings = Settings.GetSettings();
-            BasicHTTPEndPointDefinition endPoint = new BasicHTTPEndPointDefinition()
-            {
-                Port = settings.GetHttpEndPointPort(),
-                BasePath = (string.IsNullOrEmpty(settings.VirtualDirectoryName) ? "" : settings.VirtualDirectoryName + "/") + settings.DefaultInstanceName + "/API"
-            };
+            BasicHTTPEndPointDefinition endPoint = new BasicHTTPEndPointDefinition() { Port = Settings.GetSettings().GetHttpEndPointPort(), MaxReceivedMessageSize = int.MaxValue };
             foreach (Type type in ServiceTypeUtility.FindAllServiceTypes(typeof(AutoRegisterServiceAttribute).Assembly))
             {
                 AutoRegisterServiceAttribute attribute = (AutoRegisterServiceAttribute)type.GetCustomAttributes(typeof(AutoRegisterServiceAttribute), false)[0];
@@ -37,7 +33,7 @@ namespace RenroNix
 
         public int Ordinal => 2400;
 
-        public InitializableHost[] Environments => new InitializableHost[] { InitializableHost.ServerHost };
+        public InitializableHost[] Environments => new InitializableHost[] { InitializableHost.ControlInstance };
 
         public InitializablePhase Phase => InitializablePhase.Service;
 

@@ -23,6 +23,8 @@ namespace Tests.Portal
         static PortalServicesTests()
         {
             Settings.GetSettings().HttpEndpointPort = 18093;
+            Settings.InstanceSettings = new InstanceParameters(Settings.GetSettings().DefaultInstanceName, ".", Settings.GetSettings().GetDatabaseConnectionString(),
+                InstanceType.ControlInstance, null, new EndPointDefinition[0], Settings.GetSettings().VirtualDirectoryName, -1);
             new EnsureDefaultAccount().Initialize();
             new HostCoreServices().Initialize();
             Settings s = Settings.GetSettings();

@@ -102,6 +102,12 @@ namespace TorveNor.ServiceLayer
             return DatabaseConnectionString;
         }
 
+        /// <summary>The only endpoint services are hosted on while initialization is on (WCFServiceManager.IsInitilizationOn).</summary>
+        public EndPointDefinition InitializationEndPoint { get; set; }
+
+        /// <summary>Where DLLs replaced in the web host's Bin are moved.</summary>
+        public string MovedDLLLocation { get; set; } = "MovedDlls";
+
         /// <summary>The password of the account the instances' Windows services run as (split-process mode).</summary>
         public string ServiceAccountPassword { get; set; }
 

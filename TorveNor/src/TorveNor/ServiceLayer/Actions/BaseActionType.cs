@@ -5,8 +5,8 @@ using TorveNor.ServiceLayer.Actions.TypeDefinitions;
 namespace TorveNor.ServiceLayer.Actions
 {
     /// <summary>
-    /// An action the server offers on an entity or folder, with the handler that runs it in each client.
-    /// Its header (name, category, unique name) is what the portal lists.
+    /// An action the server offers on an entity or folder, with the handler that runs it in each client; its
+    /// header is what lists show of it.
     /// </summary>
     [DataContract]
     public class BaseActionType : ActionHeader

@@ -8,6 +8,15 @@ namespace TorveNor.ServiceLayer.Services.Folder
     [DataContract]
     public class Folder : BaseORMEntity
     {
+        public Folder() { }
+
+        public Folder(string folderId, string name, string parentFolderId)
+        {
+            FolderID = folderId;
+            EntityName = name;
+            EntityFolderID = parentFolderId;
+        }
+
         [ORMPrimaryKeyField("folder_id")]
         [DataMember] public string FolderID { get; set; }
 
@@ -20,6 +29,12 @@ namespace TorveNor.ServiceLayer.Services.Folder
         /// <summary>Its names from the root down, joined by '/'.</summary>
         [ORMField("full_path")]
         [DataMember] public string FullPath { get; set; }
+
+        [ORMField("entity_description", typeof(TextFieldConverter))]
+        [DataMember] public string EntityDescription { get; set; }
+
+        [ORMField("folder_behavior_type")]
+        [DataMember] public string FolderBehaviorType { get; set; }
 
         [ORMField("show_in_tree")]
         [DataMember] public bool ShowInTree { get; set; } = true;

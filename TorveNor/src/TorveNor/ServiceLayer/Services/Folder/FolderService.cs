@@ -4,6 +4,7 @@ using System.Linq;
 using System.ServiceModel;
 using TorveNor.Data.ORMapper;
 using TorveNor.ServiceLayer.Actions;
+using TorveNor.ServiceLayer.Actions.Common;
 using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Utilities;
 
@@ -139,6 +140,58 @@ namespace TorveNor.ServiceLayer.Services.Folder
             return isPublic || isHome ? FolderPermission.READ : FolderPermission.NONE;
         }
 
+        /// <summary>The actions stored for the entity's type, then those offered on any entity (the global actions), of the given types (All, the default: every kind).</summary>
+        [RegisterUser]
+        public BaseActionType[] GetActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId)
+        {
+            bool all = types == null || types.Contains(EntityActionType.All);
+            return new ORM<EntityTypeAction>().Fetch(new WhereCondition[] { new FieldWhereCondition("entity_type_name", QueryMatchType.Equals, entityTypeName) }, false, true)
+                .Where(a => all || types.Contains(a.ActionType)).OrderBy(a => a.Category).ThenBy(a => a.Name).Select(a => a.ToAction())
+                .Concat(CommonActionService.Instance.GetGlobalActionHeaders(userContext, types)
+                .Select(h => new BaseActionType() { ActionUniqueName = h.ActionUniqueName, Name = h.Name, Category = h.Category })).ToArray();
+        }
+
+        /// <summary>Stores the folder (a new one gets an id); its full path follows its parent's.</summary>
+        public void Save(AbstractUserContext userContext, Folder folder)
+        {
+            if (string.IsNullOrEmpty(folder.FolderID)) folder.FolderID = Guid.NewGuid().ToString();
+            Folder parent = folder.EntityFolderID == null ? null : folders.Fetch(folder.EntityFolderID);
+            folder.FullPath = parent == null ? folder.EntityName : parent.FullPath + "/" + folder.EntityName;
+            folders.Store(folder);
+        }
+
+        public Folder GetByID(AbstractUserContext userContext, string folderId)
+        {
+            return folders.Fetch(folderId);
+        }
+
+        public Folder[] GetSubFolders(AbstractUserContext userContext, string folderId)
+        {
+            WhereCondition parent = string.IsNullOrEmpty(folderId)
+                ? new FieldWhereCondition("entity_folder_id", QueryMatchType.IsNull, null)
+                : new FieldWhereCondition("entity_folder_id", QueryMatchType.Equals, folderId);
+            return folders.Fetch(new[] { parent }, false, true);
+        }
+
+        public Folder GetFolderByPath(AbstractUserContext userContext, string path)
+        {
+            Folder folder = null;
+            foreach (string name in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                folder = GetSubFolders(userContext, folder?.FolderID).FirstOrDefault(f => f.EntityName == name);
+                if (folder == null) return null;
+            }
+            return folder;
+        }
+
+        public void DeleteFolder(AbstractUserContext userContext, string folderId, bool deleteEntities)
+        {
+            foreach (Folder sub in GetSubFolders(userContext, folderId))
+                DeleteFolder(userContext, sub.FolderID, deleteEntities);
+            Folder folder = folders.Fetch(folderId);
+            if (folder != null) folders.Delete(folder);
+        }
+
         /// <summary>Makes the folder unless it exists; its full path follows its parent's.</summary>
         public Folder EnsureFolder(string folderId, string name, string parentFolderId)
         {
@@ -148,16 +201,6 @@ namespace TorveNor.ServiceLayer.Services.Folder
             folder = new Folder() { FolderID = folderId, EntityName = name, EntityFolderID = parentFolderId, FullPath = parent == null ? name : parent.FullPath + "/" + name };
             folders.Store(folder);
             return folder;
-        }
-
-        /// <summary>The actions stored for the entity's type, of the given kinds (All, the default: every kind).</summary>
-        [RegisterUser]
-        public BaseActionType[] GetActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId)
-        {
-            AccountService.Instance.CheckUserContext(userContext);
-            bool all = types == null || types.Contains(EntityActionType.All);
-            return new ORM<EntityTypeAction>().Fetch(new WhereCondition[] { new FieldWhereCondition("entity_type_name", QueryMatchType.Equals, entityTypeName) }, false, true)
-                .Where(a => all || types.Contains(a.ActionType)).OrderBy(a => a.Category).ThenBy(a => a.Name).Select(a => a.ToAction()).ToArray();
         }
 
         [RegisterUser]
