@@ -1,5 +1,6 @@
 using System.Runtime.Serialization;
 using TorveNor.ServiceLayer.Actions.Common;
+using TorveNor.ServiceLayer.Actions.TypeDefinitions;
 
 namespace TorveNor.ServiceLayer.Actions
 {
@@ -15,5 +16,10 @@ namespace TorveNor.ServiceLayer.Actions
         public CLIActionHandler CLIActionHandler { get; set; }
         [DataMember]
         public WebFormActionHandler WebFormActionHandler { get; set; }
+        /// <summary>The portal's view that runs the action (its handler name); none: the view named after the action's type.</summary>
+        [DataMember] public MvcActionHandler MvcActionHandler { get; set; }
+        [DataMember] public RefreshScope RefreshScope { get; set; }
+        [DataMember] public bool RequiresLeaseCheck { get; set; }
+        [DataMember] public ServerActionHandler ServerActionHandler { get; set; }
     }
 }

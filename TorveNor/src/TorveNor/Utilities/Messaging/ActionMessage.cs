@@ -9,5 +9,10 @@ namespace TorveNor.Utilities.Messaging
     {
         [DataMember] public RefreshScope RefreshScope { get; set; }
         [DataMember] public EntityActionInfo[] Entities { get; set; }
+        [DataMember] public string FolderID { get; set; }
+        [DataMember] public string ActionName { get; set; }
+        [DataMember] public string ActionTypeName { get; set; }
+        [DataMember] public bool RequiresLeaseCheck { get; set; }
+        [DataMember] public string ActionUniqueName { get; set; }
     }
 }

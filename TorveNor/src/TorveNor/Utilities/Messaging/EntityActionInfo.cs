@@ -9,5 +9,6 @@ namespace TorveNor.Utilities.Messaging
         [DataMember] public string EntityClassName { get; set; }
         [DataMember] public string EntityID { get; set; }
         [DataMember] public string FolderID { get; set; }
+        [DataMember] public string ActionID { get; set; }
     }
 }
