@@ -19,9 +19,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using System.Windows;
-using TorveNor.ServiceLayer.Services.Content;
 using TorveNor.Utilities.validation;
-using Decisions.Silverlight.UI.ConfigurationStorage;
 using TorveNor.Utilities.validation.Rules;
 
 namespace Welnotec.Components

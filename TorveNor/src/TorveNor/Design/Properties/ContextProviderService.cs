@@ -115,5 +115,11 @@ namespace TorveNor.Design.Properties
                 }).ToArray();
             return new ContextProviderNode() { Node = new ContextRootNode(), Children = children };
         }
+
+        [RegisterUser]
+        public ValidationIssue[] GetInvalidReasons(AbstractUserContext userContext, string contextProviderId)
+        {
+            return GetProvider(userContext, contextProviderId).GetInvalidReasons();
+        }
     }
 }

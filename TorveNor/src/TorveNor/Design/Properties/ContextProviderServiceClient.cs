@@ -12,5 +12,6 @@ namespace TorveNor.Design.Properties
         public string AddValueAndCreateContext(AbstractUserContext userContext, string contextProviderId, string[] path, string itemType) { return Call(s => s.AddValueAndCreateContext(userContext, contextProviderId, path, itemType)); }
         public string CreateContextForProperty(AbstractUserContext userContext, string contextProviderId, string[] path) { return Call(s => s.CreateContextForProperty(userContext, contextProviderId, path)); }
         public string CreateContextForPropertyWithIndex(AbstractUserContext userContext, string contextProviderId, string[] path, int index) { return Call(s => s.CreateContextForPropertyWithIndex(userContext, contextProviderId, path, index)); }
+        public ValidationIssue[] GetInvalidReasons(AbstractUserContext userContext, string contextProviderId) { return Call(s => s.GetInvalidReasons(userContext, contextProviderId)); }
     }
 }

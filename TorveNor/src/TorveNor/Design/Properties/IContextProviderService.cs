@@ -15,5 +15,6 @@ namespace TorveNor.Design.Properties
         [OperationContract] string AddValueAndCreateContext(AbstractUserContext userContext, string contextProviderId, string[] path, string itemType);
         [OperationContract] string CreateContextForProperty(AbstractUserContext userContext, string contextProviderId, string[] path);
         [OperationContract] string CreateContextForPropertyWithIndex(AbstractUserContext userContext, string contextProviderId, string[] path, int index);
+        [OperationContract] ValidationIssue[] GetInvalidReasons(AbstractUserContext userContext, string contextProviderId);
     }
 }

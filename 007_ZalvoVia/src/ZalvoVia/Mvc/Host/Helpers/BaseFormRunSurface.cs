@@ -763,7 +763,7 @@ namespace ZalvoVia.Mvc.Host.Helpers
 
                     // Each rule feeds either the enable/disable map or the show/hide map depending
                     // on its behavior.
-                    var collection = (rule.Behavior == FormVisibilityBehavior.EnableDisable) ?
+                    var collection = (rule.Behavior == FormVisibilityRuleType.EnableDisable) ?
                                 this.componentEnableRules : this.componentVisibilityRules;
 
                     foreach (var cname in rule.ApplyToControls ?? new string[0])

@@ -7,6 +7,7 @@ namespace ZalvoVia.Mvc.Host.Helpers
     using ZalvoVia.Mvc.Host.Helpers.Welnotec.Designers.Forms.Runtime;
     using Decisions.Silverlight.UI.Forms;
 
+    using TorveNor;
     using TorveNor.Utilities;
 
     /// <summary>

@@ -68,5 +68,21 @@ namespace TorveNor.ServiceLayer.Actions.Common
                 new DynamicORM().Delete(typeof(EntityHeaderData), entity.EntityId);
             }
         }
+
+        /// <summary>
+        /// The flow an action's instruction names goes on where it stands: the entity's action of that unique name (an
+        /// assignment's form action among them) must carry a flow instruction.
+        /// </summary>
+        [RegisterUser]
+        public TorveNor.Design.Flow.Service.Execution.FlowExecutionStateInstruction ProcessRunFlowFromInstructionAction(AbstractUserContext userContext, string actionUniqueName, string entityId)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            BaseActionType action = FolderService.Instance.GetActionByUniqueName(userContext, actionUniqueName)
+                ?? TorveNor.ServiceLayer.Services.Assignments.AssignmentService.Instance.GetPrimaryAssignmentActions(userContext, entityId).FirstOrDefault(a => a.ActionUniqueName == actionUniqueName);
+            TorveNor.Design.Flow.Service.Execution.RunFlowWithFormAction flowAction = action as TorveNor.Design.Flow.Service.Execution.RunFlowWithFormAction;
+            if (flowAction == null || flowAction.Intruction == null)
+                throw new InvalidOperationException(string.Format("Action {0} runs no flow", actionUniqueName));
+            return TorveNor.Design.Flow.Service.Execution.FlowEngine.GetCurrentInstruction(flowAction.Intruction.FlowTrackingId);
+        }
     }
 }

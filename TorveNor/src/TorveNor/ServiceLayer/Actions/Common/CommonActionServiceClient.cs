@@ -12,5 +12,6 @@ namespace TorveNor.ServiceLayer.Actions.Common
         public void ProcessMultiConfirmGoToFolderAction(AbstractUserContext userContext, EntityAction[] entities) { Call(s => s.ProcessMultiConfirmGoToFolderAction(userContext, entities)); }
         public void DeleteMultiEntityAction(AbstractUserContext userContext, EntityAction[] entities) { Call(s => s.DeleteMultiEntityAction(userContext, entities)); }
         public void ProcessMultiIntAction(AbstractUserContext userContext, EntityAction[] entities, int answer) { Call(s => s.ProcessMultiIntAction(userContext, entities, answer)); }
+        public TorveNor.Design.Flow.Service.Execution.FlowExecutionStateInstruction ProcessRunFlowFromInstructionAction(AbstractUserContext userContext, string actionUniqueName, string entityId) { return Call(s => s.ProcessRunFlowFromInstructionAction(userContext, actionUniqueName, entityId)); }
     }
 }

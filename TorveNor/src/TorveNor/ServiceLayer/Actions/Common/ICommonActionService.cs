@@ -14,5 +14,6 @@ namespace TorveNor.ServiceLayer.Actions.Common
         [OperationContract] void ProcessMultiConfirmGoToFolderAction(AbstractUserContext userContext, EntityAction[] entities);
         [OperationContract] void DeleteMultiEntityAction(AbstractUserContext userContext, EntityAction[] entities);
         [OperationContract] void ProcessMultiIntAction(AbstractUserContext userContext, EntityAction[] entities, int answer);
+        [OperationContract] TorveNor.Design.Flow.Service.Execution.FlowExecutionStateInstruction ProcessRunFlowFromInstructionAction(AbstractUserContext userContext, string actionUniqueName, string entityId);
     }
 }

@@ -1,7 +1,12 @@
+using System;
+using TorveNor.ServiceLayer.Utilities;
+
 namespace TorveNor.ServiceLayer.Services.FileReference
 {
-    /// <summary>The client of the FileReferenceService. The portal's ServiceHolder hands it out; its operations come with the jobs that call them.</summary>
-    public class FileReferenceServiceClient
+    public class FileReferenceServiceClient : ServiceClient<IFileReferenceService>
     {
+        public FileReference StartUpload(AbstractUserContext userContext, string fileName, long length, DateTime createdOn) { return Call(s => s.StartUpload(userContext, fileName, length, createdOn)); }
+        public void UploadChunk(AbstractUserContext userContext, string fileReferenceId, byte[] chunk) { Call(s => s.UploadChunk(userContext, fileReferenceId, chunk)); }
+        public void FinishUpload(AbstractUserContext userContext, string fileReferenceId) { Call(s => s.FinishUpload(userContext, fileReferenceId)); }
     }
 }

@@ -10,6 +10,7 @@ using ZalvoVia.Mvc.Host.Helpers;
 using TorveNor.Design.ConfigurationStorage;
 using TorveNor.Utilities;
 using ZalvoVia.Mvc.Host.Tree;
+using ZalvoVia.Mvc.Host.Models.Tree;
 using TorveNor.Design.Flow.Service.Execution;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
 using TorveNor.Design.Flow;

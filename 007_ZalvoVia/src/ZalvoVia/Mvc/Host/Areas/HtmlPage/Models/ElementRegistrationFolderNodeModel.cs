@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ZalvoVia.Mvc.Host.Tree;
+using ZalvoVia.Mvc.Host.Models.Tree;
 using System.Web.UI;
 using TorveNor.Design.Properties.Attributes;
 using System.Xml.Serialization;

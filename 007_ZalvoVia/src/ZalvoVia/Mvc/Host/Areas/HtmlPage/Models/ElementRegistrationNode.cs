@@ -3,6 +3,7 @@ using ZalvoVia.Mvc.Host.Helpers;
 using ZalvoVia.Security;
 using TorveNor.Design.Properties.Attributes;
 using ZalvoVia.Mvc.Host.Tree;
+using ZalvoVia.Mvc.Host.Models.Tree;
 
 namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Models
 {

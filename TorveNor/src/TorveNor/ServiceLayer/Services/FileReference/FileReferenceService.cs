@@ -1,0 +1,56 @@
+using System;
+using System.Linq;
+using System.ServiceModel;
+using TorveNor.Data.ORMapper;
+using TorveNor.ServiceLayer.Services.Accounts;
+using TorveNor.ServiceLayer.Utilities;
+
+namespace TorveNor.ServiceLayer.Services.FileReference
+{
+    /// <summary>File references kept through the ORM; each chunk is appended to the contents until the upload is finished.</summary>
+    [AutoRegisterService("FileReferenceService", typeof(IFileReferenceService))]
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, IncludeExceptionDetailInFaults = true)]
+    public class FileReferenceService : IFileReferenceService
+    {
+        private readonly ORM<FileReference> files = new ORM<FileReference>();
+
+        private FileReference Get(string fileReferenceId)
+        {
+            FileReference file = files.Fetch(fileReferenceId);
+            if (file == null)
+                throw new ArgumentException(string.Format("no file reference '{0}'", fileReferenceId));
+            if (file.IsComplete)
+                throw new InvalidOperationException(string.Format("the upload of '{0}' is finished", file.FileName));
+            return file;
+        }
+
+        [RegisterUser]
+        public FileReference StartUpload(AbstractUserContext userContext, string fileName, long length, DateTime createdOn)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            FileReference file = new FileReference { Id = Guid.NewGuid().ToString(), FileName = fileName, Size = (int)length, CreatedOn = createdOn, Contents = new byte[0] };
+            files.Store(file);
+            return file;
+        }
+
+        [RegisterUser]
+        public void UploadChunk(AbstractUserContext userContext, string fileReferenceId, byte[] chunk)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            FileReference file = Get(fileReferenceId);
+            file.Contents = (file.Contents ?? new byte[0]).Concat(chunk ?? new byte[0]).ToArray();
+            files.Store(file);
+        }
+
+        [RegisterUser]
+        public void FinishUpload(AbstractUserContext userContext, string fileReferenceId)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            FileReference file = Get(fileReferenceId);
+            if ((file.Contents ?? new byte[0]).Length != file.Size)
+                throw new InvalidOperationException(string.Format("'{0}' has {1} of its {2} bytes", file.FileName, (file.Contents ?? new byte[0]).Length, file.Size));
+            file.IsComplete = true;
+            files.Store(file);
+        }
+    }
+}

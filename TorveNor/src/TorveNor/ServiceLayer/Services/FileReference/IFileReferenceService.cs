@@ -1,0 +1,15 @@
+using System;
+using System.ServiceModel;
+using TorveNor.ServiceLayer.Utilities;
+
+namespace TorveNor.ServiceLayer.Services.FileReference
+{
+    /// <summary>Files uploaded to the server in chunks.</summary>
+    [ServiceContract]
+    public interface IFileReferenceService
+    {
+        [OperationContract] FileReference StartUpload(AbstractUserContext userContext, string fileName, long length, DateTime createdOn);
+        [OperationContract] void UploadChunk(AbstractUserContext userContext, string fileReferenceId, byte[] chunk);
+        [OperationContract] void FinishUpload(AbstractUserContext userContext, string fileReferenceId);
+    }
+}
