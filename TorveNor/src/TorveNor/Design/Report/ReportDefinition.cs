@@ -1,0 +1,23 @@
+using TorveNor.Design.ConfigurationStorage.Attributes;
+using TorveNor.Design.Report.Service.Comunication;
+using TorveNor.Design.Report.SubcalcFields;
+
+namespace TorveNor.Design.Report
+{
+    /// <summary>
+    /// A report: its data source (the stored ORM entities of the type EntityTypeName), the view it
+    /// opens with (columns, filters, sorts, groups, paging), the sub-totals of its groups, its charts,
+    /// and its matrix (row and column fields, the value computed where they meet; a count without one).
+    /// </summary>
+    [Writable]
+    public class ReportDefinition
+    {
+        [WritableValue] public string EntityTypeName { get; set; }
+        [WritableValue] public ReportViewConfiguration Configuration { get; set; }
+        [WritableValue] public SubCalcFieldDefinition[] SubTotals { get; set; }
+        [WritableValue] public ChartInfo[] Charts { get; set; }
+        [WritableValue] public string[] MatrixRowFields { get; set; }
+        [WritableValue] public string[] MatrixColumnFields { get; set; }
+        [WritableValue] public SubCalcFieldDefinition MatrixValue { get; set; }
+    }
+}

@@ -1,0 +1,36 @@
+using System.Runtime.Serialization;
+using TorveNor.Design.ConfigurationStorage.Attributes;
+
+namespace TorveNor.Design.Report.Service.Comunication
+{
+    /// <summary>
+    /// A column of a report: ID names it in the configuration's sorts and groups, FieldName is the
+    /// entity's property it shows (ObjectContextID the same for the client); SortingOrder is the
+    /// direction of its sort.
+    /// </summary>
+    [Writable]
+    [DataContract]
+    public class ReportColumnInfo
+    {
+        [WritableValue] [DataMember] public string ID { get; set; }
+        [WritableValue] [DataMember] public string FieldName { get; set; }
+        [WritableValue] [DataMember] public string Title { get; set; }
+        [WritableValue] [DataMember] public double Width { get; set; }
+        [WritableValue] [DataMember] public bool IsVisible { get; set; }
+        [WritableValue] [DataMember] public bool IsHidden { get; set; }
+        [WritableValue] [DataMember] public bool AllowGroup { get; set; }
+        [WritableValue] [DataMember] public bool AllowSort { get; set; }
+        [WritableValue] [DataMember] public bool AllowFilter { get; set; }
+        [WritableValue] [DataMember] public bool IsRichText { get; set; }
+        [WritableValue] [DataMember] public string FullTypeName { get; set; }
+        [WritableValue] [DataMember] public SortOrder SortingOrder { get; set; }
+        [WritableValue] [DataMember] public string DateTimeFormat { get; set; }
+
+        [DataMember]
+        public string ObjectContextID
+        {
+            get { return FieldName; }
+            set { FieldName = value; }
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using System.Runtime.Serialization;
+using TorveNor.Design.Report.Matrix;
+using TorveNor.Design.Report.SubcalcFields;
+
+namespace TorveNor.Design.Report.Service.Comunication
+{
+    /// <summary>
+    /// A report as one user views it, kept by the report view service under ContextId: the report,
+    /// its folder, the configuration in force, the rows of the page shown, the group totals
+    /// (ReportAggregationData: rows are group values, columns the sub-totals) and the matrix.
+    /// </summary>
+    [DataContract]
+    public class ReportViewContext
+    {
+        [DataMember] public string ContextId { get; set; }
+        [DataMember] public string ReportId { get; set; }
+        [DataMember] public string ReportName { get; set; }
+        [DataMember] public string FolderId { get; set; }
+        [DataMember] public ReportViewConfiguration Configuration { get; set; }
+        [DataMember] public ReportViewResult ReportViewResult { get; set; }
+        [DataMember] public int PageIndex { get; set; }
+        [DataMember] public int PageCount { get; set; }
+        [DataMember] public SubCalcFieldDefinition[] SubTotals { get; set; }
+        [DataMember] public ChartInfo[] Charts { get; set; }
+        [DataMember] public Output ReportAggregationData { get; set; }
+        [DataMember] public Output MatrixOutput { get; set; }
+        [DataMember] public bool HasMatrix { get; set; }
+        [DataMember] public bool HasRuntimeFilters { get; set; }
+        [DataMember] public int RuntimeFiltersCount { get; set; }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Runtime.Serialization;
+
+namespace TorveNor.Design.Report.Service.Comunication
+{
+    /// <summary>The rows of one page of a report, its columns, and how many rows the whole report has.</summary>
+    [DataContract]
+    public class ReportViewResult
+    {
+        [DataMember]
+        public ReportColumnInfo[] Columns { get; set; }
+
+        [DataMember]
+        public ReportRow[] Rows { get; set; }
+
+        [DataMember]
+        public int RowCount { get; set; }
+    }
+}
