@@ -1,5 +1,9 @@
 using System;
 using System.Linq;
+using RenroNix;
+using TorveNor;
+using TorveNor.ServiceLayer;
+using TorveNor.ServiceLayer.Services.ServiceManagement;
 using TorveNor.Data.ORMapper;
 using TorveNor.Design.Report;
 using TorveNor.Design.Report.Matrix;
@@ -27,9 +31,18 @@ namespace Tests.Report
         public int Quantity { get; set; }
     }
 
-    /// <summary>Needs the local PostgreSQL of scripts/start-db.sh.</summary>
+    /// <summary>Through the report view service's client, as the server hosts it. Needs the local PostgreSQL of scripts/start-db.sh.</summary>
     public class ReportViewServiceTests
     {
+        internal static void HostCoreServices()
+        {
+            Settings s = Settings.GetSettings();
+            s.HttpEndpointPort = 18093;
+            new HostCoreServices().Initialize();
+            ServiceClientFactory.Setup(string.Format("http://localhost:{0}/{1}/{2}/API/ServiceFetcher", s.HttpEndpointPort, s.VirtualDirectoryName, s.DefaultInstanceName), BindingType.NetHTTP);
+            ServiceClientFactory.GetInstance();
+        }
+
         internal static StoredReport StoreOrdersReport(string batch)
         {
             ORM<ReportTestOrder> orders = new ORM<ReportTestOrder>();
@@ -57,7 +70,8 @@ namespace Tests.Report
         public void BuildsRowsOfStoredEntitiesWithFilterSortGroupAndPage()
         {
             StoredReport report = StoreOrdersReport(Guid.NewGuid().ToString());
-            ReportViewService service = new ReportViewService();
+            HostCoreServices();
+            ReportViewServiceClient service = new ReportViewServiceClient();
             AbstractUserContext user = new SystemUserContext();
             ReportViewContext view = service.BuildReportViewInfo(user, report.ReportId, null, null, null,
                 new ReportViewConfiguration { Groups = new[] { "r" }, Sorts = new[] { "q" }, TextFilter = "ts" }, 1, ReportTextOutputType.Grid);

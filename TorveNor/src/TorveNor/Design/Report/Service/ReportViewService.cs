@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using System.ServiceModel;
 using TorveNor.Data.ORMapper;
 using TorveNor.Design.Report.Matrix;
 using TorveNor.Design.Report.Service.Comunication;
@@ -16,8 +17,12 @@ namespace TorveNor.Design.Report.Service
     /// stored entities. A configuration given to a call replaces the view's members it sets (null keeps
     /// them; empty columns keep the columns).
     /// </summary>
+    [AutoRegisterService("ReportViewService", typeof(IReportViewService))]
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, IncludeExceptionDetailInFaults = true)]
     public class ReportViewService : IReportViewService
     {
+        public static readonly ReportViewService Instance = new ReportViewService();
+
         private class ReportView
         {
             public StoredReport Report;
@@ -149,6 +154,11 @@ namespace TorveNor.Design.Report.Service
             };
             views[contextId] = view;
             return view;
+        }
+
+        internal static ReportDefinition GetDefinition(string reportContextId)
+        {
+            return Get(reportContextId).Definition;
         }
 
         private static ReportView Get(string reportContextId)

@@ -1,0 +1,12 @@
+using System.Runtime.Serialization;
+
+namespace TorveNor.Design.Report.Service.Comunication
+{
+    /// <summary>A field of a report's data source that can be shown as a column.</summary>
+    [DataContract]
+    public class ReportFieldInfo
+    {
+        [DataMember] public string FieldName { get; set; }
+        [DataMember] public string DisplayName { get; set; }
+    }
+}
