@@ -60,7 +60,8 @@ namespace Tests.Report
                 },
                 SubTotals = new[] { new SubCalcFieldDefinition { OutputName = "Total quantity", FieldName = "Quantity", TypeOfCalc = CalculationType.Sum } },
                 MatrixRowFields = new[] { "Region" },
-                MatrixColumnFields = new[] { "Item" }
+                MatrixColumnFields = new[] { "Item" },
+                MatrixValue = new SubCalcFieldDefinition { FieldName = "Quantity", TypeOfCalc = CalculationType.Sum }
             } };
             new ORM<StoredReport>().Store(report);
             return report;

@@ -113,24 +113,20 @@ namespace TorveNor.Design.Report.Service
             return BuildReportViewInfo(userContext, copy.ReportId, view.Context.FolderId, null, null, null, view.Context.PageIndex, ReportTextOutputType.None);
         }
 
-        /// <summary>All rows of a report view (of the report as stored when there is no such view), for print export.</summary>
-        public static ReportViewResult GetAllRows(AbstractUserContext userContext, string reportContextId, string reportId, string folderId)
+        /// <summary>
+        /// A view of all rows of a report view (of the report as stored when there is no such view) and
+        /// its matrix, for print export.
+        /// </summary>
+        public static ReportViewContext GetForExport(AbstractUserContext userContext, string reportContextId, string reportId, string folderId)
         {
             ReportView view;
             if (string.IsNullOrEmpty(reportContextId) || !views.TryGetValue(reportContextId, out view))
-                return new ReportViewService().LoadReportRawData(userContext, reportId, folderId);
-            ReportViewConfiguration configuration = Merge(view.Context.Configuration, new ReportViewConfiguration { UsePaging = false });
-            int pageCount;
-            return ReportBuilder.GetPage(Rows(view, configuration), configuration, 0, out pageCount);
-        }
-
-        /// <summary>The matrix of a report view (of a new view of the report when there is no such view), for print export.</summary>
-        public static Output GetMatrix(AbstractUserContext userContext, string reportContextId, string reportId, string folderId)
-        {
-            ReportViewService service = new ReportViewService();
-            if (string.IsNullOrEmpty(reportContextId) || !views.ContainsKey(reportContextId))
-                reportContextId = service.BuildReportViewInfo(userContext, reportId, folderId, null, null, null, 0, ReportTextOutputType.None).ContextId;
-            return service.ComputeReportViewInfoMatrix(userContext, reportContextId);
+                view = Get(Instance.BuildReportViewInfo(userContext, reportId, folderId, null, null, null, 0, ReportTextOutputType.None).ContextId);
+            ReportView all = Open(view.Report, view.Definition, Guid.NewGuid().ToString(), view.Context.FolderId,
+                Merge(view.Context.Configuration, new ReportViewConfiguration { UsePaging = false }), view.Where);
+            if (all.Context.HasMatrix)
+                Instance.ComputeReportViewInfoMatrix(userContext, all.Context.ContextId);
+            return Run(all, 0);
         }
 
         private static ReportView Open(StoredReport report, ReportDefinition definition, string contextId, string folderId, ReportViewConfiguration configuration, Func<object, bool> where)

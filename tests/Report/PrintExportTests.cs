@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Threading;
+using PDFCreator;
+using TorveNor.Design.Page;
+using TorveNor.Design.Page.Layouts;
+using TorveNor.Design.Report;
+using TorveNor.Design.Report.Service;
+using TorveNor.ServiceLayer.Utilities;
+using TorveNor.Utilities;
+using Xunit;
+
+namespace Tests.Report
+{
+    /// <summary>Print export jobs through the service's client. Needs the local PostgreSQL of scripts/start-db.sh.</summary>
+    public class PrintExportTests
+    {
+        static readonly AbstractUserContext user = new SystemUserContext();
+
+        static string Wait(PrintExportServiceClient client, string jobId)
+        {
+            while (!client.IsJobCompleted(user, jobId))
+                Thread.Sleep(100);
+            return client.GetJobResult(user, jobId);
+        }
+
+        [Fact]
+        public void PdfOfAReportViewAndItsMatrixIsRenderedBy012()
+        {
+            // The server finds the PDF module's renderer among the loaded types.
+            Assert.Contains(typeof(PDFExportRenderer), TypeUtilities.FindAllPublicTypes(typeof(IPDFExportRenderer)));
+            ReportViewServiceTests.HostCoreServices();
+            StoredReport report = ReportViewServiceTests.StoreOrdersReport(Guid.NewGuid().ToString());
+            PrintExportServiceClient client = new PrintExportServiceClient();
+            ExportElement export = new ExportLayoutStackVertical { Children = new ExportElement[] { new ExportText { Text = "Orders" },
+                new ExportReportView { ReportId = report.ReportId, FolderId = report.FolderId }, new ExportMatrixView { ReportId = report.ReportId, FolderId = report.FolderId } } };
+
+            string folderId = Wait(client, client.StartPDFExportJob(user, export, new PDFSettings()));
+
+            string path = Path.Combine(PrintExportService.ExportDirectory, folderId, "report.pdf");
+            Assert.StartsWith("%PDF-", Encoding.ASCII.GetString(File.ReadAllBytes(path)));
+            Assert.Equal(new FileInfo(path).Length, client.GetExportedFileSize(user, folderId));
+        }
+
+        [Fact]
+        public void PortalPrintOfAReportViewsMatrixAsHtml()
+        {
+            ReportViewServiceTests.HostCoreServices();
+            StoredReport report = ReportViewServiceTests.StoreOrdersReport(Guid.NewGuid().ToString());
+            string contextId = new ReportViewServiceClient().BuildReportViewInfo(user, report.ReportId, null, null, null, null, 0, TorveNor.Design.Report.Service.Comunication.ReportTextOutputType.Html).ContextId;
+            PrintExportServiceClient client = new PrintExportServiceClient();
+
+            string folderId = Wait(client, client.StartExportJob(user, new PrintContext { ReportContextId = contextId, SelectedView = "[Matrix]", ExportType = PrintContextType.HtmlExport }));
+
+            string html = File.ReadAllText(Path.Combine(PrintExportService.ExportDirectory, folderId, "report.html"));
+            Assert.Contains("<tr><td>East</td><td>5</td><td>3</td><td>9</td></tr>", html);
+        }
+    }
+}
