@@ -90,6 +90,11 @@ namespace Tests.Report
             IntersectionData westNuts = matrix.IntersectionData.Single(c => c.Row.Name == "West" && c.Column.Name == "Nuts");
             ReportViewContext drill = service.LoadReportIntersectionData(user, view.ContextId, 0, ReportTextOutputType.Html, westNuts, true);
             Assert.Equal(1, drill.ReportViewResult.RowCount);
+            service.HideMatrixDimensionByName(user, view.ContextId, westNuts.Row.DimensionId, "West", true);
+            Assert.DoesNotContain(service.ComputeReportViewInfoMatrix(user, view.ContextId).IntersectionData, c => c.Row.Name == "West");
+
+            service.AddReportToFavorites(user, report.ReportId);
+            Assert.True(service.BuildReportViewInfo(user, report.ReportId, null, null, null, null, 0, ReportTextOutputType.Grid).IsFavorite);
 
             service.SaveReport(user, view.ContextId, new ReportViewConfiguration { RowsPerPage = 10 });
             Assert.Equal(10, new ORM<StoredReport>().Fetch(report.ReportId).Definition.Configuration.RowsPerPage);

@@ -13,6 +13,9 @@ namespace TorveNor.Design.Report.Service
         ReportViewContext BuildReportViewInfo(AbstractUserContext userContext, string reportId, string folderId, string oldReportContextId, string snapShotName, ReportViewConfiguration configuration, int pageIndex, ReportTextOutputType outputType);
 
         [OperationContract]
+        ReportViewContext BuildMatrixViewInfo(AbstractUserContext userContext, string reportId, string folderId, string oldReportContextId, string reportName, ReportViewConfiguration configuration);
+
+        [OperationContract]
         ReportViewContext UpdateReportViewInfo(AbstractUserContext userContext, string reportContextId, ReportViewConfiguration configuration, int pageIndex, ReportTextOutputType outputType);
 
         [OperationContract]
@@ -28,6 +31,15 @@ namespace TorveNor.Design.Report.Service
         Output ComputeFilteredReportViewInfoMatrix(AbstractUserContext userContext, string reportContextId, string searchText);
 
         [OperationContract]
+        void HideMatrixDimensionByName(AbstractUserContext userContext, string reportContextId, string dimensionId, string dimensionName, bool isRowDimension);
+
+        [OperationContract]
+        void ShowMatrixDimensionByName(AbstractUserContext userContext, string reportContextId, string dimensionId, string dimensionName, bool isRowDimension);
+
+        [OperationContract]
+        ReportFieldInfo[] GetFields(AbstractUserContext userContext, string reportContextId);
+
+        [OperationContract]
         ReportViewResult LoadReportRawData(AbstractUserContext userContext, string reportId, string folderId);
 
         [OperationContract]
@@ -35,5 +47,11 @@ namespace TorveNor.Design.Report.Service
 
         [OperationContract]
         ReportViewContext SaveReportAs(AbstractUserContext userContext, string reportContextId, string name, ReportViewConfiguration configuration, bool shared);
+
+        [OperationContract]
+        void AddReportToFavorites(AbstractUserContext userContext, string reportId);
+
+        [OperationContract]
+        void RemoveReportFromFavorites(AbstractUserContext userContext, string reportId);
     }
 }

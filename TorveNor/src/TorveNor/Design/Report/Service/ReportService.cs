@@ -1,8 +1,6 @@
-using System.Linq;
 using System.ServiceModel;
 using TorveNor.Design.Report.Service.Comunication;
 using TorveNor.ServiceLayer.Utilities;
-using TorveNor.Utilities;
 
 namespace TorveNor.Design.Report.Service
 {
@@ -13,12 +11,9 @@ namespace TorveNor.Design.Report.Service
     {
         public static readonly ReportService Instance = new ReportService();
 
-        /// <summary>The public readable properties of the report's entity type.</summary>
         public ReportFieldInfo[] GetColumnsForReport(AbstractUserContext userContext, string reportContextId)
         {
-            return TypeUtilities.FindTypeByFullName(ReportViewService.GetDefinition(reportContextId).EntityTypeName).GetProperties()
-                .Where(p => p.CanRead && p.GetIndexParameters().Length == 0)
-                .Select(p => new ReportFieldInfo { FieldName = p.Name, DisplayName = p.Name }).ToArray();
+            return ReportViewService.Instance.GetFields(userContext, reportContextId);
         }
     }
 }

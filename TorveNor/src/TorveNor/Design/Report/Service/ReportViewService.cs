@@ -29,9 +29,12 @@ namespace TorveNor.Design.Report.Service
             public ReportDefinition Definition;
             public ReportViewContext Context;
             public Func<object, bool> Where;
+            public HashSet<string> HiddenRows = new HashSet<string>(), HiddenColumns = new HashSet<string>();
         }
 
         private static readonly ConcurrentDictionary<string, ReportView> views = new ConcurrentDictionary<string, ReportView>();
+
+        private static readonly ORM<FavoriteReport> favorites = new ORM<FavoriteReport>();
 
         public ReportViewContext BuildReportViewInfo(AbstractUserContext userContext, string reportId, string folderId, string oldReportContextId, string snapShotName, ReportViewConfiguration configuration, int pageIndex, ReportTextOutputType outputType)
         {
@@ -41,7 +44,16 @@ namespace TorveNor.Design.Report.Service
             ReportDefinition definition = report.Definition;
             ReportView view = Open(report, definition, string.IsNullOrEmpty(oldReportContextId) ? Guid.NewGuid().ToString() : oldReportContextId,
                 folderId ?? report.FolderId, Merge(definition.Configuration ?? new ReportViewConfiguration(), configuration), null);
+            view.Context.IsFavorite = FindFavorite(userContext, reportId) != null;
             return Run(view, pageIndex);
+        }
+
+        /// <summary>A new view of the report for its matrix (the name, when given, names the view).</summary>
+        public ReportViewContext BuildMatrixViewInfo(AbstractUserContext userContext, string reportId, string folderId, string oldReportContextId, string reportName, ReportViewConfiguration configuration)
+        {
+            ReportViewContext context = BuildReportViewInfo(userContext, reportId, folderId, oldReportContextId, null, configuration, 0, ReportTextOutputType.None);
+            context.ReportName = reportName ?? context.ReportName;
+            return context;
         }
 
         public ReportViewContext UpdateReportViewInfo(AbstractUserContext userContext, string reportContextId, ReportViewConfiguration configuration, int pageIndex, ReportTextOutputType outputType)
@@ -74,7 +86,7 @@ namespace TorveNor.Design.Report.Service
         public Output ComputeReportViewInfoMatrix(AbstractUserContext userContext, string reportContextId)
         {
             ReportView view = Get(reportContextId);
-            return view.Context.MatrixOutput = ReportBuilder.ComputeMatrix(Rows(view, view.Context.Configuration), view.Definition);
+            return view.Context.MatrixOutput = Matrix(view, view.Context.Configuration);
         }
 
         public Output ComputeFilteredReportViewInfoMatrix(AbstractUserContext userContext, string reportContextId, string searchText)
@@ -82,7 +94,28 @@ namespace TorveNor.Design.Report.Service
             ReportView view = Get(reportContextId);
             ReportViewConfiguration configuration = Merge(view.Context.Configuration, null);
             configuration.TextFilter = searchText;
-            return ReportBuilder.ComputeMatrix(Rows(view, configuration), view.Definition);
+            return Matrix(view, configuration);
+        }
+
+        /// <summary>Leaves a heading of the view's matrix (with its cells and the headings under it) out of the matrix from now on.</summary>
+        public void HideMatrixDimensionByName(AbstractUserContext userContext, string reportContextId, string dimensionId, string dimensionName, bool isRowDimension)
+        {
+            ReportView view = Get(reportContextId);
+            (isRowDimension ? view.HiddenRows : view.HiddenColumns).Add(dimensionId);
+        }
+
+        public void ShowMatrixDimensionByName(AbstractUserContext userContext, string reportContextId, string dimensionId, string dimensionName, bool isRowDimension)
+        {
+            ReportView view = Get(reportContextId);
+            (isRowDimension ? view.HiddenRows : view.HiddenColumns).Remove(dimensionId);
+        }
+
+        /// <summary>The public readable properties of the view's data source type.</summary>
+        public ReportFieldInfo[] GetFields(AbstractUserContext userContext, string reportContextId)
+        {
+            return TypeUtilities.FindTypeByFullName(Get(reportContextId).Definition.EntityTypeName).GetProperties()
+                .Where(p => p.CanRead && p.GetIndexParameters().Length == 0)
+                .Select(p => new ReportFieldInfo { FieldName = p.Name, DisplayName = p.Name }).ToArray();
         }
 
         public ReportViewResult LoadReportRawData(AbstractUserContext userContext, string reportId, string folderId)
@@ -113,6 +146,19 @@ namespace TorveNor.Design.Report.Service
             return BuildReportViewInfo(userContext, copy.ReportId, view.Context.FolderId, null, null, null, view.Context.PageIndex, ReportTextOutputType.None);
         }
 
+        public void AddReportToFavorites(AbstractUserContext userContext, string reportId)
+        {
+            if (FindFavorite(userContext, reportId) == null)
+                favorites.Store(new FavoriteReport { UserName = userContext.UserName, ReportId = reportId });
+        }
+
+        public void RemoveReportFromFavorites(AbstractUserContext userContext, string reportId)
+        {
+            FavoriteReport favorite = FindFavorite(userContext, reportId);
+            if (favorite != null)
+                favorites.Delete(favorite);
+        }
+
         /// <summary>
         /// A view of all rows of a report view (of the report as stored when there is no such view) and
         /// its matrix, for print export.
@@ -124,6 +170,8 @@ namespace TorveNor.Design.Report.Service
                 view = Get(Instance.BuildReportViewInfo(userContext, reportId, folderId, null, null, null, 0, ReportTextOutputType.None).ContextId);
             ReportView all = Open(view.Report, view.Definition, Guid.NewGuid().ToString(), view.Context.FolderId,
                 Merge(view.Context.Configuration, new ReportViewConfiguration { UsePaging = false }), view.Where);
+            all.HiddenRows = view.HiddenRows;
+            all.HiddenColumns = view.HiddenColumns;
             if (all.Context.HasMatrix)
                 Instance.ComputeReportViewInfoMatrix(userContext, all.Context.ContextId);
             return Run(all, 0);
@@ -152,9 +200,32 @@ namespace TorveNor.Design.Report.Service
             return view;
         }
 
-        internal static ReportDefinition GetDefinition(string reportContextId)
+        private static FavoriteReport FindFavorite(AbstractUserContext userContext, string reportId)
         {
-            return Get(reportContextId).Definition;
+            return favorites.Fetch(new WhereCondition[] { new FieldWhereCondition("user_name", QueryMatchType.Equals, userContext.UserName),
+                new FieldWhereCondition("report_id", QueryMatchType.Equals, reportId) }, false, true).FirstOrDefault();
+        }
+
+        private static Output Matrix(ReportView view, ReportViewConfiguration configuration)
+        {
+            Output output = ReportBuilder.ComputeMatrix(Rows(view, configuration), view.Definition);
+            output.Rows = Shown(output.Rows, view.HiddenRows);
+            output.Columns = Shown(output.Columns, view.HiddenColumns);
+            output.IntersectionData = output.IntersectionData.Where(i => !IsHidden(i.Row, view.HiddenRows) && !IsHidden(i.Column, view.HiddenColumns)).ToArray();
+            return output;
+        }
+
+        private static DataDimension[] Shown(DataDimension[] dimensions, HashSet<string> hidden)
+        {
+            if (dimensions == null) return null;
+            foreach (DataDimension dimension in dimensions)
+                dimension.Children = Shown(dimension.Children, hidden);
+            return dimensions.Where(d => !hidden.Contains(d.DimensionId)).ToArray();
+        }
+
+        private static bool IsHidden(DataDimension dimension, HashSet<string> hidden)
+        {
+            return dimension != null && (hidden.Contains(dimension.DimensionId) || IsHidden(dimension.Parent, hidden));
         }
 
         private static ReportView Get(string reportContextId)

@@ -7,13 +7,19 @@ namespace TorveNor.Design.Report.Service
     public class ReportViewServiceClient : ServiceClient<IReportViewService>
     {
         public ReportViewContext BuildReportViewInfo(AbstractUserContext userContext, string reportId, string folderId, string oldReportContextId, string snapShotName, ReportViewConfiguration configuration, int pageIndex, ReportTextOutputType outputType) { return Call(s => s.BuildReportViewInfo(userContext, reportId, folderId, oldReportContextId, snapShotName, configuration, pageIndex, outputType)); }
+        public ReportViewContext BuildMatrixViewInfo(AbstractUserContext userContext, string reportId, string folderId, string oldReportContextId, string reportName, ReportViewConfiguration configuration) { return Call(s => s.BuildMatrixViewInfo(userContext, reportId, folderId, oldReportContextId, reportName, configuration)); }
         public ReportViewContext UpdateReportViewInfo(AbstractUserContext userContext, string reportContextId, ReportViewConfiguration configuration, int pageIndex, ReportTextOutputType outputType) { return Call(s => s.UpdateReportViewInfo(userContext, reportContextId, configuration, pageIndex, outputType)); }
         public ReportViewContext RefreshReportData(AbstractUserContext userContext, string reportContextId, ReportViewConfiguration configuration, int pageIndex, ReportTextOutputType outputType) { return Call(s => s.RefreshReportData(userContext, reportContextId, configuration, pageIndex, outputType)); }
         public ReportViewContext LoadReportIntersectionData(AbstractUserContext userContext, string reportContextId, int pageIndex, ReportTextOutputType outputType, IntersectionData intersection, bool useMatrix) { return Call(s => s.LoadReportIntersectionData(userContext, reportContextId, pageIndex, outputType, intersection, useMatrix)); }
         public Output ComputeReportViewInfoMatrix(AbstractUserContext userContext, string reportContextId) { return Call(s => s.ComputeReportViewInfoMatrix(userContext, reportContextId)); }
         public Output ComputeFilteredReportViewInfoMatrix(AbstractUserContext userContext, string reportContextId, string searchText) { return Call(s => s.ComputeFilteredReportViewInfoMatrix(userContext, reportContextId, searchText)); }
+        public void HideMatrixDimensionByName(AbstractUserContext userContext, string reportContextId, string dimensionId, string dimensionName, bool isRowDimension) { Call(s => s.HideMatrixDimensionByName(userContext, reportContextId, dimensionId, dimensionName, isRowDimension)); }
+        public void ShowMatrixDimensionByName(AbstractUserContext userContext, string reportContextId, string dimensionId, string dimensionName, bool isRowDimension) { Call(s => s.ShowMatrixDimensionByName(userContext, reportContextId, dimensionId, dimensionName, isRowDimension)); }
+        public ReportFieldInfo[] GetFields(AbstractUserContext userContext, string reportContextId) { return Call(s => s.GetFields(userContext, reportContextId)); }
         public ReportViewResult LoadReportRawData(AbstractUserContext userContext, string reportId, string folderId) { return Call(s => s.LoadReportRawData(userContext, reportId, folderId)); }
         public void SaveReport(AbstractUserContext userContext, string reportContextId, ReportViewConfiguration configuration) { Call(s => s.SaveReport(userContext, reportContextId, configuration)); }
         public ReportViewContext SaveReportAs(AbstractUserContext userContext, string reportContextId, string name, ReportViewConfiguration configuration, bool shared) { return Call(s => s.SaveReportAs(userContext, reportContextId, name, configuration, shared)); }
+        public void AddReportToFavorites(AbstractUserContext userContext, string reportId) { Call(s => s.AddReportToFavorites(userContext, reportId)); }
+        public void RemoveReportFromFavorites(AbstractUserContext userContext, string reportId) { Call(s => s.RemoveReportFromFavorites(userContext, reportId)); }
     }
 }

@@ -25,7 +25,6 @@ namespace TorveNor.Design.Report.Service.Comunication
         [DataMember] public Output ReportAggregationData { get; set; }
         [DataMember] public Output MatrixOutput { get; set; }
         [DataMember] public bool HasMatrix { get; set; }
-        [DataMember] public bool HasRuntimeFilters { get; set; }
-        [DataMember] public int RuntimeFiltersCount { get; set; }
+        [DataMember] public bool IsFavorite { get; set; }
     }
 }
