@@ -29,15 +29,21 @@ namespace Tests.Report
         public string Item { get; set; }
         [ORMField]
         public int Quantity { get; set; }
+        [ORMField]
+        public DateTime Ordered { get; set; }
     }
 
     /// <summary>Through the report view service's client, as the server hosts it. Needs the local PostgreSQL of scripts/start-db.sh.</summary>
     public class ReportViewServiceTests
     {
+        static bool hosted;
+
         internal static void HostCoreServices()
         {
+            if (hosted) return;
+            hosted = true;
             Settings s = Settings.GetSettings();
-            s.HttpEndpointPort = 18093;
+            s.HttpEndpointPort = 18097;
             new HostCoreServices().Initialize();
             ServiceClientFactory.Setup(string.Format("http://localhost:{0}/{1}/{2}/API/ServiceFetcher", s.HttpEndpointPort, s.VirtualDirectoryName, s.DefaultInstanceName), BindingType.NetHTTP);
             ServiceClientFactory.GetInstance();
@@ -47,7 +53,7 @@ namespace Tests.Report
         {
             ORM<ReportTestOrder> orders = new ORM<ReportTestOrder>();
             foreach (var o in new[] { ("East", "Bolts", 5), ("West", "Nuts", 7), ("East", "Nuts", 3), ("West", "Bolts", 2), ("East", "Pins", 9), ("North", "Bolts", 1) })
-                orders.Store(new ReportTestOrder { Batch = batch, Region = o.Item1, Item = o.Item2, Quantity = o.Item3 });
+                orders.Store(new ReportTestOrder { Batch = batch, Region = o.Item1, Item = o.Item2, Quantity = o.Item3, Ordered = new DateTime(2026, 3, o.Item3 % 2 + 1, 9, 0, 0) });
             StoredReport report = new StoredReport { ReportName = "Orders", FolderId = "Reports", Definition = new ReportDefinition
             {
                 EntityTypeName = typeof(ReportTestOrder).FullName,
@@ -61,7 +67,8 @@ namespace Tests.Report
                 SubTotals = new[] { new SubCalcFieldDefinition { OutputName = "Total quantity", FieldName = "Quantity", TypeOfCalc = CalculationType.Sum } },
                 MatrixRowFields = new[] { "Region" },
                 MatrixColumnFields = new[] { "Item" },
-                MatrixValue = new SubCalcFieldDefinition { FieldName = "Quantity", TypeOfCalc = CalculationType.Sum }
+                MatrixValue = new SubCalcFieldDefinition { FieldName = "Quantity", TypeOfCalc = CalculationType.Sum },
+                CalendarDateField = "Ordered"
             } };
             new ORM<StoredReport>().Store(report);
             return report;
@@ -92,6 +99,10 @@ namespace Tests.Report
             Assert.Equal(1, drill.ReportViewResult.RowCount);
             service.HideMatrixDimensionByName(user, view.ContextId, westNuts.Row.DimensionId, "West", true);
             Assert.DoesNotContain(service.ComputeReportViewInfoMatrix(user, view.ContextId).IntersectionData, c => c.Row.Name == "West");
+
+            // Odd quantities (East 5, East 3, North 1, West 7 in the view's order) on March 2nd; at most 2 a day.
+            Assert.Equal(new[] { "East", "East" }, service.GetCalendarForCalendarSummary(user, view.ContextId, new DateTime(2026, 3, 2), new DateTime(2026, 3, 2), 2).Select(i => i.Title));
+            Assert.Equal(4, service.DrillCalendar(user, view.ContextId, new DateTime(2026, 3, 2), new DateTime(2026, 3, 2), ReportTextOutputType.Html).ReportViewResult.RowCount);
 
             service.AddReportToFavorites(user, report.ReportId);
             Assert.True(service.BuildReportViewInfo(user, report.ReportId, null, null, null, null, 0, ReportTextOutputType.Grid).IsFavorite);

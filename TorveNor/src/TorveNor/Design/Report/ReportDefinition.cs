@@ -7,7 +7,8 @@ namespace TorveNor.Design.Report
     /// <summary>
     /// A report: its data source (the stored ORM entities of the type EntityTypeName), the view it
     /// opens with (columns, filters, sorts, groups, paging), the sub-totals of its groups, its charts,
-    /// and its matrix (row and column fields, the value computed where they meet; a count without one).
+    /// its matrix (row and column fields, the value computed where they meet; a count without one), and the
+    /// date field that places its rows on a calendar.
     /// </summary>
     [Writable]
     public class ReportDefinition
@@ -19,5 +20,6 @@ namespace TorveNor.Design.Report
         [WritableValue] public string[] MatrixRowFields { get; set; }
         [WritableValue] public string[] MatrixColumnFields { get; set; }
         [WritableValue] public SubCalcFieldDefinition MatrixValue { get; set; }
+        [WritableValue] public string CalendarDateField { get; set; }
     }
 }

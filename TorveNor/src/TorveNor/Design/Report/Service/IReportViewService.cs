@@ -1,4 +1,6 @@
+using System;
 using System.ServiceModel;
+using TorveNor.Design.Report.Calendar;
 using TorveNor.Design.Report.Matrix;
 using TorveNor.Design.Report.Service.Comunication;
 using TorveNor.ServiceLayer.Utilities;
@@ -23,6 +25,12 @@ namespace TorveNor.Design.Report.Service
 
         [OperationContract]
         ReportViewContext LoadReportIntersectionData(AbstractUserContext userContext, string reportContextId, int pageIndex, ReportTextOutputType outputType, IntersectionData intersection, bool useMatrix);
+
+        [OperationContract]
+        CalendarItem[] GetCalendarForCalendarSummary(AbstractUserContext userContext, string reportContextId, DateTime start, DateTime end, int? maxItemsPerDay);
+
+        [OperationContract]
+        ReportViewContext DrillCalendar(AbstractUserContext userContext, string reportContextId, DateTime start, DateTime end, ReportTextOutputType outputType);
 
         [OperationContract]
         Output ComputeReportViewInfoMatrix(AbstractUserContext userContext, string reportContextId);

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
 using TorveNor.Data.ORMapper;
+using TorveNor.Design.Report.Calendar;
 using TorveNor.Design.Report.Matrix;
 using TorveNor.Design.Report.Service.Comunication;
 using TorveNor.ServiceLayer.Utilities;
@@ -78,9 +79,34 @@ namespace TorveNor.Design.Report.Service
             ReportViewConfiguration configuration = view.Context.Configuration;
             string[] rowFields = useMatrix ? view.Definition.MatrixRowFields ?? new string[0]
                 : (configuration.Groups ?? new string[0]).Select(g => ReportBuilder.FieldOf(configuration.Columns, g)).ToArray();
-            Func<object, bool> where = r => (intersection.Row == null || ReportBuilder.IsUnder(r, intersection.Row, rowFields))
+            Func<object, bool> where = r => (view.Where == null || view.Where(r)) && (intersection.Row == null || ReportBuilder.IsUnder(r, intersection.Row, rowFields))
                 && (!useMatrix || intersection.Column == null || ReportBuilder.IsUnder(r, intersection.Column, view.Definition.MatrixColumnFields ?? new string[0]));
             return Run(Open(view.Report, view.Definition, Guid.NewGuid().ToString(), view.Context.FolderId, Merge(configuration, null), where), pageIndex);
+        }
+
+        /// <summary>The view's rows dated from start to end (days), by date, at most maxItemsPerDay a day when given.</summary>
+        public CalendarItem[] GetCalendarForCalendarSummary(AbstractUserContext userContext, string reportContextId, DateTime start, DateTime end, int? maxItemsPerDay)
+        {
+            ReportView view = Get(reportContextId);
+            string field = view.Definition.CalendarDateField;
+            ReportColumnInfo first = (view.Context.Configuration.Columns ?? new ReportColumnInfo[0]).FirstOrDefault();
+            return Rows(view, view.Context.Configuration).Where(Dated(field, start, end)).OrderBy(r => ReportBuilder.GetValue(r, field))
+                .GroupBy(r => ((DateTime)ReportBuilder.GetValue(r, field)).Date).SelectMany(day => day.Take(maxItemsPerDay ?? int.MaxValue))
+                .Select(r => new CalendarItem
+                {
+                    StartDate = (DateTime)ReportBuilder.GetValue(r, field),
+                    Title = first == null ? null : Convert.ToString(ReportBuilder.GetValue(r, first.FieldName)),
+                    EntityId = ORMPrimaryKeyFieldAttribute.GetKeyOnObject(r, false)
+                }).ToArray();
+        }
+
+        /// <summary>Opens the view's rows dated from start to end (days) as a view of its own.</summary>
+        public ReportViewContext DrillCalendar(AbstractUserContext userContext, string reportContextId, DateTime start, DateTime end, ReportTextOutputType outputType)
+        {
+            ReportView view = Get(reportContextId);
+            Func<object, bool> dated = Dated(view.Definition.CalendarDateField, start, end);
+            return Run(Open(view.Report, view.Definition, Guid.NewGuid().ToString(), view.Context.FolderId, Merge(view.Context.Configuration, null),
+                r => (view.Where == null || view.Where(r)) && dated(r)), 0);
         }
 
         public Output ComputeReportViewInfoMatrix(AbstractUserContext userContext, string reportContextId)
@@ -193,7 +219,8 @@ namespace TorveNor.Design.Report.Service
                     Configuration = configuration,
                     SubTotals = definition.SubTotals,
                     Charts = definition.Charts,
-                    HasMatrix = !ArrayUtilities.IsEmpty(definition.MatrixRowFields) || !ArrayUtilities.IsEmpty(definition.MatrixColumnFields)
+                    HasMatrix = !ArrayUtilities.IsEmpty(definition.MatrixRowFields) || !ArrayUtilities.IsEmpty(definition.MatrixColumnFields),
+                    HasCalendar = !string.IsNullOrEmpty(definition.CalendarDateField)
                 }
             };
             views[contextId] = view;
@@ -204,6 +231,15 @@ namespace TorveNor.Design.Report.Service
         {
             return favorites.Fetch(new WhereCondition[] { new FieldWhereCondition("user_name", QueryMatchType.Equals, userContext.UserName),
                 new FieldWhereCondition("report_id", QueryMatchType.Equals, reportId) }, false, true).FirstOrDefault();
+        }
+
+        private static Func<object, bool> Dated(string field, DateTime start, DateTime end)
+        {
+            return r =>
+            {
+                DateTime? date = ReportBuilder.GetValue(r, field) as DateTime?;
+                return date.HasValue && date.Value.Date >= start.Date && date.Value.Date <= end.Date;
+            };
         }
 
         private static Output Matrix(ReportView view, ReportViewConfiguration configuration)

@@ -1,3 +1,5 @@
+using System;
+using TorveNor.Design.Report.Calendar;
 using TorveNor.Design.Report.Matrix;
 using TorveNor.Design.Report.Service.Comunication;
 using TorveNor.ServiceLayer.Utilities;
@@ -11,6 +13,8 @@ namespace TorveNor.Design.Report.Service
         public ReportViewContext UpdateReportViewInfo(AbstractUserContext userContext, string reportContextId, ReportViewConfiguration configuration, int pageIndex, ReportTextOutputType outputType) { return Call(s => s.UpdateReportViewInfo(userContext, reportContextId, configuration, pageIndex, outputType)); }
         public ReportViewContext RefreshReportData(AbstractUserContext userContext, string reportContextId, ReportViewConfiguration configuration, int pageIndex, ReportTextOutputType outputType) { return Call(s => s.RefreshReportData(userContext, reportContextId, configuration, pageIndex, outputType)); }
         public ReportViewContext LoadReportIntersectionData(AbstractUserContext userContext, string reportContextId, int pageIndex, ReportTextOutputType outputType, IntersectionData intersection, bool useMatrix) { return Call(s => s.LoadReportIntersectionData(userContext, reportContextId, pageIndex, outputType, intersection, useMatrix)); }
+        public CalendarItem[] GetCalendarForCalendarSummary(AbstractUserContext userContext, string reportContextId, DateTime start, DateTime end, int? maxItemsPerDay) { return Call(s => s.GetCalendarForCalendarSummary(userContext, reportContextId, start, end, maxItemsPerDay)); }
+        public ReportViewContext DrillCalendar(AbstractUserContext userContext, string reportContextId, DateTime start, DateTime end, ReportTextOutputType outputType) { return Call(s => s.DrillCalendar(userContext, reportContextId, start, end, outputType)); }
         public Output ComputeReportViewInfoMatrix(AbstractUserContext userContext, string reportContextId) { return Call(s => s.ComputeReportViewInfoMatrix(userContext, reportContextId)); }
         public Output ComputeFilteredReportViewInfoMatrix(AbstractUserContext userContext, string reportContextId, string searchText) { return Call(s => s.ComputeFilteredReportViewInfoMatrix(userContext, reportContextId, searchText)); }
         public void HideMatrixDimensionByName(AbstractUserContext userContext, string reportContextId, string dimensionId, string dimensionName, bool isRowDimension) { Call(s => s.HideMatrixDimensionByName(userContext, reportContextId, dimensionId, dimensionName, isRowDimension)); }

@@ -25,6 +25,7 @@ namespace TorveNor.Design.Report.Service.Comunication
         [DataMember] public Output ReportAggregationData { get; set; }
         [DataMember] public Output MatrixOutput { get; set; }
         [DataMember] public bool HasMatrix { get; set; }
+        [DataMember] public bool HasCalendar { get; set; }
         [DataMember] public bool IsFavorite { get; set; }
     }
 }
