@@ -14,7 +14,8 @@ namespace PDFCreator
 {
     /// <summary>
     /// The print export job's PDF renderer: the elements of a layout (stacks taken apart), one per row of a
-    /// one-column layout: a report view as a grid (grouped by its first group), a matrix, a text on a panel.
+    /// one-column layout: a report view as a grid (grouped by its first group), a matrix, and a chart, as the
+    /// cells it draws; a text on a panel.
     /// </summary>
     public class PDFExportRenderer : IPDFExportRenderer
     {
@@ -39,12 +40,9 @@ namespace PDFCreator
             ExportReportView view = element as ExportReportView;
             if (view != null)
                 elements.Add(ToGrid(ReportViewService.GetForExport(userContext, view.ReportContextId, view.ReportId, view.FolderId)));
-            ExportMatrixView matrix = element as ExportMatrixView;
-            if (matrix != null)
-            {
-                ReportViewContext context = ReportViewService.GetForExport(userContext, matrix.ReportContextId, matrix.ReportId, matrix.FolderId);
-                elements.Add(ToMatrix(context.ReportName, context.MatrixOutput));
-            }
+            Output cells = PrintExportService.Source(userContext, element);
+            if (cells != null)
+                elements.Add(ToMatrix(element is ExportChart ? ((ExportChart)element).ChartKey : null, cells));
         }
 
         private static Grid ToGrid(ReportViewContext context)

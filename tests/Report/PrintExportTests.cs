@@ -26,7 +26,7 @@ namespace Tests.Report
         }
 
         [Fact]
-        public void PdfOfAReportViewAndItsMatrixIsRenderedBy012()
+        public void PdfOfAReportViewItsMatrixAndChartIsRenderedBy012()
         {
             // The server finds the PDF module's renderer among the loaded types.
             Assert.Contains(typeof(PDFExportRenderer), TypeUtilities.FindAllPublicTypes(typeof(IPDFExportRenderer)));
@@ -34,7 +34,8 @@ namespace Tests.Report
             StoredReport report = ReportViewServiceTests.StoreOrdersReport(Guid.NewGuid().ToString());
             PrintExportServiceClient client = new PrintExportServiceClient();
             ExportElement export = new ExportLayoutStackVertical { Children = new ExportElement[] { new ExportText { Text = "Orders" },
-                new ExportReportView { ReportId = report.ReportId, FolderId = report.FolderId }, new ExportMatrixView { ReportId = report.ReportId, FolderId = report.FolderId } } };
+                new ExportReportView { ReportId = report.ReportId, FolderId = report.FolderId }, new ExportMatrixView { ReportId = report.ReportId, FolderId = report.FolderId },
+                new ExportChart { ReportId = report.ReportId, FolderId = report.FolderId, ChartKey = "Quantity" } } };
 
             string folderId = Wait(client, client.StartPDFExportJob(user, export, new PDFSettings()));
 

@@ -21,7 +21,8 @@ namespace TorveNor.Design.Page
     /// <summary>
     /// The print export service: each job writes its layout into a new folder of ExportDirectory (its id is the
     /// job's result) as report.html, report.pdf (through the loaded IPDFExportRenderer) or report.xlsx.
-    /// A report view is written as its columns and all its rows, a matrix as its headings and cells.
+    /// A report view is written as its columns and all its rows, a matrix as its headings and cells, a chart as
+    /// the cells it draws.
     /// </summary>
     [AutoRegisterService("PrintExportService", typeof(IPrintExportService))]
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, IncludeExceptionDetailInFaults = true)]
@@ -112,14 +113,26 @@ namespace TorveNor.Design.Page
                 return new[] { new[] { result.Columns.Select(c => c.Title ?? c.FieldName).ToArray() }
                     .Concat(result.Rows.Select(r => r.Data.Select(d => Convert.ToString(d.OutputValue, CultureInfo.InvariantCulture)).ToArray())).ToArray() };
             }
-            ExportMatrixView matrix = element as ExportMatrixView;
-            if (matrix == null)
+            Output output = Source(userContext, element);
+            if (output == null)
                 return new string[0][][];
-            Output output = ReportViewService.GetForExport(userContext, matrix.ReportContextId, matrix.ReportId, matrix.FolderId).MatrixOutput;
             DataDimension[] columns = Leaves(output.Columns).ToArray();
             return new[] { new[] { new[] { "" }.Concat(columns.Select(Heading)).ToArray() }.Concat(Leaves(output.Rows).Select(row => new[] { Heading(row) }
                 .Concat(columns.Select(column => Convert.ToString(output.IntersectionData.FirstOrDefault(i => i.Row == row && i.Column == column)?.ComputedValue, CultureInfo.InvariantCulture)))
                 .ToArray())).ToArray() };
+        }
+
+        /// <summary>The cells a matrix shows, or a chart draws (its report's group sub-totals, or its matrix).</summary>
+        public static Output Source(AbstractUserContext userContext, ExportElement element)
+        {
+            ExportMatrixView matrix = element as ExportMatrixView;
+            if (matrix != null)
+                return ReportViewService.GetForExport(userContext, matrix.ReportContextId, matrix.ReportId, matrix.FolderId).MatrixOutput;
+            ExportChart chart = element as ExportChart;
+            if (chart == null)
+                return null;
+            ReportViewContext context = ReportViewService.GetForExport(userContext, chart.ReportContextId, chart.ReportId, chart.FolderId);
+            return chart.Chart != null && chart.Chart.UseMatrixAsSource ? context.MatrixOutput : context.ReportAggregationData;
         }
 
         private static IEnumerable<DataDimension> Leaves(IEnumerable<DataDimension> dimensions)
