@@ -77,7 +77,8 @@ namespace Tests.Report
         [Fact]
         public void BuildsRowsOfStoredEntitiesWithFilterSortGroupAndPage()
         {
-            StoredReport report = StoreOrdersReport(Guid.NewGuid().ToString());
+            string batch = Guid.NewGuid().ToString();
+            StoredReport report = StoreOrdersReport(batch);
             HostCoreServices();
             ReportViewServiceClient service = new ReportViewServiceClient();
             AbstractUserContext user = new SystemUserContext();
@@ -106,6 +107,15 @@ namespace Tests.Report
 
             service.AddReportToFavorites(user, report.ReportId);
             Assert.True(service.BuildReportViewInfo(user, report.ReportId, null, null, null, null, 0, ReportTextOutputType.Grid).IsFavorite);
+
+            // A snapshot keeps the view's rows as they were.
+            service.SaveReportViewSnapshot(user, view.ContextId, "March");
+            Assert.True(service.ReportViewSnapshotExists(user, view.ContextId, "March"));
+            new ORM<ReportTestOrder>().Store(new ReportTestOrder { Batch = batch, Region = "East", Item = "Bolts", Quantity = 4 });
+            Assert.Equal(7, service.BuildReportViewInfo(user, report.ReportId, null, null, null, null, 0, ReportTextOutputType.Grid).ReportViewResult.RowCount);
+            ReportViewContext snapshot = service.BuildReportViewInfo(user, report.ReportId, null, null, "March", null, 0, ReportTextOutputType.Grid);
+            Assert.True(snapshot.IsSnapshot);
+            Assert.Equal(5, snapshot.ReportViewResult.RowCount);
 
             service.SaveReport(user, view.ContextId, new ReportViewConfiguration { RowsPerPage = 10 });
             Assert.Equal(10, new ORM<StoredReport>().Fetch(report.ReportId).Definition.Configuration.RowsPerPage);

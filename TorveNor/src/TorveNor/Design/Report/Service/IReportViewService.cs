@@ -57,6 +57,12 @@ namespace TorveNor.Design.Report.Service
         ReportViewContext SaveReportAs(AbstractUserContext userContext, string reportContextId, string name, ReportViewConfiguration configuration, bool shared);
 
         [OperationContract]
+        void SaveReportViewSnapshot(AbstractUserContext userContext, string reportContextId, string snapShotName);
+
+        [OperationContract]
+        bool ReportViewSnapshotExists(AbstractUserContext userContext, string reportContextId, string snapShotName);
+
+        [OperationContract]
         void AddReportToFavorites(AbstractUserContext userContext, string reportId);
 
         [OperationContract]

@@ -19,12 +19,13 @@ namespace TorveNor.Design.Report.Service
     /// </summary>
     public static class ReportBuilder
     {
-        public static List<object> Select(ReportDefinition definition, ReportViewConfiguration configuration)
+        /// <summary>The entities (of <paramref name="source"/> when given) that the configuration shows, in its order.</summary>
+        public static List<object> Select(ReportDefinition definition, ReportViewConfiguration configuration, IEnumerable<object> source = null)
         {
             Type type = TypeUtilities.FindTypeByFullName(definition.EntityTypeName);
             if (type == null)
                 throw new InvalidOperationException("The report's data source type is not found: " + definition.EntityTypeName);
-            IEnumerable<object> rows = new DynamicORM().Fetch(type, false, false);
+            IEnumerable<object> rows = source ?? new DynamicORM().Fetch(type, false, false);
             ReportColumnInfo[] columns = configuration.Columns ?? new ReportColumnInfo[0];
             foreach (DataPair filter in configuration.FilterValues ?? new DataPair[0])
             {

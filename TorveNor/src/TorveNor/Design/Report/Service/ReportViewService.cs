@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
 using TorveNor.Data.ORMapper;
+using TorveNor.Design.ConfigurationStorage;
+using TorveNor.Design.ConfigurationStorage.DataGraph;
 using TorveNor.Design.Report.Calendar;
 using TorveNor.Design.Report.Matrix;
 using TorveNor.Design.Report.Service.Comunication;
@@ -16,7 +18,7 @@ namespace TorveNor.Design.Report.Service
     /// The report view service: a report is opened into a view kept under its context id (its stored
     /// report, definition and the configuration in force); each call rebuilds the view's rows from the
     /// stored entities. A configuration given to a call replaces the view's members it sets (null keeps
-    /// them; empty columns keep the columns).
+    /// them; empty columns keep the columns). A snapshot's view takes its rows from the snapshot instead.
     /// </summary>
     [AutoRegisterService("ReportViewService", typeof(IReportViewService))]
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, IncludeExceptionDetailInFaults = true)]
@@ -30,12 +32,15 @@ namespace TorveNor.Design.Report.Service
             public ReportDefinition Definition;
             public ReportViewContext Context;
             public Func<object, bool> Where;
+            public IEnumerable<object> Source;
             public HashSet<string> HiddenRows = new HashSet<string>(), HiddenColumns = new HashSet<string>();
         }
 
         private static readonly ConcurrentDictionary<string, ReportView> views = new ConcurrentDictionary<string, ReportView>();
 
         private static readonly ORM<FavoriteReport> favorites = new ORM<FavoriteReport>();
+
+        private static readonly ORM<ReportSnapshot> snapshots = new ORM<ReportSnapshot>();
 
         public ReportViewContext BuildReportViewInfo(AbstractUserContext userContext, string reportId, string folderId, string oldReportContextId, string snapShotName, ReportViewConfiguration configuration, int pageIndex, ReportTextOutputType outputType)
         {
@@ -46,6 +51,15 @@ namespace TorveNor.Design.Report.Service
             ReportView view = Open(report, definition, string.IsNullOrEmpty(oldReportContextId) ? Guid.NewGuid().ToString() : oldReportContextId,
                 folderId ?? report.FolderId, Merge(definition.Configuration ?? new ReportViewConfiguration(), configuration), null);
             view.Context.IsFavorite = FindFavorite(userContext, reportId) != null;
+            if (!string.IsNullOrEmpty(snapShotName))
+            {
+                ReportSnapshot snapshot = FindSnapshot(reportId, snapShotName);
+                if (snapshot == null)
+                    throw new ArgumentException("Report " + reportId + " has no snapshot " + snapShotName);
+                view.Source = (IEnumerable<object>)ObjectGraphSerializer.Deserialize(snapshot.Data, ReferenceUpdatePolicy.NeverUpdate);
+                view.Context.IsSnapshot = true;
+                view.Context.ReportName = snapShotName;
+            }
             return Run(view, pageIndex);
         }
 
@@ -81,7 +95,9 @@ namespace TorveNor.Design.Report.Service
                 : (configuration.Groups ?? new string[0]).Select(g => ReportBuilder.FieldOf(configuration.Columns, g)).ToArray();
             Func<object, bool> where = r => (view.Where == null || view.Where(r)) && (intersection.Row == null || ReportBuilder.IsUnder(r, intersection.Row, rowFields))
                 && (!useMatrix || intersection.Column == null || ReportBuilder.IsUnder(r, intersection.Column, view.Definition.MatrixColumnFields ?? new string[0]));
-            return Run(Open(view.Report, view.Definition, Guid.NewGuid().ToString(), view.Context.FolderId, Merge(configuration, null), where), pageIndex);
+            ReportView drill = Open(view.Report, view.Definition, Guid.NewGuid().ToString(), view.Context.FolderId, Merge(configuration, null), where);
+            drill.Source = view.Source;
+            return Run(drill, pageIndex);
         }
 
         /// <summary>The view's rows dated from start to end (days), by date, at most maxItemsPerDay a day when given.</summary>
@@ -105,8 +121,10 @@ namespace TorveNor.Design.Report.Service
         {
             ReportView view = Get(reportContextId);
             Func<object, bool> dated = Dated(view.Definition.CalendarDateField, start, end);
-            return Run(Open(view.Report, view.Definition, Guid.NewGuid().ToString(), view.Context.FolderId, Merge(view.Context.Configuration, null),
-                r => (view.Where == null || view.Where(r)) && dated(r)), 0);
+            ReportView drill = Open(view.Report, view.Definition, Guid.NewGuid().ToString(), view.Context.FolderId, Merge(view.Context.Configuration, null),
+                r => (view.Where == null || view.Where(r)) && dated(r));
+            drill.Source = view.Source;
+            return Run(drill, 0);
         }
 
         public Output ComputeReportViewInfoMatrix(AbstractUserContext userContext, string reportContextId)
@@ -172,6 +190,19 @@ namespace TorveNor.Design.Report.Service
             return BuildReportViewInfo(userContext, copy.ReportId, view.Context.FolderId, null, null, null, view.Context.PageIndex, ReportTextOutputType.None);
         }
 
+        /// <summary>Keeps the view's rows (its entities as they are now) under the name, for the report.</summary>
+        public void SaveReportViewSnapshot(AbstractUserContext userContext, string reportContextId, string snapShotName)
+        {
+            ReportView view = Get(reportContextId);
+            snapshots.Store(new ReportSnapshot { ReportId = view.Report.ReportId, SnapshotName = snapShotName,
+                Data = ObjectGraphSerializer.Serialize(Rows(view, view.Context.Configuration).ToArray()) });
+        }
+
+        public bool ReportViewSnapshotExists(AbstractUserContext userContext, string reportContextId, string snapShotName)
+        {
+            return FindSnapshot(Get(reportContextId).Report.ReportId, snapShotName) != null;
+        }
+
         public void AddReportToFavorites(AbstractUserContext userContext, string reportId)
         {
             if (FindFavorite(userContext, reportId) == null)
@@ -196,6 +227,7 @@ namespace TorveNor.Design.Report.Service
                 view = Get(Instance.BuildReportViewInfo(userContext, reportId, folderId, null, null, null, 0, ReportTextOutputType.None).ContextId);
             ReportView all = Open(view.Report, view.Definition, Guid.NewGuid().ToString(), view.Context.FolderId,
                 Merge(view.Context.Configuration, new ReportViewConfiguration { UsePaging = false }), view.Where);
+            all.Source = view.Source;
             all.HiddenRows = view.HiddenRows;
             all.HiddenColumns = view.HiddenColumns;
             if (all.Context.HasMatrix)
@@ -225,6 +257,12 @@ namespace TorveNor.Design.Report.Service
             };
             views[contextId] = view;
             return view;
+        }
+
+        private static ReportSnapshot FindSnapshot(string reportId, string snapShotName)
+        {
+            return snapshots.Fetch(new WhereCondition[] { new FieldWhereCondition("report_id", QueryMatchType.Equals, reportId),
+                new FieldWhereCondition("snapshot_name", QueryMatchType.Equals, snapShotName) }, false, true).FirstOrDefault();
         }
 
         private static FavoriteReport FindFavorite(AbstractUserContext userContext, string reportId)
@@ -274,7 +312,7 @@ namespace TorveNor.Design.Report.Service
 
         private static List<object> Rows(ReportView view, ReportViewConfiguration configuration)
         {
-            List<object> rows = ReportBuilder.Select(view.Definition, configuration);
+            List<object> rows = ReportBuilder.Select(view.Definition, configuration, view.Source);
             return view.Where == null ? rows : rows.Where(view.Where).ToList();
         }
 

@@ -23,6 +23,8 @@ namespace TorveNor.Design.Report.Service
         public ReportViewResult LoadReportRawData(AbstractUserContext userContext, string reportId, string folderId) { return Call(s => s.LoadReportRawData(userContext, reportId, folderId)); }
         public void SaveReport(AbstractUserContext userContext, string reportContextId, ReportViewConfiguration configuration) { Call(s => s.SaveReport(userContext, reportContextId, configuration)); }
         public ReportViewContext SaveReportAs(AbstractUserContext userContext, string reportContextId, string name, ReportViewConfiguration configuration, bool shared) { return Call(s => s.SaveReportAs(userContext, reportContextId, name, configuration, shared)); }
+        public void SaveReportViewSnapshot(AbstractUserContext userContext, string reportContextId, string snapShotName) { Call(s => s.SaveReportViewSnapshot(userContext, reportContextId, snapShotName)); }
+        public bool ReportViewSnapshotExists(AbstractUserContext userContext, string reportContextId, string snapShotName) { return Call(s => s.ReportViewSnapshotExists(userContext, reportContextId, snapShotName)); }
         public void AddReportToFavorites(AbstractUserContext userContext, string reportId) { Call(s => s.AddReportToFavorites(userContext, reportId)); }
         public void RemoveReportFromFavorites(AbstractUserContext userContext, string reportId) { Call(s => s.RemoveReportFromFavorites(userContext, reportId)); }
     }

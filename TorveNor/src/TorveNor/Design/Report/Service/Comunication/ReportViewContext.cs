@@ -7,7 +7,7 @@ namespace TorveNor.Design.Report.Service.Comunication
     /// <summary>
     /// A report as one user views it, kept by the report view service under ContextId: the report,
     /// its folder, the configuration in force, the rows of the page shown, the group totals
-    /// (ReportAggregationData: rows are group values, columns the sub-totals) and the matrix.
+    /// (ReportAggregationData: rows are group values, columns the sub-totals) and the matrix. A snapshot's view shows the rows kept under its name (then ReportName).
     /// </summary>
     [DataContract]
     public class ReportViewContext
@@ -27,5 +27,6 @@ namespace TorveNor.Design.Report.Service.Comunication
         [DataMember] public bool HasMatrix { get; set; }
         [DataMember] public bool HasCalendar { get; set; }
         [DataMember] public bool IsFavorite { get; set; }
+        [DataMember] public bool IsSnapshot { get; set; }
     }
 }
