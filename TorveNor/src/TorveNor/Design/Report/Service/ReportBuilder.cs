@@ -63,7 +63,7 @@ namespace TorveNor.Design.Report.Service
                 RowCount = rows.Count,
                 Rows = rows.Skip(pageIndex * perPage).Take(perPage).Select(r => new ReportRow
                 {
-                    EntityId = ORMPrimaryKeyFieldAttribute.GetKeyOnObject(r, false),
+                    EntityActions = new[] { new EntityReportAction { EntityID = ORMPrimaryKeyFieldAttribute.GetKeyOnObject(r, false), EntityTypeName = r.GetType().FullName } },
                     Data = columns.Select(c => new DataPair(c.ID ?? c.FieldName, GetValue(r, c.FieldName))).ToArray()
                 }).ToArray()
             };

@@ -1,6 +1,9 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
 using TorveNor.Data.ORMapper;
+using TorveNor.ServiceLayer.Actions;
 using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Utilities;
 
@@ -74,6 +77,66 @@ namespace TorveNor.ServiceLayer.Services.Folder
         {
             AccountService.Instance.CheckUserContext(userContext);
             return GetChildren(folderId).Length > 0;
+        }
+
+        /// <summary>The folder with its parents (nearest first). Its pages and actions come from the stored pages
+        /// and actions of the folder, which this build does not keep yet: none are listed.</summary>
+        [RegisterUser]
+        public FolderViewData GetFolderViewData(AbstractUserContext userContext, string folderId, EntityActionType[] actionTypes)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            Folder folder = folders.Fetch(folderId);
+            if (folder == null) return null;
+            List<ParentFolderData> parents = new List<ParentFolderData>();
+            for (Folder parent = folder.EntityFolderID == null ? null : folders.Fetch(folder.EntityFolderID); parent != null;
+                parent = parent.EntityFolderID == null ? null : folders.Fetch(parent.EntityFolderID))
+                parents.Add(new ParentFolderData() { FolderId = parent.FolderID, FolderName = parent.EntityName });
+            return new FolderViewData() { FolderID = folder.FolderID, FolderName = folder.EntityName, ShowInTree = folder.ShowInTree, Parents = parents.ToArray() };
+        }
+
+        /// <summary>The folders whose path starts with the given one ('/' or '\\' separated, any case).</summary>
+        [RegisterUser]
+        public SubFolderData[] GetFoldersByPath(AbstractUserContext userContext, string path)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            string prefix = (path ?? "").Replace('\\', '/').Trim('/');
+            return folders.Fetch(false, true).Where(f => f.FullPath != null && f.FullPath.StartsWith(prefix, StringComparison.OrdinalIgnoreCase))
+                .OrderBy(f => f.FullPath).Select(f => new SubFolderData() { FolderId = f.FolderID, FolderDisplayName = f.FullPath }).ToArray();
+        }
+
+        /// <summary>The stored entities (their header rows) that match every given criterion.</summary>
+        [RegisterUser]
+        public EntityHeaderData[] SearchEntities(AbstractUserContext userContext, string textToSearch, EntityTypeInfo[] entityTypes, bool excludeHidden, bool searchDescription,
+            DateTime? olderThan, DateTime? newerThan, bool createdByMe, bool lastUpdatedByMe, DateTime? updatedWithinDays, DateTime? notUpdatedWithinDays, string[] tags, string rootFolderId, FolderSearchType? folderSearchType)
+        {
+            string accountId = AccountService.Instance.GetCurrentAccountID(userContext);
+            string text = textToSearch ?? "";
+            Folder root = rootFolderId == null ? null : folders.Fetch(rootFolderId);
+            string[] rootFolderIds = root == null ? null : folders.Fetch(false, true).Where(f => f.FolderID == root.FolderID || (f.FullPath ?? "").StartsWith(root.FullPath + "/")).Select(f => f.FolderID).ToArray();
+            string[] typeNames = (entityTypes ?? new EntityTypeInfo[0]).Select(t => t.EntityTypeName).ToArray();
+            ORM<Tagging.EntityTag> tagOrm = new ORM<Tagging.EntityTag>();
+            return new ORM<EntityHeaderData>().Fetch(false, true).Where(e =>
+                ((e.EntityName ?? "").IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0 || (searchDescription && (e.EntityDescription ?? "").IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0))
+                && (typeNames.Length == 0 || typeNames.Contains(e.TypeName) || typeNames.Contains(e.ShortTypeName))
+                && (!excludeHidden || !e.Hidden)
+                && (olderThan == null || e.CreatedOnDate < olderThan) && (newerThan == null || e.CreatedOnDate > newerThan)
+                && (!createdByMe || e.CreatedBy == accountId) && (!lastUpdatedByMe || e.ModifiedBy == accountId)
+                && (updatedWithinDays == null || e.ModifiedDate >= updatedWithinDays) && (notUpdatedWithinDays == null || e.ModifiedDate < notUpdatedWithinDays)
+                && (rootFolderIds == null || rootFolderIds.Contains(e.FolderID))
+                && (tags == null || tags.Length == 0 || tags.All(t => tagOrm.Fetch(new WhereCondition[] { new FieldWhereCondition("entity_id", QueryMatchType.Equals, e.Id), new FieldWhereCondition("tag", QueryMatchType.Equals, t) }, false, true).Length > 0)))
+                .OrderBy(e => e.EntityName).ToArray();
+        }
+
+        /// <summary>READ on the public folder and the folders below it, and on an account's home folder for that account.</summary>
+        public FolderPermission GetAccountEffectivePermission(AbstractUserContext userContext, string folderId, string accountId)
+        {
+            Folder folder = folders.Fetch(folderId);
+            if (folder == null) return FolderPermission.NONE;
+            Folder publicFolder = folders.Fetch(SystemFolder.PublicFolder.ToString());
+            bool isPublic = publicFolder != null && (folder.FullPath == publicFolder.FullPath || folder.FullPath.StartsWith(publicFolder.FullPath + "/"));
+            Account account = accountId == null ? null : new ORM<Account>().Fetch(accountId);
+            bool isHome = account != null && account.HomeFolderID == folderId;
+            return isPublic || isHome ? FolderPermission.READ : FolderPermission.NONE;
         }
 
         /// <summary>Makes the folder unless it exists; its full path follows its parent's.</summary>
