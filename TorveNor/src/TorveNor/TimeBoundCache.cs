@@ -56,6 +56,11 @@ namespace TorveNor
             }
         }
 
+        public void RemoveCacheItem(TKey key)
+        {
+            Remove(key);
+        }
+
         public void Remove(TKey key)
         {
             lock (entries)

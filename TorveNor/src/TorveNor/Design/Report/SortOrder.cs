@@ -4,6 +4,7 @@ namespace TorveNor.Design.Report
 	{
 		None,
 		Ascending,
-		Descending
+		Descending,
+		Unset = None
 	}
 }

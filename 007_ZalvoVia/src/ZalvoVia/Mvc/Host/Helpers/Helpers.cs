@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Web;
 using TorveNor.ServiceLayer.Services.Folder;
-using ZalvoVia.MVC.Host;
 
 namespace ZalvoVia.Mvc.Host.Helpers
 {
@@ -12,12 +11,15 @@ namespace ZalvoVia.Mvc.Host.Helpers
 	/// </summary>
 	public static class Helpers
 	{
+		/// <summary>The session key and the mobile views' name of MvcApplication (Global.asax.cs).</summary>
+		private const string BROWSER_DISPLAY_TYPE = "BROWSER-DISPLAY-TYPE", MOBILE_VIEW_NAME = "Mobile";
+
 		/// <summary>The display type the request was forced to, if any.</summary>
 		private static DisplayType? GetForcedDisplayType(HttpContext context)
 		{
 			if (context == null) return null;
-			if (context.Session != null && context.Session[MvcApplication.BROWSER_DISPLAY_TYPE] is DisplayType)
-				return (DisplayType)context.Session[MvcApplication.BROWSER_DISPLAY_TYPE];
+			if (context.Session != null && context.Session[BROWSER_DISPLAY_TYPE] is DisplayType)
+				return (DisplayType)context.Session[BROWSER_DISPLAY_TYPE];
 			HttpCookie cookie = context.Request.Cookies["ContextDisplayType"];
 			DisplayType type;
 			if (cookie != null && Enum.TryParse(cookie.Value, out type)) return type;
@@ -86,7 +88,7 @@ namespace ZalvoVia.Mvc.Host.Helpers
 			HttpContext context = HttpContext.Current;
 			if (context != null && IsMobileNotIpad(context))
 			{
-				string mobilePath = path.Substring(0, path.Length - ".cshtml".Length) + "." + MvcApplication.MOBILE_VIEW_NAME + ".cshtml";
+				string mobilePath = path.Substring(0, path.Length - ".cshtml".Length) + "." + MOBILE_VIEW_NAME + ".cshtml";
 				if (File.Exists(context.Server.MapPath(mobilePath))) return mobilePath;
 			}
 			return path;

@@ -10,5 +10,7 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
         [OperationContract] byte[] GetAnyConfigurationData(AbstractUserContext userContext, string configurationId);
         [OperationContract] ElementRegistration GetByID(AbstractUserContext userContext, string id);
         [OperationContract] UserCustomPageInfo[] GetUserCustomPages(AbstractUserContext userContext);
+        [OperationContract] byte[] GetThumbnail(AbstractUserContext userContext, string entityId);
+        [OperationContract] byte[] GetPreviewImage(AbstractUserContext userContext, string entityId);
     }
 }

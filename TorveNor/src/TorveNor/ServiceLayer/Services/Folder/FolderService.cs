@@ -6,6 +6,7 @@ using TorveNor.Data.ORMapper;
 using TorveNor.ServiceLayer.Actions;
 using TorveNor.ServiceLayer.Actions.Common;
 using TorveNor.ServiceLayer.Services.Accounts;
+using TorveNor.ServiceLayer.Services.ContextData;
 using TorveNor.ServiceLayer.Utilities;
 
 namespace TorveNor.ServiceLayer.Services.Folder
@@ -92,7 +93,8 @@ namespace TorveNor.ServiceLayer.Services.Folder
             for (Folder parent = folder.EntityFolderID == null ? null : folders.Fetch(folder.EntityFolderID); parent != null;
                 parent = parent.EntityFolderID == null ? null : folders.Fetch(parent.EntityFolderID))
                 parents.Add(new ParentFolderData() { FolderId = parent.FolderID, FolderName = parent.EntityName });
-            return new FolderViewData() { FolderID = folder.FolderID, FolderName = folder.EntityName, ShowInTree = folder.ShowInTree, Parents = parents.ToArray() };
+            return new FolderViewData() { FolderID = folder.FolderID, FolderName = folder.EntityName, ShowInTree = folder.ShowInTree, Parents = parents.ToArray(),
+                FolderData = new[] { new DataPair("EntityName", folder.EntityName), new DataPair("EntityDescription", folder.EntityDescription), new DataPair("FullPath", folder.FullPath) } };
         }
 
         /// <summary>The folders whose path starts with the given one ('/' or '\\' separated, any case).</summary>

@@ -1,5 +1,6 @@
 using System.Runtime.Serialization;
 using TorveNor.ServiceLayer.Actions;
+using TorveNor.ServiceLayer.Services.ContextData;
 
 namespace TorveNor.ServiceLayer.Services.Folder
 {
@@ -14,5 +15,7 @@ namespace TorveNor.ServiceLayer.Services.Folder
         [DataMember] public ViewPageData[] Pages { get; set; } = new ViewPageData[0];
         [DataMember] public string DefaultPageName { get; set; }
         [DataMember] public ActionHeader[] ActionHeaders { get; set; } = new ActionHeader[0];
+        /// <summary>The folder's own data by name (its entity's fields).</summary>
+        [DataMember] public DataPair[] FolderData { get; set; } = new DataPair[0];
     }
 }

@@ -25,6 +25,8 @@ namespace TorveNor.Design.Report.Service.Comunication
         [WritableValue] [DataMember] public string FullTypeName { get; set; }
         [WritableValue] [DataMember] public SortOrder SortingOrder { get; set; }
         [WritableValue] [DataMember] public string DateTimeFormat { get; set; }
+        [WritableValue] [DataMember] public TextAlignment Alignment { get; set; }
+        [WritableValue] [DataMember] public TextWrapping Wrapping { get; set; }
 
         [DataMember]
         public string ObjectContextID

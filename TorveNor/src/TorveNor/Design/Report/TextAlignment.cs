@@ -1,0 +1,9 @@
+namespace TorveNor.Design.Report
+{
+    public enum TextAlignment
+    {
+        Left,
+        Center,
+        Right
+    }
+}

@@ -1,0 +1,8 @@
+namespace TorveNor.Design.Report
+{
+    public enum TextWrapping
+    {
+        NoWrap,
+        Wrap
+    }
+}
