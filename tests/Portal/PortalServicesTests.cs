@@ -22,14 +22,7 @@ namespace Tests.Portal
 
         static PortalServicesTests()
         {
-            Settings.GetSettings().HttpEndpointPort = 18093;
-            Settings.InstanceSettings = new InstanceParameters(Settings.GetSettings().DefaultInstanceName, ".", Settings.GetSettings().GetDatabaseConnectionString(),
-                InstanceType.ControlInstance, null, new EndPointDefinition[0], Settings.GetSettings().VirtualDirectoryName, -1);
-            new EnsureDefaultAccount().Initialize();
-            new HostCoreServices().Initialize();
-            Settings s = Settings.GetSettings();
-            ServiceClientFactory.Setup(string.Format("http://localhost:{0}/{1}/{2}/API/ServiceFetcher", s.HttpEndpointPort, s.VirtualDirectoryName, s.DefaultInstanceName), BindingType.NetHTTP);
-            ServiceClientFactory.GetInstance();
+            Tests.Report.ReportViewServiceTests.HostCoreServices();
         }
 
         [Fact]

@@ -44,6 +44,8 @@ namespace Tests.Report
             hosted = true;
             Settings s = Settings.GetSettings();
             s.HttpEndpointPort = 18097;
+            Settings.InstanceSettings = new InstanceParameters(s.DefaultInstanceName, ".", s.GetDatabaseConnectionString(), InstanceType.ControlInstance, null, null, s.VirtualDirectoryName, -1);
+            new EnsureDefaultAccount().Initialize();
             new HostCoreServices().Initialize();
             ServiceClientFactory.Setup(string.Format("http://localhost:{0}/{1}/{2}/API/ServiceFetcher", s.HttpEndpointPort, s.VirtualDirectoryName, s.DefaultInstanceName), BindingType.NetHTTP);
             ServiceClientFactory.GetInstance();
