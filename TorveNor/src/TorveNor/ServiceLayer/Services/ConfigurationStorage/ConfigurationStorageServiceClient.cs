@@ -13,5 +13,7 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
         public ElementForTree[] GetSubElementsForTree(AbstractUserContext userContext, string folderId, bool includeEmptyFolders, ElementType[] types, BaseElementRegistrationFilter filter) { return Call(s => s.GetSubElementsForTree(userContext, folderId, includeEmptyFolders, types, filter)); }
         public byte[] GetAnyConfigurationData(AbstractUserContext userContext, string configurationId) { return Call(s => s.GetAnyConfigurationData(userContext, configurationId)); }
         public UserCustomPageInfo[] GetUserCustomPages(AbstractUserContext userContext) { return Call(s => s.GetUserCustomPages(userContext)); }
+        public byte[] GetThumbnail(AbstractUserContext userContext, string entityId) { return Call(s => s.GetThumbnail(userContext, entityId)); }
+        public byte[] GetPreviewImage(AbstractUserContext userContext, string entityId) { return Call(s => s.GetPreviewImage(userContext, entityId)); }
     }
 }

@@ -15,5 +15,7 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
         [OperationContract] ElementForTree[] GetSubElementsForTree(AbstractUserContext userContext, string folderId, bool includeEmptyFolders, ElementType[] types, BaseElementRegistrationFilter filter);
         [OperationContract] byte[] GetAnyConfigurationData(AbstractUserContext userContext, string configurationId);
         [OperationContract] UserCustomPageInfo[] GetUserCustomPages(AbstractUserContext userContext);
+        [OperationContract] byte[] GetThumbnail(AbstractUserContext userContext, string entityId);
+        [OperationContract] byte[] GetPreviewImage(AbstractUserContext userContext, string entityId);
     }
 }

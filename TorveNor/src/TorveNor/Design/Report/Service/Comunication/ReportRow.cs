@@ -4,7 +4,7 @@ using TorveNor.ServiceLayer.Services.ContextData;
 
 namespace TorveNor.Design.Report.Service.Comunication
 {
-	/// <summary>One row of a report's result: its values by column name.</summary>
+	/// <summary>One row of a report's result: its values by column ID, the stored entity it shows as the entity its actions act on.</summary>
 	[DataContract]
 	public class ReportRow
 	{
