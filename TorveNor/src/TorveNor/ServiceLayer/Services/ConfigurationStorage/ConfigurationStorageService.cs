@@ -103,5 +103,19 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
             AccountService.Instance.CheckUserContext(userContext);
             return new UserCustomPageInfo[0];
         }
+
+        [RegisterUser]
+        public byte[] GetThumbnail(AbstractUserContext userContext, string entityId)
+        {
+            ElementRegistration registration = GetByID(userContext, entityId);
+            return registration == null ? null : registration.Thumbnail;
+        }
+
+        [RegisterUser]
+        public byte[] GetPreviewImage(AbstractUserContext userContext, string entityId)
+        {
+            ElementRegistration registration = GetByID(userContext, entityId);
+            return registration == null ? null : registration.PreviewImage;
+        }
     }
 }

@@ -69,5 +69,14 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
         [ORMField]
         [DataMember]
         public string HistoryFolderID { get; set; }
+
+        /// <summary>The element's pictures as the designer saved them (none when it saved none).</summary>
+        [ORMField]
+        [DataMember]
+        public byte[] Thumbnail { get; set; }
+
+        [ORMField]
+        [DataMember]
+        public byte[] PreviewImage { get; set; }
     }
 }

@@ -8,6 +8,13 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
         Page,
         S1Report,
         RuntimeFlow,
-        Rule
+        Rule,
+        RuleBinding,
+        GlobalConstant,
+        TimerEvent,
+        StartEvent,
+        CaseEvent,
+        StepEvent,
+        TimeoutEvent
     }
 }
