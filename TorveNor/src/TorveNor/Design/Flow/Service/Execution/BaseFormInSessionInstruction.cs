@@ -13,14 +13,15 @@ namespace TorveNor.Design.Flow.Service.Execution
         [DataMember] public string FormTitle { get; set; }
         [DataMember] public bool OverrideFormTitle { get; set; }
         [DataMember] public bool OwnWindowSetSizeOnlyIfNotSpecified { get; set; }
-        [DataMember] public SizeType SizeTypeInOwnWindow { get; set; }
+        /// <summary>The size and position kinds (SizeType, FormPositionType) have no values set anywhere yet: they are not sent.</summary>
+        public SizeType SizeTypeInOwnWindow { get; set; }
         [DataMember] public int OwnWindowWidth { get; set; }
         [DataMember] public int OwnWindowHeight { get; set; }
         [DataMember] public bool SubDialogSetSizeOnlyIfNotSpecified { get; set; }
-        [DataMember] public SizeType SizeTypeInSubDialog { get; set; }
+        public SizeType SizeTypeInSubDialog { get; set; }
         [DataMember] public int SubDialogWidth { get; set; }
         [DataMember] public int SubDialogHeight { get; set; }
-        [DataMember] public FormPositionType SubDialogPositionType { get; set; }
+        public FormPositionType SubDialogPositionType { get; set; }
         [DataMember] public bool DoNotAllowResize { get; set; }
     }
 }

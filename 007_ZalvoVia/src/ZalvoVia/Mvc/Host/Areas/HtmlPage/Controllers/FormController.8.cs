@@ -378,7 +378,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers{
             DataDescription[] datadescription = ServiceHolder.FlowExecutionService.GetFlowInputs(userContext, FlowId);
             FlowExecutionStateInstruction instruction = null;
             List<DataPair> dataPair = new List<DataPair>();
-            if(ArrayUtilities.IsEmpty(datadescription))
+            if(!ArrayUtilities.IsEmpty(datadescription))
                 dataPair.AddRange(GetInputsFromParameters(datadescription));
             // The current folder id and page name come from the user's cache and are always passed
             // as flow inputs, in addition to any inputs gathered above.
