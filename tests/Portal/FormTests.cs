@@ -55,27 +55,42 @@ namespace Tests.Portal
         }
 
         /// <summary>A stored form (a text box giving "greeting" on "Submit", a Submit button) and a flow with input "name" that shows it.</summary>
-        internal static string StoreFlow(out string formId, out Guid boxId)
+        internal static string StoreFlow(out string formId, out Guid boxId, FormCustomRule rule = null, string assignedTo = null)
         {
             SilverVerticalStack stack = new SilverVerticalStack();
             stack.Children.Add(new SilverStackChildInfo(new SilverTextBox { ComponentName = "Greeting", DataName = "greeting", RequiredOnOutputs = new[] { "Submit" } }));
             stack.Children.Add(new SilverStackChildInfo(new SilverButton { OutcomePathName = "Submit" }));
+            stack.Children.Add(new SilverStackChildInfo(new SilverEventButton { ComponentName = "Go" }));
             // read once, so that the components' ids are given and stored
-            SilverlightPageViewModel form = ObjectGraphSerializer.Deserialize(ObjectGraphSerializer.Serialize(new SilverlightPageViewModel { Root = stack }), new SilverlightPageViewModel());
+            SilverlightPageViewModel form = ObjectGraphSerializer.Deserialize(ObjectGraphSerializer.Serialize(new StoredForm { Root = stack, CustomRules = rule == null ? null : new[] { rule } }), new SilverlightPageViewModel());
             boxId = form.Root.GetChildren<SilverTextBox>().Single().ComponentId;
             ElementRegistration formRegistration = new ElementRegistration { ComponentRegistrationId = Guid.NewGuid().ToString(), EntityName = "Greeting form",
                 OutcomeData = new[] { new OutcomeScenarioData("Submit", new DataDescription(typeof(string), "greeting")) } };
-            formRegistration.SetData(ObjectGraphSerializer.Serialize(form));
+            formRegistration.SetData(ObjectGraphSerializer.Serialize(new StoredForm { Root = form.Root, CustomRules = form.CustomRules }));
             new ORM<ElementRegistration>().Store(formRegistration);
             formId = formRegistration.ComponentRegistrationId;
 
             TorveNor.Design.Flow.Flow flow = new TorveNor.Design.Flow.Flow { Name = "Greet", InputData = new[] { new DataDescription(typeof(string), "name") }, StartStepId = "ask", Steps = new[] {
-                new FlowStep { StepId = "ask", Step = new FormStep { FormId = formId, InputData = new[] { new DataDescription(typeof(string), "name") } },
+                new FlowStep { StepId = "ask", Step = new FormStep { FormId = formId, AssignedTo = assignedTo, InputData = new[] { new DataDescription(typeof(string), "name") } },
                     OutcomePaths = new[] { new FlowStepOutcomePath { OutcomeName = "Submit" } } } } };
             ElementRegistration flowRegistration = new ElementRegistration { ComponentRegistrationId = Guid.NewGuid().ToString(), EntityName = flow.Name };
             flowRegistration.SetData(ObjectGraphSerializer.Serialize(flow));
             new ORM<ElementRegistration>().Store(flowRegistration);
             return flowRegistration.ComponentRegistrationId;
+        }
+
+        /// <summary>A form as the designer stores it: its root and its custom rules (the portal's own view model saves only the root).</summary>
+        class StoredForm : IWritable
+        {
+            public SilverFormComponentBase Root;
+            public FormCustomRule[] CustomRules;
+            public void Read(ReadStream stream) { }
+            public void Save(WriteStream stream)
+            {
+                stream.Add("rootType", Root.GetType().AssemblyQualifiedName);
+                stream.Add("root", Root);
+                if (CustomRules != null) stream.Add("CustomRules", CustomRules);
+            }
         }
 
         static FormCollection Post(NextFormInSessionInstruction form, string formId, params string[] pairs)
@@ -100,6 +115,126 @@ namespace Tests.Portal
             Assert.Contains("\"IsFormSumbit\":true", ((JavaScriptResult)Request().ContinueFlow(post)).Script);
             FormSurfaceModel done = (FormSurfaceModel)((PartialViewResult)Request().ContinueFlow(post)).Model;
             Assert.Equal("Hello", Assert.IsType<FlowCompletedInstruction>(done.Instruction).ResultData.Single(p => p.Name == "greeting").OutputValue);
+        }
+    
+        static NextFormInSessionInstruction Run(string flowId)
+        {
+            return (NextFormInSessionInstruction)((FormSurfaceModel)((PartialViewResult)Request("name=Ann").RunFlow(flowId, "i1")).Model).Instruction;
+        }
+
+        [Fact]
+        public void ValidatesTheRequiredTextBoxAndRunsTheFormsCustomRule()
+        {
+            string ruleId = StoreRule();
+            FormCustomRule rule = new FormCustomRule { RuleName = "hello", RuleId = ruleId, ValidationBreakText = "Say hello", BreakLevel = TorveNor.BreakLevel.Critical, RuleExceptionBehavior = CustomRuleNonHandledBehavior.ValidationError,
+                Inputs = new[] { new FormCustomRuleInput { IName = "greeting", InputType = FormCustomRuleInputType.Form, FormDataName = "greeting" } } };
+            string formId; Guid boxId;
+            NextFormInSessionInstruction form = Run(StoreFlow(out formId, out boxId, rule));
+
+            string script = ((JavaScriptResult)Request().ContinueFlow(Post(form, formId, "_outcomePath", "Submit"))).Script;
+            Assert.Contains("\"IsFormSumbit\":false", script);
+            Assert.Contains(boxId.ToString(), script);
+
+            Func<string, TorveNor.ValidationIssue[]> validate = greeting => (TorveNor.ValidationIssue[])Request().RunFormValidations(formId, Post(form, formId, "_outcomePath", "Submit", "greeting", greeting)).Data;
+            Assert.Empty(validate("Hello").Select(i => i.Reason));
+            Assert.Equal("Say hello", Assert.Single(validate("Hi")).Reason);
+        }
+
+        /// <summary>A stored rule (a flow ending with true or false): the greeting is "Hello".</summary>
+        static string StoreRule()
+        {
+            TorveNor.Design.Flow.Flow flow = new TorveNor.Design.Flow.Flow { Name = "Is hello", InputData = new[] { new DataDescription(typeof(string), "greeting") }, StartStepId = "check", Steps = new[] {
+                new FlowStep { StepId = "check", Step = new Scripting.ScriptStep { ScriptCode = "public bool Check(string greeting) { return greeting == \"Hello\"; }" },
+                    OutcomePaths = new[] { new FlowStepOutcomePath { OutcomeName = "Done" } } } } };
+            ElementRegistration registration = new ElementRegistration { ComponentRegistrationId = Guid.NewGuid().ToString(), EntityName = flow.Name };
+            registration.SetData(ObjectGraphSerializer.Serialize(flow));
+            new ORM<ElementRegistration>().Store(registration);
+            return registration.ComponentRegistrationId;
+        }
+
+        [Fact]
+        public void RaisesAButtonsClickAndRunsTheRulesAtStartup()
+        {
+            string formId; Guid boxId;
+            NextFormInSessionInstruction form = Run(StoreFlow(out formId, out boxId));
+            Assert.Null(Request().RaiseEvents(Post(form, formId, "Events", "Click", "ComponentId", "Go")));
+            Assert.Equal(new[] { "Go" }, ZalvoVia.Mvc.Host.Helpers.UserDataCache.GetValue<ZalvoVia.Mvc.Host.Helpers.BaseFormRunSurface>(form.FlowTrackingId, formId, "BaseFormRunSurface").postbackButtonsHistory);
+
+            FormIssues issues = (FormIssues)((JsonResult)Request().RunStartup(Post(form, formId))).Data;
+            Assert.True(issues.IsFromStartUp);
+            Assert.Equal(formId, issues.FormId);
+        }
+
+        [Fact]
+        public void ResumesAFlowByItsTrackingId()
+        {
+            string formId; Guid boxId;
+            NextFormInSessionInstruction form = Run(StoreFlow(out formId, out boxId));
+            NextFormInSessionInstruction again = (NextFormInSessionInstruction)((FormSurfaceModel)((PartialViewResult)Request().ResumeFlowWithTrackingId(form.FlowTrackingId, form.StepTrackingId, "i1")).Model).Instruction;
+            Assert.Equal(form.FlowTrackingId, again.FlowTrackingId);
+            Assert.Equal("Ann", again.FormData.Single(p => p.Name == "name").OutputValue);
+        }
+
+        [Fact]
+        public void FillsAndResolvesAnAssignment()
+        {
+            string formId; Guid boxId;
+            NextFormInSessionInstruction form = Run(StoreFlow(out formId, out boxId, null, Settings.GetSettings().DefaultAccountEmailAddress));
+            string assignmentId = new ORM<TorveNor.ServiceLayer.Services.Assignments.Assignment>().Fetch(new WhereCondition[] {
+                new FieldWhereCondition("flow_tracking_id", QueryMatchType.Equals, form.FlowTrackingId) }, false, true).Single().AssignmentId;
+            TorveNor.ServiceLayer.Services.Assignments.AssignmentServiceClient assignments = new TorveNor.ServiceLayer.Services.Assignments.AssignmentServiceClient();
+            RunFlowWithFormAction action = (RunFlowWithFormAction)assignments.GetPrimaryAssignmentActions(session, assignmentId).Single();
+
+            FormSurfaceModel shown = (FormSurfaceModel)((PartialViewResult)Request().ExecuteRunFlowWithFormAction(action, null, "i1")).Model;
+            Assert.Equal("Ann", ((NextFormInSessionInstruction)shown.Instruction).FormData.Single(p => p.Name == "name").OutputValue);
+            FormCollection post = Post(form, formId, "_outcomePath", "Submit", boxId.ToString(), "Hello");
+            Request().ContinueFlow(post);
+            Assert.IsType<FlowCompletedInstruction>(((FormSurfaceModel)((PartialViewResult)Request().ContinueFlow(post)).Model).Instruction);
+            Assert.Empty(assignments.GetPrimaryAssignmentActions(session, assignmentId));
+        }
+
+        /// <summary>A request whose body is the given bytes (a file sent as the uploader sends it, its name in "qqfile").</summary>
+        static FormController Upload(string fileName, string contents)
+        {
+            FormController controller = Request("qqfile=" + fileName);
+            controller.ControllerContext = new ControllerContext(new BodyContext(HttpContext.Current, System.Text.Encoding.UTF8.GetBytes(contents)), new RouteData(), controller);
+            return controller;
+        }
+
+        class BodyContext : HttpContextWrapper
+        {
+            readonly HttpRequestBase request;
+            public BodyContext(HttpContext context, byte[] body) : base(context) { request = new BodyRequest(context.Request, body); }
+            public override HttpRequestBase Request { get { return request; } }
+        }
+
+        class BodyRequest : HttpRequestWrapper
+        {
+            readonly Stream body;
+            public BodyRequest(HttpRequest request, byte[] body) : base(request) { this.body = new MemoryStream(body); }
+            public override Stream InputStream { get { return body; } }
+        }
+
+        [Fact]
+        public void UploadsAFileIntoTheSession()
+        {
+            JsonResult result = (JsonResult)Upload("a.txt", "abc").UploadFile(null);
+            string id = (string)result.Data.GetType().GetProperty("id").GetValue(result.Data);
+            Assert.Equal("abc", System.Text.Encoding.UTF8.GetString(((TorveNor.Data.DataTypes.FileData)ZalvoVia.Mvc.Host.Models.PropertyGrid.FileHolder.GetFromSession(id)).Contents));
+        }
+
+        [Fact]
+        public void LoadsACsvIntoTheGridAndEditsItsRows()
+        {
+            string csv = string.Join(Environment.NewLine, "a,b", "1,2", "3,4");
+            string validation = "{\"ColumnsExpected\":2,\"Validators\":[]}";
+            Upload("data.csv", csv).DataForCSVGrid("True", "grid1", "name1", "type1", validation);
+            Assert.Equal("csv", ZalvoVia.Mvc.Host.Models.PropertyGrid.DynamicObjectContextProvider.GetRegisteredObject("DynamicContextID_type1"));
+
+            Request().PerformCSVOperation("moveDown", "1", "0", "DynamicContextID_grid1", "", validation);
+            Request().PerformCSVOperation("UpdateCellValue", "1", "1", "DynamicContextID_grid1", "9", validation);
+            var rows = (System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, string>>)ZalvoVia.Mvc.Host.Models.PropertyGrid.DynamicObjectContextProvider.GetRegisteredObject("DynamicContextID_grid1");
+            Assert.Equal(new[] { "3,9", "1,2" }, rows.Select(r => string.Join(",", r.Values)));
         }
     }
 }
