@@ -7,7 +7,8 @@ namespace ZalvoVia.Mvc.Host.Helpers
 {
 	/// <summary>
 	/// What kind of browser a request comes from, as the Force* query switches (Global.asax.cs) set it in the session
-	/// or the ContextDisplayType cookie, else as its user agent tells; and the views and URLs that follow from it.
+	/// or the ContextDisplayType cookie, else as its user agent tells (phones: "Mobi", "iPhone", "Android"; tablets:
+	/// "iPad", "Tablet", Android without "Mobile"); and the views and URLs that follow from it.
 	/// </summary>
 	public static class Helpers
 	{
@@ -33,9 +34,8 @@ namespace ZalvoVia.Mvc.Host.Helpers
 
 		public static bool IsMobileRequest(HttpContext context)
 		{
-			if (context == null) return false;
 			string agent = UserAgent(context);
-			return context.Request.Browser.IsMobileDevice || agent.IndexOf("Mobi", StringComparison.OrdinalIgnoreCase) >= 0
+			return agent.IndexOf("Mobi", StringComparison.OrdinalIgnoreCase) >= 0 || agent.IndexOf("iPhone", StringComparison.OrdinalIgnoreCase) >= 0
 				|| agent.IndexOf("Android", StringComparison.OrdinalIgnoreCase) >= 0 || agent.IndexOf("iPad", StringComparison.OrdinalIgnoreCase) >= 0;
 		}
 
@@ -67,10 +67,8 @@ namespace ZalvoVia.Mvc.Host.Helpers
 
 		public static bool IsIEBrowser()
 		{
-			HttpContext context = HttpContext.Current;
-			if (context == null) return false;
-			string agent = UserAgent(context);
-			return context.Request.Browser.Browser.IndexOf("IE", StringComparison.Ordinal) >= 0 || agent.IndexOf("Trident/", StringComparison.Ordinal) >= 0;
+			string agent = UserAgent(HttpContext.Current);
+			return agent.IndexOf("MSIE ", StringComparison.Ordinal) >= 0 || agent.IndexOf("Trident/", StringComparison.Ordinal) >= 0;
 		}
 
 		/// <summary>Whether the portal embeds its Silverlight client: on a desktop browser not forced to plain HTML.</summary>
