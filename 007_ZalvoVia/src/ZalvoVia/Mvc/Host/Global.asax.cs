@@ -76,13 +76,13 @@ namespace ZalvoVia.MVC.Host
             routes.MapRoute(
                 "Navigate to Path",
                 "Path/{*folder}",
-                new { controller = "Home", action = "Index", folderType = ZalvoVia.MVC.Host.Controllers.HomeController.FolderNavType.Path }
+                new { controller = "Home", action = "Index", nav = ZalvoVia.MVC.Host.Controllers.HomeController.FolderNavType.Path }
             );
 
             routes.MapRoute(
                 "Navigate to Folder Id",
                 "Id/{*folder}",
-                new { controller = "Home", action = "Index", folderType = ZalvoVia.MVC.Host.Controllers.HomeController.FolderNavType.Id }
+                new { controller = "Home", action = "Index", nav = ZalvoVia.MVC.Host.Controllers.HomeController.FolderNavType.Id }
             );
             routes.MapRoute(
                 "API Scripts",
@@ -564,7 +564,7 @@ namespace ZalvoVia.MVC.Host
                             "~/Scripts/jquery.jstree.js"));
 
             bundles.Add(new ScriptBundle("~/bundles/combinedjsCommon").Include(
-                         "~/Scripts/lib/decisions/datatypes.js",
+                         "~/Scripts/Lib/Decisions/DataTypes.js",
                          "~/Scripts/jquery.mobile-1.3.0.js",
                          "~/Scripts/jquery.unobtrusive-ajax.js",
                          "~/Scripts/jquery.cookie.js",
@@ -785,6 +785,13 @@ namespace ZalvoVia.MVC.Host
             }
             return RunSetup;
         }
+        /// <summary>ThemeController.Index's output is cached per theme: the one asked for, else the user's, and its mobile variant.</summary>
+        public override string GetVaryByCustomString(HttpContext context, string custom) {
+            if (custom == "themeName")
+                return (context.Request["themeName"] ?? UserSpecificCache.GetUserPortalThemeName()) + (ZalvoVia.Mvc.Host.Helpers.Helpers.IsMobileNotIpad(context) ? ".mobile" : "");
+            return base.GetVaryByCustomString(context, custom);
+        }
+
         protected void Session_End(Object sender, EventArgs e) {
             UserSpecificCache.RemoveAccountIdForSession();
         }

@@ -21,12 +21,12 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage
             context.MapRoute(
                 "Page Controller Route",
                 "HtmlPage/{controller}/{action}/{id}",
-                new { controller = "PageController", action = "Index", id = UrlParameter.Optional }
+                new { controller = "Page", action = "Index", id = UrlParameter.Optional }
             );
             context.MapRoute(
                 "Form Controller Route",
                 "HtmlPage/{controller}/{action}/{id}",
-                new { controller = "FormController", action = "Index", id = UrlParameter.Optional }
+                new { controller = "Form", action = "Index", id = UrlParameter.Optional }
             );
         }
     }
