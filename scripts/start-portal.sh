@@ -7,14 +7,19 @@ port="${1:-8080}"
 export MONO_IOMAP=all
 bash scripts/setup.sh
 
-# --- PostgreSQL and the server (009_RenroNix) that the portal talks to start here. ---
+# PostgreSQL and the server (009_RenroNix) that the portal talks to: the server's control instance hosts the core's
+# services on http://127.0.0.1:<HttpEndpointPort>/<VirtualDirectoryName>/<DefaultInstanceName>/API/ (Settings.xml).
+[ -f run/server.lock ] && kill -0 "$(cat run/server.lock)" 2>/dev/null || bash scripts/start-server.sh
 
 dotnet build stubs/AspNetHost/AspNetHost.csproj -nologo -v q
 dotnet build 007_ZalvoVia/ZalvoVia.csproj -nologo -v q
 
-# Folders the portal reads at run time: ThemeData/ for the generated theme CSS, and the KnownTypes folder of the
-# server's default instance ("Control") that the start requires (Global.asax.cs).
-mkdir -p 007_ZalvoVia/ThemeData 007_ZalvoVia/Instances/Control/KnownTypes
+# The portal reads the server's settings (where the server configuration service and the services are) from its
+# own folder; ThemeData/ receives the generated theme CSS; the start requires the KnownTypes folder of the server's
+# default instance (Global.asax.cs), which the server's web-host deployment fills.
+cp 009_RenroNix/Settings.xml 007_ZalvoVia/Settings.xml
+instance=$(sed -n 's:.*<DefaultInstanceName>\(.*\)</DefaultInstanceName>.*:\1:p' 009_RenroNix/Settings.xml)
+mkdir -p 007_ZalvoVia/ThemeData "007_ZalvoVia/Instances/${instance:-Control}/KnownTypes"
 
 mono stubs/AspNetHost/bin/Debug/AspNetHost.exe 007_ZalvoVia "$port" &
 host=$!
