@@ -4,12 +4,20 @@ using TorveNor.ServiceLayer.Utilities;
 
 namespace TorveNor.ServiceLayer.Services.Assignments
 {
+    /// <summary>The assignments of running flows' forms and the actions that open them.</summary>
     [ServiceContract]
     public interface IAssignmentService
     {
-        [OperationContract] Assignment[] GetMyStartupAssignments(AbstractUserContext userContext);
-        [OperationContract] bool IsAccountEffectivelyAssignedTo(AbstractUserContext userContext, string accountId, string assignmentId);
-        [OperationContract] BaseActionType GetAssignmentAction(AbstractUserContext userContext, string assignmentId, string actionName);
-        [OperationContract] BaseActionType[] GetPrimaryAssignmentActions(AbstractUserContext userContext, string assignmentId);
+        [OperationContract]
+        BaseActionType[] GetPrimaryAssignmentActions(AbstractUserContext userContext, string assignmentId);
+
+        [OperationContract]
+        BaseActionType GetAssignmentAction(AbstractUserContext userContext, string assignmentId, string actionName);
+
+        [OperationContract]
+        Assignment[] GetMyStartupAssignments(AbstractUserContext userContext);
+
+        [OperationContract]
+        bool IsAccountEffectivelyAssignedTo(AbstractUserContext userContext, string accountId, string assignmentId);
     }
 }
