@@ -40,15 +40,21 @@ namespace Tests.Report
 
         internal static void HostCoreServices()
         {
-            if (hosted) return;
-            hosted = true;
-            Settings s = Settings.GetSettings();
-            s.HttpEndpointPort = 18097;
-            Settings.InstanceSettings = new InstanceParameters(s.DefaultInstanceName, ".", s.GetDatabaseConnectionString(), InstanceType.ControlInstance, null, null, s.VirtualDirectoryName, -1);
-            new EnsureDefaultAccount().Initialize();
-            new HostCoreServices().Initialize();
-            ServiceClientFactory.Setup(string.Format("http://localhost:{0}/{1}/{2}/API/ServiceFetcher", s.HttpEndpointPort, s.VirtualDirectoryName, s.DefaultInstanceName), BindingType.NetHTTP);
-            ServiceClientFactory.GetInstance();
+            lock (typeof(ReportViewServiceTests))
+            {
+                if (hosted) return;
+                Settings s = Settings.GetSettings();
+                s.HttpEndpointPort = 18097;
+                // Hosted as the control instance hosts them (its name and virtual directory make the services' URLs).
+                InstanceParameters others = Settings.InstanceSettings;
+                Settings.InstanceSettings = new InstanceParameters(s.DefaultInstanceName, ".", s.GetDatabaseConnectionString(), InstanceType.ControlInstance, null, null, s.VirtualDirectoryName, -1);
+                new EnsureDefaultAccount().Initialize();
+                new HostCoreServices().Initialize();
+                Settings.InstanceSettings = others;
+                ServiceClientFactory.Setup(string.Format("http://localhost:{0}/{1}/{2}/API/ServiceFetcher", s.HttpEndpointPort, s.VirtualDirectoryName, s.DefaultInstanceName), BindingType.NetHTTP);
+                ServiceClientFactory.GetInstance();
+                hosted = true;
+            }
         }
 
         internal static StoredReport StoreOrdersReport(string batch)
