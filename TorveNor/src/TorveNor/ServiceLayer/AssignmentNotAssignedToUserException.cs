@@ -6,7 +6,10 @@ namespace TorveNor.ServiceLayer
     public class AssignmentNotAssignedToUserException : Exception
     {
         public AssignmentNotAssignedToUserException(string message) : base(message) { }
+
         public AssignmentNotAssignedToUserException(string assignmentId, string account)
-            : base(string.Format("Assignment '{0}' is not assigned to '{1}'", assignmentId, account)) { }
+            : base(string.Format("Assignment '{0}' is not assigned to '{1}'", assignmentId, account))
+        {
+        }
     }
 }

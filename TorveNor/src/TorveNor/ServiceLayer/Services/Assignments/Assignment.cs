@@ -45,10 +45,9 @@ namespace TorveNor.ServiceLayer.Services.Assignments
         [DataMember]
         public string FormId { get; set; }
 
-        [ORMField("assigned_account_id")]
-        [DataMember] public string AssignedAccountId { get; set; }
-
-        [ORMField("show_at_startup")]
-        [DataMember] public bool ShowAtStartup { get; set; }
+        /// <summary>Opens when an assigned user enters the portal.</summary>
+        [ORMField]
+        [DataMember]
+        public bool ShowAtStartup { get; set; }
     }
 }

@@ -45,10 +45,32 @@ namespace TorveNor.ServiceLayer.Services.Assignments
             if (assignment == null)
                 throw new Exception(string.Format("Assignment '{0}' was not found", assignmentId));
             account = AccountService.Instance.GetCurrentAccount(userContext).EmailAddress;
-            string email = account;
-            if (!(assignment.AllAssignments ?? "").Split(',').Any(a => string.Equals(a.Trim(), email, StringComparison.OrdinalIgnoreCase)))
+            if (!IsAssignedTo(assignment, account))
                 throw new AssignmentNotAssignedToUserException(assignmentId, account);
             return assignment;
+        }
+
+        private static bool IsAssignedTo(Assignment assignment, string email)
+        {
+            return (assignment.AllAssignments ?? "").Split(',').Any(a => string.Equals(a.Trim(), email, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>The open assignments of the user's account that open when the user enters the portal.</summary>
+        [RegisterUser]
+        public Assignment[] GetMyStartupAssignments(AbstractUserContext userContext)
+        {
+            string email = AccountService.Instance.GetCurrentAccount(userContext).EmailAddress;
+            return assignments.Fetch(new WhereCondition[] {
+                new FieldWhereCondition("state", QueryMatchType.Equals, Assignment.ASSIGNED),
+                new FieldWhereCondition("show_at_startup", QueryMatchType.Equals, true) }, false, true)
+                .Where(a => IsAssignedTo(a, email)).ToArray();
+        }
+
+        public bool IsAccountEffectivelyAssignedTo(AbstractUserContext userContext, string accountId, string assignmentId)
+        {
+            Assignment assignment = assignments.Fetch(assignmentId);
+            Account account = new ORM<Account>().Fetch(accountId);
+            return assignment != null && account != null && IsAssignedTo(assignment, account.EmailAddress);
         }
 
         /// <summary>The user takes the assignment: it is locked to the user's account, unless another account holds it.</summary>
@@ -80,21 +102,6 @@ namespace TorveNor.ServiceLayer.Services.Assignments
         public BaseActionType GetAssignmentAction(AbstractUserContext userContext, string assignmentId, string actionName)
         {
             return GetPrimaryAssignmentActions(userContext, assignmentId).FirstOrDefault(a => a.Name == actionName);
-        }
-
-        [RegisterUser]
-        public Assignment[] GetMyStartupAssignments(AbstractUserContext userContext)
-        {
-            string accountId = AccountService.Instance.GetCurrentAccountID(userContext);
-            return assignments.Fetch(new WhereCondition[] {
-                new FieldWhereCondition("assigned_account_id", QueryMatchType.Equals, accountId),
-                new FieldWhereCondition("show_at_startup", QueryMatchType.Equals, true) }, false, true);
-        }
-
-        public bool IsAccountEffectivelyAssignedTo(AbstractUserContext userContext, string accountId, string assignmentId)
-        {
-            Assignment assignment = assignments.Fetch(assignmentId);
-            return assignment != null && assignment.AssignedAccountId == accountId;
         }
     }
 }

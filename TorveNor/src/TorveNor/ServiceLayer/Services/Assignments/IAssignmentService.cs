@@ -13,7 +13,11 @@ namespace TorveNor.ServiceLayer.Services.Assignments
 
         [OperationContract]
         BaseActionType GetAssignmentAction(AbstractUserContext userContext, string assignmentId, string actionName);
-        [OperationContract] Assignment[] GetMyStartupAssignments(AbstractUserContext userContext);
-        [OperationContract] bool IsAccountEffectivelyAssignedTo(AbstractUserContext userContext, string accountId, string assignmentId);
+
+        [OperationContract]
+        Assignment[] GetMyStartupAssignments(AbstractUserContext userContext);
+
+        [OperationContract]
+        bool IsAccountEffectivelyAssignedTo(AbstractUserContext userContext, string accountId, string assignmentId);
     }
 }

@@ -7,9 +7,8 @@ using TorveNor.Design.Flow.Mapping;
 namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
 {
     /// <summary>
-    /// A stored element of the configuration (a flow, a form...): its name and its definition,
+    /// A designed element (flow, rule, report, page...) as stored: its name, where its history lies and its definition,
     /// written by the <see cref="TorveNor.Design.ConfigurationStorage.ObjectGraphSerializer"/>.
-    /// Only the members the flow engine uses.
     /// </summary>
     [ORMEntity]
     [DataContract]
@@ -25,7 +24,18 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
 
         [ORMField]
         [DataMember]
+        public ElementType ElementType { get; set; }
+
+        [ORMField]
+        [DataMember]
+        public string HistoryFolderID { get; set; }
+
+        [ORMField]
         private byte[] componentRegistrationData;
+
+        public string Id { get { return ComponentRegistrationId; } set { ComponentRegistrationId = value; } }
+
+        public string Name { get { return EntityName; } set { EntityName = value; } }
 
         public bool HasConfiguratonData
         {
@@ -49,10 +59,6 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
 
         [ORMField]
         [DataMember]
-        public ElementType ElementType { get; set; }
-
-        [ORMField]
-        [DataMember]
         private byte[] outcomeData;
 
         /// <summary>The outcome paths of the element (a form's) with the data each gives.</summary>
@@ -61,14 +67,6 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
             get { return outcomeData == null ? null : (OutcomeScenarioData[])ObjectGraphSerializer.Deserialize(outcomeData, ReferenceUpdatePolicy.NeverUpdate); }
             set { outcomeData = value == null ? null : ObjectGraphSerializer.Serialize(value); }
         }
-
-        /// <summary>The names some callers use for the id and the name.</summary>
-        public string Id { get { return ComponentRegistrationId; } set { ComponentRegistrationId = value; } }
-        public string Name { get { return EntityName; } set { EntityName = value; } }
-
-        [ORMField]
-        [DataMember]
-        public string HistoryFolderID { get; set; }
 
         /// <summary>The element's pictures as the designer saved them (none when it saved none).</summary>
         [ORMField]
