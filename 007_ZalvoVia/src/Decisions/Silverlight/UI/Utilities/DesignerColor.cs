@@ -1,4 +1,5 @@
 using TorveNor.Design.ConfigurationStorage.Attributes;
+using TorveNor.ServiceLayer.Services.Theme;
 
 namespace Decisions.Silverlight.UI.Utilities
 {
@@ -11,5 +12,14 @@ namespace Decisions.Silverlight.UI.Utilities
 
         [WritableValue]
         public double Opacity { get; set; } = 1.0d;
+
+        [WritableValue]
+        public ThemeGradientType Type { get; set; }
+
+        [WritableValue]
+        public DesignerGradientDirection GradientDirection { get; set; }
+
+        [WritableValue]
+        public DesignerGradient[] GradientDefinition { get; set; }
     }
 }

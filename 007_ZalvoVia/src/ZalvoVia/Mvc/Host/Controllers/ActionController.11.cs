@@ -18,6 +18,7 @@ using TorveNor.ServiceLayer.Utilities;
 using TorveNor.Design.Properties;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
 using ZalvoVia.Mvc.Host.Helpers;
+using ZalvoVia.Mvc.Host.Helpers.Theming;
 using ZalvoVia.Mvc.Host.Models;
 using ZalvoVia.Mvc.Host.Models.PropertyGrid;
 using ZalvoVia.Security;

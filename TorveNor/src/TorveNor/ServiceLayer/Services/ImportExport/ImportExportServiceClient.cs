@@ -1,7 +1,10 @@
+using TorveNor.Data.DataTypes;
+using TorveNor.ServiceLayer.Utilities;
+
 namespace TorveNor.ServiceLayer.Services.ImportExport
 {
-    /// <summary>The client of the ImportExportService. The portal's ServiceHolder hands it out; its operations come with the jobs that call them.</summary>
-    public class ImportExportServiceClient
+    public class ImportExportServiceClient : ServiceClient<IImportExportService>
     {
+        public ImportResult Import(AbstractUserContext userContext, FileData[] files, string folderId, ImportOptions importOption) { return Call(s => s.Import(userContext, files, folderId, importOption)); }
     }
 }

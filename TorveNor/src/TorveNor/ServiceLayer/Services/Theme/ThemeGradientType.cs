@@ -9,6 +9,10 @@ namespace TorveNor.ServiceLayer.Services.Theme
         Linear = LinearGradient,
         RadialGradient,
         UseThemedColor,
-        Theme = UseThemedColor
+        Theme = UseThemedColor,
+        SOLID_COLOR = SolidColor,
+        GRADIENT = LinearGradient,
+        RADIAL = RadialGradient,
+        THEME = UseThemedColor
     }
 }

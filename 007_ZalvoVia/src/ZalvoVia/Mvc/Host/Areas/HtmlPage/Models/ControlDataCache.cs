@@ -1,5 +1,4 @@
 using TorveNor;
-using TorveNor.ServiceLayer.Services.Cache;
 using System;
 using System.Collections.Generic;
 using System.Web;

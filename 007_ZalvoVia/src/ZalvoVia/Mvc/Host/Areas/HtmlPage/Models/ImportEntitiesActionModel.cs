@@ -1,8 +1,6 @@
 using ZalvoVia.Mvc.Host.Models;
 using TorveNor.Data.DataTypes;
-using TorveNor.ServiceLayer.DTO.Import;
 using TorveNor.ServiceLayer.Services.Folder;
-using TorveNor.ServiceLayer.Services.Import;
 using TorveNor.Utilities;
 using System.Collections.Generic;
 
