@@ -67,5 +67,8 @@ namespace TorveNor.Design.Report.Service
 
         [OperationContract]
         void RemoveReportFromFavorites(AbstractUserContext userContext, string reportId);
+
+        [OperationContract]
+        string BuildRuntimeEditContext(AbstractUserContext userContext, string reportContextId);
     }
 }

@@ -344,5 +344,11 @@ namespace TorveNor.Design.Report.Service
                 CultureName = given.CultureName ?? current.CultureName
             };
         }
+
+        /// <summary>Opens the view's configuration in force (its filters, sorts, paging...) for editing; the view runs with the edits.</summary>
+        public string BuildRuntimeEditContext(AbstractUserContext userContext, string reportContextId)
+        {
+            return Form.FormEditService.Instance.GetEditObjectContext(userContext, new ServiceLayer.Services.ContextData.DataPair("Input", Get(reportContextId).Context.Configuration));
+        }
     }
 }

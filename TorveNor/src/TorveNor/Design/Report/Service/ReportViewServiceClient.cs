@@ -27,5 +27,6 @@ namespace TorveNor.Design.Report.Service
         public bool ReportViewSnapshotExists(AbstractUserContext userContext, string reportContextId, string snapShotName) { return Call(s => s.ReportViewSnapshotExists(userContext, reportContextId, snapShotName)); }
         public void AddReportToFavorites(AbstractUserContext userContext, string reportId) { Call(s => s.AddReportToFavorites(userContext, reportId)); }
         public void RemoveReportFromFavorites(AbstractUserContext userContext, string reportId) { Call(s => s.RemoveReportFromFavorites(userContext, reportId)); }
+        public string BuildRuntimeEditContext(AbstractUserContext userContext, string reportContextId) { return Call(s => s.BuildRuntimeEditContext(userContext, reportContextId)); }
     }
 }
