@@ -75,7 +75,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
             
                 ViewBag.IsMobileRequest = isMobileRequest;
 
-                return PartialView("~/Views/Action/propertygrid/propertygridview.cshtml", contextProviderNodeModel);
+                return PartialView("~/Views/Action/PropertyGrid/PropertyGridView.cshtml", contextProviderNodeModel);
             }
             
             // Without a report context id, nothing is rendered.

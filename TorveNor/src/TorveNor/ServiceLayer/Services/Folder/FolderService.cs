@@ -210,7 +210,7 @@ namespace TorveNor.ServiceLayer.Services.Folder
         {
             BaseActionType[] actions = GetActionsForAnyEntity(userContext, types, entityTypeName, entityId);
             EntityHeaderData entity = GetEntityByID(userContext, entityId);
-            return new EntityDescriptionAndActions() { Actions = actions, ActionHeaders = actions, Description = entity == null ? null : entity.EntityDescription };
+            return new EntityDescriptionAndActions() { Actions = actions, ActionHeaders = actions.Cast<ActionHeader>().ToArray(), Description = entity == null ? null : entity.EntityDescription };
         }
 
         [RegisterUser]

@@ -1,0 +1,132 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
+using TorveNor.Data.ORMapper;
+using TorveNor.Design.Properties;
+using TorveNor.Design.Report;
+using TorveNor.Design.Report.Service;
+using TorveNor.Design.Report.Service.Comunication;
+using TorveNor.ServiceLayer;
+using TorveNor.ServiceLayer.Actions;
+using TorveNor.ServiceLayer.Actions.Common;
+using TorveNor.ServiceLayer.Services.Accounts;
+using TorveNor.ServiceLayer.Services.ContextData;
+using TorveNor.ServiceLayer.Services.Folder;
+using TorveNor.ServiceLayer.Utilities;
+using Xunit;
+using ZalvoVia.Mvc.Host.Controllers;
+using ZalvoVia.Mvc.Host.Models;
+using ZalvoVia.Mvc.Host.Models.PropertyGrid;
+using ZalvoVia.Security.Security;
+
+namespace Tests.Portal
+{
+    /// <summary>
+    /// ActionController's jobs as MVC calls them: the request's user is the logged-in admin, the server's services run
+    /// in-process (PortalServicesTests hosts them). Needs the local PostgreSQL.
+    /// </summary>
+    public class ActionControllerTests
+    {
+        static readonly SessionUserContext session;
+
+        static ActionControllerTests()
+        {
+            // The portal's folder as the application's (what ASP.NET's host sets), so that views are found on disk.
+            string root = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(root, "007_ZalvoVia"))) root = Path.GetDirectoryName(root.TrimEnd('/'));
+            AppDomain.CurrentDomain.SetData(".appPath", Path.Combine(root, "007_ZalvoVia/"));
+            AppDomain.CurrentDomain.SetData(".appVPath", "/");
+            AppDomain.CurrentDomain.SetData(".hostingVirtualPath", "/");
+            AppDomain.CurrentDomain.SetData(".hostingInstallDir", Path.GetDirectoryName(typeof(object).Assembly.Location));
+            Tests.Report.ReportViewServiceTests.HostCoreServices();
+            session = new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext() { UserID = Settings.GetSettings().DefaultAccountEmailAddress, Password = RenroNix.EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD });
+        }
+
+        /// <summary>A request's context whose Server maps virtual paths into the portal's folder (no ASP.NET host here).</summary>
+        class Context : HttpContextWrapper
+        {
+            public Context() : base(HttpContext.Current) { }
+            class MappedServer : HttpServerUtilityWrapper
+            {
+                public MappedServer() : base(HttpContext.Current.Server) { }
+                public override string MapPath(string path) { return Path.Combine((string)AppDomain.CurrentDomain.GetData(".appPath"), path.TrimStart('~', '/')); }
+            }
+            public override HttpServerUtilityBase Server { get { return new MappedServer(); } }
+        }
+
+        static ActionController Controller()
+        {
+            HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/Action", ""), new HttpResponse(new StringWriter()));
+            HttpContext.Current.User = new DecisionsPrincipal(new DecisionsIdentity(Settings.GetSettings().DefaultInstanceName, session.SessionValue, session, true));
+            ActionController controller = new ActionController();
+            controller.ControllerContext = new ControllerContext(new Context(), new RouteData(), controller);
+            return controller;
+        }
+
+        static void StoreAction(string uniqueName, bool isDefault, string serverHandler)
+        {
+            new ORM<EntityTypeAction>().Store(new EntityTypeAction() { ActionUniqueName = uniqueName, EntityTypeName = typeof(Folder).FullName, Name = uniqueName.Split('|')[2], Category = "Manage", IsDefaultGridAction = isDefault, ServerHandlerClassName = serverHandler });
+        }
+
+        [Fact]
+        public void RunActionShowsTheDefaultHandlerForTheEntity()
+        {
+            StoreAction("Folder|Manage|Overview", false, null);
+            PartialViewResult result = (PartialViewResult)Controller().RunAction(HttpUtility.UrlEncode("Folder|Manage|Overview"), SystemFolder.PublicFolder.ToString());
+            Assert.Equal("~/Views/Action/UnkownActionHandler.cshtml", result.ViewName);
+            MvcExecuteActionModel model = (MvcExecuteActionModel)result.Model;
+            Assert.Equal("Public", model.EntityHeader.EntityName);
+            Assert.Equal("Overview", result.ViewBag.actionUniqueId);
+            Assert.Throws<Exception>(() => Controller().RunAction("Folder|Manage|Missing", SystemFolder.PublicFolder.ToString()));
+        }
+
+        [Fact]
+        public void DefaultActionIsTheDefaultGridOne()
+        {
+            StoreAction("Folder|Manage|Open", true, null);
+            JsonResult result = (JsonResult)Controller().GetDefaultAction(SystemFolder.PublicFolder.ToString(), typeof(Folder).FullName);
+            Assert.Equal("Folder|Manage|Open", ((ActionHeader)result.Data).ActionUniqueName);
+            Assert.Null(Controller().GetDefaultAction(SystemFolder.PublicFolder.ToString(), typeof(Folder).FullName, filterByName: true, actionNamesToFilter: "[\"Overview\"]"));
+        }
+
+        [Fact]
+        public void ReportFiltersPropertyGridSetsTheViewsConfiguration()
+        {
+            StoredReport report = Tests.Report.ReportViewServiceTests.StoreOrdersReport(Guid.NewGuid().ToString());
+            ReportViewContext view = new ReportViewServiceClient().BuildReportViewInfo(session, report.ReportId, null, null, null, new ReportViewConfiguration { TextFilter = "ts" }, 0, ReportTextOutputType.Grid);
+            PartialViewResult result = (PartialViewResult)Controller().ShowfiltersRTE(view.ContextId, "r1", "true", "done");
+            Assert.Equal("~/Views/Action/PropertyGrid/PropertyGridView.cshtml", result.ViewName);
+            ContextProviderNodeModel grid = (ContextProviderNodeModel)result.Model;
+            Assert.Equal("ts", grid.ContextProviderNode.Children.Single(c => c.Node.Name == "TextFilter").Value.OutputValue);
+            Assert.IsType<ContextListPropertyNode>(grid.ContextProviderNode.Children.Single(c => c.Node.Name == "Sorts").Node);
+
+            ActionController.SetValue(grid.EditingContextID, "RowsPerPage", "2");
+            PartialViewResult node = (PartialViewResult)Controller().RefreshPropertyGridNode(grid.EditingContextID, "RowsPerPage");
+            Assert.Equal("~/Views/Action/PropertyGrid/PropertyNodeView.cshtml", node.ViewName);
+            Assert.Equal(2, ((ContextProviderNodeModel)node.Model).ContextProviderNode.Value.OutputValue);
+            Assert.Equal(3, new ReportViewServiceClient().RefreshReportData(session, view.ContextId, null, 0, ReportTextOutputType.Grid).PageCount);
+            Assert.Equal("", ((ContentResult)Controller().RefreshPropertyGridNode("no such editor", "RowsPerPage")).Content);
+        }
+
+        public class Approve : IServerActionHandler
+        {
+            public static string Notes;
+            public void Run(AbstractUserContext userContext, BaseActionType action, EntityAction entity, object answer) { Notes = entity.EntityId + ":" + answer; }
+        }
+
+        [Fact]
+        public void MultiApproveRunsTheActionsServerHandlerAndMultiDeleteDeletes()
+        {
+            StoreAction("Folder|Manage|Approve", false, typeof(Approve).FullName);
+            Controller().ProcessMultiApproveAction("[{\"ActionUniqueName\":\"Folder|Manage|Approve\",\"EntityId\":\"F1\"}]", "ok");
+            Assert.Equal("F1:ok", Approve.Notes);
+
+            Folder folder = FolderService.Instance.EnsureFolder("ACTION TEST FOLDER", "Action test", null);
+            Controller().DeleteMultiEntityAction("[{\"EntityId\":\"ACTION TEST FOLDER\",\"EntityTypeName\":\"" + typeof(Folder).FullName + "\"}]");
+            Assert.Null(new ORM<Folder>().Fetch(folder.FolderID));
+        }
+    }
+}
