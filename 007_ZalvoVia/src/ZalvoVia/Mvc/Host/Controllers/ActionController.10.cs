@@ -5,11 +5,9 @@ using TorveNor.Design.Flow;
 using TorveNor.Design.Properties;
 using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Actions.Common;
-using TorveNor.ServiceLayer.Actions.Reporting;
 using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Services.ConfigurationStorage;
 using TorveNor.ServiceLayer.Services.Folder;
-using TorveNor.ServiceLayer.Services.Groups;
 using TorveNor.ServiceLayer.Services.Theme;
 using TorveNor.ServiceLayer.Utilities;
 using TorveNor.Utilities;
@@ -22,18 +20,13 @@ using System.Web;
 using System.Web.Mvc;
 using System.Web.Script.Serialization;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
-using ZalvoVia.Mvc.Host.Controllers.DecisionsStudio.Models;
 using ZalvoVia.Mvc.Host.Helpers;
 using ZalvoVia.Mvc.Host.Models;
-using ZalvoVia.Mvc.Host.Models.Editors;
 using ZalvoVia.Mvc.Host.Models.PropertyGrid;
-using ZalvoVia.Mvc.Host.Models.ServiceCatalog;
 using ZalvoVia.Security;
-using TorveNor.ServiceLayer.Services.ServiceCatalog;
 using ContextProviderNodeModel = ZalvoVia.Mvc.Host.Models.PropertyGrid.ContextProviderNodeModel;
 using System.Globalization;
 using TorveNor.Design.Report.Service;
-using ZalvoVia.Mvc.Host.Utils;
 
 namespace ZalvoVia.Mvc.Host.Controllers
 {

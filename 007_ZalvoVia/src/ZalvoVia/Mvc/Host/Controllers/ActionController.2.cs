@@ -14,7 +14,6 @@ namespace ZalvoVia.Mvc.Host.Controllers
 
     using Welnotec.Core;
 
-    using ZalvoVia.Mvc.Host.Helpers.Serialization;
 
     using System.Collections.Generic;
 
@@ -323,7 +322,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
                     && elementRegistration.ElementAttribute.Contains(ElementType.Report))
                 {
                     model.ReportRunServiceURL = string.Format(
-                        "{0}/{1}/{2}", this.GetBaseUri(), instanceName, elementRegistration.GeneratedServiceName);
+                        "{0}/{1}/{2}", GetBaseUri(), instanceName, elementRegistration.GeneratedServiceName);
                 }
             }
 

@@ -10,7 +10,6 @@ using System.Linq;
 using System.Text;
 using System.Web;
 using System.Web.Mvc;
-using TorveNor.Web.Errors;
 
 namespace ZalvoVia.Mvc.Host.Controllers
 {

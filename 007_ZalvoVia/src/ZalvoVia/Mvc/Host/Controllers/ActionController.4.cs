@@ -14,7 +14,6 @@ using TorveNor.Design.Properties;
 using TorveNor.ServiceLayer.Services.ContextData;
 using TorveNor.Design.Form;
 using TorveNor.Data.DataTypes;
-using TorveNor.ServiceLayer.Services.Organization;
 using Welnotec.Components;
 using ToolBar = Welnotec.Components.ToolBar;
 
@@ -506,7 +505,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
 					SilverFormComponentBase cmp = null;
 					if (!string.IsNullOrEmpty(dynamicGridEditorModel.ComponentId))
 					{
-						cmp = formObject.FormObject.Root.GetChildren<SilverFormComponentBase>().FirstOrDefault(i => i.ComponentID.ToString() == dynamicGridEditorModel.ComponentId);
+						cmp = formObject.FormObject.Root.GetChildren<SilverFormComponentBase>().FirstOrDefault(i => i.ComponentId.ToString() == dynamicGridEditorModel.ComponentId);
 						SilverDynamicDataGrid dynamicDataGrid = cmp as SilverDynamicDataGrid;
 						var gridDataSource = dynamicDataGrid.TypedContent.gridDataSource;
 						// The row is passed to the editor by its index in the grid's data source,

@@ -1,5 +1,4 @@
 using ZalvoVia.Mvc.Host.Helpers;
-using ZalvoVia.Mvc.Host.Models.ImageSelectionWebMethods;
 using ZalvoVia.Mvc.Host.Models.PropertyGrid;
 using ZalvoVia.Security;
 using TorveNor.Data;
@@ -14,7 +13,6 @@ using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Services.ConfigurationStorage;
 using TorveNor.ServiceLayer.Services.ContextData;
 using TorveNor.ServiceLayer.Services.Folder;
-using TorveNor.ServiceLayer.Services.Membership;
 using TorveNor.Design.Flow;
 using TorveNor.ServiceLayer.Utilities;
 using TorveNor.Utilities;

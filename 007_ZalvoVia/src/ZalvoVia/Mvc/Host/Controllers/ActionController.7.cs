@@ -12,18 +12,14 @@ using ZalvoVia.Mvc.Host.Utilities;
 using ZalvoVia.Security;
 using TorveNor.Data.DataTypes;
 using TorveNor.Design.ConfigurationStorage.Attributes;
-using TorveNor.Design.ConfigurationStorage.UI.Util;
 using TorveNor.Design.Properties;
 using TorveNor.Design.Properties.Attributes;
 using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Services.Accounts;
-using TorveNor.ServiceLayer.Services.Approvals;
 using TorveNor.ServiceLayer.Services.ConfigurationStorage;
 using TorveNor.ServiceLayer.Services.ContextData;
-using TorveNor.ServiceLayer.Services.Document;
 using TorveNor.ServiceLayer.Services.Folder;
 using TorveNor.ServiceLayer.Services.Image;
-using TorveNor.ServiceLayer.Services.PortVisibility;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
 using System.IO;
 using System.Runtime.CompilerServices;
@@ -256,7 +252,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
                 approvalChain = apChain;
             }
 
-            this.SetValue(editingContextId, path, approvalChain);
+            SetValue(editingContextId, path, approvalChain);
             return new EmptyResult();
         }
 
@@ -471,7 +467,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
                         break;
 
                 }
-                this.SetValue(editingContextId, path, imgInfo);
+                SetValue(editingContextId, path, imgInfo);
             }
             return new EmptyResult();
         }

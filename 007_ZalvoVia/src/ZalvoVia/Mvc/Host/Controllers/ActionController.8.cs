@@ -3,46 +3,26 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web.Mvc;
 using System.Web.Script.Serialization;
-using TorveNor.Data.DataDefinitions;
-using TorveNor.Data.DataDefinitions.ORM;
 using TorveNor.Data.ORMapper;
 using TorveNor.Data.DataTypes;
 using TorveNor.Design.Properties.Attributes;
 using TorveNor.ServiceLayer.Actions;
-using TorveNor.Utilities.Reflection;
 using Welnotec.Components;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using TorveNor.ServiceLayer.Actions.Common;
-using TorveNor.ServiceLayer.Actions.ProcessActions;
 using TorveNor.Utilities.Data;
 using System.Web;
-using ZalvoVia.Mvc.Host.Areas.ProcessAdmin.Models;
-using ZalvoVia.Mvc.Host.Areas.ProcessAdmin.Models.ProcessView;
 using TorveNor;
-using TorveNor.Data.ORMapper.Schema;
-using TorveNor.ServiceLayer.Actions.Folder.Rendering;
 using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Services.Accounts.ActiveDirectory;
-using TorveNor.ServiceLayer.Services.Authentication;
-using TorveNor.ServiceLayer.Services.Contracts;
-using TorveNor.ServiceLayer.Services.Diagramming;
 using TorveNor.ServiceLayer.Services.Folder;
-using TorveNor.ServiceLayer.Services.ORM;
 using TorveNor.ServiceLayer.Utilities;
 using TorveNor.ServiceLayer;
-using TorveNor.ServiceLayer.WebServices;
-using DecisionsNotification;
-using ZalvoVia.Mvc.Host.Areas.Admin.Models.ADManagement;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
-using ZalvoVia.Mvc.Host.Code;
-using ZalvoVia.Mvc.Host.Globalization.Properties;
 using ZalvoVia.Mvc.Host.Helpers;
-using ZalvoVia.Mvc.Host.Helpers.Folder;
 using ZalvoVia.Mvc.Host.Models;
-using ZalvoVia.Mvc.Host.Models.Data;
-using ZalvoVia.Mvc.Host.Models.ModelMaker;
 using ZalvoVia.Mvc.Host.Models.Folder;
 using ZalvoVia.Mvc.Host.Models.PropertyGrid;
 using ZalvoVia.Mvc.Host.Tree;
@@ -291,7 +271,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
 				foreach (string filter in filtersArray)
 				{
 					var filter1 = filter;
-					model.items.AddRange(folderTimeLineDataModel.items.Where(f => f.eventType == filter1).ToArray());
+					model.items.AddRange(folderTimeLineDataModel.items.Where(f => f.ImageType.ToString() == filter1).ToArray());
 				}
 			}
 

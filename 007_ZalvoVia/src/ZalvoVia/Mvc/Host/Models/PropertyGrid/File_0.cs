@@ -1,5 +1,4 @@
 using TorveNor.Data.ORMapper;
-using TorveNor.Design.Flow.Service.Environments;
 using TorveNor.Design.Properties.Attributes;
 using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Services.ConfigurationStorage;
