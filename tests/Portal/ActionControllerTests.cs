@@ -57,9 +57,13 @@ namespace Tests.Portal
             public override HttpServerUtilityBase Server { get { return new MappedServer(); } }
         }
 
+        static readonly System.Web.SessionState.HttpSessionStateContainer browserSession = new System.Web.SessionState.HttpSessionStateContainer("s",
+            new System.Web.SessionState.SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false);
+
         static ActionController Controller()
         {
             HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/Action", ""), new HttpResponse(new StringWriter()));
+            System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, browserSession);
             HttpContext.Current.User = new DecisionsPrincipal(new DecisionsIdentity(Settings.GetSettings().DefaultInstanceName, session.SessionValue, session, true));
             ActionController controller = new ActionController();
             controller.ControllerContext = new ControllerContext(new Context(), new RouteData(), controller);
@@ -81,6 +85,34 @@ namespace Tests.Portal
             Assert.Equal("Public", model.EntityHeader.EntityName);
             Assert.Equal("Overview", result.ViewBag.actionUniqueId);
             Assert.Throws<Exception>(() => Controller().RunAction("Folder|Manage|Missing", SystemFolder.PublicFolder.ToString()));
+        }
+
+        [Fact]
+        public void GroupActionNewWindowAndMobile()
+        {
+            StoreAction("Folder|Manage|Review", false, null);
+            PartialViewResult group = (PartialViewResult)Controller().RunGroupAction("Folder|Manage|Review", "[{\"EntityId\":\"" + SystemFolder.PublicFolder + "\"},{\"EntityId\":\"x\"}]", null);
+            Assert.Equal(2, ((MvcExecuteActionModel)group.Model).EntityActionsInfo.Length);
+            ViewResult window = (ViewResult)Controller().RunActionsInNewWindow("Folder%7CManage%7CReview", "e1");
+            Assert.Equal("Folder|Manage|Review", window.ViewBag.ActionUniqName);
+            Assert.IsType<RedirectToRouteResult>(Controller().RunActionMobile(new ActionDetailsModel()));
+            Assert.Equal("a b", ((ActionDetailsModel)((PartialViewResult)Controller().RunActionMobile(new ActionDetailsModel { Title = "a%20b", ParamsPair = new System.Collections.Generic.Dictionary<string, object>() })).Model).Title);
+        }
+
+        [Fact]
+        public void SystemInformationAndImportIntoTheActionsFolder()
+        {
+            PartialViewResult info = (PartialViewResult)Controller().SystemInformation();
+            Assert.True(info.ViewBag.IsSystemInformationPopup);
+
+            string id = "IMPORTED " + Guid.NewGuid();
+            ActionController controller = Controller();
+            ZalvoVia.Mvc.Host.Areas.HtmlPage.Models.ControlDataCache.Store("import1", new ZalvoVia.Mvc.Host.Areas.HtmlPage.Models.ControlDataModel { Model = new ZalvoVia.Mvc.Host.Areas.HtmlPage.Models.ImportEntitiesActionModel {
+                ExecuteActionModel = new MvcExecuteActionModel { FolderId = SystemFolder.PublicFolder.ToString() },
+                filesToImport = { new TorveNor.Data.DataTypes.FileData("f.xml", TorveNor.Design.ConfigurationStorage.ObjectGraphSerializer.Serialize(new Folder(id, "Imported", "NO SUCH FOLDER"))) } } });
+            JsonResult result = (JsonResult)controller.UploadImportedFile("import1", "Import any with Parent Folder Missing as Root Folder");
+            Assert.Equal(1, ((TorveNor.ServiceLayer.Services.ImportExport.ImportResult)result.Data).ImportedEntitiesCount);
+            Assert.Equal(SystemFolder.PublicFolder.ToString(), new ORM<Folder>().Fetch(id).EntityFolderID);
         }
 
         [Fact]
