@@ -18,6 +18,7 @@ using TorveNor.ServiceLayer.Utilities;
 using TorveNor.Design.Properties;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
 using ZalvoVia.Mvc.Host.Helpers;
+using ZalvoVia.Mvc.Host.Helpers.Theming;
 using ZalvoVia.Mvc.Host.Models;
 using ZalvoVia.Mvc.Host.Models.PropertyGrid;
 using ZalvoVia.Security;
@@ -74,7 +75,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
             
                 ViewBag.IsMobileRequest = isMobileRequest;
 
-                return PartialView("~/Views/Action/propertygrid/propertygridview.cshtml", contextProviderNodeModel);
+                return PartialView("~/Views/Action/PropertyGrid/PropertyGridView.cshtml", contextProviderNodeModel);
             }
             
             // Without a report context id, nothing is rendered.
