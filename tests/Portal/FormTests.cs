@@ -194,10 +194,10 @@ namespace Tests.Portal
         }
 
         /// <summary>A request whose body is the given bytes (a file sent as the uploader sends it, its name in "qqfile").</summary>
-        static FormController Upload(string fileName, string contents)
+        static FormController Upload(string fileName, byte[] contents)
         {
             FormController controller = Request("qqfile=" + fileName);
-            controller.ControllerContext = new ControllerContext(new BodyContext(HttpContext.Current, System.Text.Encoding.UTF8.GetBytes(contents)), new RouteData(), controller);
+            controller.ControllerContext = new ControllerContext(new BodyContext(HttpContext.Current, contents), new RouteData(), controller);
             return controller;
         }
 
@@ -218,7 +218,7 @@ namespace Tests.Portal
         [Fact]
         public void UploadsAFileIntoTheSession()
         {
-            JsonResult result = (JsonResult)Upload("a.txt", "abc").UploadFile(null);
+            JsonResult result = (JsonResult)Upload("a.txt", System.Text.Encoding.UTF8.GetBytes("abc")).UploadFile(null);
             string id = (string)result.Data.GetType().GetProperty("id").GetValue(result.Data);
             Assert.Equal("abc", System.Text.Encoding.UTF8.GetString(((TorveNor.Data.DataTypes.FileData)ZalvoVia.Mvc.Host.Models.PropertyGrid.FileHolder.GetFromSession(id)).Contents));
         }
@@ -228,8 +228,10 @@ namespace Tests.Portal
         {
             string csv = string.Join(Environment.NewLine, "a,b", "1,2", "3,4");
             string validation = "{\"ColumnsExpected\":2,\"Validators\":[]}";
-            Upload("data.csv", csv).DataForCSVGrid("True", "grid1", "name1", "type1", validation);
-            Assert.Equal("csv", ZalvoVia.Mvc.Host.Models.PropertyGrid.DynamicObjectContextProvider.GetRegisteredObject("DynamicContextID_type1"));
+            // sent as a workbook: the grid reads it through the Excel service
+            byte[] xlsx = new TorveNor.ServiceLayer.Services.Excel.ExcelServiceClient().CSVToExcel(session, csv, TorveNor.ServiceLayer.Services.Excel.ExcelFileType.Xlsx);
+            Upload("data.xlsx", xlsx).DataForCSVGrid("True", "grid1", "name1", "type1", validation);
+            Assert.Equal("xlsx", ZalvoVia.Mvc.Host.Models.PropertyGrid.DynamicObjectContextProvider.GetRegisteredObject("DynamicContextID_type1"));
 
             Request().PerformCSVOperation("moveDown", "1", "0", "DynamicContextID_grid1", "", validation);
             Request().PerformCSVOperation("UpdateCellValue", "1", "1", "DynamicContextID_grid1", "9", validation);
