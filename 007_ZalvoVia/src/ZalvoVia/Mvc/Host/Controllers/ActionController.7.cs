@@ -4,7 +4,6 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Script.Serialization;
-using ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers;
 using ZalvoVia.Mvc.Host.Helpers;
 using ZalvoVia.Mvc.Host.Models;
 using ZalvoVia.Mvc.Host.Models.PropertyGrid;
@@ -24,6 +23,7 @@ using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
 using System.IO;
 using System.Runtime.CompilerServices;
 using ZalvoVia.Mvc.Host.Tree;
+using ZalvoVia.Mvc.Host.Models.Tree;
 
 namespace ZalvoVia.Mvc.Host.Controllers
 {
