@@ -2,6 +2,7 @@ using System.IO;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using TorveNor.ServiceLayer.Services.Image;
+using TorveNor.SL;
 
 namespace Decisions.Silverlight.UI {
 	public static partial class ImageExtenders {

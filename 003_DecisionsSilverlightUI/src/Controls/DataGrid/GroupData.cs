@@ -4,16 +4,6 @@ using System.Linq;
 
 namespace Decisions.Silverlight.UI.Controls.DataGrid
 {
-    public interface IGroupSummary
-    {
-        int Count { get; }
-        object Sum { get; }
-        object Min { get; }
-        object Max { get; }
-        object Avg { get; }
-        void AggregateValue(object value);
-    }
-
     /// <summary>
     /// Picks one summary kind from the first value's type; later values are fed to that same
     /// summary and never switch its kind.

@@ -1,0 +1,9 @@
+namespace TorveNor
+{
+	/// <summary>How serious a validation issue is.</summary>
+	public enum BreakLevel
+	{
+		Warning,
+		Break
+	}
+}
