@@ -7,6 +7,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
@@ -15,25 +16,23 @@ using System.Windows.Media.Imaging;
 
 namespace System.Windows
 {
-	public static class SilverlightMembers
+	public static class SilverlightApplicationMembers
 	{
-		static readonly ConditionalWeakTable<DataGrid, ObservableCollection<Style>> groupHeaderStyles = new ConditionalWeakTable<DataGrid, ObservableCollection<Style>>();
-		static readonly ConditionalWeakTable<BitmapImage, ImageFailedHandlers> imageFailed = new ConditionalWeakTable<BitmapImage, ImageFailedHandlers>();
-
 		extension(Application application)
 		{
 			/// <summary>The plugin's root element: here the main window's content.</summary>
 			public UIElement RootVisual => (application.MainWindow?.Content as UIElement) ?? application.MainWindow;
 		}
+	}
+}
 
+namespace System.Windows.Input
+{
+	public static class SilverlightInputMembers
+	{
 		extension(FocusManager)
 		{
 			public static object GetFocusedElement() => Keyboard.FocusedElement;
-		}
-
-		extension(DesignerProperties)
-		{
-			public static bool IsInDesignTool => DesignerProperties.GetIsInDesignMode(new DependencyObject());
 		}
 
 		extension(Key)
@@ -41,13 +40,37 @@ namespace System.Windows
 			public static Key Ctrl => Key.LeftCtrl;
 			public static Key Shift => Key.LeftShift;
 		}
+	}
+}
 
+namespace System.ComponentModel
+{
+	public static class SilverlightDesignerMembers
+	{
+		extension(DesignerProperties)
+		{
+			public static bool IsInDesignTool => DesignerProperties.GetIsInDesignMode(new System.Windows.DependencyObject());
+		}
+	}
+}
+
+namespace System.Windows.Data
+{
+	public static class SilverlightBindingMembers
+	{
 		extension(BindingBase binding)
 		{
 			public PropertyPath Path => (binding as Binding)?.Path;
 			public object ConverterParameter => (binding as Binding)?.ConverterParameter;
 		}
+	}
+}
 
+namespace System.Windows.Controls
+{
+	public static class SilverlightDataGridMembers
+	{
+		static readonly ConditionalWeakTable<DataGrid, ObservableCollection<Style>> groupHeaderStyles = new ConditionalWeakTable<DataGrid, ObservableCollection<Style>>();
 		extension(DataGrid grid)
 		{
 			/// <summary>Styles of the group headers: the first one becomes the container style of the grid's group style.</summary>
@@ -82,23 +105,6 @@ namespace System.Windows
 			}
 		}
 
-		extension(BitmapImage image)
-		{
-			public void SetSource(Stream stream)
-			{
-				image.BeginInit();
-				image.CacheOption = BitmapCacheOption.OnLoad;
-				image.StreamSource = stream;
-				image.EndInit();
-			}
-
-			public ImageFailedHandlers ImageFailed
-			{
-				get => imageFailed.GetValue(image, i => new ImageFailedHandlers(i));
-				set { imageFailed.Remove(image); imageFailed.Add(image, value); }
-			}
-		}
-
 		static void SetGroupExpanded(DataGrid grid, CollectionViewGroup group, bool expanded, bool subgroups)
 		{
 			foreach (var item in Descendants(grid).OfType<GroupItem>().Where(g => g.DataContext == group || (subgroups && IsSubgroup(group, g.DataContext))))
@@ -129,6 +135,32 @@ namespace System.Windows
 		extension(FrameworkElement element)
 		{
 			public DataGridColumn GetColumnContainingElement() => DataGridColumn.GetColumnContainingElement(element);
+		}
+	}
+
+}
+
+namespace System.Windows.Media.Imaging
+{
+	public static class SilverlightImagingMembers
+	{
+		static readonly ConditionalWeakTable<BitmapImage, ImageFailedHandlers> imageFailed = new ConditionalWeakTable<BitmapImage, ImageFailedHandlers>();
+
+		extension(BitmapImage image)
+		{
+			public void SetSource(Stream stream)
+			{
+				image.BeginInit();
+				image.CacheOption = BitmapCacheOption.OnLoad;
+				image.StreamSource = stream;
+				image.EndInit();
+			}
+
+			public ImageFailedHandlers ImageFailed
+			{
+				get => imageFailed.GetValue(image, i => new ImageFailedHandlers(i));
+				set { imageFailed.Remove(image); imageFailed.Add(image, value); }
+			}
 		}
 	}
 

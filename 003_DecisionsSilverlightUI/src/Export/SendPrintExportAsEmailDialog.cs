@@ -1,4 +1,5 @@
 using Decisions.Silverlight.UI.Dialogs;
+using TorveNor.SL;
 using TorveNor.Design.Page;
 using TorveNor.Design.Page.Layouts;
 using TorveNor.ServiceLayer.Actions.Common;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using TorveNor.ServiceLayer.Utilities;
 using Decisions.Silverlight.UI.Core;
+using TorveNor.SL;
 using System.Windows;
 
 namespace Decisions.Silverlight.UI.Forms

@@ -12,7 +12,7 @@ namespace Decisions.Silverlight.UI.Controls.DataGrid
             DataGridBoundColumn boundColumn = column as DataGridBoundColumn;
             if (boundColumn == null)
                 return null;
-            return GetPathFromBinding(boundColumn.Binding);
+            return GetPathFromBinding(boundColumn.Binding as Binding);
         }
 
         /// <summary>

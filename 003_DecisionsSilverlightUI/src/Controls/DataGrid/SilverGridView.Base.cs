@@ -11,7 +11,6 @@ using System.Windows.Data;
 using System.Windows.Input;
 using TorveNor.Design.Report;
 using Decisions.Silverlight.UI.Themes;
-using Decisions.Silverlight.UI.Controls.Core;
 
 namespace Decisions.Silverlight.UI.Controls.DataGrid
 {

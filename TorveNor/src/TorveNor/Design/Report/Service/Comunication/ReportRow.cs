@@ -1,0 +1,13 @@
+using System.Runtime.Serialization;
+using TorveNor.ServiceLayer.Services.ContextData;
+
+namespace TorveNor.Design.Report.Service.Comunication
+{
+	/// <summary>One row of a report's result: its values by column name.</summary>
+	[DataContract]
+	public class ReportRow
+	{
+		[DataMember]
+		public DataPair[] Data { get; set; }
+	}
+}
