@@ -180,7 +180,7 @@ namespace Decisions.Silverlight.UI
                         var child = VisualTreeHelper.GetChild(current, i);
 
                         if (child is T)
-                            yield return (T)child;
+                            yield return (T)(object)child;
 
                         if (child == null) continue;
                         if (child is UIElement && !searchInSubTreeCondition((UIElement)child)) continue;
