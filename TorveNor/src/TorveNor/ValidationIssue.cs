@@ -1,38 +1,37 @@
-using System.Runtime.Serialization;
-
 namespace TorveNor
 {
-	/// <summary>One problem found when an object is validated.</summary>
-	[DataContract]
-	public class ValidationIssue
-	{
-		public ValidationIssue(object source, string reason)
-			: this(source, reason, null, BreakLevel.Break, null)
-		{
-		}
+    /// <summary>One problem found on an object: who has it (<see cref="Source"/>), why (<see cref="Reason"/>), how serious and on which property.</summary>
+    public class ValidationIssue
+    {
+        public ValidationIssue() { }
 
-		public ValidationIssue(object source, string reason, string details, BreakLevel level, string referenceProperty)
-		{
-			Source = source;
-			Reason = reason;
-			Details = details;
-			Level = level;
-			ReferenceProperty = referenceProperty;
-		}
+        public ValidationIssue(object source, string reason) : this(source, reason, null, BreakLevel.Error, null) { }
 
-		[IgnoreDataMember]
-		public object Source { get; private set; }
+        public ValidationIssue(object source, string reason, string details) : this(source, reason, details, BreakLevel.Error, null) { }
 
-		[DataMember]
-		public string Reason { get; set; }
+        public ValidationIssue(object source, string reason, string details, BreakLevel level) : this(source, reason, details, level, null) { }
 
-		[DataMember]
-		public string Details { get; set; }
+        public ValidationIssue(object source, string reason, string details, BreakLevel level, string referenceProperty)
+        {
+            Source = source;
+            Reason = reason;
+            Details = details;
+            Level = level;
+            ReferenceProperty = referenceProperty;
+        }
 
-		[DataMember]
-		public BreakLevel Level { get; set; }
+        public ValidationIssue(string reason, string details, BreakLevel level) : this(null, reason, details, level, null) { }
 
-		[DataMember]
-		public string ReferenceProperty { get; set; }
-	}
+        public object Source { get; set; }
+        public string Reason { get; set; }
+        public string Details { get; set; }
+        public BreakLevel Level { get; set; }
+        /// <summary>The name of the property the issue is about, or null for the whole object.</summary>
+        public string ReferenceProperty { get; set; }
+
+        public override string ToString()
+        {
+            return Level + ": " + Reason;
+        }
+    }
 }

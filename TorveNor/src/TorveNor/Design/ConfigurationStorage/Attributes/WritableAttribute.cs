@@ -2,9 +2,9 @@ using System;
 
 namespace TorveNor.Design.ConfigurationStorage.Attributes
 {
-	/// <summary>Marks a class whose [WritableValue] members are stored by the configuration storage.</summary>
-	[AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct, Inherited = true)]
-	public class WritableAttribute : Attribute
-	{
-	}
+    /// <summary>Marks a class whose objects <see cref="ObjectGraphSerializer"/> writes and reads: its [WritableValue] members, or through <see cref="IWritable"/>.</summary>
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct, AllowMultiple = false, Inherited = true)]
+    public class WritableAttribute : Attribute
+    {
+    }
 }

@@ -1,15 +1,22 @@
-using System.Runtime.Serialization;
-
 namespace TorveNor.ServiceLayer.Services.ContextData
 {
-	/// <summary>A named value passed between the server and its clients (page parameters, view data, events).</summary>
-	[DataContract]
-	public class DataPair
-	{
-		[DataMember]
-		public string Name { get; set; }
+    /// <summary>A named value of flow or form data.</summary>
+    public class DataPair
+    {
+        public DataPair() { }
 
-		[DataMember]
-		public object OutputValue { get; set; }
-	}
+        public DataPair(string name, object outputValue)
+        {
+            Name = name;
+            OutputValue = outputValue;
+        }
+
+        public string Name { get; set; }
+        public object OutputValue { get; set; }
+
+        public override string ToString()
+        {
+            return Name + "=" + OutputValue;
+        }
+    }
 }
