@@ -43,6 +43,9 @@ namespace Decisions.Silverlight.UI.Dialogs
 
         public MessageDialogClosedEvent ClosedEvent { get; set; }
 
+        /// <summary>The layer the dialog is shown on.</summary>
+        public SilverLayer Window => layer;
+
         public void Show()
         {
             layer.Show();

@@ -7,7 +7,7 @@ namespace TorveNor.Utilities
     public static class ArrayUtilities
     {
         /// <summary>True for null or a list without items.</summary>
-        public static bool IsEmpty(IEnumerable items)
+        public static bool IsEmpty(this IEnumerable items)
         {
             return items == null || !items.GetEnumerator().MoveNext();
         }
