@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Media;
-using Decisions.Silverlight.UI.Controls.Matrix.ReportModels;
 using TorveNor.Design.Report.Matrix;
 using System.Windows;
 
