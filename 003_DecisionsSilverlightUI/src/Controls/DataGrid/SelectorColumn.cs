@@ -5,9 +5,6 @@ using System.Windows.Controls.Primitives;
 using System.ComponentModel;
 using TorveNor.Design.Properties;
 using TorveNor.Design.Report.Service.Comunication;
-using C1.Silverlight.SpellChecker;
-using C1.Silverlight.RichTextBox;
-using C1.Silverlight;
 using TorveNor.Design.Report;
 
 namespace Decisions.Silverlight.UI.Controls.DataGrid
