@@ -80,7 +80,7 @@ namespace Decisions.Silverlight.UI.Controls.PropertyGrid.Model
                 // Fields with this editor name become an embedded nested grid built from their own
                 // sub-context instead of a single property row.
                 if (conProp.EditorClassName == "default:gridEmbed")
-                    laNodes.Insert(insertAt, new PropertyGridModel(new SubContextBuilder(provider, pathList)
+                    laNodes.Insert(insertAt, new PropertyGridModel(new SubContextBuilder(provider, pathList, null)
                     {
                         FailOnError = false
                     }, pathList));

@@ -1,0 +1,11 @@
+using System.Runtime.Serialization;
+
+namespace TorveNor.Design.Properties
+{
+	/// <summary>A property of an edited object and the editor that edits it.</summary>
+	[DataContract]
+	public class ContextPropertyNode : ContextNode
+	{
+		[DataMember] public string EditorClassName { get; set; }
+	}
+}
