@@ -38,18 +38,22 @@ namespace TorveNor.Utilities
             return FindTypeByFullName(fullName, false);
         }
 
+<<<<<<< HEAD
         /// <summary>
         /// As <see cref="FindTypeByFullName(string)"/>; with <paramref name="ignoreAssemblyName"/> an assembly-qualified
         /// name whose assembly (or version) is not found is looked up again by its full name alone.
         /// </summary>
         public static Type FindTypeByFullName(string fullName, bool ignoreAssemblyName)
+=======
+        public static Type FindTypeByFullName(string fullName, bool ignoreCase)
+>>>>>>> server-start
         {
             if (string.IsNullOrEmpty(fullName)) return null;
-            Type type = Type.GetType(fullName, false);
+            Type type = Type.GetType(fullName, false, ignoreCase);
             if (type != null) return type;
             foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
             {
-                type = assembly.GetType(fullName, false);
+                type = assembly.GetType(fullName, false, ignoreCase);
                 if (type != null) return type;
             }
             int comma = ignoreAssemblyName && fullName.IndexOf('[') < 0 ? fullName.IndexOf(',') : -1;

@@ -1,13 +1,16 @@
-using System.Runtime.Serialization;
+using System;
 
 namespace TorveNor.ServiceLayer.Utilities
 {
-	/// <summary>The caller's context sent with each service call.</summary>
-	[DataContract]
-	public abstract class AbstractUserContext
-	{
-		/// <summary>The client's session with the event service.</summary>
-		[DataMember]
-		public string ClientEventSessionId { get; set; }
-	}
+    /// <summary>
+    /// Who a piece of server work runs as.
+    /// </summary>
+    [Serializable]
+    public abstract class AbstractUserContext
+    {
+        public abstract string UserName { get; }
+
+        /// <summary>The client's session with the event service (set by the Silverlight client).</summary>
+        public string ClientEventSessionId { get; set; }
+    }
 }
