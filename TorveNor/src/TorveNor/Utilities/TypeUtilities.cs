@@ -38,15 +38,11 @@ namespace TorveNor.Utilities
             return FindTypeByFullName(fullName, false);
         }
 
-<<<<<<< HEAD
         /// <summary>
-        /// As <see cref="FindTypeByFullName(string)"/>; with <paramref name="ignoreAssemblyName"/> an assembly-qualified
-        /// name whose assembly (or version) is not found is looked up again by its full name alone.
+        /// As <see cref="FindTypeByFullName(string)"/>, optionally ignoring case. An assembly-qualified name whose
+        /// assembly (or version) is not found is looked up again by its full name alone.
         /// </summary>
-        public static Type FindTypeByFullName(string fullName, bool ignoreAssemblyName)
-=======
         public static Type FindTypeByFullName(string fullName, bool ignoreCase)
->>>>>>> server-start
         {
             if (string.IsNullOrEmpty(fullName)) return null;
             Type type = Type.GetType(fullName, false, ignoreCase);
@@ -56,8 +52,15 @@ namespace TorveNor.Utilities
                 type = assembly.GetType(fullName, false, ignoreCase);
                 if (type != null) return type;
             }
-            int comma = ignoreAssemblyName && fullName.IndexOf('[') < 0 ? fullName.IndexOf(',') : -1;
-            return comma > 0 ? FindTypeByFullName(fullName.Substring(0, comma).Trim(), false) : null;
+            int comma = fullName.IndexOf('[') < 0 ? fullName.IndexOf(',') : -1;
+            return comma > 0 ? FindTypeByFullName(fullName.Substring(0, comma).Trim(), ignoreCase) : null;
+        }
+
+        /// <summary>A new object of the type named <paramref name="typeName"/> (full or assembly-qualified), or default when the name finds no such type.</summary>
+        public static T InstantiateFromString<T>(string typeName)
+        {
+            Type type = FindTypeByFullName(typeName);
+            return type != null && typeof(T).IsAssignableFrom(type) ? (T)Activator.CreateInstance(type) : default(T);
         }
 
         private static IEnumerable<Type> GetLoadableTypes(Assembly assembly)
