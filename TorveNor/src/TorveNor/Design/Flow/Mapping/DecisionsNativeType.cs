@@ -39,7 +39,7 @@ namespace TorveNor.Design.Flow.Mapping
 
         public Type ToNativeType()
         {
-            return type ?? (type = TypeUtilities.FindTypeByFullName(SilverlightAssemblyQualifiedName ?? FullName, true));
+            return type ?? (type = TypeUtilities.FindTypeByFullName(SilverlightAssemblyQualifiedName ?? FullName));
         }
 
         public override Type GetNativeType()
