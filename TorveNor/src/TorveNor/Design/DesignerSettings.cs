@@ -1,0 +1,7 @@
+namespace TorveNor.Design
+{
+	/// <summary>Settings of the designers.</summary>
+	public class DesignerSettings
+	{
+	}
+}

@@ -1,0 +1,8 @@
+namespace TorveNor.ServiceLayer.Services.Folder
+{
+	/// <summary>Sent on the folder notification bus about the folder FolderId.</summary>
+	public class FolderDataChangedMessage
+	{
+		public string FolderId { get; set; }
+	}
+}

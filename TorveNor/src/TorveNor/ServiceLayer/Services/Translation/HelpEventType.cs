@@ -1,0 +1,9 @@
+namespace TorveNor.ServiceLayer.Services.Translation
+{
+	public enum HelpEventType
+	{
+		Added,
+		Changed,
+		Removed
+	}
+}
