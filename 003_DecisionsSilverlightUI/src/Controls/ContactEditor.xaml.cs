@@ -12,13 +12,11 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using Decisions.Silverlight.UI.Core;
-using Decisions.Silverlight.UI.Interfaces;
 using Decisions.Silverlight.UI.LocalServices;
 using TorveNor.ServiceLayer.Actions.Common;
 using TorveNor.ServiceLayer.Services.Organization;
 using TorveNor.SL;
 using TorveNor.ServiceLayer.Utilities;
-using Decisions.Silverlight.UI.Actions;
 using TorveNor.ServiceLayer.Actions;
 using TorveNor.ServiceLayer.Services.Folder;
 

@@ -12,10 +12,6 @@ using System.Collections;
 
 using TorveNor.Utilities.Messaging;
 using TorveNor.ServiceLayer.Services.ClientEvent;
-using TorveNor.Design.Form.GlobalizedStrings;
-using TorveNor.ServiceLayer.Services.Localization;
-using Decisions.SharedLocalization;
-using TorveNor.ServiceLayer.Services.Localization.Translation;
 
 
 namespace Decisions.Silverlight.UI.Core

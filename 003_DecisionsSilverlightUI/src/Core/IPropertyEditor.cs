@@ -1,4 +1,3 @@
-using Decisions.Silverlight.UI.PropertyEditors;
 using System;
 using Decisions.Silverlight.UI.Core;
 using Decisions.Silverlight.UI.Controls.PropertyGrid;

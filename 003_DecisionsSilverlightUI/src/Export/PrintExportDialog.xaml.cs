@@ -5,8 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using System.Windows.Resources;
-using ImageTools;
-using ImageTools.IO.Png;
 using Decisions.Silverlight.UI.Dialogs;
 using Decisions.Silverlight.UI.Controls.RichText;
 using Decisions.Silverlight.UI.Controls;

@@ -10,7 +10,6 @@ using TorveNor;
 using TorveNor.SL;
 using TorveNor.Design.Page;
 using TorveNor.Design.Report.Service;
-using TorveNor.Design.Ui;
 using TorveNor.ServiceLayer;
 using Decisions.Silverlight.UI.Controls;
 using Decisions.Silverlight.UI.Controls.Workers;

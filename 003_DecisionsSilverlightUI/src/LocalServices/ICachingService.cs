@@ -7,7 +7,6 @@ using TorveNor.ServiceLayer.Services.Folder;
 using System;
 using System.Collections.Generic;
 using Decisions.Silverlight.UI.LocalServices;
-using TorveNor.ServiceLayer.Services.Search;
 
 namespace Decisions.Silverlight.UI.LocalServices
 {

@@ -1,4 +1,3 @@
-using TorveNor.ServiceLayer.Services.FileStore;
 using System;
 
 namespace Decisions.Silverlight.UI.LocalServices

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using Decisions.Silverlight.UI.Controls.Timber;
 using Decisions.Silverlight.UI.Tree;
 using TorveNor;
-using TorveNor.Data.ORMapper;
 using TorveNor.SL;
 
 namespace Decisions.Silverlight.UI.Controls.RichText.MergeEditor
