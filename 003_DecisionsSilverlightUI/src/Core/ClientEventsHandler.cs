@@ -12,6 +12,7 @@ using System.Collections;
 
 using TorveNor.Utilities.Messaging;
 using TorveNor.ServiceLayer.Services.ClientEvent;
+using TorveNor.ServiceLayer.Services.ContextData;
 
 
 namespace Decisions.Silverlight.UI.Core

@@ -9,14 +9,12 @@ using System.Windows.Controls;
 using TorveNor;
 using TorveNor.SL;
 using TorveNor.Design.Page;
-using TorveNor.Design.Report.Service;
 using TorveNor.ServiceLayer;
 using Decisions.Silverlight.UI.Controls;
 using Decisions.Silverlight.UI.Controls.Workers;
 using Decisions.Silverlight.UI.Core.FormDesignerModel;
 using Decisions.Silverlight.UI.Dialogs;
 using Decisions.Silverlight.UI.Themes;
-using TorveNor.Design.Form;
 using Decisions.Silverlight.UI.Workers;
 using TorveNor.Design.Page.Layouts;
 

@@ -6,6 +6,7 @@ namespace TorveNor.Design.Properties
 	[DataContract]
 	public class ContextPropertyNode : ContextNode
 	{
+		[DataMember] public string DisplayLabel { get; set; }
 		[DataMember] public string EditorClassName { get; set; }
 	}
 }
