@@ -588,7 +588,7 @@ namespace Decisions.Silverlight.UI.Controls
                 // SelectionChangedEventArgs requires.
                 List<object> lstOldValue = new object[] { oldValue }.ToList();
                 List<object> lstNewValue = new object[] { newValue }.ToList();
-                SelectionChanged(this, new SelectionChangedEventArgs(lstOldValue, lstNewValue));
+                SelectionChanged(this, new SelectionChangedEventArgs(Selector.SelectionChangedEvent, lstOldValue, lstNewValue));
             }
         }
 
