@@ -129,7 +129,7 @@ namespace Decisions.Silverlight.UI.Controls.PropertyGrid
         {
             // The loop walks a copy of the children because it removes them from the live
             // collection while iterating.
-            foreach (var child in new List<UIElement>(this.contentZone.Children))
+            foreach (var child in new List<UIElement>(this.contentZone.Children.Cast<UIElement>()))
             {
                 if (child == null)
                     continue;
