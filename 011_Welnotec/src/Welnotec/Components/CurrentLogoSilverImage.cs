@@ -6,15 +6,9 @@ using TorveNor;
 using TorveNor.Design.ConfigurationStorage.Attributes;
 using TorveNor.Design.ConfigurationStorage;
 using TorveNor.Design.Flow;
-using TorveNor.Design.Flow.CoreSteps;
 using TorveNor.Design.Flow.Mapping;
-using TorveNor.Design.Flow.Service;
 using TorveNor.Design.Properties;
 using TorveNor.Design.Properties.Attributes;
-using TorveNor.Design.UIGeneration.FolderElements;
-using TorveNor.Design.UIGeneration.Services;
-using TorveNor.Design.ProcessStorage;
-using TorveNor.Design.ProcessStorage.Data;
 using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Services.Folder;
 using TorveNor.Utilities;
@@ -28,6 +22,7 @@ namespace Welnotec.Components
     /// </summary>
     public sealed class CurrentLogoSilverImage : ContentBase<Object>, ISilverFormDataConsumer, IDataConsumer
     {
+        public object ConsumeDataReturnValue { get; set; }
         public void ConsumeData(IDictionary<string, Object> data)
         {
         }

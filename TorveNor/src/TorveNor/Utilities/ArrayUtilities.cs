@@ -13,7 +13,7 @@ namespace TorveNor.Utilities
         }
 
         /// <summary>True when both are null or hold equal items in the same order.</summary>
-        public static bool AreEqual<T>(T[] a, T[] b)
+        public static bool AreEqual<T>(IEnumerable<T> a, IEnumerable<T> b)
         {
             if (a == null || b == null) return a == null && b == null;
             return a.SequenceEqual(b, EqualityComparer<T>.Default);

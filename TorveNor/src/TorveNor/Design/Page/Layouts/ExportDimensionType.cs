@@ -1,0 +1,8 @@
+namespace TorveNor.Design.Page.Layouts
+{
+    public enum ExportDimensionType
+    {
+        Pixels,
+        Pixel = Pixels
+    }
+}
