@@ -1,3 +1,4 @@
+extern alias web;
 using System;
 using System.ComponentModel;
 using System.Collections.Generic;
@@ -98,6 +99,7 @@ namespace Decisions.Silverlight.UI.Core.FormDesignerModel
         void Paste(ISilverFormComponent component);
     }
 
+#if SILVERLIGHT_UI_COPIES // copy: built in 007_ZalvoVia (Decisions/Silverlight/UI/Core/FormDesignerModel/FormDesignerInterfaces.cs)
     /// <summary>
     /// Must be implemented by anything that wants to provide the list of outcomes for a Form.  Subordinate components need to do
     /// this sometimes, also.
@@ -110,6 +112,7 @@ namespace Decisions.Silverlight.UI.Core.FormDesignerModel
         string[] PossibleOutcomeNames { get; }
 
     }
+#endif
 
     /// <summary>
     /// This interface must be provided by components that are children of a Silver Form container
@@ -143,6 +146,7 @@ namespace Decisions.Silverlight.UI.Core.FormDesignerModel
     };
 
 
+#if SILVERLIGHT_UI_COPIES // copies: built in 007_ZalvoVia (Decisions/Silverlight/UI/Core/FormDesignerModel/FormDesignerInterfaces.cs)
     /// <summary>
     /// This interface allows for the implementing object to get data from other data producers and determine which will produce data on the output path.
     /// As a rule if you implement this interface you must immediately submit a call to SubmitProducedData after this method returns.
@@ -184,6 +188,7 @@ namespace Decisions.Silverlight.UI.Core.FormDesignerModel
         /// </summary>
         void Submit();
     }
+#endif
 
     /// <summary>
     /// Design surface for a form, whose top component is RootContainer.
@@ -214,7 +219,7 @@ namespace Decisions.Silverlight.UI.Core.FormDesignerModel
         /// <summary>
         /// May not want to export this here, might want to give each form implementation its own interface
         /// </summary>
-        Forms.FormCustomRule[] CustomRules { get; }
+        web::Decisions.Silverlight.UI.Forms.FormCustomRule[] CustomRules { get; }
         
     }
 
@@ -235,7 +240,7 @@ namespace Decisions.Silverlight.UI.Core.FormDesignerModel
         /// against the requested rule, run the rule, display the return validations
         /// then return whether it's valid
         /// </summary>
-        void RunValidation(string[] paths, Forms.FormCustomRule[] rules, Action<bool> validationComplete);
+        void RunValidation(string[] paths, web::Decisions.Silverlight.UI.Forms.FormCustomRule[] rules, Action<bool> validationComplete);
 
         /// <summary>
         /// Shows the issues against the outcome component.
