@@ -14,7 +14,7 @@ namespace C1.Silverlight.RichTextBox
 		public C1CopyTool()
 		{
 			DefaultStyleKey = typeof(C1CopyTool);
-			System.Windows.Controls.ToolTipService.SetToolTip(this, Resources.C1_Silverlight_RichTextBox_Toolbar.Tools_Copy);
+			System.Windows.Controls.ToolTipService.SetToolTip(this, C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.Tools_Copy);
 		}
 
 		/// <summary>

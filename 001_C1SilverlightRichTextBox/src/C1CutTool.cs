@@ -14,7 +14,7 @@ namespace C1.Silverlight.RichTextBox
 		public C1CutTool()
 		{
 			DefaultStyleKey = typeof(C1CutTool);
-			System.Windows.Controls.ToolTipService.SetToolTip(this, Resources.C1_Silverlight_RichTextBox_Toolbar.Tools_Cut);
+			System.Windows.Controls.ToolTipService.SetToolTip(this, C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.Tools_Cut);
 		}
 
 		/// <summary>

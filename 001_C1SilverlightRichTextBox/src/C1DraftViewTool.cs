@@ -12,7 +12,7 @@ namespace C1.Silverlight.RichTextBox
 		public C1DraftViewTool()
 		{
 			DefaultStyleKey = typeof(C1DraftViewTool);
-			System.Windows.Controls.ToolTipService.SetToolTip(this, Resources.C1_Silverlight_RichTextBox_Toolbar.View_Draft);
+			System.Windows.Controls.ToolTipService.SetToolTip(this, C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.View_Draft);
 		}
 
 		protected override void SetValue(Documents.C1TextRange range, TextViewMode? value)

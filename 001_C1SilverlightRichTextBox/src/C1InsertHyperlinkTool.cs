@@ -15,7 +15,7 @@ namespace C1.Silverlight.RichTextBox
 		public C1InsertHyperlinkTool()
 		{
 			DefaultStyleKey = typeof(C1InsertHyperlinkTool);
-			System.Windows.Controls.ToolTipService.SetToolTip(this, Resources.C1_Silverlight_RichTextBox_Toolbar.Insert_InsertHyperlink);
+			System.Windows.Controls.ToolTipService.SetToolTip(this, C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.Insert_InsertHyperlink);
 		}
 
 		protected override void OnClick()
@@ -23,7 +23,7 @@ namespace C1.Silverlight.RichTextBox
 			if (RichTextBox == null) return;
 			// The dialog opens with the currently selected text already filled in.
 			var dialog = new C1HyperlinkDialog { Text = RichTextBox.Selection.Text };
-			var window = CreateWindow(dialog, Resources.C1_Silverlight_RichTextBox_Toolbar.Insert_InsertHyperlink);
+			var window = CreateWindow(dialog, C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.Insert_InsertHyperlink);
 
 			dialog.Completed += (sender, args) =>
 			{
@@ -44,7 +44,7 @@ namespace C1.Silverlight.RichTextBox
 					}
 					catch (UriFormatException)
 					{
-						C1MessageBox.Show(string.Format(Resources.C1_Silverlight_RichTextBox_Toolbar.Insert_InsertHyperlink_InvalidURL, dialog.Url), Resources.C1_Silverlight_RichTextBox_Toolbar.Insert_InsertHyperlink, C1MessageBoxIcon.Warning);
+						C1MessageBox.Show(string.Format(C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.Insert_InsertHyperlink_InvalidURL, dialog.Url), C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.Insert_InsertHyperlink, C1MessageBoxIcon.Warning);
 						return;
 					}
 				}

@@ -24,7 +24,7 @@ namespace C1.Silverlight.RichTextBox
 		public C1InsertImageTool()
 		{
 			DefaultStyleKey = typeof(C1InsertImageTool);
-			System.Windows.Controls.ToolTipService.SetToolTip(this, Resources.C1_Silverlight_RichTextBox_Toolbar.Insert_InsertImage);
+			System.Windows.Controls.ToolTipService.SetToolTip(this, C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.Insert_InsertImage);
 		}
 		#endregion
 
@@ -148,7 +148,7 @@ namespace C1.Silverlight.RichTextBox
 						EventHandler<ExceptionRoutedEventArgs> onImageFailed = (imageSender, failedArgs) =>
 																 {
 																	 newElement.Remove();
-																	 C1MessageBox.Show(string.Format(Resources.C1_Silverlight_RichTextBox_Toolbar.Insert_InsertImage_NotLoaded, dialog.Url), Resources.C1_Silverlight_RichTextBox_Toolbar.Insert_InsertImage, C1MessageBoxIcon.Warning);
+																	 C1MessageBox.Show(string.Format(C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.Insert_InsertImage_NotLoaded, dialog.Url), C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.Insert_InsertImage, C1MessageBoxIcon.Warning);
 																 };
 						bi.ImageFailed += onImageFailed;
 					}
@@ -168,7 +168,7 @@ namespace C1.Silverlight.RichTextBox
 					EventHandler<ExceptionRoutedEventArgs> onImageFailed = (imageSender, failedArgs) =>
 															 {
 																 newElement.Remove();
-																 C1MessageBox.Show(string.Format(Resources.C1_Silverlight_RichTextBox_Toolbar.Insert_InsertImage_NotLoaded, dialog.Filename), Resources.C1_Silverlight_RichTextBox_Toolbar.Insert_InsertImage, C1MessageBoxIcon.Warning);
+																 C1MessageBox.Show(string.Format(C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.Insert_InsertImage_NotLoaded, dialog.Filename), C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.Insert_InsertImage, C1MessageBoxIcon.Warning);
 															 };
 					bi.ImageFailed += onImageFailed;
 					bi.SetSource(new MemoryStream(dialog.Stream));

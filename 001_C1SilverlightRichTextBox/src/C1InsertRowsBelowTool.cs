@@ -14,7 +14,7 @@ namespace C1.Silverlight.RichTextBox
 		public C1InsertRowsBelowTool()
 		{
 			DefaultStyleKey = typeof(C1InsertRowsBelowTool);
-			System.Windows.Controls.ToolTipService.SetToolTip(this, Resources.C1_Silverlight_RichTextBox_Toolbar.Tools_InsertRowsBelow);
+			System.Windows.Controls.ToolTipService.SetToolTip(this, C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.Tools_InsertRowsBelow);
 			// Runs at the edges of the selection are kept as they are, so the selection handed to
 			// Do still matches the table cells the user picked.
 			TrimRuns = false;

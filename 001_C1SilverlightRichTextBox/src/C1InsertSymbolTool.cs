@@ -22,7 +22,7 @@ namespace C1.Silverlight.RichTextBox
 		{
 			DefaultStyleKey = typeof(C1InsertSymbolTool);
 			C1RichTextTool.Initialize(this, RichTextBoxProperty);
-			System.Windows.Controls.ToolTipService.SetToolTip(this, Resources.C1_Silverlight_RichTextBox_Toolbar.Insert_InsertSymbol);
+			System.Windows.Controls.ToolTipService.SetToolTip(this, C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.Insert_InsertSymbol);
 			// The Proxy is the drop-down's content, so the symbol picker in the template binds to
 			// the Proxy and not to the tool itself.
 			Content = new Proxy(this);

@@ -24,7 +24,7 @@ namespace C1.Silverlight.RichTextBox
 		{
 			DefaultStyleKey = typeof(C1InsertTableTool);
 			C1RichTextTool.Initialize(this, RichTextBoxProperty);
-			System.Windows.Controls.ToolTipService.SetToolTip(this, Resources.C1_Silverlight_RichTextBox_Toolbar.Tools_InsertTable);
+			System.Windows.Controls.ToolTipService.SetToolTip(this, C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.Tools_InsertTable);
 		}
 
 		/// <summary>

@@ -13,7 +13,7 @@ namespace C1.Silverlight.RichTextBox
 		public C1MarginTool()
 		{
 			DefaultStyleKey = typeof(C1MarginTool);
-			System.Windows.Controls.ToolTipService.SetToolTip(this, Resources.C1_Silverlight_RichTextBox_Toolbar.Paragraph_Margin);
+			System.Windows.Controls.ToolTipService.SetToolTip(this, C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.Paragraph_Margin);
 		}
 
 		protected override Thickness GetValue(Documents.C1TextRange range)

@@ -14,7 +14,7 @@ namespace C1.Silverlight.RichTextBox
 		public C1MergeCellsTool()
 		{
 			DefaultStyleKey = typeof(C1MergeCellsTool);
-			System.Windows.Controls.ToolTipService.SetToolTip(this, Resources.C1_Silverlight_RichTextBox_Toolbar.Tools_MergeCells);
+			System.Windows.Controls.ToolTipService.SetToolTip(this, C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.Tools_MergeCells);
 			// Runs at the edges of the selection are kept as they are, so the selection handed to
 			// Do still covers every cell the user picked.
 			TrimRuns = false;

@@ -13,7 +13,7 @@ namespace C1.Silverlight.RichTextBox
 		public C1PaddingTool()
 		{
 			DefaultStyleKey = typeof(C1PaddingTool);
-			System.Windows.Controls.ToolTipService.SetToolTip(this, Resources.C1_Silverlight_RichTextBox_Toolbar.Paragraph_Padding);
+			System.Windows.Controls.ToolTipService.SetToolTip(this, C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.Paragraph_Padding);
 		}
 
 		protected override Thickness GetValue(Documents.C1TextRange range)

@@ -15,7 +15,7 @@ namespace C1.Silverlight.RichTextBox
 		public C1ParagraphColorTool()
 		{
 			DefaultStyleKey = typeof(C1ParagraphColorTool);
-			System.Windows.Controls.ToolTipService.SetToolTip(this, Resources.C1_Silverlight_RichTextBox_Toolbar.Paragraph_ParagraphColor);
+			System.Windows.Controls.ToolTipService.SetToolTip(this, C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.Paragraph_ParagraphColor);
 		}
 
 		protected override void SetValue(C1TextRange range, Brush brush)

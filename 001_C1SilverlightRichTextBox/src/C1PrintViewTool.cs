@@ -12,7 +12,7 @@ namespace C1.Silverlight.RichTextBox
 		public C1PrintViewTool()
 		{
 			DefaultStyleKey = typeof(C1PrintViewTool);
-			System.Windows.Controls.ToolTipService.SetToolTip(this, Resources.C1_Silverlight_RichTextBox_Toolbar.View_PrintLayout);
+			System.Windows.Controls.ToolTipService.SetToolTip(this, C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.View_PrintLayout);
 		}
 
 		protected override void SetValue(Documents.C1TextRange range, TextViewMode? value)

@@ -21,7 +21,7 @@ namespace C1.Silverlight.RichTextBox
 		public C1RedoTool()
 		{
 			DefaultStyleKey = typeof(C1RedoTool);
-			System.Windows.Controls.ToolTipService.SetToolTip(this, Resources.C1_Silverlight_RichTextBox_Toolbar.Tools_Redo);
+			System.Windows.Controls.ToolTipService.SetToolTip(this, C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.Tools_Redo);
 			TrimRuns = false;
 		}
 

@@ -14,7 +14,7 @@ namespace C1.Silverlight.RichTextBox
 		public C1RemoveHyperlinkTool()
 		{
 			DefaultStyleKey = typeof(C1RemoveHyperlinkTool);
-			System.Windows.Controls.ToolTipService.SetToolTip(this, Resources.C1_Silverlight_RichTextBox_Toolbar.Insert_RemoveHyperlink);
+			System.Windows.Controls.ToolTipService.SetToolTip(this, C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.Insert_RemoveHyperlink);
 		}
 
 		/// <summary>
