@@ -81,7 +81,8 @@ namespace C1.Silverlight.RichTextBox.Documents
 			return copy;
 		}
 
-		internal void NotifyChanged()
+		/// <summary>Tells the box showing the document that this element changed.</summary>
+		protected internal void NotifyChanged()
 		{
 			var document = Document;
 			if (document != null) document.OnChanged();

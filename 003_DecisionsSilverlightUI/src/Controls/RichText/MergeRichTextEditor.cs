@@ -7,6 +7,7 @@ using System.Windows.Input;
 using C1.Silverlight.RichTextBox;
 using C1.Silverlight.RichTextBox.Documents;
 using Decisions.Silverlight.UI.Controls.RichText.Internal;
+using Decisions.Silverlight.UI.Controls.RichText.MergeEditor;
 
 namespace Decisions.Silverlight.UI.Controls.RichText
 {
@@ -281,9 +282,6 @@ namespace Decisions.Silverlight.UI.Controls.RichText
                 this.rte.Selection.Start.ClosestCaret.InsertInline(span);
                 this.rte.Selection = span.ContentRange;
             }
-            
-            if (this.dataPicker != null)
-                this.dataPicker.DataFieldSelected -= this.InsertField;
         }
 
         internal void SelectNewField(DataFieldElement field)

@@ -39,7 +39,7 @@ namespace Decisions.Silverlight.UI.Controls.RichText
         }
 
         public static readonly DependencyProperty ToolbarDisplayModeProperty = DependencyProperty.Register(
-            "EditorToolbar",
+            "ToolbarDisplayMode",
             typeof(ToolbarDisplayMode),
             typeof(RichTextEditor),
             new PropertyMetadata(OnToolbarDisplayModeChanged));

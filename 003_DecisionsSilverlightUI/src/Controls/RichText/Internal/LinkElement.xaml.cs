@@ -162,7 +162,7 @@ namespace Decisions.Silverlight.UI.Controls.RichText.Internal
 				hyperlink.NavigateUri = new Uri(this.navigateUri);
 			}
 			catch { }
-			hyperlink.Inlines.Add(new Run { Text = this.label });
+			hyperlink.Inlines.Add(new C1Run { Text = this.label });
 			return hyperlink;
 		}
 
