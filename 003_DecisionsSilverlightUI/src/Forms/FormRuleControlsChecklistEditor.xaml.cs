@@ -1,8 +1,9 @@
+extern alias web;
+using ISilverFormDataProducer = web::Decisions.Silverlight.UI.Core.FormDesignerModel.ISilverFormDataProducer;
 using Decisions.Silverlight.UI.Controls.PropertyGrid;
 using Decisions.Silverlight.UI.Core;
 using Decisions.Silverlight.UI.Core.FormDesignerModel;
 using Decisions.Silverlight.UI.Providers;
-using Welnotec.Editors.Attributes;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,5 @@
+extern alias web;
+using ISilverFormDataProducer = web::Decisions.Silverlight.UI.Core.FormDesignerModel.ISilverFormDataProducer;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -6,7 +8,6 @@ using System.Windows;
 using TorveNor.Design.Flow.Mapping;
 using TorveNor.Design.Properties;
 using TorveNor.ServiceLayer;
-using TorveNor.ServiceLayer.Actions.ContextMenu;
 using Decisions.Silverlight.UI.Controls.PropertyGrid;
 using Decisions.Silverlight.UI.Core;
 using Decisions.Silverlight.UI.Core.FormDesignerModel;

@@ -1,10 +1,11 @@
+extern alias web;
+using ISilverFormOutcomePathProvider = web::Decisions.Silverlight.UI.Core.FormDesignerModel.ISilverFormOutcomePathProvider;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using TorveNor.Design.Properties;
 using TorveNor.ServiceLayer;
-using TorveNor.ServiceLayer.Actions.ContextMenu;
 using Decisions.Silverlight.UI.Core;
 using Decisions.Silverlight.UI.Core.FormDesignerModel;
 using Decisions.Silverlight.UI.Providers;

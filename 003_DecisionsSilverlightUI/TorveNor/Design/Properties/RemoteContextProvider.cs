@@ -40,6 +40,15 @@ namespace TorveNor.Design.Properties
 
 		public object GetEditorConfigurationValue(string[] path, string key) => Client().GetEditorConfigurationValue(SilverServices.Context, ContextId, path, key);
 
+		public object GetValue(string[] path) => Client().GetValue(SilverServices.Context, ContextId, path);
+
+		public void SetValue(string[] path, object value)
+		{
+			Client().SetValue(SilverServices.Context, ContextId, path, value);
+			if (NodeChanged != null)
+				NodeChanged(this, new ContextProviderEventArgs(path, null));
+		}
+
 		public void EditComplete(EditCompleteType result)
 		{
 			Client().EditComplete(SilverServices.Context, ContextId, result, persistent);

@@ -31,6 +31,8 @@ namespace Decisions.Silverlight.UI.Controls.PropertyGrid
         public ObjectEditorInformation GetObjectEditors() => inner.GetObjectEditors();
         public object GetEditorConfigurationValue(string[] path, string key) => inner.GetEditorConfigurationValue(path, key);
         public void EditComplete(EditCompleteType result) => inner.EditComplete(result);
+        public object GetValue(string[] path) => inner.GetValue(path);
+        public void SetValue(string[] path, object value) => inner.SetValue(path, value);
         public IContextProvider CreateContextForProperty(string[] path) => Wrap(inner.CreateContextForProperty(path));
         public IContextProvider CreateContextForProperty(string[] path, int index) => Wrap(inner.CreateContextForProperty(path, index));
 

@@ -19,6 +19,8 @@ namespace TorveNor.Design.Properties
 		IContextProvider CreateContextForProperty(string[] path);
 		IContextProvider CreateContextForProperty(string[] path, int index);
 		object GetEditorConfigurationValue(string[] path, string key);
+		object GetValue(string[] path);
+		void SetValue(string[] path, object value);
 		void EditComplete(EditCompleteType result);
 	}
 }

@@ -16,6 +16,8 @@ namespace TorveNor.Design.Properties
 		[OperationContract] ObjectEditorInformation GetObjectEditors(AbstractUserContext userContext, string editingContextId);
 		[OperationContract] string CreateContextForProperty(AbstractUserContext userContext, string editingContextId, string[] path, int? index);
 		[OperationContract] object GetEditorConfigurationValue(AbstractUserContext userContext, string editingContextId, string[] path, string key);
+		[OperationContract] object GetValue(AbstractUserContext userContext, string editingContextId, string[] path);
+		[OperationContract] void SetValue(AbstractUserContext userContext, string editingContextId, string[] path, object value);
 		[OperationContract] void EditComplete(AbstractUserContext userContext, string editingContextId, EditCompleteType result, bool persistent);
 	}
 }

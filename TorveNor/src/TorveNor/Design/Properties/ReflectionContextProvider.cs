@@ -93,6 +93,18 @@ namespace TorveNor.Design.Properties
 			return null;
 		}
 
+		public object GetValue(string[] path) => ValueAt(path);
+
+		/// <summary>Sets the property and tells listeners that its node changed.</summary>
+		public void SetValue(string[] path, object value)
+		{
+			var property = PropertyAt(path);
+			if (property == null || !property.CanWrite) return;
+			property.SetValue(target, value, null);
+			if (NodeChanged != null)
+				NodeChanged(this, new ContextProviderEventArgs(path, GetChildrenNodes(path.Take(path.Length - 1).ToArray()).FirstOrDefault(n => n.Name == property.Name)));
+		}
+
 		public void EditComplete(EditCompleteType result)
 		{
 			if (AfterEditComplete != null)
