@@ -29,10 +29,10 @@ namespace Decisions.Silverlight.UI.Themes
         public Style GetStyle(string key) => Find(key) as Style;
 
         /// <summary>The address of a themed image; the resource holds a Uri or its text.</summary>
-        public Uri GetThemedImageByKey(string key)
+        public string GetThemedImageByKey(string key)
         {
             var value = Find(key);
-            return value as Uri ?? (value is string ? new Uri((string)value, UriKind.RelativeOrAbsolute) : null);
+            return value is Uri ? ((Uri)value).OriginalString : value as string;
         }
 
         static void OnStyleKeyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)

@@ -8,6 +8,6 @@ namespace Decisions.Silverlight.UI.Controls.RichText.Internal
     {
         public static UIElement CreateLink(string label, string navigateUri) => new LinkElement { Label = label, NavigateUri = navigateUri };
 
-        public static UIElement CreateImage(Uri source, double width, double height) => new ImageElement { Source = source == null ? null : source.OriginalString, ImageWidth = width, ImageHeight = height };
+        public static UIElement CreateImage(string source, double width, double height) => new ImageElement { Source = source, ImageWidth = width, ImageHeight = height };
     }
 }
