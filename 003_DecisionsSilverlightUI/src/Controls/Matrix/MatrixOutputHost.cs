@@ -1,3 +1,5 @@
+extern alias web;
+using MatrixCellSizeMode = web::Decisions.Silverlight.UI.Controls.Matrix.MatrixCellSizeMode;
 using System;
 using System.ComponentModel;
 using System.Windows;
