@@ -8,6 +8,9 @@ namespace TorveNor.Design.Report
     public class ChartInfo
     {
         [WritableValue]
+        public ChartType ChartType { get; set; }
+
+        [WritableValue]
         public bool UseMatrixAsSource { get; set; }
 
         [WritableValue]

@@ -1,0 +1,7 @@
+namespace Decisions.Silverlight.UI.Controls.Charting
+{
+    /// <summary>One aggregated value a chart plots.</summary>
+    public class AggregatedDataItem
+    {
+    }
+}
