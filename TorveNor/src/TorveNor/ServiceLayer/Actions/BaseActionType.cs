@@ -1,7 +1,8 @@
 namespace TorveNor.ServiceLayer.Actions
 {
-	/// <summary>An action offered on an entity (listed by the client's cache per folder).</summary>
+	/// <summary>An action offered on an entity, by its name.</summary>
 	public class BaseActionType
 	{
+		public string Name { get; set; }
 	}
 }
