@@ -1,3 +1,4 @@
+extern alias web;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,7 +11,7 @@ using System.Windows.Media.Animation;
 using Decisions.Silverlight.UI.Controls.Timber;
 using Decisions.Silverlight.UI.Themes.Controls;
 using Decisions.Silverlight.UI.Tree;
-using Decisions.Silverlight.UI.Utilities;
+using DesignerColor = web::Decisions.Silverlight.UI.Utilities.DesignerColor;
 using TorveNor.ServiceLayer.Services.Theme;
 
 namespace Decisions.Silverlight.UI.Themes

@@ -11,5 +11,12 @@ namespace Decisions.Silverlight.UI.Utilities
 
         [WritableValue]
         public double Opacity { get; set; } = 1.0d;
+
+        [WritableValue]
+        public TorveNor.ServiceLayer.Services.Theme.ThemeGradientType Type { get; set; }
+
+        /// <summary>With a themed color: the theme brush, as "category.control.property".</summary>
+        [WritableValue]
+        public string ThemeBrushKey { get; set; }
     }
 }
