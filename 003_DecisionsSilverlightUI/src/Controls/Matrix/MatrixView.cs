@@ -111,7 +111,7 @@ namespace Decisions.Silverlight.UI.Controls.Matrix
                 var rows = info.GetFinalRows();
                 foreach (var intersection in data.IntersectionData ?? new IntersectionData[0])
                 {
-                    info.AddCell(new CellInfo(intersection, data.ValueFormat)
+                    info.AddCell(new CellInfo(intersection, null)
                     {
                         OwningColumn = columns.FirstOrDefault(c => Same(c.Dimension, intersection.Column)),
                         OwningRow = rows.FirstOrDefault(r => Same(r.Dimension, intersection.Row)),

@@ -1,9 +1,9 @@
 namespace TorveNor.Design.Report.Matrix
 {
-	/// <summary>A value picked from the data (Select) or a closing total (Closure).</summary>
-	public enum DataDimensionType
-	{
-		Select,
-		Closure
-	}
+    /// <summary>Select: a heading of one field value; Closure: the total closing its parent's headings.</summary>
+    public enum DataDimensionType
+    {
+        Select,
+        Closure
+    }
 }

@@ -1,14 +1,16 @@
 namespace TorveNor.ServiceLayer.Actions.Common
 {
-	/// <summary>How a property editor shows an object.</summary>
-	public enum PropertyEditorType
-	{
-		PopUp,
-		Final,
-		COMPLETE,
-		EnhancedTree,
-		Tabbed,
-		ClassicTree,
-		ClassicFlowTree
-	}
+    /// <summary>How a property editor is shown.</summary>
+    public enum PropertyEditorType
+    {
+        Inline,
+        PopUp,
+        Tabbed,
+        EnhancedTree,
+        ClassicTree,
+        ClassicFlowTree,
+        None,
+        COMPLETE,
+        Final
+    }
 }

@@ -1,11 +1,12 @@
 using System.ServiceModel;
+using TorveNor.ServiceLayer.Utilities;
 
 namespace TorveNor.ServiceLayer.Services.Tagging
 {
-	/// <summary>The tags that can be put on entities of a type, grouped in their categories.</summary>
-	[ServiceContract]
-	public interface ITaggingService
-	{
-		[OperationContract] TagForTree[] GetCategoriesAndTagsForTree(string entityTypeName);
-	}
+    [ServiceContract]
+    public interface ITaggingService
+    {
+        [OperationContract] string[] GetTags(AbstractUserContext userContext, string entityId, string entityTypeName);
+        [OperationContract] TagForTree[] GetCategoriesAndTagsForTree(string entityTypeName);
+    }
 }

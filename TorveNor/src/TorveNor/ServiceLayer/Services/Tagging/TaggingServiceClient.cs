@@ -1,10 +1,10 @@
-using System.ServiceModel;
+using TorveNor.ServiceLayer.Utilities;
 
 namespace TorveNor.ServiceLayer.Services.Tagging
 {
-	/// <summary>Client of the tagging service (its endpoint comes from the client's configuration).</summary>
-	public class TaggingServiceClient : ClientBase<ITaggingService>, ITaggingService
-	{
-		public TagForTree[] GetCategoriesAndTagsForTree(string entityTypeName) => Channel.GetCategoriesAndTagsForTree(entityTypeName);
-	}
+    public class TaggingServiceClient : ServiceClient<ITaggingService>
+    {
+        public string[] GetTags(AbstractUserContext userContext, string entityId, string entityTypeName) { return Call(s => s.GetTags(userContext, entityId, entityTypeName)); }
+        public TagForTree[] GetCategoriesAndTagsForTree(string entityTypeName) { return Call(s => s.GetCategoriesAndTagsForTree(entityTypeName)); }
+    }
 }

@@ -3,20 +3,17 @@ using Decisions.Silverlight.UI.Forms;
 using TorveNor.Design.Flow;
 using TorveNor.Design.Flow.Mapping;
 using TorveNor.ServiceLayer.Actions.Common;
-using TorveNor.ServiceLayer.Actions.TypeDefinitions;
 using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Services.Portal;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using ZalvoVia.Mvc.Host.Models.Folder;
-using ZalvoVia.Mvc.Host.Models.HtmlStructure;
 using ZalvoVia.Mvc.Host.Models.PropertyGrid;
-using ZalvoVia.MVC.Host.Models.Tag;
 using TorveNor.ComponentData;
 using Welnotec.Components.Page;
 using TorveNor.Data;
 using System.Web.Mvc;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
+using ZalvoVia.Mvc.Host.Models.Folder;
 
 namespace ZalvoVia.Mvc.Host.Models.Home
 {

@@ -1,0 +1,203 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.ServiceModel;
+using TorveNor.Data.ORMapper;
+using TorveNor.ServiceLayer.Actions;
+using TorveNor.ServiceLayer.Actions.Common;
+using TorveNor.ServiceLayer.Services.Accounts;
+using TorveNor.ServiceLayer.Utilities;
+
+namespace TorveNor.ServiceLayer.Services.Folder
+{
+    /// <summary>
+    /// The folders, kept through the ORM (table folder). A user's root folders are the folders without a parent,
+    /// and the user's home folder.
+    /// </summary>
+    [AutoRegisterService("FolderService", typeof(IFolderService))]
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, IncludeExceptionDetailInFaults = true)]
+    public class FolderService : IFolderService
+    {
+        public static readonly FolderService Instance = new FolderService();
+
+        private readonly ORM<Folder> folders = new ORM<Folder>();
+
+        private Folder[] GetChildren(string folderId)
+        {
+            return folders.Fetch(new WhereCondition[] {
+                new FieldWhereCondition("entity_folder_id", folderId == null ? QueryMatchType.IsNull : QueryMatchType.Equals, folderId == null ? (object)true : folderId),
+                new FieldWhereCondition("show_in_tree", QueryMatchType.Equals, true) }, false, true);
+        }
+
+        private FolderForTree ForTree(Folder folder)
+        {
+            if (folder == null) return null;
+            return new FolderForTree()
+            {
+                FolderID = folder.FolderID,
+                FolderName = folder.EntityName,
+                EntityFolderID = folder.EntityFolderID,
+                FullPath = folder.FullPath,
+                ShowInTree = folder.ShowInTree,
+                HasSubFolders = GetChildren(folder.FolderID).Length > 0,
+                NestingLevel = string.IsNullOrEmpty(folder.FullPath) ? 1 : folder.FullPath.Split('/').Length,
+                AvailableForDisplayType = true
+            };
+        }
+
+        [RegisterUser]
+        public FolderForTree[] GetMyRootFoldersForTree(AbstractUserContext userContext)
+        {
+            string homeFolderId = AccountService.Instance.GetCurrentAccount(userContext).HomeFolderID;
+            return GetChildren(null).Where(f => f.FolderID != homeFolderId).OrderBy(f => f.EntityName).Select(ForTree).ToArray();
+        }
+
+        [RegisterUser]
+        public FolderForTree[] GetSubFoldersForTree(AbstractUserContext userContext, string folderId)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            return GetChildren(folderId).OrderBy(f => f.EntityName).Select(ForTree).ToArray();
+        }
+
+        [RegisterUser]
+        public FolderForTree GetFolderForTreeById(AbstractUserContext userContext, string folderId)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            return ForTree(folders.Fetch(folderId));
+        }
+
+        [RegisterUser]
+        public FolderForTree GetFolderForTreeByPath(AbstractUserContext userContext, string path)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            return ForTree(folders.Fetch(new WhereCondition[] { new FieldWhereCondition("full_path", QueryMatchType.Equals, (path ?? "").Trim('/')) }, false, true).FirstOrDefault());
+        }
+
+        [RegisterUser]
+        public bool HasSubFoldersInTree(AbstractUserContext userContext, string folderId)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            return GetChildren(folderId).Length > 0;
+        }
+
+        /// <summary>The folder with its parents (nearest first). Its pages and actions come from the stored pages
+        /// and actions of the folder, which this build does not keep yet: none are listed.</summary>
+        [RegisterUser]
+        public FolderViewData GetFolderViewData(AbstractUserContext userContext, string folderId, EntityActionType[] actionTypes)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            Folder folder = folders.Fetch(folderId);
+            if (folder == null) return null;
+            List<ParentFolderData> parents = new List<ParentFolderData>();
+            for (Folder parent = folder.EntityFolderID == null ? null : folders.Fetch(folder.EntityFolderID); parent != null;
+                parent = parent.EntityFolderID == null ? null : folders.Fetch(parent.EntityFolderID))
+                parents.Add(new ParentFolderData() { FolderId = parent.FolderID, FolderName = parent.EntityName });
+            return new FolderViewData() { FolderID = folder.FolderID, FolderName = folder.EntityName, ShowInTree = folder.ShowInTree, Parents = parents.ToArray() };
+        }
+
+        /// <summary>The folders whose path starts with the given one ('/' or '\\' separated, any case).</summary>
+        [RegisterUser]
+        public SubFolderData[] GetFoldersByPath(AbstractUserContext userContext, string path)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            string prefix = (path ?? "").Replace('\\', '/').Trim('/');
+            return folders.Fetch(false, true).Where(f => f.FullPath != null && f.FullPath.StartsWith(prefix, StringComparison.OrdinalIgnoreCase))
+                .OrderBy(f => f.FullPath).Select(f => new SubFolderData() { FolderId = f.FolderID, FolderDisplayName = f.FullPath }).ToArray();
+        }
+
+        /// <summary>The stored entities (their header rows) that match every given criterion.</summary>
+        [RegisterUser]
+        public EntityHeaderData[] SearchEntities(AbstractUserContext userContext, string textToSearch, EntityTypeInfo[] entityTypes, bool excludeHidden, bool searchDescription,
+            DateTime? olderThan, DateTime? newerThan, bool createdByMe, bool lastUpdatedByMe, DateTime? updatedWithinDays, DateTime? notUpdatedWithinDays, string[] tags, string rootFolderId, FolderSearchType? folderSearchType)
+        {
+            string accountId = AccountService.Instance.GetCurrentAccountID(userContext);
+            string text = textToSearch ?? "";
+            Folder root = rootFolderId == null ? null : folders.Fetch(rootFolderId);
+            string[] rootFolderIds = root == null ? null : folders.Fetch(false, true).Where(f => f.FolderID == root.FolderID || (f.FullPath ?? "").StartsWith(root.FullPath + "/")).Select(f => f.FolderID).ToArray();
+            string[] typeNames = (entityTypes ?? new EntityTypeInfo[0]).Select(t => t.EntityTypeName).ToArray();
+            ORM<Tagging.EntityTag> tagOrm = new ORM<Tagging.EntityTag>();
+            return new ORM<EntityHeaderData>().Fetch(false, true).Where(e =>
+                ((e.EntityName ?? "").IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0 || (searchDescription && (e.EntityDescription ?? "").IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0))
+                && (typeNames.Length == 0 || typeNames.Contains(e.TypeName) || typeNames.Contains(e.ShortTypeName))
+                && (!excludeHidden || !e.Hidden)
+                && (olderThan == null || e.CreatedOnDate < olderThan) && (newerThan == null || e.CreatedOnDate > newerThan)
+                && (!createdByMe || e.CreatedBy == accountId) && (!lastUpdatedByMe || e.ModifiedBy == accountId)
+                && (updatedWithinDays == null || e.ModifiedDate >= updatedWithinDays) && (notUpdatedWithinDays == null || e.ModifiedDate < notUpdatedWithinDays)
+                && (rootFolderIds == null || rootFolderIds.Contains(e.FolderID))
+                && (tags == null || tags.Length == 0 || tags.All(t => tagOrm.Fetch(new WhereCondition[] { new FieldWhereCondition("entity_id", QueryMatchType.Equals, e.Id), new FieldWhereCondition("tag", QueryMatchType.Equals, t) }, false, true).Length > 0)))
+                .OrderBy(e => e.EntityName).ToArray();
+        }
+
+        /// <summary>READ on the public folder and the folders below it, and on an account's home folder for that account.</summary>
+        public FolderPermission GetAccountEffectivePermission(AbstractUserContext userContext, string folderId, string accountId)
+        {
+            Folder folder = folders.Fetch(folderId);
+            if (folder == null) return FolderPermission.NONE;
+            Folder publicFolder = folders.Fetch(SystemFolder.PublicFolder.ToString());
+            bool isPublic = publicFolder != null && (folder.FullPath == publicFolder.FullPath || folder.FullPath.StartsWith(publicFolder.FullPath + "/"));
+            Account account = accountId == null ? null : new ORM<Account>().Fetch(accountId);
+            bool isHome = account != null && account.HomeFolderID == folderId;
+            return isPublic || isHome ? FolderPermission.READ : FolderPermission.NONE;
+        }
+
+        /// <summary>The actions offered on any entity (the global actions) of the given types.</summary>
+        [RegisterUser]
+        public BaseActionType[] GetActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId)
+        {
+            return CommonActionService.Instance.GetGlobalActionHeaders(userContext, types)
+                .Select(h => new BaseActionType() { ActionUniqueName = h.ActionUniqueName, Name = h.Name, Category = h.Category }).ToArray();
+        }
+
+        /// <summary>Stores the folder (a new one gets an id); its full path follows its parent's.</summary>
+        public void Save(AbstractUserContext userContext, Folder folder)
+        {
+            if (string.IsNullOrEmpty(folder.FolderID)) folder.FolderID = Guid.NewGuid().ToString();
+            Folder parent = folder.EntityFolderID == null ? null : folders.Fetch(folder.EntityFolderID);
+            folder.FullPath = parent == null ? folder.EntityName : parent.FullPath + "/" + folder.EntityName;
+            folders.Store(folder);
+        }
+
+        public Folder GetByID(AbstractUserContext userContext, string folderId)
+        {
+            return folders.Fetch(folderId);
+        }
+
+        public Folder[] GetSubFolders(AbstractUserContext userContext, string folderId)
+        {
+            WhereCondition parent = string.IsNullOrEmpty(folderId)
+                ? new FieldWhereCondition("entity_folder_id", QueryMatchType.IsNull, null)
+                : new FieldWhereCondition("entity_folder_id", QueryMatchType.Equals, folderId);
+            return folders.Fetch(new[] { parent }, false, true);
+        }
+
+        public Folder GetFolderByPath(AbstractUserContext userContext, string path)
+        {
+            Folder folder = null;
+            foreach (string name in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                folder = GetSubFolders(userContext, folder?.FolderID).FirstOrDefault(f => f.EntityName == name);
+                if (folder == null) return null;
+            }
+            return folder;
+        }
+
+        public void DeleteFolder(AbstractUserContext userContext, string folderId, bool deleteEntities)
+        {
+            foreach (Folder sub in GetSubFolders(userContext, folderId))
+                DeleteFolder(userContext, sub.FolderID, deleteEntities);
+            Folder folder = folders.Fetch(folderId);
+            if (folder != null) folders.Delete(folder);
+        }
+
+        /// <summary>Makes the folder unless it exists; its full path follows its parent's.</summary>
+        public Folder EnsureFolder(string folderId, string name, string parentFolderId)
+        {
+            Folder folder = folders.Fetch(folderId);
+            if (folder != null) return folder;
+            Folder parent = parentFolderId == null ? null : folders.Fetch(parentFolderId);
+            folder = new Folder() { FolderID = folderId, EntityName = name, EntityFolderID = parentFolderId, FullPath = parent == null ? name : parent.FullPath + "/" + name };
+            folders.Store(folder);
+            return folder;
+        }
+    }
+}
