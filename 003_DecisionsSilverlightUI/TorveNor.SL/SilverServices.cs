@@ -1,7 +1,7 @@
 using System;
 using System.ServiceModel;
 using System.Windows.Browser;
-using TorveNor.ServiceLayer.Services.ClientEvent;
+using TorveNor.ServiceLayer.Services.ClientEvents;
 using TorveNor.ServiceLayer.Services.Image;
 using TorveNor.ServiceLayer.Services.Translation;
 using TorveNor.ServiceLayer.Utilities;

@@ -11,7 +11,6 @@ using Decisions.Silverlight.UI.LocalServices;
 using System.Collections;
 
 using TorveNor.Utilities.Messaging;
-using TorveNor.ServiceLayer.Services.ClientEvent;
 using TorveNor.ServiceLayer.Services.ContextData;
 
 

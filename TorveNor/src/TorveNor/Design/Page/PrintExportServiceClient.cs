@@ -13,6 +13,6 @@ namespace TorveNor.Design.Page
 		public bool IsJobCompleted(AbstractUserContext userContext, string jobId) { return Call(s => s.IsJobCompleted(userContext, jobId)); }
 		public string GetJobResult(AbstractUserContext userContext, string jobId) { return Call(s => s.GetJobResult(userContext, jobId)); }
 		public long GetExportedFileSize(AbstractUserContext userContext, string folderId) { return Call(s => s.GetExportedFileSize(userContext, folderId)); }
-		public void SendExportedFileInEmail(AbstractUserContext userContext, string folderId, SimpleEmail mail) { Call(s => { s.SendExportedFileInEmail(userContext, folderId, mail); return true; }); }
+		public void SendExportedFileInEmail(AbstractUserContext userContext, string folderId, SimpleEmail mail) { Call(s => s.SendExportedFileInEmail(userContext, folderId, mail)); }
 	}
 }

@@ -12,7 +12,7 @@ namespace TorveNor.Design.Properties
         public string CreateContextForProperty(AbstractUserContext userContext, string editingContextId, string[] path, int? index) { return Call(s => s.CreateContextForProperty(userContext, editingContextId, path, index)); }
         public object GetEditorConfigurationValue(AbstractUserContext userContext, string editingContextId, string[] path, string key) { return Call(s => s.GetEditorConfigurationValue(userContext, editingContextId, path, key)); }
         public object GetValue(AbstractUserContext userContext, string editingContextId, string[] path) { return Call(s => s.GetValue(userContext, editingContextId, path)); }
-        public void SetValue(AbstractUserContext userContext, string editingContextId, string[] path, object value) { Call(s => { s.SetValue(userContext, editingContextId, path, value); return true; }); }
-        public void EditComplete(AbstractUserContext userContext, string editingContextId, EditCompleteType result, bool persistent) { Call(s => { s.EditComplete(userContext, editingContextId, result, persistent); return true; }); }
+        public void SetValue(AbstractUserContext userContext, string editingContextId, string[] path, object value) { Call(s => s.SetValue(userContext, editingContextId, path, value)); }
+        public void EditComplete(AbstractUserContext userContext, string editingContextId, EditCompleteType result, bool persistent) { Call(s => s.EditComplete(userContext, editingContextId, result, persistent)); }
     }
 }

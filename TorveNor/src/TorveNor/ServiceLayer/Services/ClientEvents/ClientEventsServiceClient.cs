@@ -10,5 +10,9 @@ namespace TorveNor.ServiceLayer.Services.ClientEvents
         public void RegisterForEvents(AbstractUserContext userContext, string clientSessionId, string[] eventNames) { Call(s => s.RegisterForEvents(userContext, clientSessionId, eventNames)); }
         public void UnRegisterForEvents(AbstractUserContext userContext, string clientSessionId, string[] eventNames) { Call(s => s.UnRegisterForEvents(userContext, clientSessionId, eventNames)); }
         public DataPair[] GetEventsForSession(AbstractUserContext userContext, string clientSessionId, string[] eventNames) { return Call(s => s.GetEventsForSession(userContext, clientSessionId, eventNames)); }
+        public void RegisterForEvent(AbstractUserContext userContext, string clientSessionId, string eventName) { Call(s => s.RegisterForEvent(userContext, clientSessionId, eventName)); }
+        public void UnRegisterForEvent(AbstractUserContext userContext, string clientSessionId, string eventName) { Call(s => s.UnRegisterForEvent(userContext, clientSessionId, eventName)); }
+        public void Ping(AbstractUserContext userContext, string clientSessionId) { Call(s => s.Ping(userContext, clientSessionId)); }
+        public DataPair[] GetEventsForSession(AbstractUserContext userContext, string clientSessionId) { return Call(s => s.GetEventsForSession(userContext, clientSessionId)); }
     }
 }

@@ -12,5 +12,10 @@ namespace TorveNor.ServiceLayer.Services.ClientEvents
         [OperationContract] void RegisterForEvents(AbstractUserContext userContext, string clientSessionId, string[] eventNames);
         [OperationContract] void UnRegisterForEvents(AbstractUserContext userContext, string clientSessionId, string[] eventNames);
         [OperationContract] DataPair[] GetEventsForSession(AbstractUserContext userContext, string clientSessionId, string[] eventNames);
+        [OperationContract] void RegisterForEvent(AbstractUserContext userContext, string clientSessionId, string eventName);
+        [OperationContract] void UnRegisterForEvent(AbstractUserContext userContext, string clientSessionId, string eventName);
+        [OperationContract] void Ping(AbstractUserContext userContext, string clientSessionId);
+        /// <summary>The events of every name the session registered for.</summary>
+        [OperationContract(Name = "GetAllEventsForSession")] DataPair[] GetEventsForSession(AbstractUserContext userContext, string clientSessionId);
     }
 }
