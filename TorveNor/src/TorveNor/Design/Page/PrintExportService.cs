@@ -1,3 +1,4 @@
+using TorveNor.ServiceLayer.Actions.Common;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -84,6 +85,23 @@ namespace TorveNor.Design.Page
         public long GetExportedFileSize(AbstractUserContext userContext, string folderId)
         {
             return new DirectoryInfo(Path.Combine(ExportDirectory, folderId)).GetFiles().Sum(f => f.Length);
+        }
+
+        /// <summary>Mails the exported files (as attachments) through the SMTP server of the configuration's mailSettings.</summary>
+        public void SendExportedFileInEmail(AbstractUserContext userContext, string folderId, SimpleEmail mail)
+        {
+            using (var message = new System.Net.Mail.MailMessage())
+            {
+                foreach (var to in (mail.To ?? string.Empty).Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries))
+                    message.To.Add(to.Trim());
+                message.Subject = mail.Subject;
+                message.Body = string.IsNullOrEmpty(mail.HtmlBody) ? mail.TextBody : mail.HtmlBody;
+                message.IsBodyHtml = !string.IsNullOrEmpty(mail.HtmlBody);
+                foreach (var file in new DirectoryInfo(Path.Combine(ExportDirectory, folderId)).GetFiles())
+                    message.Attachments.Add(new System.Net.Mail.Attachment(file.FullName));
+                using (var smtp = new System.Net.Mail.SmtpClient())
+                    smtp.Send(message);
+            }
         }
 
         private static string Start(Action<string> write)

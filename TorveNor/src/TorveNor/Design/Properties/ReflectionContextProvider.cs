@@ -28,6 +28,13 @@ namespace TorveNor.Design.Properties
 
         public string ContextID { get; set; }
 
+        public event ContextProviderEventHandler NodeChanged;
+        public event ContextProviderEditCompleteEventHandler AfterEditComplete;
+
+        public bool IsAsync => false;
+
+        public ObjectEditorInformation GetObjectEditors() => new ObjectEditorInformation { Editors = new EditorInformation[0] };
+
         private IEnumerable<MemberInfo> Members()
         {
             if (Target == null) return new MemberInfo[0];
@@ -82,10 +89,10 @@ namespace TorveNor.Design.Properties
             Attribute editor = EditorAttribute(member);
             ContextPropertyNode node = type.IsArray ? new ContextListPropertyNode() { ItemTypeName = type.GetElementType().FullName } : new ContextPropertyNode();
             node.Name = member.Name;
-            node.DisplayName = c != null && !string.IsNullOrEmpty(c.Name) ? c.Name : member.Name;
-            node.Order = Order(member);
+            node.DisplayLabel = c != null && !string.IsNullOrEmpty(c.Name) ? c.Name : member.Name;
+            node.Index = Order(member);
             node.PropertyTypeName = type.FullName;
-            node.EditorTypeName = editor is PropertyEditorAttribute pe ? pe.EditorTypeName : editor?.GetType().Name.Substring(0, editor.GetType().Name.Length - "Attribute".Length);
+            node.EditorClassName = editor is PropertyEditorAttribute pe ? pe.EditorTypeName : editor != null ? editor.GetType().Name.Substring(0, editor.GetType().Name.Length - "Attribute".Length) : type.FullName;
             node.IsReadOnly = (member is PropertyInfo p && !p.CanWrite) || member.IsDefined(typeof(ReadonlyEditorAttribute), true);
             node.IsRequired = member.IsDefined(typeof(RequiredPropertyAttribute), true);
             return node;
@@ -106,10 +113,10 @@ namespace TorveNor.Design.Properties
                 }
                 string name = categories[categoryPath.Length];
                 ContextNode category = nodes.FirstOrDefault(n => n is ContextCategoryNode && n.Name == name);
-                if (category == null) nodes.Add(new ContextCategoryNode() { Name = name, DisplayName = name, Order = Order(member) });
-                else category.Order = Math.Min(category.Order, Order(member));
+                if (category == null) nodes.Add(new ContextCategoryNode() { Name = name, Index = Order(member) });
+                else category.Index = Math.Min(category.Index, Order(member));
             }
-            return nodes.OrderBy(n => n.Order).ThenBy(n => n.DisplayName).ToArray();
+            return nodes.OrderBy(n => n.Index).ThenBy(n => n.Name).ToArray();
         }
 
         public ContextNode[] GetRootNodes()
@@ -137,10 +144,13 @@ namespace TorveNor.Design.Properties
             return GetMemberValue(FindMember(path));
         }
 
+        /// <summary>Sets the member and tells listeners that its node changed.</summary>
         public void SetValue(string[] path, object value)
         {
             MemberInfo member = FindMember(path);
             SetMemberValue(member, ConvertTo(value, MemberType(member)));
+            if (NodeChanged != null)
+                NodeChanged(this, new ContextProviderEventArgs(path, BuildPropertyNode(member)));
         }
 
         private static object ConvertTo(object value, Type type)
@@ -184,12 +194,25 @@ namespace TorveNor.Design.Properties
                 .ToDictionary(p => p.Name, p => p.GetValue(editor, null));
         }
 
-        /// <summary>Cancel puts back the values the members had when the provider was made; the other ends keep the edits.</summary>
+        /// <summary>Cancel puts back the values the members had when the provider was made; the other ends keep the edits. Listeners are told.</summary>
         public void EditComplete(EditCompleteType completeType)
         {
-            if (completeType != EditCompleteType.Cancel) return;
-            foreach (KeyValuePair<MemberInfo, object> original in originalValues)
-                if (!(original.Key is PropertyInfo p) || p.CanWrite) SetMemberValue(original.Key, original.Value);
+            if (completeType == EditCompleteType.Cancel)
+                foreach (KeyValuePair<MemberInfo, object> original in originalValues)
+                    if (!(original.Key is PropertyInfo p) || p.CanWrite) SetMemberValue(original.Key, original.Value);
+            if (AfterEditComplete != null)
+                AfterEditComplete(this, new ContextProviderEditCompleteEventArgs(completeType));
+        }
+
+        /// <summary>The value of the named setting (any case) on the member's attributes, for instance its editor attribute.</summary>
+        public object GetEditorConfigurationValue(string[] path, string key)
+        {
+            foreach (object attribute in FindMember(path).GetCustomAttributes(true))
+            {
+                PropertyInfo setting = attribute.GetType().GetProperty(key, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
+                if (setting != null) return setting.GetValue(attribute, null);
+            }
+            return null;
         }
 
         private List<object> GetList(string[] path, out MemberInfo member)

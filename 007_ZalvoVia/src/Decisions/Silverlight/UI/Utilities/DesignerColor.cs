@@ -14,7 +14,11 @@ namespace Decisions.Silverlight.UI.Utilities
         public double Opacity { get; set; } = 1.0d;
 
         [WritableValue]
-        public ThemeGradientType Type { get; set; }
+        public TorveNor.ServiceLayer.Services.Theme.ThemeGradientType Type { get; set; }
+
+        /// <summary>With a themed color: the theme brush, as "category.control.property".</summary>
+        [WritableValue]
+        public string ThemeBrushKey { get; set; }
 
         [WritableValue]
         public DesignerGradientDirection GradientDirection { get; set; }

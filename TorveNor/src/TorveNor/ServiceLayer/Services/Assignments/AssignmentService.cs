@@ -2,6 +2,8 @@ using System;
 using System.Linq;
 using System.ServiceModel;
 using TorveNor.Data.ORMapper;
+using TorveNor.Design.Flow.CoreSteps.Form;
+using TorveNor.Design.Flow.Service.Execution;
 using TorveNor.ServiceLayer.Actions;
 using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Utilities;
@@ -9,8 +11,8 @@ using TorveNor.ServiceLayer.Utilities;
 namespace TorveNor.ServiceLayer.Services.Assignments
 {
     /// <summary>
-    /// The assignments, kept through the ORM (table assignment). Assignments carry no actions in this build
-    /// (the flows that make assignments and their actions are not in it yet).
+    /// Gives a flow's form step to the accounts it is assigned to, opens it for them (one at a time: the first
+    /// to open it locks it) and closes it when the form is submitted. Kept through the ORM (table assignment).
     /// </summary>
     [AutoRegisterService("AssignmentService", typeof(IAssignmentService))]
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, IncludeExceptionDetailInFaults = true)]
@@ -18,43 +20,88 @@ namespace TorveNor.ServiceLayer.Services.Assignments
     {
         public static readonly AssignmentService Instance = new AssignmentService();
 
-        private readonly ORM<Assignment> orm = new ORM<Assignment>();
+        private readonly ORM<Assignment> assignments = new ORM<Assignment>();
 
+        /// <summary>The form step the flow waits at becomes an assignment of the accounts it names.</summary>
+        public void Assign(string flowTrackingId, string stepTrackingId, FormStep form)
+        {
+            assignments.Store(new Assignment { EntityName = form.FormId, AllAssignments = form.AssignedTo, State = Assignment.ASSIGNED, FlowTrackingId = flowTrackingId, StepTrackingId = stepTrackingId, FormId = form.FormId });
+        }
+
+        /// <summary>The assignments of the submitted form step are done.</summary>
+        public void Complete(string stepTrackingId)
+        {
+            foreach (Assignment assignment in assignments.Fetch(new WhereCondition[] { new FieldWhereCondition("step_tracking_id", QueryMatchType.Equals, stepTrackingId) }, false, true))
+            {
+                assignment.State = Assignment.COMPLETED;
+                assignments.Store(assignment);
+            }
+        }
+
+        /// <summary>The assignment, when it is given to the user's account (its email address); else AssignmentNotAssignedToUserException.</summary>
+        private Assignment GetAssignment(AbstractUserContext userContext, string assignmentId, out string account)
+        {
+            Assignment assignment = assignments.Fetch(assignmentId);
+            if (assignment == null)
+                throw new Exception(string.Format("Assignment '{0}' was not found", assignmentId));
+            account = AccountService.Instance.GetCurrentAccount(userContext).EmailAddress;
+            if (!IsAssignedTo(assignment, account))
+                throw new AssignmentNotAssignedToUserException(assignmentId, account);
+            return assignment;
+        }
+
+        private static bool IsAssignedTo(Assignment assignment, string email)
+        {
+            return (assignment.AllAssignments ?? "").Split(',').Any(a => string.Equals(a.Trim(), email, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>The open assignments of the user's account that open when the user enters the portal.</summary>
         [RegisterUser]
         public Assignment[] GetMyStartupAssignments(AbstractUserContext userContext)
         {
-            string accountId = AccountService.Instance.GetCurrentAccountID(userContext);
-            return orm.Fetch(new WhereCondition[] {
-                new FieldWhereCondition("assigned_account_id", QueryMatchType.Equals, accountId),
-                new FieldWhereCondition("show_at_startup", QueryMatchType.Equals, true) }, false, true);
+            string email = AccountService.Instance.GetCurrentAccount(userContext).EmailAddress;
+            return assignments.Fetch(new WhereCondition[] {
+                new FieldWhereCondition("state", QueryMatchType.Equals, Assignment.ASSIGNED),
+                new FieldWhereCondition("show_at_startup", QueryMatchType.Equals, true) }, false, true)
+                .Where(a => IsAssignedTo(a, email)).ToArray();
         }
 
         public bool IsAccountEffectivelyAssignedTo(AbstractUserContext userContext, string accountId, string assignmentId)
         {
-            Assignment assignment = orm.Fetch(assignmentId);
-            return assignment != null && assignment.AssignedAccountId == accountId;
+            Assignment assignment = assignments.Fetch(assignmentId);
+            Account account = new ORM<Account>().Fetch(accountId);
+            return assignment != null && account != null && IsAssignedTo(assignment, account.EmailAddress);
         }
 
-        private Assignment GetMyAssignment(AbstractUserContext userContext, string assignmentId)
+        /// <summary>The user takes the assignment: it is locked to the user's account, unless another account holds it.</summary>
+        public void Lock(AbstractUserContext userContext, string assignmentId)
         {
-            string accountId = AccountService.Instance.GetCurrentAccountID(userContext);
-            Assignment assignment = orm.Fetch(assignmentId);
-            if (assignment == null) throw new Exception("no assignment " + assignmentId);
-            if (assignment.AssignedAccountId != accountId) throw new AssignmentNotAssignedToUserException(string.Format("assignment {0} is not assigned to {1}", assignmentId, accountId));
-            return assignment;
+            string account;
+            Assignment assignment = GetAssignment(userContext, assignmentId, out account);
+            if (!string.IsNullOrEmpty(assignment.LockedBy) && assignment.LockedBy != account)
+                throw new InvalidOperationException(string.Format("Assignment '{0}' is taken by '{1}'", assignmentId, assignment.LockedBy));
+            assignment.LockedBy = account;
+            assignments.Store(assignment);
         }
 
-        [RegisterUser]
+        /// <summary>An open assignment's action is its form; a completed one has none.</summary>
+        public BaseActionType[] GetPrimaryAssignmentActions(AbstractUserContext userContext, string assignmentId)
+        {
+            string account;
+            Assignment assignment = GetAssignment(userContext, assignmentId, out account);
+            if (assignment.State != Assignment.ASSIGNED)
+                return new BaseActionType[0];
+            return new BaseActionType[] { new RunFlowWithFormAction
+            {
+                Name = assignment.EntityName,
+                ActionUniqueName = "E|!~|" + assignment.AssignmentId + "|!~|" + typeof(Assignment).FullName + "|!~|" + assignment.EntityName + "|!~|",
+                Intruction = new RunFlowWithFormInstruction { FlowTrackingId = assignment.FlowTrackingId, StepTrackingId = assignment.StepTrackingId, FormID = assignment.FormId, FormForAssignmentId = assignment.AssignmentId }
+            } };
+        }
+
         public BaseActionType GetAssignmentAction(AbstractUserContext userContext, string assignmentId, string actionName)
         {
             return GetPrimaryAssignmentActions(userContext, assignmentId).FirstOrDefault(a => a.Name == actionName);
-        }
-
-        [RegisterUser]
-        public BaseActionType[] GetPrimaryAssignmentActions(AbstractUserContext userContext, string assignmentId)
-        {
-            GetMyAssignment(userContext, assignmentId);
-            return new BaseActionType[0];
         }
     }
 }

@@ -5,5 +5,6 @@ namespace TorveNor.ServiceLayer.Services.Tagging
     public class TaggingServiceClient : ServiceClient<ITaggingService>
     {
         public string[] GetTags(AbstractUserContext userContext, string entityId, string entityTypeName) { return Call(s => s.GetTags(userContext, entityId, entityTypeName)); }
+        public TagForTree[] GetCategoriesAndTagsForTree(string entityTypeName) { return Call(s => s.GetCategoriesAndTagsForTree(entityTypeName)); }
     }
 }
