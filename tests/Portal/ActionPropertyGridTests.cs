@@ -32,13 +32,13 @@ namespace Tests.Portal
             ContextProviderNode category = ContextProviderService.Instance.GetSnapshot(session, editor).Children.Single(c => c.Node.Name == "Video Data");
             Assert.IsType<ContextCategoryNode>(category.Node);
             Assert.Equal(new[] { "PickVideoFile", "VideoURL" }, category.Children.Select(c => c.Node.Name).OrderBy(n => n));
-            Assert.Equal("Video URL", category.Children.Single(c => c.Node.Name == "VideoURL").Node.DisplayName);
+            Assert.Equal("Video URL", ((ContextPropertyNode)category.Children.Single(c => c.Node.Name == "VideoURL").Node).DisplayLabel);
             Assert.DoesNotContain(ContextProviderService.Instance.GetSnapshot(session, editor).Children, c => c.Node.Name == "TabOrder");
 
             ContextProviderService.Instance.SetValue(session, editor, new[] { "Video Data", "PickVideoFile" }, new DataPair("value", "True"));
             Assert.True(video.PickVideoFile);
             ContextProviderNode file = ContextProviderService.Instance.GetPartialSnapshot(session, editor, new[] { "Video Data", "VideoData" });
-            Assert.Equal("FileContentPickerEditor", ((ContextPropertyNode)file.Node).EditorTypeName);
+            Assert.Equal("FileContentPickerEditor", ((ContextPropertyNode)file.Node).EditorClassName);
             Assert.Contains(file.EditorConfigurationValues, p => p.Name == "FileType");
             Assert.Throws<System.ArgumentException>(() => ContextProviderService.Instance.GetPartialSnapshot(session, editor, new[] { "Video Data", "VideoURL" }));
         }

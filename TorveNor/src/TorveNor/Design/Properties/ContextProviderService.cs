@@ -87,6 +87,67 @@ namespace TorveNor.Design.Properties
             return OpenForEditing(userContext, GetProvider(userContext, contextProviderId).CreateContextForProperty(path, index));
         }
 
+        [RegisterUser]
+        public ContextNode[] GetChildrenNodes(AbstractUserContext userContext, string editingContextId, string[] path)
+        {
+            return GetProvider(userContext, editingContextId).GetChildrenNodes(path);
+        }
+
+        [RegisterUser]
+        public ValidationIssue[] GetInvalidReasons(AbstractUserContext userContext, string editingContextId)
+        {
+            return GetProvider(userContext, editingContextId).GetInvalidReasons().Select(WithoutSource).ToArray();
+        }
+
+        [RegisterUser]
+        public ObjectEditorInformation GetObjectEditors(AbstractUserContext userContext, string editingContextId)
+        {
+            return GetProvider(userContext, editingContextId).GetObjectEditors();
+        }
+
+        /// <summary>An editor over the property's object (or list item), registered: its id.</summary>
+        [RegisterUser]
+        public string CreateContextForProperty(AbstractUserContext userContext, string editingContextId, string[] path, int? index)
+        {
+            string created = index == null ? CreateContextForProperty(userContext, editingContextId, path) : CreateContextForPropertyWithIndex(userContext, editingContextId, path, index.Value);
+            return created == null ? null : RegisterEditor(userContext, created);
+        }
+
+        [RegisterUser]
+        public object GetEditorConfigurationValue(AbstractUserContext userContext, string editingContextId, string[] path, string key)
+        {
+            return GetProvider(userContext, editingContextId).GetEditorConfigurationValue(path, key);
+        }
+
+        [RegisterUser]
+        public object GetValue(AbstractUserContext userContext, string editingContextId, string[] path)
+        {
+            return GetProvider(userContext, editingContextId).GetValue(path);
+        }
+
+        [RegisterUser]
+        public void SetValue(AbstractUserContext userContext, string editingContextId, string[] path, object value)
+        {
+            GetProvider(userContext, editingContextId).SetValue(path, value);
+        }
+
+        /// <summary>Ends the edit; an editor not kept (persistent false) is closed.</summary>
+        [RegisterUser]
+        public void EditComplete(AbstractUserContext userContext, string editingContextId, EditCompleteType result, bool persistent)
+        {
+            GetProvider(userContext, editingContextId).EditComplete(result);
+            IContextProvider closed;
+            if (!persistent) providers.TryRemove(editingContextId, out closed);
+        }
+
+        /// <summary>An issue as it is sent: without its source object, which stays on the server.</summary>
+        private static ValidationIssue WithoutSource(ValidationIssue issue)
+        {
+            ValidationIssue sent = issue.Clone();
+            sent.Source = null;
+            return sent;
+        }
+
         /// <summary>
         /// One level of the grid at path, each category with its own level below it, each property with its value, its
         /// issues (without their source object, which stays on the server) and its editor's settings.
@@ -108,18 +169,12 @@ namespace TorveNor.Design.Properties
                     {
                         Node = n,
                         Value = n is ContextListPropertyNode ? null : new DataPair("value", provider.GetValue(childPath)),
-                        ValidationIssues = provider.GetInvalidReasons(childPath).Select(i => { ValidationIssue issue = i.Clone(); issue.Source = null; return issue; }).ToArray(),
+                        ValidationIssues = provider.GetInvalidReasons(childPath).Select(WithoutSource).ToArray(),
                         EditorConfigurationValues = provider.GetEditorConfigurationValue(childPath).Select(p => new DataPair(p.Key, p.Value)).ToArray(),
                         Children = new ContextProviderNode[0]
                     };
                 }).ToArray();
             return new ContextProviderNode() { Node = new ContextRootNode(), Children = children };
-        }
-
-        [RegisterUser]
-        public ValidationIssue[] GetInvalidReasons(AbstractUserContext userContext, string contextProviderId)
-        {
-            return GetProvider(userContext, contextProviderId).GetInvalidReasons();
         }
     }
 }

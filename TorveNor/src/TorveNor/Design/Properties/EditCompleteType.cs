@@ -1,14 +1,14 @@
 namespace TorveNor.Design.Properties
 {
-    /// <summary>How an editing session over a context provider ends.</summary>
-    public enum EditCompleteType
-    {
-        Ok,
-        Cancel,
-        Accept,
-        Save,
-        CloseWithoutRemoving,
-        OK = Ok,
-        CANCEL = Cancel
-    }
+	/// <summary>How an edit ended (callers spell some two ways, which share one value).</summary>
+	public enum EditCompleteType
+	{
+		OK,
+		Cancel,
+		Accept,
+		Save,
+		CloseWithoutRemoving,
+		Ok = OK,
+		CANCEL = Cancel
+	}
 }

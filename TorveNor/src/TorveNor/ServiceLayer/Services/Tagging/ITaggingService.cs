@@ -7,5 +7,6 @@ namespace TorveNor.ServiceLayer.Services.Tagging
     public interface ITaggingService
     {
         [OperationContract] string[] GetTags(AbstractUserContext userContext, string entityId, string entityTypeName);
+        [OperationContract] TagForTree[] GetCategoriesAndTagsForTree(string entityTypeName);
     }
 }
