@@ -185,6 +185,9 @@ namespace Tests.Portal
             TorveNor.ServiceLayer.Services.Assignments.AssignmentServiceClient assignments = new TorveNor.ServiceLayer.Services.Assignments.AssignmentServiceClient();
             RunFlowWithFormAction action = (RunFlowWithFormAction)assignments.GetPrimaryAssignmentActions(session, assignmentId).Single();
 
+            // Home's assignment resolver opens it through its action's instruction; taking it locks it to the account
+            FormSurfaceModel resolved = (FormSurfaceModel)((PartialViewResult)Request().ExecuteFlowFromInstructionAction(assignmentId, action.ActionUniqueName, "i1")).Model;
+            Assert.Equal(form.StepTrackingId, ((NextFormInSessionInstruction)resolved.Instruction).StepTrackingId);
             FormSurfaceModel shown = (FormSurfaceModel)((PartialViewResult)Request().ExecuteRunFlowWithFormAction(action, null, "i1")).Model;
             Assert.Equal("Ann", ((NextFormInSessionInstruction)shown.Instruction).FormData.Single(p => p.Name == "name").OutputValue);
             FormCollection post = Post(form, formId, "_outcomePath", "Submit", boxId.ToString(), "Hello");
