@@ -55,18 +55,18 @@ namespace Tests.Portal
         }
 
         /// <summary>A stored form (a text box giving "greeting" on "Submit", a Submit button) and a flow with input "name" that shows it.</summary>
-        internal static string StoreFlow(out string formId, out Guid boxId, FormCustomRule rule = null, string assignedTo = null)
+        internal static string StoreFlow(out string formId, out Guid boxId, FormCustomRule rule = null, string assignedTo = null, FormDataFlow dataFlow = null)
         {
             SilverVerticalStack stack = new SilverVerticalStack();
             stack.Children.Add(new SilverStackChildInfo(new SilverTextBox { ComponentName = "Greeting", DataName = "greeting", RequiredOnOutputs = new[] { "Submit" } }));
             stack.Children.Add(new SilverStackChildInfo(new SilverButton { OutcomePathName = "Submit" }));
             stack.Children.Add(new SilverStackChildInfo(new SilverEventButton { ComponentName = "Go" }));
             // read once, so that the components' ids are given and stored
-            SilverlightPageViewModel form = ObjectGraphSerializer.Deserialize(ObjectGraphSerializer.Serialize(new StoredForm { Root = stack, CustomRules = rule == null ? null : new[] { rule } }), new SilverlightPageViewModel());
+            SilverlightPageViewModel form = ObjectGraphSerializer.Deserialize(ObjectGraphSerializer.Serialize(new StoredForm { Root = stack, CustomRules = rule == null ? null : new[] { rule }, DataFlows = dataFlow == null ? null : new[] { dataFlow } }), new SilverlightPageViewModel());
             boxId = form.Root.GetChildren<SilverTextBox>().Single().ComponentId;
             ElementRegistration formRegistration = new ElementRegistration { ComponentRegistrationId = Guid.NewGuid().ToString(), EntityName = "Greeting form",
                 OutcomeData = new[] { new OutcomeScenarioData("Submit", new DataDescription(typeof(string), "greeting")) } };
-            formRegistration.SetData(ObjectGraphSerializer.Serialize(new StoredForm { Root = form.Root, CustomRules = form.CustomRules }));
+            formRegistration.SetData(ObjectGraphSerializer.Serialize(new StoredForm { Root = form.Root, CustomRules = form.CustomRules, DataFlows = form.DataFlows }));
             new ORM<ElementRegistration>().Store(formRegistration);
             formId = formRegistration.ComponentRegistrationId;
 
@@ -84,12 +84,14 @@ namespace Tests.Portal
         {
             public SilverFormComponentBase Root;
             public FormCustomRule[] CustomRules;
+            public FormDataFlow[] DataFlows;
             public void Read(ReadStream stream) { }
             public void Save(WriteStream stream)
             {
                 stream.Add("rootType", Root.GetType().AssemblyQualifiedName);
                 stream.Add("root", Root);
                 if (CustomRules != null) stream.Add("CustomRules", CustomRules);
+                if (DataFlows != null) stream.Add("DataFlows", DataFlows);
             }
         }
 
@@ -140,11 +142,11 @@ namespace Tests.Portal
             Assert.Equal("Say hello", Assert.Single(validate("Hi")).Reason);
         }
 
-        /// <summary>A stored rule (a flow ending with true or false): the greeting is "Hello".</summary>
-        static string StoreRule()
+        /// <summary>A stored flow of one script step with one input (a rule: a flow ending with true or false).</summary>
+        static string StoreRule(string input = "greeting", string script = "public bool Check(string greeting) { return greeting == \"Hello\"; }")
         {
-            TorveNor.Design.Flow.Flow flow = new TorveNor.Design.Flow.Flow { Name = "Is hello", InputData = new[] { new DataDescription(typeof(string), "greeting") }, StartStepId = "check", Steps = new[] {
-                new FlowStep { StepId = "check", Step = new Scripting.ScriptStep { ScriptCode = "public bool Check(string greeting) { return greeting == \"Hello\"; }" },
+            TorveNor.Design.Flow.Flow flow = new TorveNor.Design.Flow.Flow { Name = "Script", InputData = new[] { new DataDescription(typeof(string), input) }, StartStepId = "check", Steps = new[] {
+                new FlowStep { StepId = "check", Step = new Scripting.ScriptStep { ScriptCode = script },
                     OutcomePaths = new[] { new FlowStepOutcomePath { OutcomeName = "Done" } } } } };
             ElementRegistration registration = new ElementRegistration { ComponentRegistrationId = Guid.NewGuid().ToString(), EntityName = flow.Name };
             registration.SetData(ObjectGraphSerializer.Serialize(flow));
@@ -153,16 +155,22 @@ namespace Tests.Portal
         }
 
         [Fact]
-        public void RaisesAButtonsClickAndRunsTheRulesAtStartup()
+        public void RaisesAButtonsClickAndRunsTheDataFlowAtStartup()
         {
+            // a data flow run when the form shows: the text box consumes the greeting it gives
+            FormDataFlow greet = new FormDataFlow { FlowId = StoreRule("name", "public string Greet(string name) { return \"Hello, \" + name; }"), RunAtStartup = true,
+                FlowInputs = new[] { new FormCustomRuleInput { IName = "name", InputType = FormCustomRuleInputType.InputData, FormInputName = "name" } },
+                FlowOutputs = new[] { new FormDataFlowOutput { OutputName = "Result", FormDataName = "greeting" } } };
             string formId; Guid boxId;
-            NextFormInSessionInstruction form = Run(StoreFlow(out formId, out boxId));
+            NextFormInSessionInstruction form = Run(StoreFlow(out formId, out boxId, null, null, greet));
             Assert.Null(Request().RaiseEvents(Post(form, formId, "Events", "Click", "ComponentId", "Go")));
             Assert.Equal(new[] { "Go" }, ZalvoVia.Mvc.Host.Helpers.UserDataCache.GetValue<ZalvoVia.Mvc.Host.Helpers.BaseFormRunSurface>(form.FlowTrackingId, formId, "BaseFormRunSurface").postbackButtonsHistory);
 
+            // the form surface's view gives the run surface the step's data
+            ZalvoVia.Mvc.Host.Helpers.UserDataCache.GetValue<ZalvoVia.Mvc.Host.Helpers.BaseFormRunSurface>(form.FlowTrackingId, formId, "BaseFormRunSurface").CurrentFormData = ZalvoVia.Mvc.Host.Helpers.Extenders.ToDictionary(form.FormData);
             FormIssues issues = (FormIssues)((JsonResult)Request().RunStartup(Post(form, formId))).Data;
             Assert.True(issues.IsFromStartUp);
-            Assert.Equal(formId, issues.FormId);
+            Assert.Equal("Hello, Ann", Assert.Single(issues.ConsumeDataExecutionList, c => c.ComponentId == boxId.ToString()).ConsumeDataParameter);
         }
 
         [Fact]
