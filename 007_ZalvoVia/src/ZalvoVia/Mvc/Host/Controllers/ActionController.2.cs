@@ -6,6 +6,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
     using System.Web.Mvc;
 
     using ZalvoVia.Mvc.Host.Models;
+    using DisplayType = ZalvoVia.Mvc.Host.Models.DisplayType;
     using ZalvoVia.Mvc.Host.Models.PropertyGrid;
     using ZalvoVia.Security;
 
