@@ -31,6 +31,11 @@ namespace Tests.Flow
         private static readonly FlowExecutionServiceClient flows = new FlowExecutionServiceClient();
         private static readonly FormServiceClient forms = new FormServiceClient();
 
+        public FlowEngineTests()
+        {
+            Tests.Report.ReportViewServiceTests.HostCoreServices();
+        }
+
         static FlowEngineTests()
         {
             RuntimeHelpers.RunClassConstructor(typeof(Tests.Portal.PortalServicesTests).TypeHandle);

@@ -30,6 +30,12 @@ namespace Tests.Portal
     {
         static readonly SessionUserContext session;
 
+        /// <summary>Each test: the services hosted again if a test closed them.</summary>
+        public PortalControllersTests()
+        {
+            Tests.Report.ReportViewServiceTests.HostCoreServices();
+        }
+
         static PortalControllersTests()
         {
             // The portal's folder as the application's (what ASP.NET's host sets): System.Web reads its Web.config.

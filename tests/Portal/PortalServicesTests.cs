@@ -20,6 +20,12 @@ namespace Tests.Portal
     {
         static readonly string email = Settings.GetSettings().DefaultAccountEmailAddress;
 
+        /// <summary>Each test: the services hosted again if a test closed them.</summary>
+        public PortalServicesTests()
+        {
+            Tests.Report.ReportViewServiceTests.HostCoreServices();
+        }
+
         static PortalServicesTests()
         {
             Tests.Report.ReportViewServiceTests.HostCoreServices();

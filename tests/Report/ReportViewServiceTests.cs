@@ -42,16 +42,23 @@ namespace Tests.Report
         {
             lock (typeof(ReportViewServiceTests))
             {
-                if (hosted) return;
+                // Hosted once; again when a test has closed every hosted service.
+                if (hosted && ZenreLia.Utilities.WCFServiceManager.GetInstance().GetServiceUrl(typeof(TorveNor.ServiceLayer.Services.Accounts.IAccountService).FullName, BindingType.NetHTTP) != null) return;
                 Settings s = Settings.GetSettings();
-                s.HttpEndpointPort = 18097;
+                // A free port: other test runs on this machine host the same services.
+                System.Net.Sockets.TcpListener free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+                free.Start();
+                s.HttpEndpointPort = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
+                free.Stop();
                 // Hosted as the control instance hosts them (its name and virtual directory make the services' URLs).
                 InstanceParameters others = Settings.InstanceSettings;
                 Settings.InstanceSettings = new InstanceParameters(s.DefaultInstanceName, ".", s.GetDatabaseConnectionString(), InstanceType.ControlInstance, null, null, s.VirtualDirectoryName, -1);
                 new EnsureDefaultAccount().Initialize();
                 new HostCoreServices().Initialize();
                 Settings.InstanceSettings = others;
-                ServiceClientFactory.Setup(string.Format("http://localhost:{0}/{1}/{2}/API/ServiceFetcher", s.HttpEndpointPort, s.VirtualDirectoryName, s.DefaultInstanceName), BindingType.NetHTTP);
+                // The clients go where the services are (a control instance started by another test may have hosted them).
+                string accounts = ZenreLia.Utilities.WCFServiceManager.GetInstance().GetServiceUrl(typeof(TorveNor.ServiceLayer.Services.Accounts.IAccountService).FullName, BindingType.NetHTTP);
+                ServiceClientFactory.Setup(accounts.Replace("AccountService", "ServiceFetcher"), BindingType.NetHTTP);
                 ServiceClientFactory.GetInstance();
                 hosted = true;
             }
