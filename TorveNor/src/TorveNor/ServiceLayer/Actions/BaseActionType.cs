@@ -7,6 +7,7 @@ namespace TorveNor.ServiceLayer.Actions
     /// An action the server offers on an entity or folder, with the handler that runs it in each client.
     /// </summary>
     [DataContract]
+    [KnownType(typeof(AddEntityAction))]
     public class BaseActionType
     {
         [DataMember]
@@ -17,5 +18,6 @@ namespace TorveNor.ServiceLayer.Actions
         public CLIActionHandler CLIActionHandler { get; set; }
         [DataMember]
         public WebFormActionHandler WebFormActionHandler { get; set; }
+        [DataMember] public string ActionUniqueName { get; set; }
     }
 }

@@ -39,5 +39,12 @@ namespace TorveNor.ServiceLayer.Services.Folder
         [DataMember]
         [ORMField]
         public string FolderBehaviorType { get; set; }
+
+        /// <summary>Its names from the root down, joined by '/'.</summary>
+        [ORMField("full_path")]
+        [DataMember] public string FullPath { get; set; }
+
+        [ORMField("show_in_tree")]
+        [DataMember] public bool ShowInTree { get; set; } = true;
     }
 }

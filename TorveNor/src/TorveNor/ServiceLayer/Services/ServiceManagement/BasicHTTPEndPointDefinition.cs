@@ -12,6 +12,9 @@ namespace TorveNor.ServiceLayer.Services.ServiceManagement
         public BasicHttpSecurityMode SecurityMode { get; set; }
         public override BindingType Type => BindingType.NetHTTP;
 
+        /// <summary>The path the services lie under, e.g. "decisions/Control/API"; unset, the instance settings' one.</summary>
+        public string BasePath { get; set; }
+
         public override Binding CreateBinding()
         {
             return new BasicHttpBinding(SecurityMode) { MaxReceivedMessageSize = MaxReceivedMessageSize, ReceiveTimeout = ReceiveTimeout, ReaderQuotas = { MaxArrayLength = MaxArrayLength } };
@@ -20,6 +23,7 @@ namespace TorveNor.ServiceLayer.Services.ServiceManagement
         /// <summary>http://127.0.0.1:port/&lt;virtual directory&gt;/&lt;instance&gt;/API/&lt;service&gt;, as the portal's clients address it.</summary>
         public override string GetUrl(string serviceName)
         {
+            if (BasePath != null) return string.Format("http://localhost:{0}/{1}/{2}", Port, BasePath, serviceName);
             return string.Format("http://127.0.0.1:{0}/{1}/{2}/API/{3}", Port, Settings.InstanceSettings.VirtualDirectory, Settings.InstanceSettings.AppDomainName, serviceName);
         }
     }
