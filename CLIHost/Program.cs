@@ -3,13 +3,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.ServiceModel;
-using System.ServiceModel.Channels;
 using System.Text.RegularExpressions;
 using Decisions.CLI.Host.Utilities;
 using Decisions.CLI.UI;
 using TorveNor;
 using TorveNor.ServiceLayer.Actions;
+using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Services.Folder;
 using TorveNor.ServiceLayer.Services.ServiceManagement;
 using TorveNor.ServiceLayer.Utilities;
@@ -18,7 +17,7 @@ using TorveNor.Utilities;
 namespace Decisions.CLI.Host
 {
     /// <summary>
-    /// The CLI host: "login -sessionid S -servicefetcher URL" logs in and builds the commands from
+    /// The CLI host: "login -sessionid S -servicefetcher URL" (or "-username U -password P" for the session) logs in and builds the commands from
     /// the server's actions; "executescript -source FILE" runs a file's lines as commands. A
     /// command line given to the program (as InitializationHelper.RunCLIHost passes it, with its
     /// -sessionid and -servicefetcher) runs once; without one the lines of the input run until "exit".
@@ -56,8 +55,8 @@ namespace Decisions.CLI.Host
             string name = line[0].ToLower();
             try
             {
-                if (args.ContainsKey("sessionid"))
-                    Login(args["sessionid"].Value, args.ContainsKey("servicefetcher") ? args["servicefetcher"].Value : null);
+                if (args.ContainsKey("sessionid") || args.ContainsKey("username"))
+                    Login(Value(args, "sessionid"), Value(args, "username"), Value(args, "password"), Value(args, "servicefetcher"));
                 if (name == "login")
                     return true;
                 if (name == "executescript")
@@ -76,11 +75,21 @@ namespace Decisions.CLI.Host
             }
         }
 
-        public void Login(string sessionId, string serviceFetcherUrl)
+        /// <summary>
+        /// Logs in by the session id, else by user name and password through the account service; with the service
+        /// fetcher's URL the services clients call the services beside it and the actions become commands.
+        /// </summary>
+        public void Login(string sessionId, string userName, string password, string serviceFetcherUrl)
         {
-            Global.UserContext = new SessionUserContext { SessionValue = sessionId };
             if (serviceFetcherUrl != null)
-                AddActions(GetServerActions(serviceFetcherUrl));
+            {
+                ServiceClientFactory.Setup(serviceFetcherUrl, serviceFetcherUrl.StartsWith("net.tcp:") ? BindingType.NetTCP : BindingType.NetHTTP);
+                ServiceClientFactory.GetInstance();
+            }
+            Global.UserContext = sessionId != null ? new SessionUserContext { SessionValue = sessionId }
+                : new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext { UserID = userName, Password = password });
+            if (serviceFetcherUrl != null)
+                AddActions(new FolderServiceClient().GetActionsForAnyEntity(Global.UserContext, new[] { EntityActionType.All }, typeof(Folder).FullName, Global.CurrentFolder == null ? null : Global.CurrentFolder.FolderID));
         }
 
         /// <summary>
@@ -99,20 +108,6 @@ namespace Decisions.CLI.Host
             }
         }
 
-        private static BaseActionType[] GetServerActions(string serviceFetcherUrl)
-        {
-            BindingType bindingType = serviceFetcherUrl.StartsWith("net.tcp:") ? BindingType.NetTCP : BindingType.NetHTTP;
-            string url = new ChannelFactory<IServiceFetcher>(GetBinding(bindingType), serviceFetcherUrl).CreateChannel()
-                .GetServiceUrl(typeof(IFolderService).FullName, "localhost", bindingType);
-            return new ChannelFactory<IFolderService>(GetBinding(bindingType), url).CreateChannel()
-                .GetActionsForAnyEntity(Global.UserContext, new[] { EntityActionType.All }, typeof(Folder).FullName, Global.CurrentFolder == null ? null : Global.CurrentFolder.FolderID);
-        }
-
-        private static Binding GetBinding(BindingType bindingType)
-        {
-            return bindingType == BindingType.NetTCP ? (Binding)new NetTcpBinding(SecurityMode.None) : new BasicHttpBinding();
-        }
-
         /// <summary>
         /// "-name value" pairs after the command name, by lowercase name.
         /// </summary>
@@ -127,6 +122,11 @@ namespace Decisions.CLI.Host
                 args[name.ToLower()] = new Argument(name, value);
             }
             return args;
+        }
+
+        private static string Value(Dictionary<string, Argument> args, string name)
+        {
+            return args.ContainsKey(name) ? args[name].Value : null;
         }
 
         /// <summary>

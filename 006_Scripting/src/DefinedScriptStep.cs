@@ -2,7 +2,6 @@ using TorveNor;
 using TorveNor.Design.ConfigurationStorage.Attributes;
 using TorveNor.Design.Flow;
 using TorveNor.Design.Flow.StepImplementations;
-using TorveNor.Design.Flow.Validation;
 using TorveNor.ServiceLayer.Actions.Common;
 using TorveNor.ServiceLayer.Utilities;
 using System;

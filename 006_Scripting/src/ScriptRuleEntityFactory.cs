@@ -11,7 +11,7 @@ using TorveNor.Design.Flow.StepImplementations;
 
 namespace Scripting
 {
-    class ScriptRuleEntityFactory : IRuleStepFactory
+    public class ScriptRuleEntityFactory : IRuleStepFactory
     {
 
         public string[] GetRootCategories(string flowId, DataDescription anchorData, string folderId)
