@@ -3,13 +3,18 @@ using System;
 namespace TorveNor.ServiceLayer.Utilities
 {
     /// <summary>
-    /// A logged-in user, by the session the account service gave out at login.
+    /// A user known to the server by the session it logged in to.
     /// </summary>
     [Serializable]
     public class SessionUserContext : AbstractUserContext
     {
+        private string userName;
+
         public string SessionValue { get; set; }
 
-        public override string UserName => SessionValue;
+        /// <summary>
+        /// The account of the session, as the server gave it; null for a context made from a session id alone.
+        /// </summary>
+        public override string UserName => userName;
     }
 }

@@ -1,7 +1,10 @@
+using TorveNor.Design.Report.Service.Comunication;
+using TorveNor.ServiceLayer.Utilities;
+
 namespace TorveNor.Design.Report.Service
 {
-    /// <summary>The client of the ReportService. The portal's ServiceHolder hands it out; its operations come with the jobs that call them.</summary>
-    public class ReportServiceClient
+    public class ReportServiceClient : ServiceClient<IReportService>
     {
+        public ReportFieldInfo[] GetColumnsForReport(AbstractUserContext userContext, string reportContextId) { return Call(s => s.GetColumnsForReport(userContext, reportContextId)); }
     }
 }

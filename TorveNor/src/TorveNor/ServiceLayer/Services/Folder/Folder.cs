@@ -3,11 +3,9 @@ using TorveNor.Data.ORMapper;
 
 namespace TorveNor.ServiceLayer.Services.Folder
 {
-    /// <summary>
-    /// A folder of the portal's tree, stored by the ORM; <see cref="EntityFolderID"/> is its parent (none for a root).
-    /// </summary>
-    [DataContract]
+    /// <summary>A folder of the instance; EntityFolderID is its parent (null for a root folder).</summary>
     [ORMEntity("folder")]
+    [DataContract]
     public class Folder : BaseORMEntity
     {
         public Folder() { }
@@ -19,30 +17,24 @@ namespace TorveNor.ServiceLayer.Services.Folder
             EntityFolderID = parentFolderId;
         }
 
-        [DataMember]
         [ORMPrimaryKeyField("folder_id")]
-        public string FolderID { get; set; }
+        [DataMember] public string FolderID { get; set; }
 
-        [DataMember]
-        [ORMField]
-        public string EntityName { get; set; }
+        [ORMField("entity_name")]
+        [DataMember] public string EntityName { get; set; }
 
-        [DataMember]
-        [ORMField]
-        public string EntityFolderID { get; set; }
-
-        [DataMember]
-        [ORMField(typeof(TextFieldConverter))]
-        public string EntityDescription { get; set; }
-
-        /// <summary>The full name of the folder's behaviour class.</summary>
-        [DataMember]
-        [ORMField]
-        public string FolderBehaviorType { get; set; }
+        [ORMField("entity_folder_id")]
+        [DataMember] public string EntityFolderID { get; set; }
 
         /// <summary>Its names from the root down, joined by '/'.</summary>
         [ORMField("full_path")]
         [DataMember] public string FullPath { get; set; }
+
+        [ORMField("entity_description", typeof(TextFieldConverter))]
+        [DataMember] public string EntityDescription { get; set; }
+
+        [ORMField("folder_behavior_type")]
+        [DataMember] public string FolderBehaviorType { get; set; }
 
         [ORMField("show_in_tree")]
         [DataMember] public bool ShowInTree { get; set; } = true;

@@ -4,6 +4,7 @@ using System.Linq;
 using System.ServiceModel;
 using TorveNor.Data.ORMapper;
 using TorveNor.ServiceLayer.Actions;
+using TorveNor.ServiceLayer.Actions.Common;
 using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Utilities;
 using TorveNor.Utilities;
@@ -95,6 +96,39 @@ namespace TorveNor.ServiceLayer.Services.Folder
             return new FolderViewData() { FolderID = folder.FolderID, FolderName = folder.EntityName, ShowInTree = folder.ShowInTree, Parents = parents.ToArray() };
         }
 
+        /// <summary>The folders whose path starts with the given one ('/' or '\\' separated, any case).</summary>
+        [RegisterUser]
+        public SubFolderData[] GetFoldersByPath(AbstractUserContext userContext, string path)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            string prefix = (path ?? "").Replace('\\', '/').Trim('/');
+            return folders.Fetch(false, true).Where(f => f.FullPath != null && f.FullPath.StartsWith(prefix, StringComparison.OrdinalIgnoreCase))
+                .OrderBy(f => f.FullPath).Select(f => new SubFolderData() { FolderId = f.FolderID, FolderDisplayName = f.FullPath }).ToArray();
+        }
+
+        /// <summary>The stored entities (their header rows) that match every given criterion.</summary>
+        [RegisterUser]
+        public EntityHeaderData[] SearchEntities(AbstractUserContext userContext, string textToSearch, EntityTypeInfo[] entityTypes, bool excludeHidden, bool searchDescription,
+            DateTime? olderThan, DateTime? newerThan, bool createdByMe, bool lastUpdatedByMe, DateTime? updatedWithinDays, DateTime? notUpdatedWithinDays, string[] tags, string rootFolderId, FolderSearchType? folderSearchType)
+        {
+            string accountId = AccountService.Instance.GetCurrentAccountID(userContext);
+            string text = textToSearch ?? "";
+            Folder root = rootFolderId == null ? null : folders.Fetch(rootFolderId);
+            string[] rootFolderIds = root == null ? null : folders.Fetch(false, true).Where(f => f.FolderID == root.FolderID || (f.FullPath ?? "").StartsWith(root.FullPath + "/")).Select(f => f.FolderID).ToArray();
+            string[] typeNames = (entityTypes ?? new EntityTypeInfo[0]).Select(t => t.EntityTypeName).ToArray();
+            ORM<Tagging.EntityTag> tagOrm = new ORM<Tagging.EntityTag>();
+            return new ORM<EntityHeaderData>().Fetch(false, true).Where(e =>
+                ((e.EntityName ?? "").IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0 || (searchDescription && (e.EntityDescription ?? "").IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0))
+                && (typeNames.Length == 0 || typeNames.Contains(e.TypeName) || typeNames.Contains(e.ShortTypeName))
+                && (!excludeHidden || !e.Hidden)
+                && (olderThan == null || e.CreatedOnDate < olderThan) && (newerThan == null || e.CreatedOnDate > newerThan)
+                && (!createdByMe || e.CreatedBy == accountId) && (!lastUpdatedByMe || e.ModifiedBy == accountId)
+                && (updatedWithinDays == null || e.ModifiedDate >= updatedWithinDays) && (notUpdatedWithinDays == null || e.ModifiedDate < notUpdatedWithinDays)
+                && (rootFolderIds == null || rootFolderIds.Contains(e.FolderID))
+                && (tags == null || tags.Length == 0 || tags.All(t => tagOrm.Fetch(new WhereCondition[] { new FieldWhereCondition("entity_id", QueryMatchType.Equals, e.Id), new FieldWhereCondition("tag", QueryMatchType.Equals, t) }, false, true).Length > 0)))
+                .OrderBy(e => e.EntityName).ToArray();
+        }
+
         /// <summary>READ on the public folder and the folders below it, and on an account's home folder for that account.</summary>
         public FolderPermission GetAccountEffectivePermission(AbstractUserContext userContext, string folderId, string accountId)
         {
@@ -107,17 +141,19 @@ namespace TorveNor.ServiceLayer.Services.Folder
             return isPublic || isHome ? FolderPermission.READ : FolderPermission.NONE;
         }
 
-        /// <summary>Makes the folder unless it exists; its full path follows its parent's.</summary>
-        public Folder EnsureFolder(string folderId, string name, string parentFolderId)
+        /// <summary>The actions offered on any entity (the global actions) of the given types; on a folder, those its
+        /// behaviour (FolderBehaviorType, else the default) makes of them.</summary>
+        [RegisterUser]
+        public BaseActionType[] GetActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId)
         {
-            Folder folder = folders.Fetch(folderId);
-            if (folder != null) return folder;
-            Folder parent = parentFolderId == null ? null : folders.Fetch(parentFolderId);
-            folder = new Folder() { FolderID = folderId, EntityName = name, EntityFolderID = parentFolderId, FullPath = parent == null ? name : parent.FullPath + "/" + name };
-            folders.Store(folder);
-            return folder;
+            BaseActionType[] actions = CommonActionService.Instance.GetGlobalActionHeaders(userContext, types)
+                .Select(h => new BaseActionType() { ActionUniqueName = h.ActionUniqueName, Name = h.Name, Category = h.Category }).ToArray();
+            Folder folder = entityTypeName == typeof(Folder).FullName && entityId != null ? folders.Fetch(entityId) : null;
+            if (folder == null) return actions;
+            return (TypeUtilities.InstantiateFromString<DefaultFolderBehavior>(folder.FolderBehaviorType) ?? new DefaultFolderBehavior()).GetFolderActions(folder, actions, types);
         }
 
+        /// <summary>Stores the folder (a new one gets an id); its full path follows its parent's.</summary>
         public void Save(AbstractUserContext userContext, Folder folder)
         {
             if (string.IsNullOrEmpty(folder.FolderID)) folder.FolderID = Guid.NewGuid().ToString();
@@ -139,7 +175,6 @@ namespace TorveNor.ServiceLayer.Services.Folder
             return folders.Fetch(new[] { parent }, false, true);
         }
 
-        /// <summary>The folder found by following the names of <paramref name="path"/> ("System/Designers/...") from the roots; null when one is missing.</summary>
         public Folder GetFolderByPath(AbstractUserContext userContext, string path)
         {
             Folder folder = null;
@@ -151,7 +186,6 @@ namespace TorveNor.ServiceLayer.Services.Folder
             return folder;
         }
 
-        /// <summary>Deletes the folder and its sub folders. The entities filed in them are kept in their own tables and are not deleted here, whatever <paramref name="deleteEntities"/> says.</summary>
         public void DeleteFolder(AbstractUserContext userContext, string folderId, bool deleteEntities)
         {
             foreach (Folder sub in GetSubFolders(userContext, folderId))
@@ -160,15 +194,15 @@ namespace TorveNor.ServiceLayer.Services.Folder
             if (folder != null) folders.Delete(folder);
         }
 
-        /// <summary>The actions of a folder are those its behaviour (FolderBehaviorType, else the default) offers; other entities keep no actions in this build.</summary>
-        [RegisterUser]
-        public BaseActionType[] GetActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId)
+        /// <summary>Makes the folder unless it exists; its full path follows its parent's.</summary>
+        public Folder EnsureFolder(string folderId, string name, string parentFolderId)
         {
-            AccountService.Instance.CheckUserContext(userContext);
-            Folder folder = entityTypeName == typeof(Folder).FullName && entityId != null ? folders.Fetch(entityId) : null;
-            if (folder == null) return new BaseActionType[0];
-            DefaultFolderBehavior behavior = TypeUtilities.InstantiateFromString<DefaultFolderBehavior>(folder.FolderBehaviorType) ?? new DefaultFolderBehavior();
-            return behavior.GetFolderActions(folder, new BaseActionType[0], types);
+            Folder folder = folders.Fetch(folderId);
+            if (folder != null) return folder;
+            Folder parent = parentFolderId == null ? null : folders.Fetch(parentFolderId);
+            folder = new Folder() { FolderID = folderId, EntityName = name, EntityFolderID = parentFolderId, FullPath = parent == null ? name : parent.FullPath + "/" + name };
+            folders.Store(folder);
+            return folder;
         }
     }
 }
