@@ -3,21 +3,51 @@ using TorveNor.Data.ORMapper;
 
 namespace TorveNor.ServiceLayer.Services.Assignments
 {
-    /// <summary>Work assigned to an account; one shown at start opens when the user enters the portal.</summary>
-    [ORMEntity("assignment")]
+    /// <summary>
+    /// A form step of a running flow given to accounts to fill (AllAssignments: their email addresses,
+    /// comma-separated); kept through the ORM. State is Assigned until the form is submitted.
+    /// </summary>
+    [ORMEntity]
     [DataContract]
     public class Assignment : BaseORMEntity
     {
-        [ORMPrimaryKeyField("assignment_id")]
-        [DataMember] public string AssignmentId { get; set; }
+        public const string ASSIGNED = "Assigned", COMPLETED = "Completed";
 
-        [ORMField("entity_name")]
-        [DataMember] public string EntityName { get; set; }
+        [ORMPrimaryKeyField]
+        [DataMember]
+        public string AssignmentId { get; set; }
 
-        [ORMField("assigned_account_id")]
-        [DataMember] public string AssignedAccountId { get; set; }
+        [ORMField]
+        [DataMember]
+        public string EntityName { get; set; }
 
-        [ORMField("show_at_startup")]
-        [DataMember] public bool ShowAtStartup { get; set; }
+        [ORMField]
+        [DataMember]
+        public string AllAssignments { get; set; }
+
+        [ORMField]
+        [DataMember]
+        public string State { get; set; }
+
+        [ORMField]
+        [DataMember]
+        public string LockedBy { get; set; }
+
+        [ORMField]
+        [DataMember]
+        public string FlowTrackingId { get; set; }
+
+        [ORMField]
+        [DataMember]
+        public string StepTrackingId { get; set; }
+
+        [ORMField]
+        [DataMember]
+        public string FormId { get; set; }
+
+        /// <summary>Opens when an assigned user enters the portal.</summary>
+        [ORMField]
+        [DataMember]
+        public bool ShowAtStartup { get; set; }
     }
 }
