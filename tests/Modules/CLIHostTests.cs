@@ -6,6 +6,7 @@ using Decisions.CLI.Host.Utilities;
 using Decisions.CLI.UI;
 using Decisions.CLI.UI.Interfaces;
 using EnsureDefaultAccount = RenroNix.EnsureDefaultAccount;
+using TorveNor;
 using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Actions;
 using TorveNor.ServiceLayer.Actions.Common;
@@ -16,7 +17,7 @@ using Xunit;
 
 namespace Tests.Modules
 {
-    /// <summary>Over the core services PortalServicesTests hosts (its port and first account).</summary>
+    /// <summary>Over the core services PortalServicesTests hosts (its port and first account), where the clients point.</summary>
     public class CLIHostTests
     {
         public class EchoAction : ICLIEntityAction
@@ -45,13 +46,12 @@ namespace Tests.Modules
         public void LogsInBuildsTheCommandsFromTheFolderActionsAndRunsOne()
         {
             RuntimeHelpers.RunClassConstructor(typeof(PortalServicesTests).TypeHandle);
-            Settings s = Settings.GetSettings();
             Global.CurrentFolder = new Folder("CLI TEST FOLDER", "CLI Test", null) { FolderBehaviorType = typeof(EchoFolder).FullName, ShowInTree = false };
             FolderService.Instance.Save(new SystemUserContext(), Global.CurrentFolder);
             Program host = new Program();
             StringWriter output = new StringWriter();
-            Assert.True(host.Run(Program.Split(string.Format("login -username {0} -password {1} -servicefetcher http://localhost:{2}/{3}/{4}/API/ServiceFetcher",
-                s.DefaultAccountEmailAddress, EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD, s.HttpEndpointPort, s.VirtualDirectoryName, s.DefaultInstanceName)), TextReader.Null, output));
+            Assert.True(host.Run(Program.Split(string.Format("login -username {0} -password {1} -servicefetcher {2}ServiceFetcher",
+                Settings.GetSettings().DefaultAccountEmailAddress, EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD, ServiceClientFactory.BaseUrl)), TextReader.Null, output));
             Assert.True(host.Run(Program.Split("echotext -text \"hello there\""), TextReader.Null, output));
             Assert.Equal("hello there in CLI TEST FOLDER", output.ToString().Trim());
         }
