@@ -1,3 +1,4 @@
+using TorveNor.ServiceLayer.Actions.Common;
 using System.ServiceModel;
 using TorveNor.Design.Page.Layouts;
 using TorveNor.ServiceLayer.Utilities;
@@ -18,5 +19,6 @@ namespace TorveNor.Design.Page
 		[OperationContract] bool IsJobCompleted(AbstractUserContext userContext, string jobId);
 		[OperationContract] string GetJobResult(AbstractUserContext userContext, string jobId);
 		[OperationContract] long GetExportedFileSize(AbstractUserContext userContext, string folderId);
+		[OperationContract] void SendExportedFileInEmail(AbstractUserContext userContext, string folderId, SimpleEmail mail);
 	}
 }

@@ -7,5 +7,7 @@ namespace TorveNor.Design.Properties
     public class ContextNode
     {
         [DataMember] public string Name { get; set; }
+        /// <summary>Where the node is shown among its siblings.</summary>
+        [DataMember] public int Index { get; set; }
     }
 }

@@ -22,5 +22,14 @@ namespace TorveNor.ServiceLayer.Services.Tagging
                 new FieldWhereCondition("entity_type_name", QueryMatchType.Equals, entityTypeName) }, false, true)
                 .Select(t => t.Tag).OrderBy(t => t).ToArray();
         }
+
+        /// <summary>The tags put on entities of the type so far, for the tag picker (tags have no categories here).</summary>
+        public TagForTree[] GetCategoriesAndTagsForTree(string entityTypeName)
+        {
+            return new ORM<EntityTag>().Fetch(new WhereCondition[] {
+                new FieldWhereCondition("entity_type_name", QueryMatchType.Equals, entityTypeName) }, false, true)
+                .Select(t => t.Tag).Distinct().OrderBy(t => t)
+                .Select(t => new TagForTree { Id = t, Name = t, IsTag = true }).ToArray();
+        }
     }
 }
