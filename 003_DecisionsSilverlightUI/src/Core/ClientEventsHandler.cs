@@ -11,11 +11,7 @@ using Decisions.Silverlight.UI.LocalServices;
 using System.Collections;
 
 using TorveNor.Utilities.Messaging;
-using TorveNor.ServiceLayer.Services.ClientEvent;
-using TorveNor.Design.Form.GlobalizedStrings;
-using TorveNor.ServiceLayer.Services.Localization;
-using Decisions.SharedLocalization;
-using TorveNor.ServiceLayer.Services.Localization.Translation;
+using TorveNor.ServiceLayer.Services.ContextData;
 
 
 namespace Decisions.Silverlight.UI.Core

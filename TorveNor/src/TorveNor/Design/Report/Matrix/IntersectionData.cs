@@ -11,5 +11,7 @@ namespace TorveNor.Design.Report.Matrix
         [DataMember] public DataDimension Column { get; set; }
         [DataMember] public decimal? ComputedValue { get; set; }
         [DataMember] public long DataRowCount { get; set; }
+        /// <summary>Items listed in the cell instead of a single value.</summary>
+        [DataMember] public IntersectionDisplayData[] DisplayData { get; set; }
     }
 }

@@ -21,5 +21,6 @@ namespace TorveNor.ServiceLayer.Services.Folder
                 updatedWithinDays, notUpdatedWithinDays, tags, rootFolderId, folderSearchType));
         }
         public FolderPermission GetAccountEffectivePermission(AbstractUserContext userContext, string folderId, string accountId) { return Call(s => s.GetAccountEffectivePermission(userContext, folderId, accountId)); }
+        public BaseActionType[] GetActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId) { return Call(s => s.GetActionsForAnyEntity(userContext, types, entityTypeName, entityId)); }
     }
 }
