@@ -51,7 +51,9 @@ namespace Tests.Portal
             FolderForTree[] roots = folders.GetMyRootFoldersForTree(session);
             Assert.Contains(roots, f => f.FolderID == SystemFolder.PublicFolder.ToString() && f.NestingLevel == 1);
             Assert.DoesNotContain(roots, f => f.FolderName == email);
-            Assert.Equal(email, folders.GetFolderForTreeByPath(session, "/" + email).FolderName);
+            FolderForTree home = folders.GetFolderForTreeByPath(session, "/" + email);
+            Assert.Equal(email, home.FolderName);
+            Assert.Equal(home.FullPath, folders.GetFolderForTreeById(session, home.FolderID).FullPath);
         }
     }
 }
