@@ -8,6 +8,7 @@ using TorveNor.ServiceLayer.Actions.Common;
 using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Services.ContextData;
 using TorveNor.ServiceLayer.Utilities;
+using TorveNor.Utilities;
 
 namespace TorveNor.ServiceLayer.Services.Folder
 {
@@ -142,15 +143,19 @@ namespace TorveNor.ServiceLayer.Services.Folder
             return isPublic || isHome ? FolderPermission.READ : FolderPermission.NONE;
         }
 
-        /// <summary>The actions stored for the entity's type, then those offered on any entity (the global actions), of the given types (All, the default: every kind).</summary>
+        /// <summary>The actions stored for the entity's type, then those offered on any entity (the global actions), of the
+        /// given types (All, the default: every kind); on a folder, those its behaviour (FolderBehaviorType, else the default) makes of them.</summary>
         [RegisterUser]
         public BaseActionType[] GetActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId)
         {
             bool all = types == null || types.Contains(EntityActionType.All);
-            return new ORM<EntityTypeAction>().Fetch(new WhereCondition[] { new FieldWhereCondition("entity_type_name", QueryMatchType.Equals, entityTypeName) }, false, true)
+            BaseActionType[] actions = new ORM<EntityTypeAction>().Fetch(new WhereCondition[] { new FieldWhereCondition("entity_type_name", QueryMatchType.Equals, entityTypeName) }, false, true)
                 .Where(a => all || types.Contains(a.ActionType)).OrderBy(a => a.Category).ThenBy(a => a.Name).Select(a => a.ToAction())
                 .Concat(CommonActionService.Instance.GetGlobalActionHeaders(userContext, types)
                 .Select(h => new BaseActionType() { ActionUniqueName = h.ActionUniqueName, Name = h.Name, Category = h.Category })).ToArray();
+            Folder folder = entityTypeName == typeof(Folder).FullName && entityId != null ? folders.Fetch(entityId) : null;
+            if (folder == null) return actions;
+            return (TypeUtilities.InstantiateFromString<DefaultFolderBehavior>(folder.FolderBehaviorType) ?? new DefaultFolderBehavior()).GetFolderActions(folder, actions, types);
         }
 
         /// <summary>Stores the folder (a new one gets an id); its full path follows its parent's.</summary>
