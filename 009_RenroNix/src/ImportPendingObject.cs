@@ -2,7 +2,6 @@ using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Services.ServerManagement;
 using System.IO;
 using TorveNor.ServiceLayer.Utilities;
-using TorveNor.ServiceLayer.Services.Contracts;
 
 namespace RenroNix
 {

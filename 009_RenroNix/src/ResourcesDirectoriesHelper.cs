@@ -9,21 +9,13 @@ using TorveNor.ServiceLayer.Services.Folder;
 using TorveNor.ServiceLayer.Utilities;
 using TorveNor.Utilities.ImportExport;
 using TorveNor.ServiceLayer.Services.ImportExport;
-using TorveNor.ServiceLayer.Services.Roles;
-using TorveNor.ServiceLayer.Services.Users;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
-using ZenreLia.Services;
-using TorveNor.ServiceLayer.Services.Definition;
-using TorveNor.ServiceLayer.QueueManager;
 using TorveNor.Utilities.Data;
-using TorveNor.Utilities.Security;
-using TorveNor.ServiceLayer.Services.Data.ExternalData.XmlImport;
-using TorveNor.ServiceLayer.Services.Debug;
 
 namespace RenroNix
 {

@@ -9,7 +9,6 @@ using TorveNor.ServiceLayer.Services;
 using TorveNor.ServiceLayer.Services.Modules;
 using TorveNor.ServiceLayer.Services.Folder;
 using TorveNor.ServiceLayer.Utilities;
-using TorveNor.Utilities.ObjectPersistence;
 using TorveNor.Data.ORMapper;
 using RenroNix.Modules;
 

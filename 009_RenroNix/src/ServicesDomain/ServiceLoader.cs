@@ -1,5 +1,12 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
+using TorveNor;
+using TorveNor.ServiceLayer;
+using TorveNor.ServiceLayer.Actions;
+using TorveNor.Utilities;
 using TorveNor.ServiceLayer.Services.ServiceManagement;
 using ZenreLia.Utilities;
 
@@ -17,6 +24,40 @@ namespace RenroNix.ServicesDomain
         public bool IsHosted(string contractName)
         {
             return Enum.GetValues(typeof(BindingType)).Cast<BindingType>().Any(b => WCFServiceManager.GetInstance().GetServiceUrl(contractName, b) != null);
+        }
+
+        /// <summary>Hosts the service class (its static Instance when it has one) on the endpoints, under its contract.</summary>
+        public void Load(string serviceName, string typeName, string contractName, EndPointDefinition[] endPoints, bool replaceExisting)
+        {
+            Type type = TypeUtilities.FindTypeByFullName(typeName);
+            Type contract = TypeUtilities.FindTypeByFullName(contractName);
+            if (type == null || contract == null) throw new Exception(string.Format("service type '{0}' or contract '{1}' was not found", typeName, contractName));
+            FieldInfo instance = type.GetField("Instance", BindingFlags.Public | BindingFlags.Static);
+            object service = instance != null ? instance.GetValue(null) : Activator.CreateInstance(type);
+            WCFServiceManager.GetInstance().RegisterService(serviceName, service, contract, endPoints, replaceExisting);
+        }
+
+        public void CloseAllServices()
+        {
+            WCFServiceManager.GetInstance().UnRegisterAll(false, true);
+        }
+
+        /// <summary>
+        /// Writes the known action types (<see cref="BaseActionType.GetKnownTypes"/>) into the instance's known-types folder
+        /// for .NET clients (&lt;types&gt;&lt;type&gt;name&lt;/type&gt;...&lt;/types&gt;), and, while the Silverlight mapping is
+        /// created, into DynamicKnownTypes.SL under their Silverlight names.
+        /// </summary>
+        public void UpdateDynamicKnownTypesFiles()
+        {
+            Write(Settings.InstanceSettings.DynamicKnownTypesForDotNet, BaseActionType.GetKnownTypes().Select(t => t.FullName));
+            if (SLFrontendFrameworkTypesMapping.Mapping != null)
+                Write(Path.Combine(Settings.InstanceSettings.BaseDirectory, "DynamicKnownTypes.SL"), SLFrontendFrameworkTypesMapping.Mapping.Values);
+        }
+
+        private static void Write(string directory, System.Collections.Generic.IEnumerable<string> names)
+        {
+            FileUtilities.CheckExistsAndCreateDir(directory);
+            new XElement("types", names.Select(n => new XElement("type", n))).Save(Path.Combine(directory, "BaseActionType.xml"));
         }
     }
 }

@@ -43,5 +43,9 @@ namespace TorveNor.ServiceLayer
         public string CodeBucketsDirectory => System.IO.Path.Combine(BaseDirectory, "CodeBuckets");
         /// <summary>The code buckets' assembly (GeneratedCodeBuckets.dll), its staged ".next" and its backups.</summary>
         public string CodeBucketsAssembliesDirectory => System.IO.Path.Combine(BaseDirectory, "CodeBucketsAssemblies");
+        /// <summary>The server's SQL installation scripts, copied here and run into the instance's database.</summary>
+        public string SqlScriptsLocation => System.IO.Path.Combine(BaseDirectory, "SQL");
+        /// <summary>The install scripts (&lt;order&gt;.cli) the CLI host runs at the instance's start.</summary>
+        public string InstallScriptsLocation => System.IO.Path.Combine(BaseDirectory, "InstallScripts");
     }
 }

@@ -13,6 +13,11 @@ namespace TorveNor.ServiceLayer
             lock (services) services[contract] = service;
         }
 
+        public static void Clear()
+        {
+            lock (services) services.Clear();
+        }
+
         public static T GetService<T>()
         {
             lock (services)

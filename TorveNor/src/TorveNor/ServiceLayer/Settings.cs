@@ -92,6 +92,19 @@ namespace TorveNor.ServiceLayer
         public int ServerHeartBeatIntervalInSeconds { get; set; } = 30;
         /// <summary>The server's SQL scripts, run into each instance's database at start.</summary>
         public string SqlInstallationScripts { get; set; } = "SQL";
+        /// <summary>How long the CLI host may run an install script.</summary>
+        public int InstallScriptsMaxTimeOutInMinutes { get; set; } = 10;
+        /// <summary>The folders of the installed libraries and of the files waiting to be installed.</summary>
+        public string ServiceDLLLocation { get; set; } = "ServiceDlls";
+        public string WinLibsLocation { get; set; } = "WinLibs";
+        public string WebPagesLocation { get; set; } = "WebPages";
+        public string CliLibsLocation { get; set; } = "CliLibs";
+        public string InstallServiceDLLLocation { get; set; } = @"Install\ServiceDlls";
+        public string InstallWindowsDLLLocation { get; set; } = @"Install\WinLibs";
+        public string InstallWebPagesLocation { get; set; } = @"Install\WebPages";
+        public string InstallSilverLightLibsLocation { get; set; } = @"Install\SLLibs";
+        public string InstallWebHostFileLocation { get; set; } = @"Install\WebHost";
+        public string InstallCliDLLLocation { get; set; } = @"Install\CliLibs";
 
         public string GetDatabaseConnectionString()
         {

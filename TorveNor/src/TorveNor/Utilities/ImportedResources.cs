@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Xml.Serialization;
 
 namespace TorveNor.Utilities
@@ -32,6 +33,19 @@ namespace TorveNor.Utilities
         {
             return new DirectoryInfo(path).GetFiles(searchPattern)
                 .Where(f => !resources.Any(r => String.Equals(r.FileName, f.Name, StringComparison.OrdinalIgnoreCase) && r.IsSameAs(f))).ToArray();
+        }
+
+        /// <summary>The recorded files matching the pattern (a file deleted since is returned too, not existing).</summary>
+        public FileInfo[] GetAllImportedResources(string searchPattern = "*")
+        {
+            Regex pattern = new Regex("^" + Regex.Escape(searchPattern).Replace(@"\*", ".*").Replace(@"\?", ".") + "$", RegexOptions.IgnoreCase);
+            return resources.Where(r => pattern.IsMatch(r.FileName)).Select(r => new FileInfo(Path.Combine(path, r.FileName))).ToArray();
+        }
+
+        public void RemoveResource(string name)
+        {
+            resources.RemoveAll(r => String.Equals(r.FileName, name, StringComparison.OrdinalIgnoreCase));
+            Save();
         }
 
         public bool ContainsResource(string name)

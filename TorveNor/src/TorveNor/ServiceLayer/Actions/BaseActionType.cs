@@ -7,6 +7,7 @@ namespace TorveNor.ServiceLayer.Actions
     /// An action the server offers on an entity or folder, with the handler that runs it in each client.
     /// </summary>
     [DataContract]
+    [KnownType("GetKnownTypes")]
     public class BaseActionType
     {
         [DataMember]
@@ -17,5 +18,19 @@ namespace TorveNor.ServiceLayer.Actions
         public CLIActionHandler CLIActionHandler { get; set; }
         [DataMember]
         public WebFormActionHandler WebFormActionHandler { get; set; }
+
+        private static System.Type[] knownTypes;
+
+        /// <summary>The action types of the loaded assemblies, found once until <see cref="InvalidateKnownTypesCacheBAT"/>.</summary>
+        public static System.Type[] GetKnownTypes()
+        {
+            return knownTypes ?? (knownTypes = TorveNor.Utilities.TypeUtilities.FindAllPublicTypes(typeof(BaseActionType)));
+        }
+
+        /// <summary>Drops the known action types, found again when next asked (after modules brought new ones).</summary>
+        public static void InvalidateKnownTypesCacheBAT()
+        {
+            knownTypes = null;
+        }
     }
 }

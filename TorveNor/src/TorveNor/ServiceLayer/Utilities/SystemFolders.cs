@@ -19,6 +19,7 @@ namespace TorveNor.ServiceLayer.Utilities
             new Folder("DESIGNERS FOLDER", "Designers", "SYSTEM FOLDER"),
             new Folder("DATA STRUCTURES FOLDER", "Data Structures", "DESIGNERS FOLDER"),
             new Folder("JSON DATA STRUCTURES FOLDER", "Json Data Structures", "DATA STRUCTURES FOLDER"),
+            new Folder("MODULES FOLDER", "Modules", "SYSTEM FOLDER"),
         };
 
         /// <summary>Stores each system folder that is missing and puts a moved one back under its parent.</summary>

@@ -31,5 +31,11 @@ namespace TorveNor.ServiceLayer.Utilities
         {
             current.Value = null;
         }
+
+        /// <summary>Unregisters the context when it is the current one.</summary>
+        public static void UnRegister(AbstractUserContext userContext)
+        {
+            if (current.Value == userContext) current.Value = null;
+        }
     }
 }

@@ -11,6 +11,9 @@ namespace TorveNor.Utilities.Service
     {
         private static string InstallFile => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Modules", "ChangedModules.txt");
 
+        /// <summary>Set when the local module (Decisions.Local) had files to install in this run.</summary>
+        public static bool LocalModuleHasData { get; set; }
+
         public static bool HasAnyChanges => File.Exists(InstallFile);
 
         public static DateTime GetInstallFileTime()

@@ -7,6 +7,7 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
         Report,
         Page,
         S1Report,
-        RuntimeFlow
+        RuntimeFlow,
+        Activity
     }
 }

@@ -8,7 +8,7 @@ namespace TorveNor.ServiceLayer.Services.Folder
     /// </summary>
     [DataContract]
     [ORMEntity("folder")]
-    public class Folder : BaseORMEntity
+    public class Folder : AbstractFolderEntity
     {
         public Folder() { }
 
@@ -22,18 +22,6 @@ namespace TorveNor.ServiceLayer.Services.Folder
         [DataMember]
         [ORMPrimaryKeyField("folder_id")]
         public string FolderID { get; set; }
-
-        [DataMember]
-        [ORMField]
-        public string EntityName { get; set; }
-
-        [DataMember]
-        [ORMField]
-        public string EntityFolderID { get; set; }
-
-        [DataMember]
-        [ORMField(typeof(TextFieldConverter))]
-        public string EntityDescription { get; set; }
 
         /// <summary>The full name of the folder's behaviour class.</summary>
         [DataMember]

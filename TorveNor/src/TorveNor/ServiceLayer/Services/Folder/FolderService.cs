@@ -54,5 +54,22 @@ namespace TorveNor.ServiceLayer.Services.Folder
             Folder folder = orm.Fetch(folderId);
             if (folder != null) orm.Delete(folder);
         }
+
+        /// <summary>The id of the folder at <paramref name="path"/> ("A/B") under the folder <paramref name="rootFolderId"/>; each missing folder is made with the behaviour given.</summary>
+        public static string CreateSubPath(AbstractUserContext userContext, string rootFolderId, string path, string folderBehaviorType)
+        {
+            string folderId = rootFolderId;
+            foreach (string name in (path ?? "").Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                Folder folder = Instance.GetSubFolders(userContext, folderId).FirstOrDefault(f => f.EntityName == name);
+                if (folder == null)
+                {
+                    folder = new Folder(Guid.NewGuid().ToString(), name, folderId) { FolderBehaviorType = folderBehaviorType };
+                    Instance.Save(userContext, folder);
+                }
+                folderId = folder.FolderID;
+            }
+            return folderId;
+        }
     }
 }

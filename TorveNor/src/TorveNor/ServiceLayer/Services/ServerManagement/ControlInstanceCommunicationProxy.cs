@@ -17,6 +17,13 @@ namespace TorveNor.ServiceLayer.Services.ServerManagement
             Call(service => service.SetUserInstanceStatus(instanceId, status, message));
         }
 
+        public static string[] GetModulesForCurrentInstance()
+        {
+            string[] modules = null;
+            Call(service => modules = service.GetModulesForCurrentInstance(Settings.InstanceSettings.InstanceId));
+            return modules;
+        }
+
         private static void Call(System.Action<IControlInstanceCommunicationService> call)
         {
             var factory = new ChannelFactory<IControlInstanceCommunicationService>(new NetTcpBinding(SecurityMode.None), Settings.GetSettings().GetControlInstanceCommunicationUrl());

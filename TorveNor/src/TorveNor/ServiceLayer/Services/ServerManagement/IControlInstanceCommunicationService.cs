@@ -13,5 +13,9 @@ namespace TorveNor.ServiceLayer.Services.ServerManagement
 
         [OperationContract(IsOneWay = true)]
         void SetUserInstanceStatus(string instanceId, InstanceStatus status, string message);
+
+        /// <summary>The modules the instance is to have (a hosted instance's).</summary>
+        [OperationContract]
+        string[] GetModulesForCurrentInstance(string instanceId);
     }
 }

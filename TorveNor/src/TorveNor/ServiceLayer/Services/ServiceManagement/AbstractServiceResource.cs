@@ -25,6 +25,13 @@ namespace TorveNor.ServiceLayer.Services.ServiceManagement
         [ORMField]
         public string ModuleName { get; set; }
 
+        /// <summary>The size and last write time of the file when it was installed.</summary>
+        [ORMField]
+        public long FileSize { get; set; }
+
+        [ORMField]
+        public DateTime FileLastModified { get; set; }
+
         public override void BeforeSave()
         {
             if (string.IsNullOrEmpty(Id)) Id = Guid.NewGuid().ToString();
@@ -45,6 +52,7 @@ namespace TorveNor.ServiceLayer.Services.ServiceManagement
             if (resourceType == typeof(CliLibrary)) return "CLIDlls";
             if (resourceType == typeof(SilverLightLibrary)) return "SilverlightDlls";
             if (resourceType == typeof(AgentLibrary)) return "AgentDlls";
+            if (resourceType == typeof(ServiceLibrary)) return "ServicesDlls";
             throw new NotSupportedException(string.Format("resource type is not supported '{0}' or is not a resource type", resourceType));
         }
     }
