@@ -43,7 +43,7 @@ namespace Tests.Data
             });
         }
 
-        private static void OnNewDatabase(Action<string> test)
+        internal static void OnNewDatabase(Action<string> test)
         {
             string dbName = "renronix_test_" + Guid.NewGuid().ToString("N").Substring(0, 8);
             string dir = Path.Combine(Path.GetTempPath(), dbName);

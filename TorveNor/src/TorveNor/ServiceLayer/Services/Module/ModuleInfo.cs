@@ -13,7 +13,7 @@ namespace TorveNor.ServiceLayer.Services.Module
         public DateTime CompiledOnDate { get; set; }
         public string CompiledOnServer { get; set; }
         [XmlArrayItem("Module")]
-        public string[] DependsOn { get; set; }
+        public string[] DependsOn { get; set; } = new string[0];
 
         public static ModuleInfo Read(string path)
         {

@@ -17,7 +17,8 @@ namespace TorveNor.ServiceLayer.Services.Modules
         public static readonly ModuleInstallationService Instance = new ModuleInstallationService();
         private static readonly Log log = new Log("Modules");
 
-        private static string ModulesDirectory => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Modules");
+        /// <summary>Modules\ of the current directory (the server's own folder), as the module import takes it.</summary>
+        private static string ModulesDirectory => Path.GetFullPath("Modules");
 
         public static Folder.Folder GetModuleFolder(string moduleName)
         {
