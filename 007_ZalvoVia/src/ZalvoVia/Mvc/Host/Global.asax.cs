@@ -12,12 +12,11 @@ using ZalvoVia.Mvc.Host.Model_Binders;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers;
 using ZalvoVia.Mvc.Host.Filters;
 using ZalvoVia.Mvc.Host.Utilities;
-using TorveNor.Net;
 using System.Threading;
 using TorveNor.ServiceLayer;
 using ZalvoVia.Mvc.Host.Helpers;
-using ZalvoVia.Mvc.Host.Areas.Common.Controllers;
 using ZalvoVia.Security;
+using ZalvoVia.Security.Security;
 using System.ComponentModel.DataAnnotations;
 using Newtonsoft.Json.Linq;
 using TorveNor.ServiceLayer.Services.Folder;
@@ -77,13 +76,13 @@ namespace ZalvoVia.MVC.Host
             routes.MapRoute(
                 "Navigate to Path",
                 "Path/{*folder}",
-                new { controller = "Home", action = "Index", folderType = ZalvoVia.MVC.Host.Controllers.HomeController.FolderNavType.Path }
+                new { controller = "Home", action = "Index", nav = ZalvoVia.MVC.Host.Controllers.HomeController.FolderNavType.Path }
             );
 
             routes.MapRoute(
                 "Navigate to Folder Id",
                 "Id/{*folder}",
-                new { controller = "Home", action = "Index", folderType = ZalvoVia.MVC.Host.Controllers.HomeController.FolderNavType.Id }
+                new { controller = "Home", action = "Index", nav = ZalvoVia.MVC.Host.Controllers.HomeController.FolderNavType.Id }
             );
             routes.MapRoute(
                 "API Scripts",
@@ -565,7 +564,7 @@ namespace ZalvoVia.MVC.Host
                             "~/Scripts/jquery.jstree.js"));
 
             bundles.Add(new ScriptBundle("~/bundles/combinedjsCommon").Include(
-                         "~/Scripts/lib/decisions/datatypes.js",
+                         "~/Scripts/Lib/Decisions/DataTypes.js",
                          "~/Scripts/jquery.mobile-1.3.0.js",
                          "~/Scripts/jquery.unobtrusive-ajax.js",
                          "~/Scripts/jquery.cookie.js",
@@ -786,6 +785,13 @@ namespace ZalvoVia.MVC.Host
             }
             return RunSetup;
         }
+        /// <summary>ThemeController.Index's output is cached per theme: the one asked for, else the user's, and its mobile variant.</summary>
+        public override string GetVaryByCustomString(HttpContext context, string custom) {
+            if (custom == "themeName")
+                return (context.Request["themeName"] ?? UserSpecificCache.GetUserPortalThemeName()) + (ZalvoVia.Mvc.Host.Helpers.Helpers.IsMobileNotIpad(context) ? ".mobile" : "");
+            return base.GetVaryByCustomString(context, custom);
+        }
+
         protected void Session_End(Object sender, EventArgs e) {
             UserSpecificCache.RemoveAccountIdForSession();
         }

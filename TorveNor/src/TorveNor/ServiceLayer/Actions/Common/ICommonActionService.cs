@@ -1,10 +1,11 @@
 using System.ServiceModel;
+using TorveNor.ServiceLayer.Utilities;
 
 namespace TorveNor.ServiceLayer.Actions.Common
 {
-    /// <summary>The common actions' contract (its operations come with the actions' area, branch action).</summary>
     [ServiceContract]
     public interface ICommonActionService
     {
+        [OperationContract] ActionHeader[] GetGlobalActionHeaders(AbstractUserContext userContext, EntityActionType[] actionTypes);
     }
 }

@@ -1,22 +1,38 @@
+using System.Runtime.Serialization;
 using TorveNor.Data.ORMapper;
 
 namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
 {
     /// <summary>
-    /// A stored element of the configuration (a flow, a form, a registered component...): its name, folder, class and
-    /// its definition, written by the <see cref="TorveNor.Design.ConfigurationStorage.ObjectGraphSerializer"/>.
+    /// A designed element (flow, rule, report, page...) as stored: its name, where its history lies and its definition,
+    /// written by the <see cref="TorveNor.Design.ConfigurationStorage.ObjectGraphSerializer"/>.
     /// </summary>
     [ORMEntity]
+    [DataContract]
     public class ElementRegistration : BaseORMEntity
     {
         [ORMPrimaryKeyField]
+        [DataMember]
         public string ComponentRegistrationId { get; set; }
 
         [ORMField]
+        [DataMember]
         public string EntityName { get; set; }
 
         [ORMField]
+        [DataMember]
+        public ElementType ElementType { get; set; }
+
+        [ORMField]
+        [DataMember]
+        public string HistoryFolderID { get; set; }
+
+        [ORMField]
         private byte[] componentRegistrationData;
+
+        public string Id { get { return ComponentRegistrationId; } set { ComponentRegistrationId = value; } }
+
+        public string Name { get { return EntityName; } set { EntityName = value; } }
 
         public bool HasConfiguratonData
         {

@@ -8,6 +8,7 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
         Page,
         S1Report,
         RuntimeFlow,
+        Rule,
         Activity
     }
 }

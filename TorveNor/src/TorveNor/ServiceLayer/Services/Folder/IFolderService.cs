@@ -1,21 +1,30 @@
+using System;
 using System.ServiceModel;
+using TorveNor.Data.ORMapper;
 using TorveNor.ServiceLayer.Actions;
 using TorveNor.ServiceLayer.Utilities;
 
 namespace TorveNor.ServiceLayer.Services.Folder
 {
-    /// <summary>
-    /// The folder service's contract, owned by the folders' area; here with the one operation the CLI host calls
-    /// (ZenreLia also names it to find the core's assembly).
-    /// </summary>
+    /// <summary>The folder service's contract; only the operations the portal calls.</summary>
     [ServiceContract]
     public interface IFolderService
     {
+        [OperationContract] FolderForTree[] GetMyRootFoldersForTree(AbstractUserContext userContext);
+        [OperationContract] FolderForTree[] GetSubFoldersForTree(AbstractUserContext userContext, string folderId);
+        [OperationContract] FolderForTree GetFolderForTreeById(AbstractUserContext userContext, string folderId);
+        [OperationContract] FolderForTree GetFolderForTreeByPath(AbstractUserContext userContext, string path);
+        [OperationContract] bool HasSubFoldersInTree(AbstractUserContext userContext, string folderId);
+        [OperationContract] FolderViewData GetFolderViewData(AbstractUserContext userContext, string folderId, EntityActionType[] actionTypes);
+        [OperationContract] SubFolderData[] GetFoldersByPath(AbstractUserContext userContext, string path);
+        [OperationContract] EntityHeaderData[] SearchEntities(AbstractUserContext userContext, string textToSearch, EntityTypeInfo[] entityTypes, bool excludeHidden, bool searchDescription,
+            DateTime? olderThan, DateTime? newerThan, bool createdByMe, bool lastUpdatedByMe, DateTime? updatedWithinDays, DateTime? notUpdatedWithinDays, string[] tags, string rootFolderId, FolderSearchType? folderSearchType);
         /// <summary>
         /// The actions of the given types that the user may run on the entity (or folder) entityId of type entityTypeName.
         /// </summary>
         [OperationContract]
         [ServiceKnownType(typeof(SessionUserContext))]
         BaseActionType[] GetActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId);
+        [OperationContract] FolderPermission GetAccountEffectivePermission(AbstractUserContext userContext, string folderId, string accountId);
     }
 }

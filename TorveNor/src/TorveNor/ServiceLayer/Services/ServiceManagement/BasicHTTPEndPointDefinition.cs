@@ -20,7 +20,8 @@ namespace TorveNor.ServiceLayer.Services.ServiceManagement
         /// <summary>http://127.0.0.1:port/&lt;virtual directory&gt;/&lt;instance&gt;/API/&lt;service&gt;, as the portal's clients address it.</summary>
         public override string GetUrl(string serviceName)
         {
-            return string.Format("http://127.0.0.1:{0}/{1}/{2}/API/{3}", Port, Settings.InstanceSettings.VirtualDirectory, Settings.InstanceSettings.AppDomainName, serviceName);
+            string virtualDirectory = (Settings.InstanceSettings.VirtualDirectory ?? "").Trim('/');
+            return string.Format("http://127.0.0.1:{0}/{1}{2}/API/{3}", Port, virtualDirectory.Length > 0 ? virtualDirectory + "/" : "", Settings.InstanceSettings.AppDomainName, serviceName);
         }
     }
 }

@@ -1,0 +1,25 @@
+using System;
+using TorveNor.Data.ORMapper;
+using TorveNor.ServiceLayer.Actions;
+using TorveNor.ServiceLayer.Utilities;
+
+namespace TorveNor.ServiceLayer.Services.Folder
+{
+    public class FolderServiceClient : ServiceClient<IFolderService>
+    {
+        public FolderForTree[] GetMyRootFoldersForTree(AbstractUserContext userContext) { return Call(s => s.GetMyRootFoldersForTree(userContext)); }
+        public FolderForTree[] GetSubFoldersForTree(AbstractUserContext userContext, string folderId) { return Call(s => s.GetSubFoldersForTree(userContext, folderId)); }
+        public FolderForTree GetFolderForTreeById(AbstractUserContext userContext, string folderId) { return Call(s => s.GetFolderForTreeById(userContext, folderId)); }
+        public FolderForTree GetFolderForTreeByPath(AbstractUserContext userContext, string path) { return Call(s => s.GetFolderForTreeByPath(userContext, path)); }
+        public bool HasSubFoldersInTree(AbstractUserContext userContext, string folderId) { return Call(s => s.HasSubFoldersInTree(userContext, folderId)); }
+        public FolderViewData GetFolderViewData(AbstractUserContext userContext, string folderId, EntityActionType[] actionTypes) { return Call(s => s.GetFolderViewData(userContext, folderId, actionTypes)); }
+        public SubFolderData[] GetFoldersByPath(AbstractUserContext userContext, string path) { return Call(s => s.GetFoldersByPath(userContext, path)); }
+        public EntityHeaderData[] SearchEntities(AbstractUserContext userContext, string textToSearch, EntityTypeInfo[] entityTypes, bool excludeHidden, bool searchDescription,
+            DateTime? olderThan, DateTime? newerThan, bool createdByMe, bool lastUpdatedByMe, DateTime? updatedWithinDays, DateTime? notUpdatedWithinDays, string[] tags, string rootFolderId, FolderSearchType? folderSearchType)
+        {
+            return Call(s => s.SearchEntities(userContext, textToSearch, entityTypes, excludeHidden, searchDescription, olderThan, newerThan, createdByMe, lastUpdatedByMe,
+                updatedWithinDays, notUpdatedWithinDays, tags, rootFolderId, folderSearchType));
+        }
+        public FolderPermission GetAccountEffectivePermission(AbstractUserContext userContext, string folderId, string accountId) { return Call(s => s.GetAccountEffectivePermission(userContext, folderId, accountId)); }
+    }
+}
