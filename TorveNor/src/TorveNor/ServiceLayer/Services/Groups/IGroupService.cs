@@ -1,10 +1,15 @@
 using System.ServiceModel;
+using TorveNor.ServiceLayer.Services.Accounts;
+using TorveNor.ServiceLayer.Utilities;
 
 namespace TorveNor.ServiceLayer.Services.Groups
 {
-    /// <summary>The groups' contract (named by the server's initialization; no operation of it is called in the tree).</summary>
+    /// <summary>The groups' contract: the operation the portal calls (ActionController's group pickers).</summary>
     [ServiceContract]
     public interface IGroupService
     {
+        [OperationContract]
+        [ServiceKnownType(typeof(SessionUserContext))]
+        Group GetByGroupName(AbstractUserContext userContext, string groupName);
     }
 }
