@@ -1,7 +1,8 @@
 #!/bin/bash
 # Registers the web host in Mono's registry as its installer would (safe to run twice): the server deploys into
 # run/HUI (WebHostLocalPath) and into its sibling H, which is the portal (007_ZalvoVia); modules are read from the
-# server's folder (RENRONIX_DIRECTORY).
+# server's folder (RENRONIX_DIRECTORY). The CLI host the server's initialization starts (InitializationHelper) is
+# registered as its installer would: CLI Host\DECISIONS_CLI_HOST_APP, 002's commands beside it.
 set -e
 cd "$(dirname "$0")/.."
 mkdir -p run/HUI/Bin 009_RenroNix/bin/Debug/Modules
@@ -11,4 +12,6 @@ var web = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(\"SOFTWARE\\\\Decis
 web.SetValue(\"WebHostLocalPath\", \"$PWD/run/HUI\");
 var shm = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(\"SOFTWARE\\\\Decisions\\\\Service Host Manager\");
 shm.SetValue(\"RENRONIX_DIRECTORY\", \"$PWD/009_RenroNix/bin/Debug\");
+var cli = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(\"SOFTWARE\\\\Decisions\\\\CLI Host\");
+cli.SetValue(\"DECISIONS_CLI_HOST_APP\", \"$PWD/002_DecisionsCLIHostActionsNative/bin/Debug/CLIHost.exe\");
 " >/dev/null
