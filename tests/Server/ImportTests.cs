@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.IO.Compression;
+using System.ServiceModel;
 using RenroNix;
 using RenroNix.Modules;
 using Tests.Data;
@@ -8,9 +9,12 @@ using TorveNor.Data.ORMapper;
 using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Services.Folder;
 using TorveNor.ServiceLayer.Services.Modules;
+using TorveNor.ServiceLayer.Services.Ping;
+using TorveNor.ServiceLayer.Services.ServiceManagement;
 using TorveNor.ServiceLayer.Utilities;
 using TorveNor.Utilities.ImportExport;
 using Xunit;
+using ZenreLia.Utilities;
 
 namespace Tests.Server
 {
@@ -85,6 +89,31 @@ namespace Tests.Server
                 {
                     Environment.CurrentDirectory = current;
                 }
+            });
+        }
+    
+        [Fact]
+        public void InstalledServiceIsHostedFromItsRegistration()
+        {
+            EnforceDBExistsTests.OnNewDatabase(dir =>
+            {
+                Settings.InstanceSettings = new InstanceParameters("Tests.HOSTINSTANCE", dir, Settings.InstanceSettings.DatabaseConnectString, InstanceType.Host, null, null, "decisions", -1);
+                int? port = Settings.GetSettings().HttpEndpointPort;
+                Settings.GetSettings().HttpEndpointPort = 18112;
+                new EnforceDBExists().Initialize();
+                new ORM<ServiceRegistration>().Store(new ServiceRegistration() { ServiceName = "PingService", ServiceImplementationName = typeof(PingService).FullName, ServiceInterfaceName = typeof(IPingService).FullName });
+                try
+                {
+                    new RegisterServiceLoader().Initialize();
+                    new HostInstalledServices().Initialize();
+                }
+                finally
+                {
+                    Settings.GetSettings().HttpEndpointPort = port;
+                }
+
+                string url = WCFServiceManager.GetInstance().GetServiceUrl(typeof(IPingService).FullName, BindingType.NetHTTP);
+                Assert.True(ChannelFactory<IPingService>.CreateChannel(new BasicHttpBinding(), new EndpointAddress(url)).Ping());
             });
         }
     }

@@ -15,7 +15,7 @@ namespace RenroNix.ServicesDomain
     /// <summary>
     /// The services this instance hosts (written for ServiceHostManager.GetAllServices: only IsHosted).
     /// </summary>
-    public class ServiceLoader
+    public class ServiceLoader : TorveNor.ServiceLayer.IServiceLoader
     {
         private static readonly ServiceLoader instance = new ServiceLoader();
         public static ServiceLoader Instance => instance;

@@ -13,6 +13,13 @@ namespace TorveNor.ServiceLayer
             lock (services) services[contract] = service;
         }
 
+        public static IServiceLoader Loader { get; private set; }
+
+        public static void RegisterLoader(IServiceLoader loader)
+        {
+            Loader = loader;
+        }
+
         public static void Clear()
         {
             lock (services) services.Clear();

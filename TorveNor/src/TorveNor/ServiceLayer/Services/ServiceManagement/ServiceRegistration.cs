@@ -1,3 +1,4 @@
+using System;
 using TorveNor.Data.ORMapper;
 
 namespace TorveNor.ServiceLayer.Services.ServiceManagement
@@ -15,5 +16,14 @@ namespace TorveNor.ServiceLayer.Services.ServiceManagement
         /// <summary>The name it is hosted under (the last part of its URLs).</summary>
         [ORMField]
         public string ServiceName { get; set; }
+
+        /// <summary>When the service was registered: the services are hosted in that order.</summary>
+        [ORMField]
+        public DateTime CreatedOnDate { get; set; }
+
+        public override void BeforeSave()
+        {
+            if (CreatedOnDate == default(DateTime)) CreatedOnDate = DateTime.Now;
+        }
     }
 }
