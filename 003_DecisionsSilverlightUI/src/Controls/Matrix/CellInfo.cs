@@ -1,6 +1,7 @@
+extern alias web;
+using MatrixCellSizeMode = web::Decisions.Silverlight.UI.Controls.Matrix.MatrixCellSizeMode;
 using System;
 using System.Windows.Media;
-using Decisions.Silverlight.UI.Controls.Matrix.ReportModels;
 using TorveNor.Design.Report.Matrix;
 using System.Windows;
 

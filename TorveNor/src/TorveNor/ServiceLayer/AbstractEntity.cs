@@ -8,6 +8,7 @@ namespace TorveNor.ServiceLayer
     /// A named stored entity. Its <see cref="ExtensionData"/> (any object a module hangs on it) is stored with it,
     /// written by the <see cref="ObjectGraphSerializer"/>.
     /// </summary>
+    [System.Serializable]
     [DataContract]
     public abstract class AbstractEntity : BaseORMEntity
     {

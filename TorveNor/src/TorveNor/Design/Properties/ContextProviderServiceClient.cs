@@ -6,5 +6,13 @@ namespace TorveNor.Design.Properties
     {
         public string RegisterEditor(AbstractUserContext userContext, string contextId) { return Call(s => s.RegisterEditor(userContext, contextId)); }
         public ContextProviderNode GetSnapshot(AbstractUserContext userContext, string editingContextId) { return Call(s => s.GetSnapshot(userContext, editingContextId)); }
+        public ContextNode[] GetChildrenNodes(AbstractUserContext userContext, string editingContextId, string[] path) { return Call(s => s.GetChildrenNodes(userContext, editingContextId, path)); }
+        public ValidationIssue[] GetInvalidReasons(AbstractUserContext userContext, string editingContextId) { return Call(s => s.GetInvalidReasons(userContext, editingContextId)); }
+        public ObjectEditorInformation GetObjectEditors(AbstractUserContext userContext, string editingContextId) { return Call(s => s.GetObjectEditors(userContext, editingContextId)); }
+        public string CreateContextForProperty(AbstractUserContext userContext, string editingContextId, string[] path, int? index) { return Call(s => s.CreateContextForProperty(userContext, editingContextId, path, index)); }
+        public object GetEditorConfigurationValue(AbstractUserContext userContext, string editingContextId, string[] path, string key) { return Call(s => s.GetEditorConfigurationValue(userContext, editingContextId, path, key)); }
+        public object GetValue(AbstractUserContext userContext, string editingContextId, string[] path) { return Call(s => s.GetValue(userContext, editingContextId, path)); }
+        public void SetValue(AbstractUserContext userContext, string editingContextId, string[] path, object value) { Call(s => s.SetValue(userContext, editingContextId, path, value)); }
+        public void EditComplete(AbstractUserContext userContext, string editingContextId, EditCompleteType result, bool persistent) { Call(s => s.EditComplete(userContext, editingContextId, result, persistent)); }
     }
 }

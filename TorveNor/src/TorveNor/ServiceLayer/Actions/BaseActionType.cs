@@ -8,7 +8,8 @@ namespace TorveNor.ServiceLayer.Actions
     /// header is what lists show of it.
     /// </summary>
     [DataContract]
-    [KnownType("GetKnownTypes")]
+    [KnownType(typeof(AddEntityAction))]
+    [KnownType(typeof(TorveNor.Design.Flow.Service.Execution.RunFlowWithFormAction))]
     public class BaseActionType : ActionHeader
     {
         [DataMember]

@@ -8,6 +8,7 @@ using TorveNor.ServiceLayer.Actions.Common;
 using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Services.ContextData;
 using TorveNor.ServiceLayer.Utilities;
+using TorveNor.Utilities;
 
 namespace TorveNor.ServiceLayer.Services.Folder
 {
@@ -142,12 +143,16 @@ namespace TorveNor.ServiceLayer.Services.Folder
             return isPublic || isHome ? FolderPermission.READ : FolderPermission.NONE;
         }
 
-        /// <summary>The actions offered on any entity (the global actions) of the given types.</summary>
+        /// <summary>The actions offered on any entity (the global actions) of the given types; on a folder, those its
+        /// behaviour (FolderBehaviorType, else the default) makes of them.</summary>
         [RegisterUser]
         public BaseActionType[] GetActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId)
         {
-            return CommonActionService.Instance.GetGlobalActionHeaders(userContext, types)
+            BaseActionType[] actions = CommonActionService.Instance.GetGlobalActionHeaders(userContext, types)
                 .Select(h => new BaseActionType() { ActionUniqueName = h.ActionUniqueName, Name = h.Name, Category = h.Category }).ToArray();
+            Folder folder = entityTypeName == typeof(Folder).FullName && entityId != null ? folders.Fetch(entityId) : null;
+            if (folder == null) return actions;
+            return (TypeUtilities.InstantiateFromString<DefaultFolderBehavior>(folder.FolderBehaviorType) ?? new DefaultFolderBehavior()).GetFolderActions(folder, actions, types);
         }
 
         /// <summary>Stores the folder (a new one gets an id); its full path follows its parent's.</summary>

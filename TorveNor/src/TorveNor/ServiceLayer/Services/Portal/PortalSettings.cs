@@ -69,5 +69,9 @@ namespace TorveNor.ServiceLayer.Services.Portal
         [DataMember] public bool UseNumberGroupSeparator { get; set; }
         [ORMField("number_format_source")]
         [DataMember] public NumberFormatSource NumberFormatSource { get; set; }
+
+        /// <summary>Size of the property editor window; 0 lets the client pick its default.</summary>
+        [DataMember] public int DefaultEditorWidth { get; set; }
+        [DataMember] public int DefaultEditorHeight { get; set; }
     }
 }
