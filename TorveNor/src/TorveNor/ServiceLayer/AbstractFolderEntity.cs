@@ -1,16 +1,16 @@
+using System.Runtime.Serialization;
 using TorveNor.Data.ORMapper;
 
 namespace TorveNor.ServiceLayer
 {
     /// <summary>
-    /// A stored entity filed in a folder: its name and the folder (EntityFolderID) it lies in.
+    /// A stored entity filed in a folder: its name (<see cref="AbstractEntity"/>) and the folder (EntityFolderID) it lies in.
     /// </summary>
     [System.Serializable]
-    public abstract class AbstractFolderEntity : BaseORMEntity
+    [DataContract]
+    public abstract class AbstractFolderEntity : AbstractEntity
     {
-        [ORMField]
-        public string EntityName { get; set; }
-
+        [DataMember]
         [ORMField]
         public string EntityFolderID { get; set; }
     }

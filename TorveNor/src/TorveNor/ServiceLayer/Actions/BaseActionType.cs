@@ -22,5 +22,19 @@ namespace TorveNor.ServiceLayer.Actions
         [DataMember] public RefreshScope RefreshScope { get; set; }
         [DataMember] public bool RequiresLeaseCheck { get; set; }
         [DataMember] public ServerActionHandler ServerActionHandler { get; set; }
+
+        private static System.Type[] knownTypes;
+
+        /// <summary>The action types of the loaded assemblies, found once until <see cref="InvalidateKnownTypesCacheBAT"/>.</summary>
+        public static System.Type[] GetKnownTypes()
+        {
+            return knownTypes ?? (knownTypes = TorveNor.Utilities.TypeUtilities.FindAllPublicTypes(typeof(BaseActionType)));
+        }
+
+        /// <summary>Drops the known action types, found again when next asked (after modules brought new ones).</summary>
+        public static void InvalidateKnownTypesCacheBAT()
+        {
+            knownTypes = null;
+        }
     }
 }

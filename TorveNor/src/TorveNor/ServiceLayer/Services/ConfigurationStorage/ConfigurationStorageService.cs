@@ -15,6 +15,7 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, IncludeExceptionDetailInFaults = true)]
     public class ConfigurationStorageService : IConfigurationStorageService
     {
+        public static readonly ConfigurationStorageService Instance = new ConfigurationStorageService();
         private readonly ORM<ElementRegistration> registrations = new ORM<ElementRegistration>();
         private readonly ORM<Folder.Folder> folders = new ORM<Folder.Folder>();
 
@@ -116,6 +117,20 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
         {
             ElementRegistration registration = GetByID(userContext, entityId);
             return registration == null ? null : registration.PreviewImage;
+        }
+
+        public ElementRegistration FindConfigurationInFolderByNameAndClassName(AbstractUserContext userContext, string folderId, string name, string className)
+        {
+            return registrations.Fetch(new WhereCondition[] {
+                new FieldWhereCondition("entity_folder_id", QueryMatchType.Equals, folderId),
+                new FieldWhereCondition("entity_name", QueryMatchType.Equals, name),
+                new FieldWhereCondition("class_name", QueryMatchType.Equals, className) }, false, true).FirstOrDefault();
+        }
+
+        public void Save(AbstractUserContext userContext, ElementRegistration element)
+        {
+            if (string.IsNullOrEmpty(element.ComponentRegistrationId)) element.ComponentRegistrationId = Guid.NewGuid().ToString();
+            registrations.Store(element);
         }
     }
 }

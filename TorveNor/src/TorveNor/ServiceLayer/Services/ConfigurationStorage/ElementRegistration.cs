@@ -76,5 +76,11 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
         [ORMField]
         [DataMember]
         public byte[] PreviewImage { get; set; }
+
+        [ORMField]
+        public string ClassName { get; set; }
+
+        [ORMField]
+        public ElementType[] ElementAttribute { get; set; }
     }
 }

@@ -15,6 +15,7 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
         StartEvent,
         CaseEvent,
         StepEvent,
-        TimeoutEvent
+        TimeoutEvent,
+        Activity
     }
 }
