@@ -17,7 +17,7 @@ namespace Tests.Server
             Type type = typeof(RenroNix.Program).Assembly.GetType("RenroNix.Instances.Implementations.ControlInstance");
             type.GetMethod("Start").Invoke(Activator.CreateInstance(type, true), null);
 
-            Assert.Equal(new[] { "PreStep", "BootPhaseStep", "LatePhaseStep" }, Ran);
+            Assert.Equal(new[] { "AllPhaseStep", "BootPhaseStep", "LatePhaseStep" }, Ran);
             Assert.Equal(InstanceStatus.Up, Settings.InstanceSettings.Status);
         }
     }
@@ -33,7 +33,7 @@ namespace Tests.Server
 
     public class LatePhaseStep : RecordingStep { public override int Ordinal => 1; public override InitializablePhase Phase => InitializablePhase.Post; }
     public class BootPhaseStep : RecordingStep { public override int Ordinal => 200; public override InitializablePhase Phase => InitializablePhase.BOOT; }
-    public class PreStep : RecordingStep { public override int Ordinal => 100; public override InitializablePhase Phase => InitializablePhase.Pre; }
+    public class AllPhaseStep : RecordingStep { public override int Ordinal => 100; public override InitializablePhase Phase => InitializablePhase.All; }
     public class OtherInstanceStep : RecordingStep
     {
         public override int Ordinal => 0;
