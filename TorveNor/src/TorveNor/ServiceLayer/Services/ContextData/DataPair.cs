@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Runtime.Serialization;
 using TorveNor.Data.DataTypes;
 
@@ -32,14 +33,14 @@ namespace TorveNor.ServiceLayer.Services.ContextData
         [DataMember]
         public string InitialValueName { get; set; }
 
-        /// <summary>The types a value may have besides the ones every data contract knows.</summary>
+        /// <summary>The types a value may have besides the ones every data contract knows, and the instance's dynamic known types (unless switched off).</summary>
         public static Type[] GetKnownTypes()
         {
             return new[]
             {
                 typeof(FileData), typeof(FileData[]), typeof(DataPair), typeof(DataPair[]), typeof(string[]), typeof(int[]), typeof(long[]),
                 typeof(bool[]), typeof(double[]), typeof(decimal[]), typeof(DateTime[]), typeof(Guid[]), typeof(object[])
-            };
+            }.Concat(DataPairKnownTypes.DisableDynamicKnownTypes ? new Type[0] : DynamicKnownTypes.GetInstance().Types).ToArray();
         }
 
         public override string ToString()
