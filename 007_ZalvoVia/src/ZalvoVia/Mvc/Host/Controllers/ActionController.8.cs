@@ -19,15 +19,14 @@ using TorveNor.ServiceLayer.Services.Accounts.ActiveDirectory;
 using TorveNor.ServiceLayer.Services.Folder;
 using TorveNor.ServiceLayer.Utilities;
 using TorveNor.ServiceLayer;
-using ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
 using ZalvoVia.Mvc.Host.Helpers;
 using ZalvoVia.Mvc.Host.Models;
 using ZalvoVia.Mvc.Host.Models.Folder;
 using ZalvoVia.Mvc.Host.Models.PropertyGrid;
 using ZalvoVia.Mvc.Host.Tree;
+using ZalvoVia.Mvc.Host.Models.Tree;
 using ZalvoVia.Security;
-using IServiceManager = TorveNor.ServiceLayer.Services.Folder.IServiceManager;
 
 namespace ZalvoVia.Mvc.Host.Controllers
 {
