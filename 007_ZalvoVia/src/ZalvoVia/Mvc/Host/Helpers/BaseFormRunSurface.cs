@@ -364,7 +364,7 @@ namespace ZalvoVia.Mvc.Host.Helpers
 
             // Rules get all stored form data plus what the chosen producers produce, using
             // rule-specific production where a producer offers it.
-            Dictionary<string, object> formData = GetFormData((involvedProducers ?? producers), true, true);
+            Dictionary<string, object> formData = GetFormData((involvedProducers ?? producers.ToArray()), true, true);
 
             // Written after the data is gathered so this key always holds the button history and
             // cannot be overwritten by a producer.
@@ -763,7 +763,7 @@ namespace ZalvoVia.Mvc.Host.Helpers
 
                     // Each rule feeds either the enable/disable map or the show/hide map depending
                     // on its behavior.
-                    var collection = (rule.Behavior == FormVisibilityBehavior.EnableDisable) ?
+                    var collection = (rule.Behavior == FormVisibilityRuleType.EnableDisable) ?
                                 this.componentEnableRules : this.componentVisibilityRules;
 
                     foreach (var cname in rule.ApplyToControls ?? new string[0])

@@ -1,5 +1,8 @@
 using System.Runtime.Serialization;
 using TorveNor.Data.ORMapper;
+using TorveNor.Design.ConfigurationStorage;
+using TorveNor.Design.ConfigurationStorage.DataGraph;
+using TorveNor.Design.Flow.Mapping;
 
 namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
 {
@@ -48,5 +51,36 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
         {
             componentRegistrationData = data;
         }
+
+        /// <summary>The folder the element is kept in.</summary>
+        [ORMField]
+        [DataMember]
+        public string EntityFolderID { get; set; }
+
+        [ORMField]
+        [DataMember]
+        private byte[] outcomeData;
+
+        /// <summary>The outcome paths of the element (a form's) with the data each gives.</summary>
+        public OutcomeScenarioData[] OutcomeData
+        {
+            get { return outcomeData == null ? null : (OutcomeScenarioData[])ObjectGraphSerializer.Deserialize(outcomeData, ReferenceUpdatePolicy.NeverUpdate); }
+            set { outcomeData = value == null ? null : ObjectGraphSerializer.Serialize(value); }
+        }
+
+        /// <summary>The element's pictures as the designer saved them (none when it saved none).</summary>
+        [ORMField]
+        [DataMember]
+        public byte[] Thumbnail { get; set; }
+
+        [ORMField]
+        [DataMember]
+        public byte[] PreviewImage { get; set; }
+
+        [ORMField]
+        public string ClassName { get; set; }
+
+        [ORMField]
+        public ElementType[] ElementAttribute { get; set; }
     }
 }

@@ -6,7 +6,7 @@ namespace TorveNor.ServiceLayer.Services.Folder
     /// <summary>A folder of the instance; EntityFolderID is its parent (null for a root folder).</summary>
     [ORMEntity("folder")]
     [DataContract]
-    public class Folder : BaseORMEntity
+    public class Folder : AbstractFolderEntity
     {
         public Folder() { }
 
@@ -20,18 +20,9 @@ namespace TorveNor.ServiceLayer.Services.Folder
         [ORMPrimaryKeyField("folder_id")]
         [DataMember] public string FolderID { get; set; }
 
-        [ORMField("entity_name")]
-        [DataMember] public string EntityName { get; set; }
-
-        [ORMField("entity_folder_id")]
-        [DataMember] public string EntityFolderID { get; set; }
-
         /// <summary>Its names from the root down, joined by '/'.</summary>
         [ORMField("full_path")]
         [DataMember] public string FullPath { get; set; }
-
-        [ORMField("entity_description", typeof(TextFieldConverter))]
-        [DataMember] public string EntityDescription { get; set; }
 
         [ORMField("folder_behavior_type")]
         [DataMember] public string FolderBehaviorType { get; set; }

@@ -25,5 +25,10 @@ namespace TorveNor.ServiceLayer.Services.Folder
         public EntityDescriptionAndActions GetDescriptionAndActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId) { return Call(s => s.GetDescriptionAndActionsForAnyEntity(userContext, types, entityTypeName, entityId)); }
         public BaseActionType GetActionByUniqueName(AbstractUserContext userContext, string actionUniqueName) { return Call(s => s.GetActionByUniqueName(userContext, actionUniqueName)); }
         public EntityHeaderData GetEntityByID(AbstractUserContext userContext, string entityId) { return Call(s => s.GetEntityByID(userContext, entityId)); }
+        public Folder GetByID(AbstractUserContext userContext, string folderId) { return Call(s => s.GetByID(userContext, folderId)); }
+        public ParentFolderData[] GetParentFolders(AbstractUserContext userContext, string folderId) { return Call(s => s.GetParentFolders(userContext, folderId)); }
+        public Folder[] GetSubFolders(AbstractUserContext userContext, string folderId) { return Call(s => s.GetSubFolders(userContext, folderId)); }
+        public Folder[] GetMyRootFolders(AbstractUserContext userContext) { return Call(s => s.GetMyRootFolders(userContext)); }
+        public string GetSystemFolderID(AbstractUserContext userContext, SystemFolder systemFolder) { return Call(s => s.GetSystemFolderID(userContext, systemFolder)); }
     }
 }

@@ -29,5 +29,10 @@ namespace TorveNor.ServiceLayer.Services.Folder
         [OperationContract] EntityDescriptionAndActions GetDescriptionAndActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId);
         [OperationContract] BaseActionType GetActionByUniqueName(AbstractUserContext userContext, string actionUniqueName);
         [OperationContract] EntityHeaderData GetEntityByID(AbstractUserContext userContext, string entityId);
+        [OperationContract] Folder GetByID(AbstractUserContext userContext, string folderId);
+        [OperationContract] ParentFolderData[] GetParentFolders(AbstractUserContext userContext, string folderId);
+        [OperationContract] Folder[] GetSubFolders(AbstractUserContext userContext, string folderId);
+        [OperationContract] Folder[] GetMyRootFolders(AbstractUserContext userContext);
+        [OperationContract] string GetSystemFolderID(AbstractUserContext userContext, SystemFolder systemFolder);
     }
 }

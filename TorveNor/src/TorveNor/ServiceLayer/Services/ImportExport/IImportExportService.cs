@@ -8,5 +8,9 @@ namespace TorveNor.ServiceLayer.Services.ImportExport
     public interface IImportExportService
     {
         [OperationContract] ImportResult Import(AbstractUserContext userContext, FileData[] files, string folderId, ImportOptions importOption);
+
+        [OperationContract]
+        [ServiceKnownType(typeof(SessionUserContext))]
+        void ImportFromFile(AbstractUserContext userContext, FileData file);
     }
 }

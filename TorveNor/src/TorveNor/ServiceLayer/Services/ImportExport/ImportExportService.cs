@@ -22,6 +22,7 @@ namespace TorveNor.ServiceLayer.Services.ImportExport
     public class ImportExportService : IImportExportService
     {
         public static readonly ImportExportService Instance = new ImportExportService();
+        private static readonly Log log = new Log("ImportExport");
 
         [RegisterUser]
         public ImportResult Import(AbstractUserContext userContext, FileData[] files, string folderId, ImportOptions importOption)
@@ -59,6 +60,32 @@ namespace TorveNor.ServiceLayer.Services.ImportExport
                 orm.Store(entity);
             }
             return new ImportResult() { ImportedEntitiesCount = entities.Count, Errors = errors.ToArray() };
+        }
+
+        public IORMEntity[] ReadAllEntitiesFromFile(AbstractUserContext userContext, FileData file)
+        {
+            return EntitySerializer.Deserialize(file.Contents).Entities ?? new IORMEntity[0];
+        }
+
+        public void ImportFromFile(AbstractUserContext userContext, FileData file)
+        {
+            ImportEntities(ReadAllEntitiesFromFile(userContext, file));
+        }
+
+        public void ImportEntities(IORMEntity[] entities)
+        {
+            DynamicORM orm = new DynamicORM();
+            foreach (IORMEntity entity in entities)
+            {
+                log.LogDebug("importing {0} {1}", entity.GetType().FullName, ORMPrimaryKeyFieldAttribute.GetKeyOnObject(entity, false));
+                orm.Store(entity);
+            }
+        }
+
+        /// <summary>The folders among the entities, in their order.</summary>
+        public static List<IORMEntity> GetFoldersToImportFromAllEntities(List<IORMEntity> entities)
+        {
+            return entities.Where(e => e is Folder.Folder).ToList();
         }
     }
 }

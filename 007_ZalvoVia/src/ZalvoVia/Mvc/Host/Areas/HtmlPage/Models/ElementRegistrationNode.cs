@@ -1,9 +1,9 @@
 using TorveNor.ServiceLayer.Services.Folder;
 using ZalvoVia.Mvc.Host.Helpers;
 using ZalvoVia.Security;
-using TorveNor.ServiceLayer.Services.Folder.EntityReferrers;
 using TorveNor.Design.Properties.Attributes;
 using ZalvoVia.Mvc.Host.Tree;
+using ZalvoVia.Mvc.Host.Models.Tree;
 
 namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Models
 {
