@@ -35,5 +35,7 @@ namespace TorveNor.Data.ORMapper
         [DataMember] public string ModifiedBy { get; set; }
         [ORMField("modified_date")]
         [DataMember] public DateTime ModifiedDate { get; set; }
+        [ORMField("extension_type_name")]
+        [DataMember] public string ExtensionTypeName { get; set; }
     }
 }

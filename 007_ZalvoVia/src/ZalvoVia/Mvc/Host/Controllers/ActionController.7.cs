@@ -19,11 +19,13 @@ using TorveNor.ServiceLayer.Services.ConfigurationStorage;
 using TorveNor.ServiceLayer.Services.ContextData;
 using TorveNor.ServiceLayer.Services.Folder;
 using TorveNor.ServiceLayer.Services.Image;
+using TorveNor.ServiceLayer.Services.Approvals;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
 using System.IO;
 using System.Runtime.CompilerServices;
 using ZalvoVia.Mvc.Host.Tree;
 using ZalvoVia.Mvc.Host.Models.Tree;
+using ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers;
 
 namespace ZalvoVia.Mvc.Host.Controllers
 {

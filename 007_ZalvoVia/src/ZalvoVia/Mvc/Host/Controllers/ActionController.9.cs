@@ -9,6 +9,7 @@ using ZalvoVia.Mvc.Host.Helpers;
 using ZalvoVia.Mvc.Host.Models;
 using ZalvoVia.Mvc.Host.Models.PropertyGrid;
 using ZalvoVia.Mvc.Host.Tree;
+using ZalvoVia.Mvc.Host.Models.Tree;
 using ZalvoVia.Security;
 using TorveNor.ServiceLayer;
 using Newtonsoft.Json;

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
 using ZalvoVia.Mvc.Host.Tree;
+using ZalvoVia.Mvc.Host.Models.Tree;
 
 namespace ZalvoVia.Mvc.Host.Helpers
 {
@@ -277,6 +278,7 @@ namespace ZalvoVia.Mvc.Host.Helpers
         }
 
         public event EventHandler Initialized;
+        public event EventHandler<HtmlTreeAsyncModelErrorArgs> InitializeError; // the built IHtmlTreeAsyncModel (Models/Tree) has the error event
 
         public bool IsInitialized { get { return initialized ?? false; } }
 

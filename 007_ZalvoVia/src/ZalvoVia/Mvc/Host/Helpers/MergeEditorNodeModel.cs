@@ -1,4 +1,5 @@
 using ZalvoVia.Mvc.Host.Tree;
+using ZalvoVia.Mvc.Host.Models.Tree;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
 using TorveNor;
 using TorveNor.Design.DataStructure;

@@ -7,6 +7,7 @@ using TorveNor.ServiceLayer.Services.Groups;
 using TorveNor.ServiceLayer.Services.Relations;
 using TorveNor.ServiceLayer.Utilities;
 using ZalvoVia.Mvc.Host.Tree;
+using ZalvoVia.Mvc.Host.Models.Tree;
 using ZalvoVia.Security;
 
 namespace ZalvoVia.Mvc.Host.Models
@@ -177,6 +178,7 @@ namespace ZalvoVia.Mvc.Host.Models
         }
 
         public event EventHandler Initialized;
+        public event EventHandler<HtmlTreeAsyncModelErrorArgs> InitializeError; // the built IHtmlTreeAsyncModel (Models/Tree) has the error event
 
         public bool IsInitialized
         {

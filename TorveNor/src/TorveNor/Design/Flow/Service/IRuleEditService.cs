@@ -1,4 +1,5 @@
 using System.ServiceModel;
+using TorveNor.Design.Flow.Mapping;
 using TorveNor.ServiceLayer.Utilities;
 
 namespace TorveNor.Design.Flow.Service
@@ -8,5 +9,7 @@ namespace TorveNor.Design.Flow.Service
     {
         [OperationContract] string OpenRuleForEditing(AbstractUserContext userContext, string ruleId);
         [OperationContract] string GetEditContextForRule(AbstractUserContext userContext, string ruleSessionId);
+        [OperationContract] DataDescription[] GetDataDescriptions(AbstractUserContext userContext, string ruleSessionId);
+        [OperationContract] DataDescription[] GetSubDataDescriptions(AbstractUserContext userContext, string ruleSessionId, string dataPath);
     }
 }

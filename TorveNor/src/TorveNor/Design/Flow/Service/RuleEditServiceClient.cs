@@ -1,3 +1,4 @@
+using TorveNor.Design.Flow.Mapping;
 using TorveNor.ServiceLayer.Utilities;
 
 namespace TorveNor.Design.Flow.Service
@@ -6,5 +7,7 @@ namespace TorveNor.Design.Flow.Service
     {
         public string OpenRuleForEditing(AbstractUserContext userContext, string ruleId) { return Call(s => s.OpenRuleForEditing(userContext, ruleId)); }
         public string GetEditContextForRule(AbstractUserContext userContext, string ruleSessionId) { return Call(s => s.GetEditContextForRule(userContext, ruleSessionId)); }
+        public DataDescription[] GetDataDescriptions(AbstractUserContext userContext, string ruleSessionId) { return Call(s => s.GetDataDescriptions(userContext, ruleSessionId)); }
+        public DataDescription[] GetSubDataDescriptions(AbstractUserContext userContext, string ruleSessionId, string dataPath) { return Call(s => s.GetSubDataDescriptions(userContext, ruleSessionId, dataPath)); }
     }
 }

@@ -14,6 +14,9 @@ namespace TorveNor.ServiceLayer.Services.Accounts
         [ORMField("email_address")]
         [DataMember] public string EmailAddress { get; set; }
 
+        /// <summary>An account is named by its email address.</summary>
+        public string EntityName { get { return EmailAddress; } }
+
         [ORMField("password_hash")]
         public string PasswordHash { get; set; }
 

@@ -130,5 +130,17 @@ namespace TorveNor.ServiceLayer.Services.Accounts
             accounts.Store(account);
             return account;
         }
+
+        public Account GetByID(AbstractUserContext userContext, string accountId)
+        {
+            CheckUserContext(userContext);
+            return accounts.Fetch(accountId);
+        }
+
+        public Account GetByEmail(AbstractUserContext userContext, string emailAddress)
+        {
+            CheckUserContext(userContext);
+            return accounts.Fetch(new WhereCondition[] { new FieldWhereCondition("email_address", QueryMatchType.Equals, emailAddress) }, false, true).FirstOrDefault();
+        }
     }
 }

@@ -12,5 +12,7 @@ namespace TorveNor.ServiceLayer.Services.Accounts
         public string GetAuthenticationId(AbstractUserContext userContext) { return Call(s => s.GetAuthenticationId(userContext)); }
         public EntityIdentifier[] GetAccountIdsICanImpersonate(AbstractUserContext userContext) { return Call(s => s.GetAccountIdsICanImpersonate(userContext)); }
         public void SetCurrentAccountCulture(AbstractUserContext userContext, string cultureName) { Call(s => s.SetCurrentAccountCulture(userContext, cultureName)); }
+        public Account GetByID(AbstractUserContext userContext, string accountId) { return Call(s => s.GetByID(userContext, accountId)); }
+        public Account GetByEmail(AbstractUserContext userContext, string emailAddress) { return Call(s => s.GetByEmail(userContext, emailAddress)); }
     }
 }

@@ -14,5 +14,7 @@ namespace TorveNor.ServiceLayer.Services.Accounts
         [OperationContract] string GetAuthenticationId(AbstractUserContext userContext);
         [OperationContract] EntityIdentifier[] GetAccountIdsICanImpersonate(AbstractUserContext userContext);
         [OperationContract] void SetCurrentAccountCulture(AbstractUserContext userContext, string cultureName);
+        [OperationContract] Account GetByID(AbstractUserContext userContext, string accountId);
+        [OperationContract] Account GetByEmail(AbstractUserContext userContext, string emailAddress);
     }
 }

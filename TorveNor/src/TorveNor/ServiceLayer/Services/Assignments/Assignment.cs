@@ -49,5 +49,10 @@ namespace TorveNor.ServiceLayer.Services.Assignments
         [ORMField]
         [DataMember]
         public bool ShowAtStartup { get; set; }
+
+        /// <summary>The folder the assignment is filed in.</summary>
+        [ORMField]
+        [DataMember]
+        public string EntityFolderID { get; set; }
     }
 }

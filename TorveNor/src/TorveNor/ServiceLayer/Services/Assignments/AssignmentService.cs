@@ -103,5 +103,11 @@ namespace TorveNor.ServiceLayer.Services.Assignments
         {
             return GetPrimaryAssignmentActions(userContext, assignmentId).FirstOrDefault(a => a.Name == actionName);
         }
+
+        public Assignment[] GetAssignmentsInFolderByAssignmentState(AbstractUserContext userContext, string folderId, string stateName)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            return assignments.Fetch(new WhereCondition[] { new FieldWhereCondition("entity_folder_id", QueryMatchType.Equals, folderId), new FieldWhereCondition("state", QueryMatchType.Equals, stateName) }, false, true);
+        }
     }
 }

@@ -9,5 +9,6 @@ namespace TorveNor.ServiceLayer.Services.Assignments
         public BaseActionType GetAssignmentAction(AbstractUserContext userContext, string assignmentId, string actionName) { return Call(s => s.GetAssignmentAction(userContext, assignmentId, actionName)); }
         public Assignment[] GetMyStartupAssignments(AbstractUserContext userContext) { return Call(s => s.GetMyStartupAssignments(userContext)); }
         public bool IsAccountEffectivelyAssignedTo(AbstractUserContext userContext, string accountId, string assignmentId) { return Call(s => s.IsAccountEffectivelyAssignedTo(userContext, accountId, assignmentId)); }
+        public Assignment[] GetAssignmentsInFolderByAssignmentState(AbstractUserContext userContext, string folderId, string stateName) { return Call(s => s.GetAssignmentsInFolderByAssignmentState(userContext, folderId, stateName)); }
     }
 }

@@ -19,5 +19,8 @@ namespace TorveNor.ServiceLayer.Services.Assignments
 
         [OperationContract]
         bool IsAccountEffectivelyAssignedTo(AbstractUserContext userContext, string accountId, string assignmentId);
+
+        [OperationContract]
+        Assignment[] GetAssignmentsInFolderByAssignmentState(AbstractUserContext userContext, string folderId, string stateName);
     }
 }

@@ -29,5 +29,23 @@ namespace TorveNor.ServiceLayer.Services.Folder
 
         [ORMField("show_in_tree")]
         [DataMember] public bool ShowInTree { get; set; } = true;
+
+        [ORMField("folder_type_name")]
+        [DataMember] public string FolderTypeName { get; set; }
+
+        [ORMField("created_by")]
+        [DataMember] public string CreatedBy { get; set; }
+
+        [ORMField("hidden")]
+        [DataMember] public bool Hidden { get; set; }
+
+        [ORMField("sub_menu_behavior")]
+        [DataMember] public SubMenuBehavior SubMenuBehavior { get; set; }
+
+        [ORMField("sub_menu_group_name")]
+        [DataMember] public string SubMenuGroupName { get; set; }
+
+        /// <summary>Not stored: the folder service sets it when it hands the folder out.</summary>
+        [DataMember] public bool HasSubFolders { get; set; }
     }
 }

@@ -17,5 +17,8 @@ namespace TorveNor.ServiceLayer.Services.Folder
         [DataMember] public bool AvailableForDisplayType { get; set; }
         [DataMember] public SubMenuBehavior SubMenuBehavior { get; set; }
         [DataMember] public string SubMenuGroupName { get; set; }
+        [DataMember] public string FolderTypeName { get; set; }
+        [DataMember] public string CreatedBy { get; set; }
+        [DataMember] public bool Hidden { get; set; }
     }
 }

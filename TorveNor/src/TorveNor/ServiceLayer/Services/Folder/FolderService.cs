@@ -169,7 +169,7 @@ namespace TorveNor.ServiceLayer.Services.Folder
 
         public Folder GetByID(AbstractUserContext userContext, string folderId)
         {
-            return folders.Fetch(folderId);
+            return WithSubFolderFlag(folders.Fetch(folderId));
         }
 
         public Folder[] GetSubFolders(AbstractUserContext userContext, string folderId)
@@ -282,6 +282,87 @@ namespace TorveNor.ServiceLayer.Services.Folder
                 folderId = folder.FolderID;
             }
             return folderId;
+        }
+    
+
+        /// <summary>The folder with HasSubFolders set (folders shown in the tree below it).</summary>
+        private Folder WithSubFolderFlag(Folder folder)
+        {
+            if (folder != null) folder.HasSubFolders = GetChildren(folder.FolderID).Length > 0;
+            return folder;
+        }
+
+        /// <summary>Whether the entity is of one of the types (any type when none is given).</summary>
+        private static bool OfTypes(EntityHeaderData entity, EntityTypeInfo[] types)
+        {
+            return types == null || types.Length == 0 || types.Any(t => t.EntityTypeName == entity.TypeName || t.EntityTypeName == entity.ShortTypeName);
+        }
+
+        /// <summary>The entities of the types below the root folder whose name holds the text and that pass the filters.</summary>
+        [RegisterUser]
+        public EntityHeaderData[] SearchEntitiesWithFilters(AbstractUserContext userContext, EntityTypeInfo[] types, string rootFolderId, string searchString, string[] filters)
+        {
+            return SearchEntities(userContext, searchString, types, true, false, null, null, false, false, null, null, null, rootFolderId, null)
+                .Where(e => FilterEntity(userContext, e.Id, filters)).ToArray();
+        }
+
+        [RegisterUser]
+        public Folder[] GetRootFoldersWithFilters(AbstractUserContext userContext, EntityTypeInfo[] types, string[] filters)
+        {
+            return GetMyRootFolders(userContext).Select(WithSubFolderFlag).ToArray();
+        }
+
+        [RegisterUser]
+        public Folder[] GetSubFoldersWithFilters(AbstractUserContext userContext, EntityTypeInfo[] types, string folderId, string[] filters)
+        {
+            return GetChildren(folderId).OrderBy(f => f.EntityName).Select(WithSubFolderFlag).ToArray();
+        }
+
+        /// <summary>The entities of the types in the folder that pass the filters.</summary>
+        [RegisterUser]
+        public EntityHeaderData[] GetEntitiesWithFilters(AbstractUserContext userContext, EntityTypeInfo[] types, string folderId, string[] filters)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            return new ORM<EntityHeaderData>().Fetch(new WhereCondition[] { new FieldWhereCondition("entity_folder_id", QueryMatchType.Equals, folderId) }, false, true)
+                .Where(e => OfTypes(e, types) && FilterEntity(userContext, e.Id, filters)).OrderBy(e => e.EntityName).ToArray();
+        }
+
+        /// <summary>The filters are tags: an entity passes when it carries every one.</summary>
+        public bool FilterEntity(AbstractUserContext userContext, string entityId, string[] filters)
+        {
+            ORM<Tagging.EntityTag> tagOrm = new ORM<Tagging.EntityTag>();
+            return filters == null || filters.All(t => tagOrm.Fetch(new WhereCondition[] { new FieldWhereCondition("entity_id", QueryMatchType.Equals, entityId), new FieldWhereCondition("tag", QueryMatchType.Equals, t) }, false, true).Length > 0);
+        }
+
+        /// <summary>The user's favorites whose entity is of the types and passes the filters.</summary>
+        [RegisterUser]
+        public FavoriteReturn[] GetMyFavoriteEntities(AbstractUserContext userContext, EntityTypeInfo[] types, string[] filters)
+        {
+            string accountId = AccountService.Instance.GetCurrentAccountID(userContext);
+            ORM<EntityHeaderData> entities = new ORM<EntityHeaderData>();
+            return new ORM<FavoriteReturn>().Fetch(new WhereCondition[] { new FieldWhereCondition("account_id", QueryMatchType.Equals, accountId) }, false, true)
+                .Where(f => { EntityHeaderData e = entities.Fetch(f.ReferenceId); return e != null && OfTypes(e, types) && FilterEntity(userContext, e.Id, filters); }).ToArray();
+        }
+
+        /// <summary>The folders whose name matches the text.</summary>
+        [RegisterUser]
+        public Folder[] Search(AbstractUserContext userContext, string searchString, QueryMatchType matchType)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            return folders.Fetch(new WhereCondition[] { new FieldWhereCondition("entity_name", matchType, searchString ?? "") }, false, true).OrderBy(f => f.EntityName).ToArray();
+        }
+
+        /// <summary>The entities of the folder, each with the stored entity of its type; an assignment also says whom it is assigned to.</summary>
+        [RegisterUser]
+        public FolderEntitySummary[] GetFolderEntitySummaries(AbstractUserContext userContext, string folderId)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            return new ORM<EntityHeaderData>().Fetch(new WhereCondition[] { new FieldWhereCondition("entity_folder_id", QueryMatchType.Equals, folderId) }, false, true).Select(e =>
+            {
+                Type type = TypeUtilities.FindTypeByFullName(e.TypeName);
+                object entity = type == null ? null : new DynamicORM().Fetch(type, e.Id, false, true);
+                return new FolderEntitySummary() { EntityFullTypeName = e.TypeName, EntityData = new DataPair(e.EntityName, entity), AssignedTo = (entity as Assignments.Assignment)?.AllAssignments };
+            }).ToArray();
         }
     }
 }

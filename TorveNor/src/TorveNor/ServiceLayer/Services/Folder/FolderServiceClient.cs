@@ -30,5 +30,13 @@ namespace TorveNor.ServiceLayer.Services.Folder
         public Folder[] GetSubFolders(AbstractUserContext userContext, string folderId) { return Call(s => s.GetSubFolders(userContext, folderId)); }
         public Folder[] GetMyRootFolders(AbstractUserContext userContext) { return Call(s => s.GetMyRootFolders(userContext)); }
         public string GetSystemFolderID(AbstractUserContext userContext, SystemFolder systemFolder) { return Call(s => s.GetSystemFolderID(userContext, systemFolder)); }
+        public EntityHeaderData[] SearchEntitiesWithFilters(AbstractUserContext userContext, EntityTypeInfo[] types, string rootFolderId, string searchString, string[] filters) { return Call(s => s.SearchEntitiesWithFilters(userContext, types, rootFolderId, searchString, filters)); }
+        public Folder[] GetRootFoldersWithFilters(AbstractUserContext userContext, EntityTypeInfo[] types, string[] filters) { return Call(s => s.GetRootFoldersWithFilters(userContext, types, filters)); }
+        public Folder[] GetSubFoldersWithFilters(AbstractUserContext userContext, EntityTypeInfo[] types, string folderId, string[] filters) { return Call(s => s.GetSubFoldersWithFilters(userContext, types, folderId, filters)); }
+        public EntityHeaderData[] GetEntitiesWithFilters(AbstractUserContext userContext, EntityTypeInfo[] types, string folderId, string[] filters) { return Call(s => s.GetEntitiesWithFilters(userContext, types, folderId, filters)); }
+        public bool FilterEntity(AbstractUserContext userContext, string entityId, string[] filters) { return Call(s => s.FilterEntity(userContext, entityId, filters)); }
+        public FavoriteReturn[] GetMyFavoriteEntities(AbstractUserContext userContext, EntityTypeInfo[] types, string[] filters) { return Call(s => s.GetMyFavoriteEntities(userContext, types, filters)); }
+        public Folder[] Search(AbstractUserContext userContext, string searchString, QueryMatchType matchType) { return Call(s => s.Search(userContext, searchString, matchType)); }
+        public FolderEntitySummary[] GetFolderEntitySummaries(AbstractUserContext userContext, string folderId) { return Call(s => s.GetFolderEntitySummaries(userContext, folderId)); }
     }
 }

@@ -34,5 +34,13 @@ namespace TorveNor.ServiceLayer.Services.Folder
         [OperationContract] Folder[] GetSubFolders(AbstractUserContext userContext, string folderId);
         [OperationContract] Folder[] GetMyRootFolders(AbstractUserContext userContext);
         [OperationContract] string GetSystemFolderID(AbstractUserContext userContext, SystemFolder systemFolder);
+        [OperationContract] EntityHeaderData[] SearchEntitiesWithFilters(AbstractUserContext userContext, EntityTypeInfo[] types, string rootFolderId, string searchString, string[] filters);
+        [OperationContract] Folder[] GetRootFoldersWithFilters(AbstractUserContext userContext, EntityTypeInfo[] types, string[] filters);
+        [OperationContract] Folder[] GetSubFoldersWithFilters(AbstractUserContext userContext, EntityTypeInfo[] types, string folderId, string[] filters);
+        [OperationContract] EntityHeaderData[] GetEntitiesWithFilters(AbstractUserContext userContext, EntityTypeInfo[] types, string folderId, string[] filters);
+        [OperationContract] bool FilterEntity(AbstractUserContext userContext, string entityId, string[] filters);
+        [OperationContract] FavoriteReturn[] GetMyFavoriteEntities(AbstractUserContext userContext, EntityTypeInfo[] types, string[] filters);
+        [OperationContract] Folder[] Search(AbstractUserContext userContext, string searchString, QueryMatchType matchType);
+        [OperationContract] FolderEntitySummary[] GetFolderEntitySummaries(AbstractUserContext userContext, string folderId);
     }
 }

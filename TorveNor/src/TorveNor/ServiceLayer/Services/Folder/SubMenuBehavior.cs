@@ -5,6 +5,7 @@ namespace TorveNor.ServiceLayer.Services.Folder
     {
         Default,
         ShowAsMenu,
-        ShowAsGroup
+        ShowAsGroup,
+        None = Default
     }
 }

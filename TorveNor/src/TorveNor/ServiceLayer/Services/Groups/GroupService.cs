@@ -18,5 +18,11 @@ namespace TorveNor.ServiceLayer.Services.Groups
             AccountService.Instance.CheckUserContext(userContext);
             return new ORM<Group>().Fetch(new WhereCondition[] { new FieldWhereCondition("entity_name", QueryMatchType.Equals, groupName) }, false, true).FirstOrDefault();
         }
+
+        public Group GetByID(AbstractUserContext userContext, string groupId)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            return new ORM<Group>().Fetch(groupId);
+        }
     }
 }

@@ -11,5 +11,6 @@ namespace TorveNor.ServiceLayer.Services.Groups
         [OperationContract]
         [ServiceKnownType(typeof(SessionUserContext))]
         Group GetByGroupName(AbstractUserContext userContext, string groupName);
+        [OperationContract] Group GetByID(AbstractUserContext userContext, string groupId);
     }
 }

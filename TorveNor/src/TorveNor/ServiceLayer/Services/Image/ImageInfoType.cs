@@ -7,6 +7,8 @@ namespace TorveNor.ServiceLayer.Services.Image
 		BinaryContent = Buffer,
 		Document,
 		Stored,
-		Url
+		Url,
+		Upload = Buffer,
+		Shared = Stored
 	}
 }

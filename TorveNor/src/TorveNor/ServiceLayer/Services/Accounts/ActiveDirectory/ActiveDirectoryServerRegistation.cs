@@ -38,6 +38,40 @@ namespace TorveNor.ServiceLayer.Services.Accounts.ActiveDirectory
         [DataMember]
         [ORMField]
         public string ElevatedUserPassword { get; set; }
+        [DataMember]
+        [ORMField]
+        public string ActiveDirectorySettingsId { get; set; }
+        [DataMember]
+        [ORMField]
+        public bool AutoCreateUsersOnInitialLogin { get; set; }
+        [DataMember]
+        [ORMField]
+        public string[] DefaultGroups { get; set; }
+        [DataMember]
+        [ORMField]
+        public LDAPSchema LDAPSchema { get; set; }
+        [DataMember]
+        [ORMField]
+        public int LastGroupUSN { get; set; }
+        [DataMember]
+        [ORMField]
+        public int LastUserUSN { get; set; }
+        [DataMember]
+        [ORMField]
+        public LogonBy LogonBy { get; set; }
+        [DataMember]
+        [ORMField]
+        public string[] SelectedGroups { get; set; }
+        [DataMember]
+        [ORMField]
+        public string[] SelectedOrgUnits { get; set; }
+        [DataMember]
+        [ORMField]
+        public bool SyncOnlyUsers { get; set; }
+        [DataMember]
+        [ORMField]
+        public ActiveDirectorySyncOption SyncOption { get; set; }
+        public ExtensionDataObject ExtensionData { get; set; }
 
         /// <summary>
         /// The entry of the account whose sAMAccountName or userPrincipalName is userName, or null.

@@ -1,0 +1,8 @@
+namespace TorveNor.ServiceLayer.Services.Accounts.ActiveDirectory
+{
+    /// <summary>The directory's schema (as the registration's settings dialog posts it).</summary>
+    public enum LDAPSchema
+    {
+        ActiveDirectory
+    }
+}

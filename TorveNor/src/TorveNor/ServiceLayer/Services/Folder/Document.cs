@@ -1,0 +1,20 @@
+using System.Runtime.Serialization;
+using TorveNor.Data.ORMapper;
+
+namespace TorveNor.ServiceLayer.Services.Folder
+{
+    /// <summary>A file stored in a folder: its name and bytes.</summary>
+    [ORMEntity("document")]
+    [DataContract]
+    public class Document : BaseORMEntity
+    {
+        [ORMPrimaryKeyField("document_id")]
+        [DataMember] public string DocumentID { get; set; }
+        [ORMField("document_name")]
+        [DataMember] public string DocumentName { get; set; }
+        [ORMField("folder_id")]
+        [DataMember] public string FolderID { get; set; }
+        [ORMField("contents")]
+        public byte[] Contents { get; set; }
+    }
+}

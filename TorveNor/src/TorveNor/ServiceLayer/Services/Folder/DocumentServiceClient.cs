@@ -1,0 +1,9 @@
+using TorveNor.ServiceLayer.Utilities;
+
+namespace TorveNor.ServiceLayer.Services.Folder
+{
+    public class DocumentServiceClient : ServiceClient<IDocumentService>
+    {
+        public Document[] GetDocumentsByFolderId(AbstractUserContext userContext, string folderId) { return Call(s => s.GetDocumentsByFolderId(userContext, folderId)); }
+    }
+}

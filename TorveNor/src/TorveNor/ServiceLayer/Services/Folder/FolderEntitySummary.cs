@@ -1,0 +1,14 @@
+using System.Runtime.Serialization;
+using TorveNor.ServiceLayer.Services.ContextData;
+
+namespace TorveNor.ServiceLayer.Services.Folder
+{
+    /// <summary>An entity of a folder: its type, the stored entity itself (EntityData) and whom it is assigned to.</summary>
+    [DataContract]
+    public class FolderEntitySummary
+    {
+        [DataMember] public string EntityFullTypeName { get; set; }
+        [DataMember] public DataPair EntityData { get; set; }
+        [DataMember] public string AssignedTo { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using TorveNor.ServiceLayer.Utilities;
+
+namespace TorveNor.ServiceLayer.Services.Relations
+{
+    public class RelationServiceClient : ServiceClient<IRelationService>
+    {
+        public Relation[] GetRelationsForAccount(AbstractUserContext userContext, string accountId, bool includeRelationsToAccount) { return Call(s => s.GetRelationsForAccount(userContext, accountId, includeRelationsToAccount)); }
+        public Relation[] GetRelationsForGroup(AbstractUserContext userContext, string groupId) { return Call(s => s.GetRelationsForGroup(userContext, groupId)); }
+        public Relation[] GetRelationsByRelationInfoId(AbstractUserContext userContext, string relationInfoId) { return Call(s => s.GetRelationsByRelationInfoId(userContext, relationInfoId)); }
+        public RelationInfo GetByID(AbstractUserContext userContext, string relationInfoId) { return Call(s => s.GetByID(userContext, relationInfoId)); }
+    }
+}
