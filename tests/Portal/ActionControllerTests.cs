@@ -15,6 +15,7 @@ using TorveNor.ServiceLayer.Actions.Common;
 using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Services.ContextData;
 using TorveNor.ServiceLayer.Services.Folder;
+using TorveNor.ServiceLayer.Services.Relations;
 using TorveNor.ServiceLayer.Utilities;
 using Xunit;
 using ZalvoVia.Mvc.Host.Controllers;
@@ -159,6 +160,79 @@ namespace Tests.Portal
             Folder folder = FolderService.Instance.EnsureFolder("ACTION TEST FOLDER", "Action test", null);
             Controller().DeleteMultiEntityAction("[{\"EntityId\":\"ACTION TEST FOLDER\",\"EntityTypeName\":\"" + typeof(Folder).FullName + "\"}]");
             Assert.Null(new ORM<Folder>().Fetch(folder.FolderID));
+        }
+
+        [Fact]
+        public void EntityPickerSearchNamesTheFolderOfSameNamedEntities()
+        {
+            string type = "Picker" + Guid.NewGuid().ToString("N");
+            foreach (string folder in new[] { SystemFolder.PublicFolder.ToString(), "SYSTEM FOLDER" })
+                new ORM<EntityHeaderData>().Store(new EntityHeaderData { EntityName = "Needle", FolderID = folder, TypeName = type });
+            ContentResult result = (ContentResult)Controller().GetSearchElementResult("{\"EntityTypeInfos\":[{\"EntityTypeName\":\"" + type + "\"}],\"Settings\":{}}", "Need");
+            Assert.Contains(">Needle [Public]</li>", result.Content);
+            Assert.Contains(">Needle [System]</li>", result.Content);
+        }
+
+        [Fact]
+        public void RelationsTreeExpandsAnAccountsGroupRelation()
+        {
+            string accountId = new AccountServiceClient().GetCurrentAccountID(session), groupId = Guid.NewGuid().ToString();
+            new ORM<TorveNor.ServiceLayer.Services.Accounts.Group>().Store(new TorveNor.ServiceLayer.Services.Accounts.Group { GroupId = groupId, EntityName = "Sales" });
+            RelationInfo manages = new RelationInfo { EntityName = "manages" };
+            new ORM<RelationInfo>().Store(manages);
+            new ORM<AccountRelation>().Store(new AccountRelation { FromAccountId = accountId, RelationInfoId = manages.Id, RelationType = RelationType.Group, ToGroupId = groupId });
+            new ORM<GroupRelation>().Store(new GroupRelation { FromGroupId = groupId, RelationInfoId = manages.Id, RelationType = RelationType.Account, ToAccountId = accountId });
+            ActionController controller = Controller(); // the request the tree is built in
+            ViewRelationsRootNodeModel root = new ViewRelationsRootNodeModel(ViewRelationsActionSourceType.Account, accountId);
+            root.Model.Initialize();
+            ZalvoVia.Mvc.Host.Areas.HtmlPage.Models.ControlDataCache.Store("relations1", new ZalvoVia.Mvc.Host.Areas.HtmlPage.Models.ControlDataModel { Model = root });
+            JsonResult result = (JsonResult)controller.GetRelationTreeExpandedNodes("relations1", "[Account relation] --manages--> [Group] Sales");
+            Assert.Contains("[Group relation] --manages--> [Account] " + Settings.GetSettings().DefaultAccountEmailAddress, (string[])result.Data);
+        }
+
+        [Fact]
+        public void ApprovalChainEditorLevelIsTheLastLevelsIndex()
+        {
+            string contextId = DynamicObjectContextProvider.RegisterDynamicObjectContext(new TorveNor.ServiceLayer.Services.Approvals.ApprovalChain { Levels = new TorveNor.ServiceLayer.Services.Approvals.ApprovalData[3] }, "");
+            Assert.Equal(2, Controller().GetApprovalChainEditorLevel(contextId).Data);
+        }
+
+        [Fact]
+        public void ImagePickerListsAFoldersSharedImagesAndDocuments()
+        {
+            string folderId = Guid.NewGuid().ToString();
+            new ORM<TorveNor.ServiceLayer.Services.Image.ImageDocument>().Store(new TorveNor.ServiceLayer.Services.Image.ImageDocument { Name = "logo", FolderId = folderId, Contents = new byte[] { 1, 2 } });
+            new ORM<Document>().Store(new Document { DocumentName = "terms.pdf", FolderID = folderId });
+            string shared = string.Join("", (System.Collections.Generic.List<string>)((JsonResult)Controller().LoadGenericPickerEntities(folderId, "Shared")).Data);
+            Assert.Contains("src='data:image/jpeg;base64,AQI='", shared);
+            Assert.Contains("<span class='imageLabel'>logo</span>", shared);
+            Assert.Contains("terms.pdf", string.Join("", (System.Collections.Generic.List<string>)((JsonResult)Controller().LoadGenericPickerEntities(folderId, "Document")).Data));
+        }
+
+        [Fact]
+        public void DataDefinitionPickerExpandsARulesInput()
+        {
+            TorveNor.Design.Flow.Flow rule = new TorveNor.Design.Flow.Flow { Name = "Rule", InputData = new[] { new TorveNor.Design.Flow.Mapping.DataDescription(typeof(Folder), "Order") } };
+            TorveNor.ServiceLayer.Services.ConfigurationStorage.ElementRegistration registration = new TorveNor.ServiceLayer.Services.ConfigurationStorage.ElementRegistration { EntityName = rule.Name };
+            registration.SetData(TorveNor.Design.ConfigurationStorage.ObjectGraphSerializer.Serialize(rule));
+            new ORM<TorveNor.ServiceLayer.Services.ConfigurationStorage.ElementRegistration>().Store(registration);
+            string sessionId = new TorveNor.Design.Flow.Service.RuleEditServiceClient().OpenRuleForEditing(session, registration.ComponentRegistrationId);
+            ActionController controller = Controller(); // the request the tree is built in
+            RootDataDefinitionNodeModel root = new RootDataDefinitionNodeModel(sessionId, TorveNor.Utilities.Data.DataDescriptionType.readable);
+            root.Model.Initialize();
+            ZalvoVia.Mvc.Host.Areas.HtmlPage.Models.ControlDataCache.Store("rule1", new ZalvoVia.Mvc.Host.Areas.HtmlPage.Models.ControlDataModel { Model = root });
+            var result = ((System.Collections.Generic.KeyValuePair<string, object>[])((JsonResult)controller.GetDataDescriptionTreeExpandedNodes("rule1", "Order", null)).Data).ToDictionary(p => p.Key, p => p.Value);
+            Assert.Contains("FullPath#$#true", (System.Collections.Generic.IEnumerable<string>)result["Node"]);
+            Assert.Equal("Order", result["DataPath"]);
+        }
+
+        [Fact]
+        public void AssignmentsOfAFolderInAState()
+        {
+            string folderId = Guid.NewGuid().ToString();
+            new ORM<TorveNor.ServiceLayer.Services.Assignments.Assignment>().Store(new TorveNor.ServiceLayer.Services.Assignments.Assignment { EntityName = "Review", AllAssignments = " a@x.com,b@x.com ", State = "Assigned", EntityFolderID = folderId });
+            var result = (System.Collections.Generic.List<ZalvoVia.Mvc.Host.Helpers.AssignmentResult>)((JsonResult)Controller().GetAssignments(folderId, "true", "Assigned")).Data;
+            Assert.Equal(new[] { "a@x.com", "b@x.com" }, Assert.Single(result).Assignments);
         }
     }
 }

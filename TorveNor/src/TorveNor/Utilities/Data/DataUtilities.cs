@@ -82,7 +82,7 @@ namespace TorveNor.Utilities.Data
             };
         }
 
-        private static bool IsComposite(Type type)
+        public static bool IsComposite(Type type)
         {
             return !type.IsPrimitive && !type.IsEnum && type != typeof(string) && type != typeof(decimal) && type != typeof(DateTime)
                 && type != typeof(Guid) && type != typeof(TimeSpan) && Nullable.GetUnderlyingType(type) == null;

@@ -43,9 +43,16 @@ namespace TorveNor.Design.Flow.Service
             return FormEditService.Instance.GetEditObjectContext(userContext, new DataPair("Input", GetSession(userContext, ruleSessionId)));
         }
 
+        /// <summary>The rule's inputs, each saying whether it has members (that is not stored with the rule).</summary>
         public DataDescription[] GetDataDescriptions(AbstractUserContext userContext, string ruleSessionId)
         {
-            return GetSession(userContext, ruleSessionId).InputData ?? new DataDescription[0];
+            DataDescription[] inputs = GetSession(userContext, ruleSessionId).InputData ?? new DataDescription[0];
+            foreach (DataDescription input in inputs)
+            {
+                Type type = DataUtilities.GetNativeType(input.Type);
+                input.HasReadableSubElements = input.HasWritableSubElements = type != null && DataUtilities.IsComposite(type);
+            }
+            return inputs;
         }
 
         /// <summary>The readable members under the dotted path ("Order.Customer") of the rule's inputs.</summary>

@@ -11,9 +11,9 @@ namespace TorveNor.ServiceLayer.Services.Relations
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, IncludeExceptionDetailInFaults = true)]
     public class RelationService : IRelationService
     {
-        private static T[] Where<T>(string field, string value) where T : Relation, new()
+        private static Relation[] Where<T>(string field, string value) where T : Relation, new()
         {
-            return new ORM<T>().Fetch(new WhereCondition[] { new FieldWhereCondition(field, QueryMatchType.Equals, value) }, false, true);
+            return new ORM<T>().Fetch(new WhereCondition[] { new FieldWhereCondition(field, QueryMatchType.Equals, value) }, false, true).ToArray<Relation>();
         }
 
         /// <summary>The account's relations, and with <paramref name="includeRelationsToAccount"/> those of others that point to it.</summary>
@@ -34,7 +34,7 @@ namespace TorveNor.ServiceLayer.Services.Relations
         public Relation[] GetRelationsByRelationInfoId(AbstractUserContext userContext, string relationInfoId)
         {
             AccountService.Instance.CheckUserContext(userContext);
-            return Where<AccountRelation>("relation_info_id", relationInfoId).Concat<Relation>(Where<GroupRelation>("relation_info_id", relationInfoId)).ToArray();
+            return Where<AccountRelation>("relation_info_id", relationInfoId).Concat(Where<GroupRelation>("relation_info_id", relationInfoId)).ToArray();
         }
 
         public RelationInfo GetByID(AbstractUserContext userContext, string relationInfoId)
