@@ -234,5 +234,50 @@ namespace Tests.Portal
             var result = (System.Collections.Generic.List<ZalvoVia.Mvc.Host.Helpers.AssignmentResult>)((JsonResult)Controller().GetAssignments(folderId, "true", "Assigned")).Data;
             Assert.Equal(new[] { "a@x.com", "b@x.com" }, Assert.Single(result).Assignments);
         }
+
+        public class Pick : IServerActionHandler
+        {
+            public static object Answer;
+            public void Run(AbstractUserContext userContext, BaseActionType action, EntityAction entity, object answer) { Answer = answer; }
+        }
+
+        [Fact]
+        public void GroupPickerRunsTheActionWithTheNamedGroups()
+        {
+            StoreAction("Folder|Manage|PickGroups", false, typeof(Pick).FullName);
+            string name = "Group " + Guid.NewGuid();
+            new ORM<TorveNor.ServiceLayer.Services.Accounts.Group>().Store(new TorveNor.ServiceLayer.Services.Accounts.Group { EntityName = name });
+            Controller().PickGroups("Folder|Manage|PickGroups", SystemFolder.PublicFolder.ToString(), name);
+            Assert.Equal(name, Assert.Single((TorveNor.ServiceLayer.Services.Accounts.Group[])Pick.Answer).EntityName);
+        }
+
+        [Fact]
+        public void EntityPickerLoadsAFoldersEntitiesOfTheType()
+        {
+            string folderId = Guid.NewGuid().ToString(), type = "Loaded" + Guid.NewGuid().ToString("N");
+            new ORM<EntityHeaderData>().Store(new EntityHeaderData { EntityName = "Invoice 7", FolderID = folderId, TypeName = type });
+            ContentResult result = (ContentResult)Controller().LoadEntities(new EntityPickerContentModel { EntityTypeInfos = new[] { new EntityTypeInfo { EntityTypeName = type } } }, folderId);
+            Assert.StartsWith("<li data-entityId=", result.Content);
+            Assert.EndsWith(">Invoice 7</li>", result.Content);
+        }
+
+        [Fact]
+        public void ThemePickerSetsTheUsersTheme()
+        {
+            Controller().UpdateThemeValue(null, null, TorveNor.ServiceLayer.Services.Theme.ThemeService.DEFAULT_THEME_NAME);
+            Assert.Equal(TorveNor.ServiceLayer.Services.Theme.ThemeService.DEFAULT_THEME_NAME, new AccountServiceClient().GetCurrentAccount(session).Theme);
+        }
+
+        [Fact]
+        public void ServiceCatalogItemsTakeTheirNewOrder()
+        {
+            var items = new ORM<TorveNor.ServiceLayer.Services.ServiceCatalog.ServiceCatalogItem>();
+            var a = new TorveNor.ServiceLayer.Services.ServiceCatalog.ServiceCatalogItem { CatalogItemOrder = 0 };
+            var b = new TorveNor.ServiceLayer.Services.ServiceCatalog.ServiceCatalogItem { CatalogItemOrder = 1 };
+            items.Store(a);
+            items.Store(b);
+            Controller().ReorderItems(null, "f", "c", b.Id + "|" + a.Id);
+            Assert.Equal(new[] { 1, 0 }, new[] { items.Fetch(a.Id).CatalogItemOrder, items.Fetch(b.Id).CatalogItemOrder });
+        }
     }
 }

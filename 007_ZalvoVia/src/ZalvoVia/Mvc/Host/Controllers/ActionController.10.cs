@@ -9,6 +9,8 @@ using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Services.ConfigurationStorage;
 using TorveNor.ServiceLayer.Services.Folder;
 using TorveNor.ServiceLayer.Services.Theme;
+using TorveNor.ServiceLayer.Services.Groups;
+using TorveNor.ServiceLayer.Services.ServiceCatalog;
 using TorveNor.ServiceLayer.Utilities;
 using TorveNor.Utilities;
 using Newtonsoft.Json;

@@ -84,5 +84,67 @@ namespace TorveNor.ServiceLayer.Actions.Common
                 throw new InvalidOperationException(string.Format("Action {0} runs no flow", actionUniqueName));
             return TorveNor.Design.Flow.Service.Execution.FlowEngine.GetCurrentInstruction(flowAction.Intruction.FlowTrackingId);
         }
+
+        private static EntityAction[] One(string actionUniqueName, string entityId)
+        {
+            return new[] { new EntityAction() { ActionUniqueName = actionUniqueName, EntityId = entityId } };
+        }
+
+        /// <summary>The stored configurations of the element types whose name holds the text, as entity headers.</summary>
+        [RegisterUser]
+        public EntityHeaderData[] SearchConfigurations(AbstractUserContext userContext, string searchString, TorveNor.ServiceLayer.Services.ConfigurationStorage.ElementType[] elementTypes)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            return new ORM<TorveNor.ServiceLayer.Services.ConfigurationStorage.ElementRegistration>().Fetch(new WhereCondition[] { new FieldWhereCondition("entity_name", QueryMatchType.Contains, searchString ?? "") }, false, true)
+                .Where(r => elementTypes.Contains(r.ElementType)).OrderBy(r => r.EntityName)
+                .Select(r => new EntityHeaderData() { Id = r.ComponentRegistrationId, EntityName = r.EntityName, FolderID = r.EntityFolderID, TypeName = typeof(TorveNor.ServiceLayer.Services.ConfigurationStorage.ElementRegistration).FullName }).ToArray();
+        }
+
+        [RegisterUser]
+        public EntityHeaderData[] SearchEntities(AbstractUserContext userContext, string textToSearch, EntityTypeInfo[] entityTypes, bool excludeHidden, bool searchDescription, DateTime? olderThan, DateTime? newerThan, bool createdByMe, bool lastUpdatedByMe, DateTime? updatedWithinDays, DateTime? notUpdatedWithinDays, string[] tags, string rootFolderId, FolderSearchType? folderSearchType)
+        {
+            return FolderService.Instance.SearchEntities(userContext, textToSearch, entityTypes, excludeHidden, searchDescription, olderThan, newerThan, createdByMe, lastUpdatedByMe, updatedWithinDays, notUpdatedWithinDays, tags, rootFolderId, folderSearchType);
+        }
+
+        [RegisterUser]
+        public void PickGroups(AbstractUserContext userContext, string actionUniqueName, string entityId, TorveNor.ServiceLayer.Services.Accounts.Group[] groups) { RunOnEntities(userContext, One(actionUniqueName, entityId), groups); }
+
+        [RegisterUser]
+        public void MultiPickGroups(AbstractUserContext userContext, EntityAction[] entities, TorveNor.ServiceLayer.Services.Accounts.Group[] groups) { RunOnEntities(userContext, entities, groups); }
+
+        [RegisterUser]
+        public void PickAccounts(AbstractUserContext userContext, string actionUniqueName, string entityId, Account[] accounts) { RunOnEntities(userContext, One(actionUniqueName, entityId), accounts); }
+
+        /// <summary>At most maxCount of the folder's configurations of the element types.</summary>
+        [RegisterUser]
+        public EntitySearchReturn GetElementRegistrationEntitiesForFolder(AbstractUserContext userContext, string folderId, EntityTypeInfo[] entityTypes, TorveNor.ServiceLayer.Services.ConfigurationStorage.ElementType[] elementTypes, int maxCount)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            return new EntitySearchReturn() { EntityIdentifiers = new ORM<TorveNor.ServiceLayer.Services.ConfigurationStorage.ElementRegistration>().Fetch(new WhereCondition[] { new FieldWhereCondition("entity_folder_id", QueryMatchType.Equals, folderId) }, false, true)
+                .Where(r => elementTypes.Contains(r.ElementType)).Take(maxCount).Select(r => new EntityIdentifier() { Id = r.ComponentRegistrationId, Name = r.EntityName }).ToArray() };
+        }
+
+        /// <summary>At most maxCount of the folder's entities of the types.</summary>
+        [RegisterUser]
+        public EntitySearchReturn GetEntitiesForFolder(AbstractUserContext userContext, string folderId, EntityTypeInfo[] entityTypes, int maxCount)
+        {
+            return new EntitySearchReturn() { EntityIdentifiers = FolderService.Instance.GetEntitiesWithFilters(userContext, entityTypes, folderId, null)
+                .Take(maxCount).Select(e => new EntityIdentifier() { Id = e.Id, Name = e.EntityName }).ToArray() };
+        }
+
+        [RegisterUser]
+        public void SelectEntityAction(AbstractUserContext userContext, string actionUniqueName, string entityId, string selectedEntityId) { RunOnEntities(userContext, One(actionUniqueName, entityId), selectedEntityId); }
+
+        [RegisterUser]
+        public void ProcessMultiTitleAndDescriptionAction(AbstractUserContext userContext, EntityAction[] entities, TitleAndDescription titleAndDescription) { RunOnEntities(userContext, entities, titleAndDescription); }
+
+        [RegisterUser]
+        public void ProcessDateTimeAction(AbstractUserContext userContext, string actionUniqueName, string entityId, DateTime value) { RunOnEntities(userContext, One(actionUniqueName, entityId), value); }
+
+        [RegisterUser]
+        public void ProcessMultiTextAction(AbstractUserContext userContext, EntityAction[] entities, string answer) { RunOnEntities(userContext, entities, answer); }
+
+        [RegisterUser]
+        public void MultiPickFolder(AbstractUserContext userContext, EntityAction[] entities, string folderId) { RunOnEntities(userContext, entities, folderId); }
     }
 }

@@ -4,6 +4,7 @@ namespace TorveNor.ServiceLayer.Services.Folder
     public enum FolderSearchType
     {
         Folder,
-        Flow
+        Flow,
+        Containing
     }
 }

@@ -12,5 +12,7 @@ namespace TorveNor.ServiceLayer.Services.Theme
         [OperationContract] ThemeCss GetMobileTheme(string themeName);
         [OperationContract] ThemeCss GetThemeCss(string themeName);
         [OperationContract] byte[] GetDocumentData(string documentId);
+        [OperationContract] string GetThemeIdByName(AbstractUserContext userContext, string themeName);
+        [OperationContract] void SetDefaultTheme(AbstractUserContext userContext, string themeId);
     }
 }

@@ -129,5 +129,21 @@ namespace TorveNor.ServiceLayer.Services.Theme
         {
             return color != null && color.Length == 9 && color[0] == '#' ? "#" + color.Substring(3) : color;
         }
+
+        /// <summary>A theme is stored under its name, which is its id; null when there is none of that name.</summary>
+        public string GetThemeIdByName(AbstractUserContext userContext, string themeName)
+        {
+            Accounts.AccountService.Instance.CheckUserContext(userContext);
+            ThemeDefinition theme = GetStoredThemes().FirstOrDefault(t => t.ThemeName == themeName);
+            return theme == null ? null : theme.ThemeName;
+        }
+
+        /// <summary>The user's own theme becomes the one given.</summary>
+        public void SetDefaultTheme(AbstractUserContext userContext, string themeId)
+        {
+            Accounts.Account account = Accounts.AccountService.Instance.GetCurrentAccount(userContext);
+            account.Theme = themeId;
+            new ORM<Accounts.Account>().Store(account);
+        }
     }
 }

@@ -10,5 +10,7 @@ namespace TorveNor.ServiceLayer.Services.Theme
         public ThemeCss GetMobileTheme(string themeName) { return Call(s => s.GetMobileTheme(themeName)); }
         public ThemeCss GetThemeCss(string themeName) { return Call(s => s.GetThemeCss(themeName)); }
         public byte[] GetDocumentData(string documentId) { return Call(s => s.GetDocumentData(documentId)); }
+        public string GetThemeIdByName(AbstractUserContext userContext, string themeName) { return Call(s => s.GetThemeIdByName(userContext, themeName)); }
+        public void SetDefaultTheme(AbstractUserContext userContext, string themeId) { Call(s => s.SetDefaultTheme(userContext, themeId)); }
     }
 }
