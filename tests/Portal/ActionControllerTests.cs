@@ -202,7 +202,7 @@ namespace Tests.Portal
         {
             string folderId = Guid.NewGuid().ToString();
             new ORM<TorveNor.ServiceLayer.Services.Image.ImageDocument>().Store(new TorveNor.ServiceLayer.Services.Image.ImageDocument { Name = "logo", FolderId = folderId, Contents = new byte[] { 1, 2 } });
-            new ORM<Document>().Store(new Document { DocumentName = "terms.pdf", FolderID = folderId });
+            new ORM<TorveNor.ServiceLayer.Services.Document.Document>().Store(new TorveNor.ServiceLayer.Services.Document.Document { DocumentName = "terms.pdf", FolderID = folderId });
             string shared = string.Join("", (System.Collections.Generic.List<string>)((JsonResult)Controller().LoadGenericPickerEntities(folderId, "Shared")).Data);
             Assert.Contains("src='data:image/jpeg;base64,AQI='", shared);
             Assert.Contains("<span class='imageLabel'>logo</span>", shared);

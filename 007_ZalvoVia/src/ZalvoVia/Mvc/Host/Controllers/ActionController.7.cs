@@ -20,6 +20,7 @@ using TorveNor.ServiceLayer.Services.ContextData;
 using TorveNor.ServiceLayer.Services.Folder;
 using TorveNor.ServiceLayer.Services.Image;
 using TorveNor.ServiceLayer.Services.Approvals;
+using TorveNor.ServiceLayer.Services.Document;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
 using System.IO;
 using System.Runtime.CompilerServices;

@@ -354,14 +354,14 @@ namespace TorveNor.ServiceLayer.Services.Folder
 
         /// <summary>The entities of the folder, each with the stored entity of its type; an assignment also says whom it is assigned to.</summary>
         [RegisterUser]
-        public FolderEntitySummary[] GetFolderEntitySummaries(AbstractUserContext userContext, string folderId)
+        public FolderEntitySummaryData[] GetFolderEntitySummaries(AbstractUserContext userContext, string folderId)
         {
             AccountService.Instance.CheckUserContext(userContext);
             return new ORM<EntityHeaderData>().Fetch(new WhereCondition[] { new FieldWhereCondition("entity_folder_id", QueryMatchType.Equals, folderId) }, false, true).Select(e =>
             {
                 Type type = TypeUtilities.FindTypeByFullName(e.TypeName);
                 object entity = type == null ? null : new DynamicORM().Fetch(type, e.Id, false, true);
-                return new FolderEntitySummary() { EntityFullTypeName = e.TypeName, EntityData = new DataPair(e.EntityName, entity), AssignedTo = (entity as Assignments.Assignment)?.AllAssignments };
+                return new FolderEntitySummaryData() { EntityFullTypeName = e.TypeName, EntityShortTypeName = e.ShortTypeName, EntityData = new DataPair(e.EntityName, entity), AssignedTo = (entity as Assignments.Assignment)?.AllAssignments };
             }).ToArray();
         }
     }

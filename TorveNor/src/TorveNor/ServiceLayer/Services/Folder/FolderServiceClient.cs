@@ -37,6 +37,6 @@ namespace TorveNor.ServiceLayer.Services.Folder
         public bool FilterEntity(AbstractUserContext userContext, string entityId, string[] filters) { return Call(s => s.FilterEntity(userContext, entityId, filters)); }
         public FavoriteReturn[] GetMyFavoriteEntities(AbstractUserContext userContext, EntityTypeInfo[] types, string[] filters) { return Call(s => s.GetMyFavoriteEntities(userContext, types, filters)); }
         public Folder[] Search(AbstractUserContext userContext, string searchString, QueryMatchType matchType) { return Call(s => s.Search(userContext, searchString, matchType)); }
-        public FolderEntitySummary[] GetFolderEntitySummaries(AbstractUserContext userContext, string folderId) { return Call(s => s.GetFolderEntitySummaries(userContext, folderId)); }
+        public FolderEntitySummaryData[] GetFolderEntitySummaries(AbstractUserContext userContext, string folderId) { return Call(s => s.GetFolderEntitySummaries(userContext, folderId)); }
     }
 }

@@ -41,6 +41,6 @@ namespace TorveNor.ServiceLayer.Services.Folder
         [OperationContract] bool FilterEntity(AbstractUserContext userContext, string entityId, string[] filters);
         [OperationContract] FavoriteReturn[] GetMyFavoriteEntities(AbstractUserContext userContext, EntityTypeInfo[] types, string[] filters);
         [OperationContract] Folder[] Search(AbstractUserContext userContext, string searchString, QueryMatchType matchType);
-        [OperationContract] FolderEntitySummary[] GetFolderEntitySummaries(AbstractUserContext userContext, string folderId);
+        [OperationContract] FolderEntitySummaryData[] GetFolderEntitySummaries(AbstractUserContext userContext, string folderId);
     }
 }

@@ -18,7 +18,7 @@ namespace TorveNor.ServiceLayer.Services.Image
 		public byte[] GetImageFromDocument(AbstractUserContext userContext, string documentId)
 		{
 			AccountService.Instance.CheckUserContext(userContext);
-			Document document = new ORM<Document>().Fetch(documentId);
+			Document.Document document = new ORM<Document.Document>().Fetch(documentId);
 			return document == null ? null : document.Contents;
 		}
 

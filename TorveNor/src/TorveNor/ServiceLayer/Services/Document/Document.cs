@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
 using TorveNor.Data.ORMapper;
 
-namespace TorveNor.ServiceLayer.Services.Folder
+namespace TorveNor.ServiceLayer.Services.Document
 {
     /// <summary>A file stored in a folder: its name and bytes.</summary>
     [ORMEntity("document")]

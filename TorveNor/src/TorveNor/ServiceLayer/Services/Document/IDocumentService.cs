@@ -1,7 +1,7 @@
 using System.ServiceModel;
 using TorveNor.ServiceLayer.Utilities;
 
-namespace TorveNor.ServiceLayer.Services.Folder
+namespace TorveNor.ServiceLayer.Services.Document
 {
     /// <summary>The documents' contract: the operation the portal's image picker calls.</summary>
     [ServiceContract]

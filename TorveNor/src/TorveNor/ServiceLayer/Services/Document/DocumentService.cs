@@ -4,7 +4,7 @@ using TorveNor.Data.ORMapper;
 using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Utilities;
 
-namespace TorveNor.ServiceLayer.Services.Folder
+namespace TorveNor.ServiceLayer.Services.Document
 {
     /// <summary>The documents (<see cref="Document"/>) of the folders, through the ORM.</summary>
     [AutoRegisterService("DocumentService", typeof(IDocumentService))]

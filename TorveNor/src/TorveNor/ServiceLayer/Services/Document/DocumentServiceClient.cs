@@ -1,6 +1,6 @@
 using TorveNor.ServiceLayer.Utilities;
 
-namespace TorveNor.ServiceLayer.Services.Folder
+namespace TorveNor.ServiceLayer.Services.Document
 {
     public class DocumentServiceClient : ServiceClient<IDocumentService>
     {

@@ -5,10 +5,11 @@ namespace TorveNor.ServiceLayer.Services.Folder
 {
     /// <summary>An entity of a folder: its type, the stored entity itself (EntityData) and whom it is assigned to.</summary>
     [DataContract]
-    public class FolderEntitySummary
+    public class FolderEntitySummaryData
     {
         [DataMember] public string EntityFullTypeName { get; set; }
         [DataMember] public DataPair EntityData { get; set; }
         [DataMember] public string AssignedTo { get; set; }
+        [DataMember] public string EntityShortTypeName { get; set; }
     }
 }
