@@ -279,5 +279,27 @@ namespace Tests.Portal
             Controller().ReorderItems(null, "f", "c", b.Id + "|" + a.Id);
             Assert.Equal(new[] { 1, 0 }, new[] { items.Fetch(a.Id).CatalogItemOrder, items.Fetch(b.Id).CatalogItemOrder });
         }
+
+        [Fact]
+        public void FolderTimelineListsTheFoldersComments()
+        {
+            string folderId = Guid.NewGuid().ToString();
+            var comment = new TorveNor.ServiceLayer.Services.Comment.Comment { EntityName = "Looks good", EntityFolderID = folderId, CreatedOnDate = DateTime.Now };
+            new ORM<TorveNor.ServiceLayer.Services.Comment.Comment>().Store(comment);
+            new ORM<EntityHeaderData>().Store(new EntityHeaderData { Id = comment.CommentId, EntityName = comment.EntityName, FolderID = folderId, TypeName = typeof(TorveNor.ServiceLayer.Services.Comment.Comment).FullName, ShortTypeName = "Comment" });
+            PartialViewResult result = (PartialViewResult)Controller().RefreshFolderTimeLineList("false", "false", "Comment", folderId, "no cached timeline");
+            Assert.Equal(comment.CommentId, Assert.Single(((FolderTimeLineDataModel)result.Model).items).EntityId);
+        }
+
+        [Fact]
+        public void TimelineItemActionsPutPlainActionsBeforeCategories()
+        {
+            string type = "Timeline" + Guid.NewGuid().ToString("N");
+            new ORM<EntityTypeAction>().Store(new EntityTypeAction() { ActionUniqueName = type + "|Edit", EntityTypeName = type, Name = "Edit", Category = "Manage" });
+            new ORM<EntityTypeAction>().Store(new EntityTypeAction() { ActionUniqueName = type + "|Open", EntityTypeName = type, Name = "Open" });
+            var buttons = (System.Collections.Generic.List<string>)((JsonResult)Controller().GetActionsForFolderTimelineItem("f", type, "e1")).Data;
+            Assert.Contains("IsCategory='False'", buttons.First());
+            Assert.Contains(">Manage</span>", buttons.Last());
+        }
     }
 }

@@ -5,6 +5,7 @@ namespace TorveNor.ServiceLayer.Actions
     /// <summary>An action offered on an entity or folder, as the portal lists it.</summary>
     [DataContract]
     [KnownType(typeof(BaseActionType))]
+    [KnownType(typeof(NavigateActionHeader))]
     public class ActionHeader
     {
         [DataMember] public string Name { get; set; }

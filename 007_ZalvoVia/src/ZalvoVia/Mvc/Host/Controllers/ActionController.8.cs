@@ -27,6 +27,7 @@ using ZalvoVia.Mvc.Host.Models.PropertyGrid;
 using ZalvoVia.Mvc.Host.Tree;
 using ZalvoVia.Mvc.Host.Models.Tree;
 using ZalvoVia.Security;
+using UserContextHolder = ZalvoVia.Security.UserContextHolder;
 
 namespace ZalvoVia.Mvc.Host.Controllers
 {

@@ -146,5 +146,12 @@ namespace TorveNor.ServiceLayer.Actions.Common
 
         [RegisterUser]
         public void MultiPickFolder(AbstractUserContext userContext, EntityAction[] entities, string folderId) { RunOnEntities(userContext, entities, folderId); }
+
+        /// <summary>The headers of the actions the user may run on the entity.</summary>
+        [RegisterUser]
+        public ActionHeader[] GetActionHeadersForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId)
+        {
+            return FolderService.Instance.GetActionsForAnyEntity(userContext, types, entityTypeName, entityId).ToArray<ActionHeader>();
+        }
     }
 }

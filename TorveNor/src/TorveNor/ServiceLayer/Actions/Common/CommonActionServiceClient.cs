@@ -25,5 +25,6 @@ namespace TorveNor.ServiceLayer.Actions.Common
         public void ProcessDateTimeAction(AbstractUserContext userContext, string actionUniqueName, string entityId, System.DateTime value) { Call(s => s.ProcessDateTimeAction(userContext, actionUniqueName, entityId, value)); }
         public void ProcessMultiTextAction(AbstractUserContext userContext, EntityAction[] entities, string answer) { Call(s => s.ProcessMultiTextAction(userContext, entities, answer)); }
         public void MultiPickFolder(AbstractUserContext userContext, EntityAction[] entities, string folderId) { Call(s => s.MultiPickFolder(userContext, entities, folderId)); }
+        public ActionHeader[] GetActionHeadersForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId) { return Call(s => s.GetActionHeadersForAnyEntity(userContext, types, entityTypeName, entityId)); }
     }
 }

@@ -27,5 +27,6 @@ namespace TorveNor.ServiceLayer.Actions.Common
         [OperationContract] void ProcessDateTimeAction(AbstractUserContext userContext, string actionUniqueName, string entityId, System.DateTime value);
         [OperationContract] void ProcessMultiTextAction(AbstractUserContext userContext, EntityAction[] entities, string answer);
         [OperationContract] void MultiPickFolder(AbstractUserContext userContext, EntityAction[] entities, string folderId);
+        [OperationContract] ActionHeader[] GetActionHeadersForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId);
     }
 }

@@ -54,5 +54,26 @@ namespace TorveNor.ServiceLayer.Services.Assignments
         [ORMField]
         [DataMember]
         public string EntityFolderID { get; set; }
+
+        [ORMField]
+        [DataMember]
+        public string EntityDescription { get; set; }
+
+        [ORMField]
+        [DataMember]
+        public string CreatedBy { get; set; }
+
+        [ORMField]
+        [DataMember]
+        public System.DateTime CreatedOnDate { get; set; }
+
+        /// <summary>When the assignment is due.</summary>
+        [ORMField]
+        [DataMember]
+        public System.DateTime? LateDate { get; set; }
+
+        [ORMField]
+        [DataMember]
+        public bool Hidden { get; set; }
     }
 }

@@ -16,5 +16,13 @@ namespace TorveNor.ServiceLayer.Services.Document
         [DataMember] public string FolderID { get; set; }
         [ORMField("contents")]
         public byte[] Contents { get; set; }
+        [ORMField("document_file_name")]
+        [DataMember] public string DocumentFileName { get; set; }
+        [ORMField("created_by")]
+        [DataMember] public string CreatedBy { get; set; }
+        [ORMField("created_on_date")]
+        [DataMember] public System.DateTime CreatedOnDate { get; set; }
+        [ORMField("hidden")]
+        [DataMember] public bool Hidden { get; set; }
     }
 }

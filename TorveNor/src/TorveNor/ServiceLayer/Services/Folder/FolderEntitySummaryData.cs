@@ -5,6 +5,11 @@ namespace TorveNor.ServiceLayer.Services.Folder
 {
     /// <summary>An entity of a folder: its type, the stored entity itself (EntityData) and whom it is assigned to.</summary>
     [DataContract]
+    [KnownType(typeof(Comment.Comment))]
+    [KnownType(typeof(Assignments.Assignment))]
+    [KnownType(typeof(Document.Document))]
+    [KnownType(typeof(FileReference.FileReferenceEntity))]
+    [KnownType(typeof(TorveNor.Data.ORMapper.EntityHeaderData))]
     public class FolderEntitySummaryData
     {
         [DataMember] public string EntityFullTypeName { get; set; }
