@@ -15,11 +15,12 @@ using ZenreLia.ServicesClients;
 
 namespace Tests.Config
 {
+    [Collection("Server")]
     public class ServerConfigurationTests
     {
         static ServerConfigurationTests()
         {
-            Settings.GetSettings().ServerConfigurationPort = 18734;
+            Settings.GetSettings().ServerConfigurationPort = Tests.Server.HostJobsTests.FreePort();
             ServerConfigurationServiceHost.Open();
         }
 

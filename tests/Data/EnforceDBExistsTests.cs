@@ -13,6 +13,7 @@ using Xunit;
 namespace Tests.Data
 {
     /// <summary>Each test starts an instance on a new, empty database. Needs the local PostgreSQL of scripts/start-db.sh.</summary>
+    [Collection("Server")]
     public class EnforceDBExistsTests
     {
         [Fact]

@@ -22,19 +22,15 @@ using Xunit;
 namespace Tests.Flow
 {
     /// <summary>
-    /// Stored flows run by the engine, through the services' clients over WCF (hosted as the portal tests host the core's
+    /// Stored flows run by the engine, through the services' clients over WCF (hosted by ServerFixture, as the control instance hosts the core's
     /// services). Needs the local PostgreSQL of scripts/start-db.sh.
     /// </summary>
+    [Collection("Server")]
     public class FlowEngineTests
     {
         private static readonly AbstractUserContext user = new SystemUserContext();
         private static readonly FlowExecutionServiceClient flows = new FlowExecutionServiceClient();
         private static readonly FormServiceClient forms = new FormServiceClient();
-
-        static FlowEngineTests()
-        {
-            RuntimeHelpers.RunClassConstructor(typeof(Tests.Portal.PortalServicesTests).TypeHandle);
-        }
 
         private static string Store(TorveNor.Design.Flow.Flow flow)
         {

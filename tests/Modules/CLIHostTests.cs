@@ -17,7 +17,8 @@ using Xunit;
 
 namespace Tests.Modules
 {
-    /// <summary>Over the core services PortalServicesTests hosts (its port and first account), where the clients point.</summary>
+    /// <summary>Over the core services ServerFixture hosts (its port and first account), where the clients point.</summary>
+    [Collection("Server")]
     public class CLIHostTests
     {
         public class EchoAction : ICLIEntityAction
@@ -45,7 +46,6 @@ namespace Tests.Modules
         [Fact]
         public void LogsInBuildsTheCommandsFromTheFolderActionsAndRunsOne()
         {
-            RuntimeHelpers.RunClassConstructor(typeof(PortalServicesTests).TypeHandle);
             Global.CurrentFolder = new Folder("CLI TEST FOLDER", "CLI Test", null) { FolderBehaviorType = typeof(EchoFolder).FullName, ShowInTree = false };
             FolderService.Instance.Save(new SystemUserContext(), Global.CurrentFolder);
             Program host = new Program();

@@ -16,21 +16,10 @@ namespace Tests.Portal
     /// The server's boot steps make the first account and host the core services; the portal's clients reach them
     /// over BasicHttp as ServiceClientsAspNetHelper points them. Needs the local PostgreSQL of scripts/start-db.sh.
     /// </summary>
+    [Collection("Server")]
     public class PortalServicesTests
     {
         static readonly string email = Settings.GetSettings().DefaultAccountEmailAddress;
-
-        static PortalServicesTests()
-        {
-            Settings.GetSettings().HttpEndpointPort = 18093;
-            Settings.InstanceSettings = new InstanceParameters(Settings.GetSettings().DefaultInstanceName, ".", Settings.GetSettings().GetDatabaseConnectionString(),
-                InstanceType.ControlInstance, null, new EndPointDefinition[0], Settings.GetSettings().VirtualDirectoryName, -1);
-            new EnsureDefaultAccount().Initialize();
-            new HostCoreServices().Initialize();
-            Settings s = Settings.GetSettings();
-            ServiceClientFactory.Setup(string.Format("http://localhost:{0}/{1}/{2}/API/ServiceFetcher", s.HttpEndpointPort, s.VirtualDirectoryName, s.DefaultInstanceName), BindingType.NetHTTP);
-            ServiceClientFactory.GetInstance();
-        }
 
         [Fact]
         public void LogsInByPasswordAndRefusesAWrongOne()

@@ -14,6 +14,7 @@ using Xunit;
 namespace Tests.Report
 {
     /// <summary>Print export jobs through the service's client. Needs the local PostgreSQL of scripts/start-db.sh.</summary>
+    [Collection("Server")]
     public class PrintExportTests
     {
         static readonly AbstractUserContext user = new SystemUserContext();
@@ -30,7 +31,6 @@ namespace Tests.Report
         {
             // The server finds the PDF module's renderer among the loaded types.
             Assert.Contains(typeof(PDFExportRenderer), TypeUtilities.FindAllPublicTypes(typeof(IPDFExportRenderer)));
-            ReportViewServiceTests.HostCoreServices();
             StoredReport report = ReportViewServiceTests.StoreOrdersReport(Guid.NewGuid().ToString());
             PrintExportServiceClient client = new PrintExportServiceClient();
             ExportElement export = new ExportLayoutStackVertical { Children = new ExportElement[] { new ExportText { Text = "Orders" },
@@ -47,7 +47,6 @@ namespace Tests.Report
         [Fact]
         public void PortalPrintOfAReportViewsMatrixAsHtml()
         {
-            ReportViewServiceTests.HostCoreServices();
             StoredReport report = ReportViewServiceTests.StoreOrdersReport(Guid.NewGuid().ToString());
             string contextId = new ReportViewServiceClient().BuildReportViewInfo(user, report.ReportId, null, null, null, null, 0, TorveNor.Design.Report.Service.Comunication.ReportTextOutputType.Html).ContextId;
             PrintExportServiceClient client = new PrintExportServiceClient();

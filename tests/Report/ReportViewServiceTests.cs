@@ -34,21 +34,9 @@ namespace Tests.Report
     }
 
     /// <summary>Through the report view service's client, as the server hosts it. Needs the local PostgreSQL of scripts/start-db.sh.</summary>
+    [Collection("Server")]
     public class ReportViewServiceTests
     {
-        static bool hosted;
-
-        internal static void HostCoreServices()
-        {
-            if (hosted) return;
-            hosted = true;
-            Settings s = Settings.GetSettings();
-            s.HttpEndpointPort = 18097;
-            new HostCoreServices().Initialize();
-            ServiceClientFactory.Setup(string.Format("http://localhost:{0}/{1}/{2}/API/ServiceFetcher", s.HttpEndpointPort, s.VirtualDirectoryName, s.DefaultInstanceName), BindingType.NetHTTP);
-            ServiceClientFactory.GetInstance();
-        }
-
         internal static StoredReport StoreOrdersReport(string batch)
         {
             ORM<ReportTestOrder> orders = new ORM<ReportTestOrder>();
@@ -79,7 +67,6 @@ namespace Tests.Report
         {
             string batch = Guid.NewGuid().ToString();
             StoredReport report = StoreOrdersReport(batch);
-            HostCoreServices();
             ReportViewServiceClient service = new ReportViewServiceClient();
             AbstractUserContext user = new SystemUserContext();
             ReportViewContext view = service.BuildReportViewInfo(user, report.ReportId, null, null, null,

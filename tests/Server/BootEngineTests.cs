@@ -6,6 +6,7 @@ using Xunit;
 
 namespace Tests.Server
 {
+    [Collection("Server")]
     public class BootEngineTests
     {
         internal static readonly List<string> Ran = new List<string>();

@@ -11,6 +11,7 @@ using Xunit;
 namespace Tests.Server
 {
     /// <summary>Needs the local PostgreSQL of scripts/start-db.sh.</summary>
+    [Collection("Server")]
     public class CodeBucketsTests
     {
         [Fact]

@@ -18,6 +18,7 @@ using Xunit;
 namespace Tests.Server
 {
     /// <summary>The host instance's own jobs: licensing, push sockets, the control instance's restart.</summary>
+    [Collection("Server")]
     public class HostJobsTests
     {
         static readonly string licensingDll = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "bin", "Licensing.dll");

@@ -13,6 +13,7 @@ using ZenreLia.Utilities;
 namespace Tests.Server
 {
     /// <summary>Needs the local PostgreSQL of scripts/start-db.sh.</summary>
+    [Collection("Server")]
     public class ServiceFetcherTests
     {
         [Fact]

@@ -12,6 +12,7 @@ using Xunit;
 namespace Tests.Server
 {
     /// <summary>Needs the local PostgreSQL of scripts/start-db.sh; writes the web host's key in Mono's registry.</summary>
+    [Collection("Server")]
     public class WebHostTests
     {
         [Fact]

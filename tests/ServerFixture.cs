@@ -1,0 +1,53 @@
+using System.Reflection;
+using RenroNix;
+using Tests.Server;
+using TorveNor;
+using TorveNor.ServiceLayer;
+using TorveNor.ServiceLayer.Services.Accounts;
+using TorveNor.ServiceLayer.Services.ServiceManagement;
+using TorveNor.ServiceLayer.Utilities;
+using Xunit;
+using Xunit.Sdk;
+using ZenreLia.Utilities;
+
+namespace Tests
+{
+    /// <summary>
+    /// The server side the tests of the "Server" collection share, set up once: the control instance's settings, its first
+    /// account, the core services hosted on one port and the services' clients pointed at them. Before each test of the
+    /// collection it is put back as it was, since tests change the instance settings or close the hosted services.
+    /// Needs the local PostgreSQL of scripts/start-db.sh.
+    /// </summary>
+    public class ServerFixture
+    {
+        static readonly int port = HostJobsTests.FreePort();
+        static readonly InstanceParameters control = new InstanceParameters(Settings.GetSettings().DefaultInstanceName, ".", Settings.GetSettings().GetDatabaseConnectionString(),
+            InstanceType.ControlInstance, null, new EndPointDefinition[0], Settings.GetSettings().VirtualDirectoryName, -1);
+
+        public ServerFixture()
+        {
+            Restore();
+            new EnsureDefaultAccount().Initialize();
+        }
+
+        internal static void Restore()
+        {
+            Settings s = Settings.GetSettings();
+            s.HttpEndpointPort = port;
+            Settings.InstanceSettings = control;
+            if (WCFServiceManager.GetInstance().GetServiceUrl(typeof(IAccountService).FullName, BindingType.NetHTTP) == null)
+                new HostCoreServices().Initialize();
+            ServiceClientFactory.Setup(string.Format("http://localhost:{0}/{1}/{2}/API/ServiceFetcher", port, s.VirtualDirectoryName, s.DefaultInstanceName), BindingType.NetHTTP);
+            ServiceClientFactory.GetInstance();
+        }
+    }
+
+    [CollectionDefinition("Server"), ServerCollection.Restore]
+    public class ServerCollection : ICollectionFixture<ServerFixture>
+    {
+        public class RestoreAttribute : BeforeAfterTestAttribute
+        {
+            public override void Before(MethodInfo methodUnderTest) { ServerFixture.Restore(); }
+        }
+    }
+}
