@@ -4,13 +4,15 @@ using TorveNor.ServiceLayer.Utilities;
 
 namespace TorveNor.ServiceLayer.Services.Folder
 {
-    /// <summary>
-    /// The folder service's contract, owned by the folders' area; here with the one operation the CLI host calls
-    /// (ZenreLia also names it to find the core's assembly).
-    /// </summary>
+    /// <summary>The folder service's contract; only the operations the portal calls.</summary>
     [ServiceContract]
     public interface IFolderService
     {
+        [OperationContract] FolderForTree[] GetMyRootFoldersForTree(AbstractUserContext userContext);
+        [OperationContract] FolderForTree[] GetSubFoldersForTree(AbstractUserContext userContext, string folderId);
+        [OperationContract] FolderForTree GetFolderForTreeById(AbstractUserContext userContext, string folderId);
+        [OperationContract] FolderForTree GetFolderForTreeByPath(AbstractUserContext userContext, string path);
+        [OperationContract] bool HasSubFoldersInTree(AbstractUserContext userContext, string folderId);
         /// <summary>
         /// The actions of the given types that the user may run on the entity (or folder) entityId of type entityTypeName.
         /// </summary>
