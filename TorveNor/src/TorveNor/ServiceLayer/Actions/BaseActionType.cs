@@ -14,6 +14,8 @@ namespace TorveNor.ServiceLayer.Actions
         [DataMember]
         public string Category { get; set; }
         [DataMember]
+        public string ActionUniqueName { get; set; }
+        [DataMember]
         public CLIActionHandler CLIActionHandler { get; set; }
         [DataMember]
         public WebFormActionHandler WebFormActionHandler { get; set; }

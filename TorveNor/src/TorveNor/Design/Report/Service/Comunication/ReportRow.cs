@@ -1,4 +1,5 @@
 using System.Runtime.Serialization;
+using TorveNor.Design.Report;
 using TorveNor.ServiceLayer.Services.ContextData;
 
 namespace TorveNor.Design.Report.Service.Comunication
@@ -12,6 +13,9 @@ namespace TorveNor.Design.Report.Service.Comunication
 
         [DataMember]
         public string EntityId { get; set; }
+
+        [DataMember]
+        public EntityReportAction[] EntityActions { get; set; }
 
         [DataMember]
         public string PreviewText { get; set; }
