@@ -1,0 +1,7 @@
+namespace TorveNor.ServiceLayer.Services.Chat
+{
+    public enum ChatType
+    {
+        GROUP
+    }
+}

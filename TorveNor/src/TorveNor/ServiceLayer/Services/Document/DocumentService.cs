@@ -1,0 +1,55 @@
+using System;
+using System.Linq;
+using System.ServiceModel;
+using TorveNor.Data.DataTypes;
+using TorveNor.Data.ORMapper;
+using TorveNor.ServiceLayer.Services.Accounts;
+using TorveNor.ServiceLayer.Utilities;
+
+namespace TorveNor.ServiceLayer.Services.Document
+{
+    /// <summary>The documents of the folders, kept through the ORM (table document).</summary>
+    [AutoRegisterService("DocumentService", typeof(IDocumentService))]
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, IncludeExceptionDetailInFaults = true)]
+    public class DocumentService : IDocumentService
+    {
+        public static readonly DocumentService Instance = new DocumentService();
+
+        private readonly ORM<Document> documents = new ORM<Document>();
+
+        [RegisterUser]
+        public Document[] GetDocumentsByFolderId(AbstractUserContext userContext, string folderId)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            return documents.Fetch(new WhereCondition[] { new FieldWhereCondition("entity_folder_id", QueryMatchType.Equals, folderId) }, false, true)
+                .Where(d => !d.Hidden).OrderBy(d => d.CreatedOnDate).ToArray();
+        }
+
+        [RegisterUser]
+        public string AddDocument(AbstractUserContext userContext, string folderId, TitleDescriptionAndFile titleAndFile)
+        {
+            Document document = new Document()
+            {
+                DocumentID = Guid.NewGuid().ToString(),
+                EntityFolderID = folderId,
+                EntityName = titleAndFile.Title,
+                EntityDescription = titleAndFile.Description,
+                DocumentFileName = titleAndFile.File.FileName,
+                Contents = titleAndFile.File.Contents,
+                CreatedBy = AccountService.Instance.GetCurrentAccount(userContext).EmailAddress,
+                CreatedOnDate = DateTime.Now
+            };
+            documents.Store(document);
+            return document.DocumentID;
+        }
+
+        [RegisterUser]
+        public FileData GetDocumentData(AbstractUserContext userContext, string documentId)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            Document document = documents.Fetch(documentId);
+            if (document == null) throw new Exception("no document was found with id " + documentId);
+            return new FileData(document.DocumentFileName, document.Contents);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using TorveNor.Data.DataTypes;
+using TorveNor.ServiceLayer.Utilities;
+
+namespace TorveNor.ServiceLayer.Services.Document
+{
+    public class DocumentServiceClient : ServiceClient<IDocumentService>
+    {
+        public Document[] GetDocumentsByFolderId(AbstractUserContext userContext, string folderId) { return Call(s => s.GetDocumentsByFolderId(userContext, folderId)); }
+        public string AddDocument(AbstractUserContext userContext, string folderId, TitleDescriptionAndFile titleAndFile) { return Call(s => s.AddDocument(userContext, folderId, titleAndFile)); }
+        public FileData GetDocumentData(AbstractUserContext userContext, string documentId) { return Call(s => s.GetDocumentData(userContext, documentId)); }
+    }
+}

@@ -1,0 +1,51 @@
+using System;
+using System.Linq;
+using System.Text;
+using RenroNix;
+using TorveNor;
+using TorveNor.Data.DataTypes;
+using TorveNor.ServiceLayer;
+using TorveNor.ServiceLayer.Services.Accounts;
+using TorveNor.ServiceLayer.Services.Chat;
+using TorveNor.ServiceLayer.Services.Comment;
+using TorveNor.ServiceLayer.Services.Document;
+using TorveNor.ServiceLayer.Utilities;
+using Xunit;
+
+namespace Tests.Portal
+{
+    /// <summary>The documents, comments and chats of a folder through their clients, as the page's jobs call them. Needs the local PostgreSQL.</summary>
+    public class PageDocumentsTests
+    {
+        static SessionUserContext Login()
+        {
+            new EnsureDefaultAccount().Initialize();
+            Tests.Report.ReportViewServiceTests.HostCoreServices();
+            return new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext() { UserID = Settings.GetSettings().DefaultAccountEmailAddress, Password = EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD });
+        }
+
+        [Fact]
+        public void DocumentCommentKeepsItsFileInTheFolder()
+        {
+            SessionUserContext user = Login();
+            string folderId = Guid.NewGuid().ToString();
+            new CommentServiceClient().AddDocumentComment(user, folderId, new Comment() { CommentName = "Spec" }, new FileData("spec.txt", Encoding.UTF8.GetBytes("v1")));
+
+            Document document = new DocumentServiceClient().GetDocumentsByFolderId(user, folderId).Single();
+            Assert.Equal("Spec", document.EntityName);
+            Assert.Equal("v1", Encoding.UTF8.GetString(new DocumentServiceClient().GetDocumentData(user, document.DocumentID).Contents));
+        }
+
+        [Fact]
+        public void ChatOfAFolderHasItsCreatorAsParticipant()
+        {
+            SessionUserContext user = Login();
+            string folderId = Guid.NewGuid().ToString();
+            ChatServiceClient chats = new ChatServiceClient();
+            string chatId = chats.CreateChat(user, "Chat", ChatType.GROUP, ChatClosingOptions.NEVER_CLOSE, folderId, "30");
+
+            Assert.Equal(Settings.GetSettings().DefaultAccountEmailAddress, chats.CurrentParticipants(user, folderId).Single().EmailAddress);
+            Assert.Empty(chats.GetMessageHistoryFromBeginning(user, chatId, DateTime.Now));
+        }
+    }
+}
