@@ -23,7 +23,7 @@ namespace RenroNix
 
         public int Ordinal => 2300;
 
-        public InitializableHost[] Environments => new InitializableHost[] { InitializableHost.ServerHost };
+        public InitializableHost[] Environments => new InitializableHost[] { InitializableHost.ControlInstance };
 
         public InitializablePhase Phase => InitializablePhase.Service;
 

@@ -4,17 +4,12 @@ using TorveNor.ServiceLayer.Actions.Common;
 namespace TorveNor.ServiceLayer.Actions
 {
     /// <summary>
-    /// An action the server offers on an entity or folder, with the handler that runs it in each client.
+    /// An action the server offers on an entity or folder, with the handler that runs it in each client; its
+    /// header is what lists show of it.
     /// </summary>
     [DataContract]
-    public class BaseActionType
+    public class BaseActionType : ActionHeader
     {
-        [DataMember]
-        public string Name { get; set; }
-        [DataMember]
-        public string Category { get; set; }
-        [DataMember]
-        public string ActionUniqueName { get; set; }
         [DataMember]
         public CLIActionHandler CLIActionHandler { get; set; }
         [DataMember]

@@ -1,4 +1,6 @@
+using System;
 using System.ServiceModel;
+using TorveNor.Design.Report.Calendar;
 using TorveNor.Design.Report.Matrix;
 using TorveNor.Design.Report.Service.Comunication;
 using TorveNor.ServiceLayer.Utilities;
@@ -13,6 +15,9 @@ namespace TorveNor.Design.Report.Service
         ReportViewContext BuildReportViewInfo(AbstractUserContext userContext, string reportId, string folderId, string oldReportContextId, string snapShotName, ReportViewConfiguration configuration, int pageIndex, ReportTextOutputType outputType);
 
         [OperationContract]
+        ReportViewContext BuildMatrixViewInfo(AbstractUserContext userContext, string reportId, string folderId, string oldReportContextId, string reportName, ReportViewConfiguration configuration);
+
+        [OperationContract]
         ReportViewContext UpdateReportViewInfo(AbstractUserContext userContext, string reportContextId, ReportViewConfiguration configuration, int pageIndex, ReportTextOutputType outputType);
 
         [OperationContract]
@@ -22,10 +27,25 @@ namespace TorveNor.Design.Report.Service
         ReportViewContext LoadReportIntersectionData(AbstractUserContext userContext, string reportContextId, int pageIndex, ReportTextOutputType outputType, IntersectionData intersection, bool useMatrix);
 
         [OperationContract]
+        CalendarItem[] GetCalendarForCalendarSummary(AbstractUserContext userContext, string reportContextId, DateTime start, DateTime end, int? maxItemsPerDay);
+
+        [OperationContract]
+        ReportViewContext DrillCalendar(AbstractUserContext userContext, string reportContextId, DateTime start, DateTime end, ReportTextOutputType outputType);
+
+        [OperationContract]
         Output ComputeReportViewInfoMatrix(AbstractUserContext userContext, string reportContextId);
 
         [OperationContract]
         Output ComputeFilteredReportViewInfoMatrix(AbstractUserContext userContext, string reportContextId, string searchText);
+
+        [OperationContract]
+        void HideMatrixDimensionByName(AbstractUserContext userContext, string reportContextId, string dimensionId, string dimensionName, bool isRowDimension);
+
+        [OperationContract]
+        void ShowMatrixDimensionByName(AbstractUserContext userContext, string reportContextId, string dimensionId, string dimensionName, bool isRowDimension);
+
+        [OperationContract]
+        ReportFieldInfo[] GetFields(AbstractUserContext userContext, string reportContextId);
 
         [OperationContract]
         ReportViewResult LoadReportRawData(AbstractUserContext userContext, string reportId, string folderId);
@@ -35,5 +55,17 @@ namespace TorveNor.Design.Report.Service
 
         [OperationContract]
         ReportViewContext SaveReportAs(AbstractUserContext userContext, string reportContextId, string name, ReportViewConfiguration configuration, bool shared);
+
+        [OperationContract]
+        void SaveReportViewSnapshot(AbstractUserContext userContext, string reportContextId, string snapShotName);
+
+        [OperationContract]
+        bool ReportViewSnapshotExists(AbstractUserContext userContext, string reportContextId, string snapShotName);
+
+        [OperationContract]
+        void AddReportToFavorites(AbstractUserContext userContext, string reportId);
+
+        [OperationContract]
+        void RemoveReportFromFavorites(AbstractUserContext userContext, string reportId);
     }
 }
