@@ -9,6 +9,7 @@ using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Services.Chat;
 using TorveNor.ServiceLayer.Services.Comment;
 using TorveNor.ServiceLayer.Services.Document;
+using TorveNor.ServiceLayer.Services.KnowledgeBase;
 using TorveNor.ServiceLayer.Utilities;
 using Xunit;
 
@@ -19,8 +20,7 @@ namespace Tests.Portal
     {
         static SessionUserContext Login()
         {
-            new EnsureDefaultAccount().Initialize();
-            Tests.Report.ReportViewServiceTests.HostCoreServices();
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(PortalServicesTests).TypeHandle);
             return new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext() { UserID = Settings.GetSettings().DefaultAccountEmailAddress, Password = EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD });
         }
 
@@ -34,6 +34,19 @@ namespace Tests.Portal
             Document document = new DocumentServiceClient().GetDocumentsByFolderId(user, folderId).Single();
             Assert.Equal("Spec", document.EntityName);
             Assert.Equal("v1", Encoding.UTF8.GetString(new DocumentServiceClient().GetDocumentData(user, document.DocumentID).Contents));
+        }
+
+        [Fact]
+        public void KnowledgeBaseSearchesTheFolderItemsByType()
+        {
+            SessionUserContext user = Login();
+            string folderId = Guid.NewGuid().ToString();
+            new DocumentServiceClient().AddDocument(user, folderId, new TitleDescriptionAndFile() { Title = "Manual", File = new FileData("m.txt", new byte[1]) });
+            new CommentServiceClient().AddQuickComment(user, folderId, "see the manual");
+
+            KnowledgeBaseServiceClient kb = new KnowledgeBaseServiceClient();
+            Assert.Equal(2, kb.GetKnowledgeBaseItemsByFolder(user, folderId).Length);
+            Assert.Equal("see the manual", kb.SearchKnowledeBaseItemsByType(user, "MANUAL", null, new[] { "Comment" }, DateTime.Today, null, folderId).Single().Description);
         }
 
         [Fact]
