@@ -104,7 +104,7 @@ namespace ZalvoVia.Mvc.Host.Models
             return d.Value.Date;
         }
 
-        public static DateTime DiscardDayTime(DateTime d)
+        public static DateTime DiscardDayTime(this DateTime d)
         {
             // First day of the month at midnight; the Kind is not kept and is set to Unspecified.
             return new DateTime(d.Year, d.Month, 1, 0, 0, 0);

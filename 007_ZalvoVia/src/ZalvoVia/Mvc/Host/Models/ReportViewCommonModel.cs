@@ -116,7 +116,7 @@ namespace ZalvoVia.Mvc.Host.Models
         bool _IsSourceSet;
         bool _usePageContextParameters;
 
-        public ReportContextInfo(Web.Mvc.Host.Areas.HtmlPage.Models.TypedSilverlightComponentModel<ReportViewerPart> rvsp)
+        public ReportContextInfo(Areas.HtmlPage.Models.TypedSilverlightComponentModel<ReportViewerPart> rvsp)
         {
             // A null component gives a default part, but FolderId below is only copied when a
             // component was given.
@@ -165,7 +165,7 @@ namespace ZalvoVia.Mvc.Host.Models
             ReportViewContext = new ReportViewContext();
             ReportViewContext.Configuration = new ReportViewConfiguration() { CultureName = CultureInfo.CurrentUICulture.Name };
 
-            // ShowExportButton maps false to OptionShowMode.No. True maps to the enum's zero
+            // ShowExportButton maps false to OptionShowMode.None. True maps to the enum's zero
             // value, not to a named member.
             ReportViewerSilverPart = new ReportViewerPart()
             {
@@ -185,7 +185,7 @@ namespace ZalvoVia.Mvc.Host.Models
                 RefreshReportByKey = MatrixSilverPart.RefreshReportByKey,
                 RefreshReportKeys = MatrixSilverPart.RefreshReportKeys,
                 ReportViews = Views.Matrix,
-                ShowExportButton = MatrixSilverPart.ShowExportButton == false ? OptionShowMode.No : 0,
+                ShowExportButton = MatrixSilverPart.ShowExportButton == false ? OptionShowMode.None : 0,
                 ShowFiltersMode = MatrixSilverPart.ShowFiltersMode
             };
             

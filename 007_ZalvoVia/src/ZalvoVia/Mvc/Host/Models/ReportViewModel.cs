@@ -260,12 +260,12 @@ namespace ZalvoVia.Mvc.Host.Models
                     // several views can be on at once.
                     this.IsBlurbViewEnabled = (((int)reportViewerPart.ReportViews & (int)Welnotec.Components.Page.ReportViewer.Views.Blurb) == (int)Welnotec.Components.Page.ReportViewer.Views.Blurb);
                     this.IsCalendarViewEnabled = (((int)reportViewerPart.ReportViews & (int)Welnotec.Components.Page.ReportViewer.Views.Calendar) == (int)Welnotec.Components.Page.ReportViewer.Views.Calendar);
-                    this.IsChartViewEnabled = (((int)reportViewerPart.ReportViews & (int)Welnotec.Components.Page.ReportViewer.Views.Chart) == (int)Welnotec.Components.Page.ReportViewer.Views.Chart);
+                    this.IsChartViewEnabled = (((int)reportViewerPart.ReportViews & (int)Welnotec.Components.Page.ReportViewer.Views.Charts) == (int)Welnotec.Components.Page.ReportViewer.Views.Charts);
                     this.IsMatrixViewEnabled = (((int)reportViewerPart.ReportViews & (int)Welnotec.Components.Page.ReportViewer.Views.Matrix) == (int)Welnotec.Components.Page.ReportViewer.Views.Matrix);
                     // The grid flag is ANDed with its incoming value, so the saved settings can
                     // only turn grid off. The earlier branch read the incoming value, before this
                     // line overwrote it, to decide whether to fetch or build a report view.
-                    this.IsGridViewEnabled = ((int)reportViewerPart.ReportViews & (int)Welnotec.Components.Page.ReportViewer.Views.Grid) == (int)Welnotec.Components.Page.ReportViewer.Views.Grid && this.IsGridViewEnabled;
+                    this.IsGridViewEnabled = ((int)reportViewerPart.ReportViews & (int)Welnotec.Components.Page.ReportViewer.Views.Data) == (int)Welnotec.Components.Page.ReportViewer.Views.Grid && this.IsGridViewEnabled;
                     this.IsTextViewEnabled = (((int)reportViewerPart.ReportViews & (int)Welnotec.Components.Page.ReportViewer.Views.Text) == (int)Welnotec.Components.Page.ReportViewer.Views.Text);
                     this.IsCellsViewEnabled = (((int)reportViewerPart.ReportViews & (int)Welnotec.Components.Page.ReportViewer.Views.Cells) == (int)Welnotec.Components.Page.ReportViewer.Views.Cells);
 
@@ -340,7 +340,7 @@ namespace ZalvoVia.Mvc.Host.Models
                     }
 
                     // The chart tab follows the same Chart bit as IsChartViewEnabled.
-                    this.ShowChartTab = ((int)reportViewerPart.ReportViews & (int)Welnotec.Components.Page.ReportViewer.Views.Chart) == (int)Welnotec.Components.Page.ReportViewer.Views.Chart;
+                    this.ShowChartTab = ((int)reportViewerPart.ReportViews & (int)Welnotec.Components.Page.ReportViewer.Views.Charts) == (int)Welnotec.Components.Page.ReportViewer.Views.Charts;
 
                     // A null ContextId does not clear an id already held. A later call can still
                     // take the cached-update path.

@@ -22,7 +22,7 @@ namespace ZalvoVia.Mvc.Host.Utilities
         /// <summary>
         /// Copies an anonymous object's properties into an ExpandoObject, keyed as HTML attributes.
         /// </summary>
-        public static ExpandoObject ToExpando(object anonymousObject) 
+        public static ExpandoObject ToExpando(this object anonymousObject) 
         {   
             IDictionary<string, object> anonDictionary = HtmlHelper.AnonymousObjectToHtmlAttributes(anonymousObject);    
             IDictionary<string, object> expando = new ExpandoObject();

@@ -3,17 +3,13 @@ namespace Welnotec.Components.Page.ReportViewer
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using Decisions.Silverlight.Common.Layout;
     using TorveNor.Design;
     using TorveNor.Design.ConfigurationStorage.Attributes;
     using TorveNor.Design.Properties;
     using TorveNor.Design.Properties.Attributes;
-    using Welnotec.Controls.Client.Controllers;
     using TorveNor.Design.ConfigurationStorage;
     using Welnotec.Controls.ReportDesigner;
-    using Welnotec.Controls.TileViewer;
     using TorveNor.Design.Page;
-    using Decisions.WebControls.Common;
     using Decisions.Silverlight.UI.Controls;
     using TorveNor.Design.Page.Layouts;
     using Decisions.Silverlight.UI.Controls.Matrix;

@@ -17,5 +17,6 @@ namespace TorveNor.ServiceLayer.Services.Folder
         [DataMember] public ActionHeader[] ActionHeaders { get; set; } = new ActionHeader[0];
         /// <summary>The folder's own data by name (its entity's fields).</summary>
         [DataMember] public DataPair[] FolderData { get; set; } = new DataPair[0];
+        [DataMember] public DefaultFolderReport[] DefaultReports { get; set; }
     }
 }

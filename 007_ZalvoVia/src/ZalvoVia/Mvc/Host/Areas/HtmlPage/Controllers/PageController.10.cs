@@ -71,12 +71,12 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
                 // Global forms are fetched separately from the folder's own actions and are
                 // filtered before they are merged.
                 var globalActions = actionsServiceClient.GetGlobalActionHeaders(ContextHolder.GetCurrentUserContext(), new[] {EntityActionType.Global_Form});
-                globalActions = globalActions.DoActionFiltering();
+                globalActions = DoActionFiltering(globalActions);
 
                 // Folder actions are sorted by Category before filtering. Global actions are not
                 // sorted here.
                 var currentGlobalActions = collection.OrderBy(a => a.Category).Where(a => includeItemsPredicate(a)).ToArray();
-                currentGlobalActions = currentGlobalActions.DoActionFiltering();
+                currentGlobalActions = DoActionFiltering(currentGlobalActions);
 
                 // Global actions go first and the folder's actions follow. The client gets them
                 // all as one group with Order 1.

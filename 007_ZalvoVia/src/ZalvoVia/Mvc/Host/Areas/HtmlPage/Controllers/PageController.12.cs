@@ -28,7 +28,7 @@ using TorveNor;
 
 namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
 {
-    public class PageController : DecisionsController
+    public partial class PageController : DecisionsController
     {
         public ActionResult RenderReportView(ReportViewModel model){
 			ReportViewerPart reportViewerPart = model.DesirializeFromIntialData();

@@ -46,11 +46,11 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
             //*** The default mode is whether to load the text version or the advanced "flash-like" version.
             string[] modes = new string[] { "Data", "Blurb", "Text", "Matrix", "Cells", "Calendar", "Tiles" };
             // The outer loop runs over modes, so priority follows the modes array, not the order
-            // of ReportViewModeList. The whole list entry is chosen, not the short name. With
+            // of SelectedReportViews. The whole list entry is chosen, not the short name. With
             // ["Tiles", "Text view"], neither contains "Data" or "Blurb", so "Text view" is chosen
             // at "Text". With no match the mode is "Data".
             model.ReportViewerModel.DefaultMode =
-                (from m in modes.SelectMany(a => reportViewer.ReportViewModeList, (a2, a1) => new { a2, a1 })
+                (from m in modes.SelectMany(a => reportViewer.SelectedReportViews, (a2, a1) => new { a2, a1 })
                  where m.a1.Contains(m.a2)
                  select m.a1).ToList().FirstOrDefault() ?? "Data";
 
@@ -155,7 +155,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
             string[] modes = new string[] { "Data", "Blurb", "Text", "Matrix", "Cells", "Calendar", "Tiles" };
             // Same default-mode rule as LoadReport.
             model.ReportViewerModel.DefaultMode =
-                (from m in modes.SelectMany(a => reportViewer.ReportViewModeList, (a2, a1) => new { a2, a1 })
+                (from m in modes.SelectMany(a => reportViewer.SelectedReportViews, (a2, a1) => new { a2, a1 })
                  where m.a1.Contains(m.a2)
                  select m.a1).ToList().FirstOrDefault() ?? "Data";
 

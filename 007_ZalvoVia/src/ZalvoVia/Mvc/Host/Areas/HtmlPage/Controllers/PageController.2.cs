@@ -3,26 +3,16 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers {
     using System.IO;
     using System.Web.Mvc;
     using System.Collections.Generic;
-    using Decisions.Silverlight.UI.Controls.Report;
     using TorveNor.ServiceLayer.Utilities;
     using System.ComponentModel;
     using System.Linq;
-    using Decisions.Silverlight.DesignSurface;
-    using Decisions.Silverlight.Entities;
     using TorveNor.ServiceLayer;
-    using Decisions.Silverlight.UI.Forms.Fields;
-    using Decisions.Silverlight.UI.Forms.Fields.NumericUpDown;
-    using Decisions.Silverlight.UI.Forms.Fields.PercentageBar;
-    using Decisions.Silverlight.UI.Forms.Rows;
-    using TorveNor.ServiceLayer.Entities;
     using TorveNor.Utilities;
     using TorveNor.ServiceLayer.Services.Folder;
     using Decisions.Silverlight.UI.Controls;
     using Welnotec.Designers.Forms.Containers;
     using Decisions.Silverlight.UI.Forms;
-    using Decisions.Silverlight.Report;
     using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
-    using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models.Chart;
     using ZalvoVia.Mvc.Host.Controllers;
     using ZalvoVia.Mvc.Host.Helpers;
     using ZalvoVia.Mvc.Host.Models;
@@ -34,17 +24,9 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers {
     using TorveNor.ComponentData.Overrides;
     using TorveNor.Design.Report.Service;
     using TorveNor.Design.Report.Service.Comunication;
-    using ChartSource = ZalvoVia.Mvc.Host.Areas.HtmlPage.Models.ChartSource;
     using TorveNor.Design.Report.SubcalcFields;
     using System.Reflection;
-    using TorveNor.Utilities.Extensions;
-    using TorveNor.Design.Report.Service.DataService;
     using System.Web;
-    using TorveNor.Design.Report.DynamicRendering;
-    using ZalvoVia.Mvc.Host.Areas.HtmlPage.Helpers;
-    using ZalvoVia.Mvc.Host.Areas.HtmlPage.Helpers.SilverFormComponent;
-    using ZalvoVia.Mvc.Host.Models.ReportPagination;
-    using ZalvoVia.Mvc.Host.Helpers.Meta;
 
     /// <summary>
     /// Only supports the "Default" location for the "SilverContainerBase".
@@ -89,7 +71,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers {
             }
 
             // If no page matches, firstPage stays empty and Index gets an empty page name.
-            return Index(pageFolderId, firstPage, false, DeviceType: "Window");
+            return Index(pageFolderId, firstPage, false);
         }
 
         /// <summary>
@@ -101,7 +83,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers {
             if (child is SilverContainerBase) {
                 foreach (var childInfo in child.GetChildrenOneLevel<IFormComponent>()) {
                     var children = childInfo;
-                    if (HasViewForMobile(children, orignal != null ? orignal.FirstOrDefault(item => String.Equals(item.ElementId, children.ResourceID, StringComparison.CurrentCultureIgnoreCase)) : null, filtered, orignal)) {
+                    if (HasViewForMobile(children, orignal != null ? orignal.FirstOrDefault(item => String.Equals(item.ElementId, children.ComponentName, StringComparison.CurrentCultureIgnoreCase)) : null, filtered, orignal)) {
                         return true;
                     }
                 }
@@ -380,7 +362,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers {
             // service.
             pageNumber = page;
 
-            var reportConfiguration = updateReportConfiguration(reportId, reportContextId, folderId, sidx, groupBy, filterByData: filterByData);
+            var reportConfiguration = updateReportConfiguration(reportId, reportContextId, folderId, sidx, groupBy, filteringOptions: filterByData);
             reportConfiguration.RowsPerPage = numberOfRowsPerPage;
             reportConfiguration.TextFilter = searchString;
 

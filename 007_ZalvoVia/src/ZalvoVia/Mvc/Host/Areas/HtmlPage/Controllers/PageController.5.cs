@@ -10,7 +10,7 @@ using ZalvoVia.Mvc.Host.Helpers;
 
 namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
 {
-    public class PageController : DecisionsController
+    public partial class PageController : DecisionsController
     {
          /// <summary>
          /// Builds the report tree for the picker and passes the display options to the view

@@ -19,7 +19,7 @@ using System.Web.Script.Serialization;
 
 namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
 {
-    public class PageController : DecisionsController
+    public partial class PageController : DecisionsController
     {
         public ActionResult GetReportRowDescriptionAndAction(string instanceID, string actionEntityName, string actionEntityID, string folderId, bool previewShowActions = true, string menuInstanceId = null, bool ShowDescription = true,
             bool ignoreNavigateToParent = true, string menuType = null, bool getActionsOfSpecificCategory = false, string filterActionCategoryName = null, string displayViewType = null)

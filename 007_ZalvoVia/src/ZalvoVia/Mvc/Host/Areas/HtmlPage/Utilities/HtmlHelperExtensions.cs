@@ -624,7 +624,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Utilities
         /// image in a 100x100 box gives ratios 0.25 and 0.5; 0.25 is used, so the result is 100x50.
         /// Upscaling happens as well when the box is larger than the image.
         /// </summary>
-        public static Size GetImageSize(byte[] rawImage, int requestedWidth, int requestedHeight)
+        public static Size GetImageSize(this byte[] rawImage, int requestedWidth, int requestedHeight)
         {
             if (rawImage != null && rawImage.Length > 0)
             {
