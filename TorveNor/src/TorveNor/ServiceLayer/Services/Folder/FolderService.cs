@@ -142,12 +142,15 @@ namespace TorveNor.ServiceLayer.Services.Folder
             return isPublic || isHome ? FolderPermission.READ : FolderPermission.NONE;
         }
 
-        /// <summary>The actions offered on any entity (the global actions) of the given types.</summary>
+        /// <summary>The actions stored for the entity's type, then those offered on any entity (the global actions), of the given types (All, the default: every kind).</summary>
         [RegisterUser]
         public BaseActionType[] GetActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId)
         {
-            return CommonActionService.Instance.GetGlobalActionHeaders(userContext, types)
-                .Select(h => new BaseActionType() { ActionUniqueName = h.ActionUniqueName, Name = h.Name, Category = h.Category }).ToArray();
+            bool all = types == null || types.Contains(EntityActionType.All);
+            return new ORM<EntityTypeAction>().Fetch(new WhereCondition[] { new FieldWhereCondition("entity_type_name", QueryMatchType.Equals, entityTypeName) }, false, true)
+                .Where(a => all || types.Contains(a.ActionType)).OrderBy(a => a.Category).ThenBy(a => a.Name).Select(a => a.ToAction())
+                .Concat(CommonActionService.Instance.GetGlobalActionHeaders(userContext, types)
+                .Select(h => new BaseActionType() { ActionUniqueName = h.ActionUniqueName, Name = h.Name, Category = h.Category })).ToArray();
         }
 
         /// <summary>Stores the folder (a new one gets an id); its full path follows its parent's.</summary>
@@ -200,6 +203,34 @@ namespace TorveNor.ServiceLayer.Services.Folder
             folder = new Folder() { FolderID = folderId, EntityName = name, EntityFolderID = parentFolderId, FullPath = parent == null ? name : parent.FullPath + "/" + name };
             folders.Store(folder);
             return folder;
+        }
+
+        [RegisterUser]
+        public EntityDescriptionAndActions GetDescriptionAndActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId)
+        {
+            BaseActionType[] actions = GetActionsForAnyEntity(userContext, types, entityTypeName, entityId);
+            EntityHeaderData entity = GetEntityByID(userContext, entityId);
+            return new EntityDescriptionAndActions() { Actions = actions, ActionHeaders = actions.Cast<ActionHeader>().ToArray(), Description = entity == null ? null : entity.EntityDescription };
+        }
+
+        [RegisterUser]
+        public BaseActionType GetActionByUniqueName(AbstractUserContext userContext, string actionUniqueName)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            EntityTypeAction action = new ORM<EntityTypeAction>().Fetch(actionUniqueName);
+            return action == null ? null : action.ToAction();
+        }
+
+        /// <summary>The entity's header row; a folder's is made from the folder.</summary>
+        [RegisterUser]
+        public EntityHeaderData GetEntityByID(AbstractUserContext userContext, string entityId)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            EntityHeaderData entity = new ORM<EntityHeaderData>().Fetch(entityId);
+            Folder folder = entity == null ? folders.Fetch(entityId) : null;
+            if (folder != null)
+                entity = new EntityHeaderData() { Id = folder.FolderID, EntityName = folder.EntityName, FolderID = folder.EntityFolderID, TypeName = typeof(Folder).FullName, ShortTypeName = typeof(Folder).Name };
+            return entity;
         }
     }
 }
