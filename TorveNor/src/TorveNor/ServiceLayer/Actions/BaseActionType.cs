@@ -9,6 +9,7 @@ namespace TorveNor.ServiceLayer.Actions
     /// header is what lists show of it.
     /// </summary>
     [DataContract]
+    [KnownType(typeof(TorveNor.Design.Flow.Service.Execution.RunFlowWithFormAction))]
     public class BaseActionType : ActionHeader
     {
         [DataMember]

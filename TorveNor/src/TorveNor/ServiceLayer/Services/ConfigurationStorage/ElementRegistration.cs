@@ -1,14 +1,82 @@
 using System.Runtime.Serialization;
+using TorveNor.Data.ORMapper;
+using TorveNor.Design.ConfigurationStorage;
+using TorveNor.Design.ConfigurationStorage.DataGraph;
+using TorveNor.Design.Flow.Mapping;
 
 namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
 {
-    /// <summary>A designed element (flow, rule, report, page...) as stored: its name and where its history lies.</summary>
+    /// <summary>
+    /// A stored element of the configuration (a flow, a form...): its name and its definition,
+    /// written by the <see cref="TorveNor.Design.ConfigurationStorage.ObjectGraphSerializer"/>.
+    /// Only the members the flow engine uses.
+    /// </summary>
+    [ORMEntity]
     [DataContract]
-    public class ElementRegistration
+    public class ElementRegistration : BaseORMEntity
     {
-        [DataMember] public string Id { get; set; }
-        [DataMember] public string Name { get; set; }
-        [DataMember] public ElementType ElementType { get; set; }
-        [DataMember] public string HistoryFolderID { get; set; }
+        [ORMPrimaryKeyField]
+        [DataMember]
+        public string ComponentRegistrationId { get; set; }
+
+        [ORMField]
+        [DataMember]
+        public string EntityName { get; set; }
+
+        [ORMField]
+        [DataMember]
+        private byte[] componentRegistrationData;
+
+        public bool HasConfiguratonData
+        {
+            get { return componentRegistrationData != null && componentRegistrationData.Length > 0; }
+        }
+
+        public byte[] GetData(bool noCache)
+        {
+            return componentRegistrationData;
+        }
+
+        public void SetData(byte[] data)
+        {
+            componentRegistrationData = data;
+        }
+
+        /// <summary>The folder the element is kept in.</summary>
+        [ORMField]
+        [DataMember]
+        public string EntityFolderID { get; set; }
+
+        [ORMField]
+        [DataMember]
+        public ElementType ElementType { get; set; }
+
+        [ORMField]
+        [DataMember]
+        private byte[] outcomeData;
+
+        /// <summary>The outcome paths of the element (a form's) with the data each gives.</summary>
+        public OutcomeScenarioData[] OutcomeData
+        {
+            get { return outcomeData == null ? null : (OutcomeScenarioData[])ObjectGraphSerializer.Deserialize(outcomeData, ReferenceUpdatePolicy.NeverUpdate); }
+            set { outcomeData = value == null ? null : ObjectGraphSerializer.Serialize(value); }
+        }
+
+        /// <summary>The names some callers use for the id and the name.</summary>
+        public string Id { get { return ComponentRegistrationId; } set { ComponentRegistrationId = value; } }
+        public string Name { get { return EntityName; } set { EntityName = value; } }
+
+        [ORMField]
+        [DataMember]
+        public string HistoryFolderID { get; set; }
+
+        /// <summary>The element's pictures as the designer saved them (none when it saved none).</summary>
+        [ORMField]
+        [DataMember]
+        public byte[] Thumbnail { get; set; }
+
+        [ORMField]
+        [DataMember]
+        public byte[] PreviewImage { get; set; }
     }
 }
