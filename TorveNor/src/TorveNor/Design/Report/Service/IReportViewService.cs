@@ -70,5 +70,11 @@ namespace TorveNor.Design.Report.Service
 
         [OperationContract]
         string BuildRuntimeEditContext(AbstractUserContext userContext, string reportContextId);
+
+        [OperationContract]
+        ReportForTree[] GetFolderReportsForTree(AbstractUserContext userContext, string parentFolderId);
+
+        [OperationContract]
+        ReportForTree[] GetReportsForTree(AbstractUserContext userContext, string defaultReportId, string defaultFolderId, string currentFolderId, bool showDefaultReportList, bool includeCurrentFolder, bool includeFavorites);
     }
 }

@@ -9,6 +9,7 @@ using TorveNor.Design.ConfigurationStorage.DataGraph;
 using TorveNor.Design.Report.Calendar;
 using TorveNor.Design.Report.Matrix;
 using TorveNor.Design.Report.Service.Comunication;
+using TorveNor.ServiceLayer.Services.Folder;
 using TorveNor.ServiceLayer.Utilities;
 using TorveNor.Utilities;
 
@@ -349,6 +350,41 @@ namespace TorveNor.Design.Report.Service
         public string BuildRuntimeEditContext(AbstractUserContext userContext, string reportContextId)
         {
             return Form.FormEditService.Instance.GetEditObjectContext(userContext, new ServiceLayer.Services.ContextData.DataPair("Input", Get(reportContextId).Context.Configuration));
+        }
+
+        private static ReportForTree[] ReportsOf(string folderId)
+        {
+            return new ORM<StoredReport>().Fetch(new WhereCondition[] { new FieldWhereCondition("folder_id", QueryMatchType.Equals, folderId) }, false, true)
+                .OrderBy(r => r.ReportName).Select(r => new ReportForTree { Name = r.ReportName, ReportId = r.ReportId, FolderId = r.FolderId }).ToArray();
+        }
+
+        /// <summary>The reports of a folder (the root folders for null), after a "Folders" node holding its sub-folders.</summary>
+        [RegisterUser]
+        public ReportForTree[] GetFolderReportsForTree(AbstractUserContext userContext, string parentFolderId)
+        {
+            ReportForTree folders = new ReportForTree { Name = "Folders", FolderId = parentFolderId, Children = FolderService.Instance.GetSubFolders(userContext, parentFolderId)
+                .OrderBy(f => f.EntityName).Select(f => new ReportForTree { Name = f.EntityName, FolderId = f.FolderID }).ToArray() };
+            return new[] { folders }.Concat(string.IsNullOrEmpty(parentFolderId) ? new ReportForTree[0] : ReportsOf(parentFolderId)).ToArray();
+        }
+
+        /// <summary>The picker's first level: the default report, the default folder's reports, the current folder's reports and the user's favorites.</summary>
+        [RegisterUser]
+        public ReportForTree[] GetReportsForTree(AbstractUserContext userContext, string defaultReportId, string defaultFolderId, string currentFolderId, bool showDefaultReportList, bool includeCurrentFolder, bool includeFavorites)
+        {
+            List<ReportForTree> nodes = new List<ReportForTree>();
+            StoredReport defaultReport = string.IsNullOrEmpty(defaultReportId) ? null : new ORM<StoredReport>().Fetch(defaultReportId);
+            if (defaultReport != null)
+                nodes.Add(new ReportForTree { Name = "Default Report", Children = new[] { new ReportForTree { Name = defaultReport.ReportName, ReportId = defaultReport.ReportId, FolderId = defaultReport.FolderId } } });
+            if (showDefaultReportList && !string.IsNullOrEmpty(defaultFolderId))
+                nodes.Add(new ReportForTree { Name = "Default Folder", FolderId = defaultFolderId, Children = ReportsOf(defaultFolderId) });
+            if (includeCurrentFolder && !string.IsNullOrEmpty(currentFolderId))
+                nodes.Add(new ReportForTree { Name = "Current Folder", FolderId = currentFolderId, Children = ReportsOf(currentFolderId) });
+            if (includeFavorites)
+            {
+                nodes.Add(new ReportForTree { Name = "Favorites", Children = favorites.Fetch(new WhereCondition[] { new FieldWhereCondition("user_name", QueryMatchType.Equals, userContext.UserName) }, false, true)
+                    .Select(f => new ORM<StoredReport>().Fetch(f.ReportId)).Where(r => r != null).Select(r => new ReportForTree { Name = r.ReportName, ReportId = r.ReportId, FolderId = r.FolderId }).ToArray() });
+            }
+            return nodes.ToArray();
         }
     }
 }

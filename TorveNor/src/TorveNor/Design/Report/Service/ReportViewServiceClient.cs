@@ -28,5 +28,7 @@ namespace TorveNor.Design.Report.Service
         public void AddReportToFavorites(AbstractUserContext userContext, string reportId) { Call(s => s.AddReportToFavorites(userContext, reportId)); }
         public void RemoveReportFromFavorites(AbstractUserContext userContext, string reportId) { Call(s => s.RemoveReportFromFavorites(userContext, reportId)); }
         public string BuildRuntimeEditContext(AbstractUserContext userContext, string reportContextId) { return Call(s => s.BuildRuntimeEditContext(userContext, reportContextId)); }
+        public ReportForTree[] GetFolderReportsForTree(AbstractUserContext userContext, string parentFolderId) { return Call(s => s.GetFolderReportsForTree(userContext, parentFolderId)); }
+        public ReportForTree[] GetReportsForTree(AbstractUserContext userContext, string defaultReportId, string defaultFolderId, string currentFolderId, bool showDefaultReportList, bool includeCurrentFolder, bool includeFavorites) { return Call(s => s.GetReportsForTree(userContext, defaultReportId, defaultFolderId, currentFolderId, showDefaultReportList, includeCurrentFolder, includeFavorites)); }
     }
 }
