@@ -20,7 +20,7 @@ namespace Tests.Portal
     {
         static SessionUserContext Login()
         {
-            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(PortalServicesTests).TypeHandle);
+            Tests.Report.ReportViewServiceTests.HostCoreServices();
             return new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext() { UserID = Settings.GetSettings().DefaultAccountEmailAddress, Password = EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD });
         }
 

@@ -18,7 +18,7 @@ namespace Tests.Portal
         [Fact]
         public void TreeHoldsTheCurrentFolderReportsAndItsSubFolders()
         {
-            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(PortalServicesTests).TypeHandle);
+            Tests.Report.ReportViewServiceTests.HostCoreServices();
             SessionUserContext user = new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext() { UserID = Settings.GetSettings().DefaultAccountEmailAddress, Password = RenroNix.EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD });
             string folderId = Guid.NewGuid().ToString();
             FolderService.Instance.EnsureFolder(folderId, "Sales", null);
