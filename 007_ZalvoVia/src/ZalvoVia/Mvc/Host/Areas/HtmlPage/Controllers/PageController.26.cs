@@ -15,15 +15,21 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
     using ZalvoVia.Mvc.Host.Models;
     using ZalvoVia.Mvc.Host.Models.Home;
     using ZalvoVia.Mvc.Host.Models.PropertyGrid;
+    using ZalvoVia.Mvc.Host.Util;
     using ZalvoVia.Security;
     using TorveNor;
     using TorveNor.Data.ORMapper;
     using TorveNor.Design.Properties;
     using TorveNor.Design.Report;
+    using TorveNor.Design.Report.Controls;
+    using TorveNor.Design.Report.Matrix.ContextMenu;
     using TorveNor.Design.Report.Service.Comunication;
+    using TorveNor.ServiceLayer.Actions.ContextGrids;
     using TorveNor.ServiceLayer.Services.Comment;
     using TorveNor.ServiceLayer.Services.ContextData;
     using TorveNor.ServiceLayer.Services.Folder;
+    using TorveNor.ServiceLayer.Services.ReportFolder;
+    using TorveNor.ServiceLayer.Services.ServiceCatalog;
     using TorveNor.ServiceLayer.Utilities;
     using TorveNor.Utilities;
 
