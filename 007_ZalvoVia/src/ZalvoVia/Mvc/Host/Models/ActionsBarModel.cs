@@ -64,7 +64,7 @@ namespace ZalvoVia.Mvc.Host.Models
             else
             {
                 ActionsForEntityId = model.FolderId;
-                EntityTypeName = typeof(Folder).ToString();
+                EntityTypeName = typeof(TorveNor.ServiceLayer.Services.Folder.Folder).ToString();
             }
 
             ActionHeader[] actionHeaders = null;

@@ -331,7 +331,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Utilities
         /// <param name="htmlHelper">View html helper object</param>
         /// <param name="model">Datepicker model object.</param>
         /// <returns>returns the html markup for text box/Calender.</returns>
-        public static MvcHtmlString DecisionsDatePicker<TModel>(this HtmlHelper<TModel> htmlHelper, Models.DatePickerModel model)
+        public static MvcHtmlString DecisionsDatePicker<TModel>(this HtmlHelper<TModel> htmlHelper, Host.Models.DatePickerModel model)
         {
             if (model == null) throw new ArgumentNullException("model");
 
@@ -429,7 +429,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Utilities
         /// <param name="htmlHelper">View html helper object</param>
         /// <param name="model">Timepicker model object.</param>
         /// <returns>returns the html markup for text box/spinner.</returns>
-        public static MvcHtmlString DecisionsTimePicker<TModel>(this HtmlHelper<TModel> htmlHelper, Models.TimePickerModel model)
+        public static MvcHtmlString DecisionsTimePicker<TModel>(this HtmlHelper<TModel> htmlHelper, Host.Models.TimePickerModel model)
         {
             // Output nests: field-value > time-picker-holder > (error block, parentForTimePicker >
             // (clock, input with up/down arrows)). Element ids derive from InstanceId.
