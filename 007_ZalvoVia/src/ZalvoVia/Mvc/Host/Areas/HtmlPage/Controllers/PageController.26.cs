@@ -33,7 +33,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
     using TorveNor.ServiceLayer.Utilities;
     using TorveNor.Utilities;
 
-    public class PageController : DecisionsController
+    public partial class PageController : DecisionsController
     {
         #region Private Members
 
