@@ -27,7 +27,7 @@ namespace RenroNix
         {
             get 
             {
-                return new[] { InitializableHost.WebInstance, InitializableHost.DesktopInstance };
+                return new[] { InitializableHost.ControlInstance, InitializableHost.DesktopInstance };
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using TorveNor.Data.ORMapper;
+using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Utilities;
 
 namespace TorveNor.ServiceLayer.Services.ServerManagement
@@ -11,12 +12,21 @@ namespace TorveNor.ServiceLayer.Services.ServerManagement
         public static readonly ServerInstanceService Instance = new ServerInstanceService();
 
         /// <summary>
-        /// Which instances a user may enter is kept with the accounts, which this build does not
-        /// store yet: until it does, this says so.
+        /// The server_instances rows, their Instance and Server loaded, of the instances the user's account belongs to.
+        /// The accounts are kept in the server's one database, which its instances share: an account belongs to all of
+        /// them; none when no account has that e-mail address.
         /// </summary>
         public ServerInstances[] GetServerIntancesForUser(AbstractUserContext userContext, string userEmail)
         {
-            throw new InvalidOperationException("the instances of " + userEmail + " are kept with the accounts, which this build does not store yet");
+            if (new ORM<Account>().Fetch(new WhereCondition[] { new FieldWhereCondition("email_address", QueryMatchType.Equals, userEmail) }, false, true).Length == 0)
+                return new ServerInstances[0];
+            ServerInstances[] serverInstances = new ORM<ServerInstances>().Fetch(false, true);
+            foreach (ServerInstances serverInstance in serverInstances)
+            {
+                serverInstance.Instance = new ORM<Instance>().Fetch(serverInstance.InstanceId);
+                serverInstance.Server = new ORM<Server>().Fetch(serverInstance.ServerId);
+            }
+            return serverInstances;
         }
 
         /// <summary>The server whose server_instances row holds the named instance; null when none does.</summary>
