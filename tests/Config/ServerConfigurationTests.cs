@@ -6,6 +6,8 @@ using TorveNor;
 using TorveNor.Data.ORMapper;
 using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Services.ServerManagement;
+using TorveNor.ServiceLayer.Services.Accounts;
+using TorveNor.ServiceLayer.Utilities;
 using HostServer = TorveNor.ServiceLayer.Services.ServerManagement.Server;
 using Xunit;
 using ServerConfiguration = ZalvoVia.Security.ServerConfiguration.ServerConfiguration;
@@ -15,13 +17,35 @@ using ZenreLia.ServicesClients;
 
 namespace Tests.Config
 {
-    public class ServerConfigurationTests
+    /// <summary>
+    /// The service is opened by the control instance's boot step, here in a domain of its own on a free port (the boot
+    /// engine's test opens this domain's at the settings' port); each test points the client there.
+    /// </summary>
+    public class ServerConfigurationTests : IDisposable
     {
+        static readonly int port = Tests.Server.HostJobsTests.FreePort();
+        readonly int settingsPort = Settings.GetSettings().ServerConfigurationPort;
+
         static ServerConfigurationTests()
         {
-            Settings.GetSettings().ServerConfigurationPort = 18734;
-            ServerConfigurationServiceHost.Open();
+            AppDomain domain = AppDomain.CreateDomain("ServerConfiguration", null, AppDomain.CurrentDomain.SetupInformation);
+            domain.SetData("port", port);
+            domain.DoCallBack(Service.Open);
         }
+
+        /// <summary>Apart from this class, whose static constructor would run again in the service's domain.</summary>
+        static class Service
+        {
+            internal static void Open()
+            {
+                Settings.GetSettings().ServerConfigurationPort = (int)AppDomain.CurrentDomain.GetData("port");
+                new RenroNix.StartupServerConfigurationService().Initialize();
+            }
+        }
+
+        public ServerConfigurationTests() => Settings.GetSettings().ServerConfigurationPort = port;
+
+        public void Dispose() => Settings.GetSettings().ServerConfigurationPort = settingsPort;
 
         [Fact]
         public void PortalReadsConfigurationFromHostedService()
@@ -38,18 +62,10 @@ namespace Tests.Config
         [Fact]
         public void WrongPortReportsServerDown()
         {
-            int port = Settings.GetSettings().ServerConfigurationPort;
-            Settings.GetSettings().ServerConfigurationPort = port + 1;
-            try
-            {
-                Exception ex = Assert.Throws<Exception>(() => ServerConfigurationClient.GetServerConfiguration(true));
-                Assert.Equal("local decisions server is down", ex.Message);
-                Assert.Null(ServerConfigurationClient.GetServerConfiguration(true, false));
-            }
-            finally
-            {
-                Settings.GetSettings().ServerConfigurationPort = port;
-            }
+            Settings.GetSettings().ServerConfigurationPort = Tests.Server.HostJobsTests.FreePort();
+            Exception ex = Assert.Throws<Exception>(() => ServerConfigurationClient.GetServerConfiguration(true));
+            Assert.Equal("local decisions server is down", ex.Message);
+            Assert.Null(ServerConfigurationClient.GetServerConfiguration(true, false));
         }
     
         [Fact]
@@ -84,7 +100,7 @@ namespace Tests.Config
             new ORM<ServerInstances>().Store(row);
             try
             {
-                IServerConfigurationService proxy = new ChannelFactory<IServerConfigurationService>(new NetTcpBinding(SecurityMode.None), Settings.GetSettings().GetServerConfigurationUrl()).CreateChannel();
+                IServerConfigurationService proxy = Proxy();
                 Assert.Equal(server.EntityName, proxy.GetServerHostingInstance(null, instance.InstanceName).EntityName);
                 Assert.Null(proxy.GetServerHostingInstance(null, "no" + id));
             }
@@ -95,5 +111,40 @@ namespace Tests.Config
                 new ORM<HostServer>().Delete(server);
             }
         }
+
+        /// <summary>Needs the local PostgreSQL of scripts/start-db.sh.</summary>
+        [Fact]
+        public void AccountSeesItsRunningInstancesAndItsContextIsChecked()
+        {
+            string id = Guid.NewGuid().ToString("N");
+            Account account = AccountService.Instance.EnsureAccount(id, id + "@localhost", "pw", null);
+            HostServer server = new HostServer { EntityName = "server" + id };
+            Instance running = new Instance { InstanceId = id, InstanceName = "running" + id }, stopped = new Instance { InstanceId = id + "s", InstanceName = "stopped" + id };
+            ServerInstances[] rows = { new ServerInstances { Id = id, ServerId = server.EntityName, InstanceId = running.InstanceId, Status = InstanceStatus.Running },
+                new ServerInstances { Id = id + "s", ServerId = server.EntityName, InstanceId = stopped.InstanceId, Status = InstanceStatus.Stopped } };
+            new ORM<HostServer>().Store(server);
+            new ORM<Instance>().Store(running);
+            new ORM<Instance>().Store(stopped);
+            foreach (ServerInstances row in rows) new ORM<ServerInstances>().Store(row);
+            try
+            {
+                string[] names = Proxy().GetRunningUserInstances(null, account.EmailAddress);
+                Assert.Contains(running.InstanceName, names);
+                Assert.DoesNotContain(stopped.InstanceName, names);
+                Assert.Empty(Proxy().GetRunningUserInstances(null, "no" + account.EmailAddress));
+                Proxy().CheckUserContext(new PasswordCredentialsUserContext { UserID = account.EmailAddress, Password = "pw" });
+                Assert.ThrowsAny<FaultException>(() => Proxy().CheckUserContext(new PasswordCredentialsUserContext { UserID = account.EmailAddress, Password = "wrong" }));
+            }
+            finally
+            {
+                foreach (ServerInstances row in rows) new ORM<ServerInstances>().Delete(row);
+                new ORM<Instance>().Delete(running);
+                new ORM<Instance>().Delete(stopped);
+                new ORM<HostServer>().Delete(server);
+                new ORM<Account>().Delete(account);
+            }
+        }
+
+        static IServerConfigurationService Proxy() => new ChannelFactory<IServerConfigurationService>(new NetTcpBinding(SecurityMode.None), Settings.GetSettings().GetServerConfigurationUrl()).CreateChannel();
     }
 }
