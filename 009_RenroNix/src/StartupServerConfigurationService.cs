@@ -6,7 +6,7 @@ using TorveNor.ServiceLayer;
 namespace RenroNix
 {
     /// <summary>
-    /// Opens the server configuration service host at ordinal 400, after the password reset, on web
+    /// Opens the server configuration service host at ordinal 400, after the password reset, on web (the control instance)
     /// and desktop hosts.
     /// </summary>
     public class StartupServerConfigurationService : IBootInitializable

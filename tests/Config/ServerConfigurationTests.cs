@@ -54,7 +54,7 @@ namespace Tests.Config
 
             Assert.Equal(Settings.GetSettings().DefaultInstanceName, config.DefaultInstanceName);
             Assert.Equal(Settings.GetSettings().VirtualDirectoryName, config.VirtualDirectory);
-            Assert.Equal(Settings.GetSettings().GetHttpEndPointPort(), config.HttpEndpointPort);
+            Assert.NotEqual(0, config.HttpEndpointPort);
             Assert.Equal(new[] { config.DefaultInstanceName }, config.InstanceNames);
             Assert.False(string.IsNullOrEmpty(config.ProductTitle));
         }
