@@ -1,4 +1,7 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
 using TorveNor.SL;
 
 namespace TorveNor.Design.Properties
@@ -55,6 +58,41 @@ namespace TorveNor.Design.Properties
 			if (AfterEditComplete != null)
 				AfterEditComplete(this, new ContextProviderEditCompleteEventArgs(result));
 		}
+
+		public string ContextID { get { return ContextId; } set { ContextId = value; } }
+
+		public ValidationIssue[] GetInvalidReasons(string[] path) => GetInvalidReasons().Where(i => i.ReferenceProperty == path[path.Length - 1]).ToArray();
+
+		public Dictionary<string, object> GetEditorConfigurationValue(string[] path) =>
+			(Client().GetPartialSnapshot(SilverServices.Context, ContextId, path).EditorConfigurationValues ?? new ServiceLayer.Services.ContextData.DataPair[0]).ToDictionary(p => p.Name, p => p.OutputValue);
+
+		public IContextProvider AddValueAndCreateContext(string[] path, string itemType) =>
+			Sub(Client().RegisterEditor(SilverServices.Context, Client().AddValueAndCreateContext(SilverServices.Context, ContextId, path, itemType)));
+
+		/// <summary>The list property's items are read, changed and set back.</summary>
+		public void RemoveValue(string[] path, int index)
+		{
+			List<object> items = Items(path);
+			items.RemoveAt(index);
+			SetValue(path, items.ToArray());
+		}
+
+		public int MoveValueUp(string[] path, int index) => Move(path, index, index - 1);
+
+		public int MoveValueDown(string[] path, int index) => Move(path, index, index + 1);
+
+		int Move(string[] path, int index, int to)
+		{
+			List<object> items = Items(path);
+			if (to < 0 || to >= items.Count) return index;
+			object item = items[index];
+			items[index] = items[to];
+			items[to] = item;
+			SetValue(path, items.ToArray());
+			return to;
+		}
+
+		List<object> Items(string[] path) => ((IEnumerable)GetValue(path) ?? new object[0]).Cast<object>().ToList();
 
 		/// <summary>A sub-context lives as long as the edit of its parent.</summary>
 		RemoteContextProvider Sub(string editingContextId) => string.IsNullOrEmpty(editingContextId) ? null : new RemoteContextProvider(editingContextId, false);

@@ -14,5 +14,7 @@ namespace TorveNor.ServiceLayer.Actions
         [DataMember] public bool IsViewElementPreviewAction { get; set; }
         /// <summary>The header's text (its tooltip).</summary>
         [DataMember] public string HT { get; set; }
+        [DataMember] public string[] Categories { get; set; }
+        [DataMember] public bool IsDefaultGridAction { get; set; }
     }
 }

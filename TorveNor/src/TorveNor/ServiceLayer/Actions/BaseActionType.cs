@@ -1,5 +1,6 @@
 using System.Runtime.Serialization;
 using TorveNor.ServiceLayer.Actions.Common;
+using TorveNor.ServiceLayer.Actions.TypeDefinitions;
 
 namespace TorveNor.ServiceLayer.Actions
 {
@@ -16,5 +17,24 @@ namespace TorveNor.ServiceLayer.Actions
         public CLIActionHandler CLIActionHandler { get; set; }
         [DataMember]
         public WebFormActionHandler WebFormActionHandler { get; set; }
+        /// <summary>The portal's view that runs the action (its handler name); none: the view named after the action's type.</summary>
+        [DataMember] public MvcActionHandler MvcActionHandler { get; set; }
+        [DataMember] public RefreshScope RefreshScope { get; set; }
+        [DataMember] public bool RequiresLeaseCheck { get; set; }
+        [DataMember] public ServerActionHandler ServerActionHandler { get; set; }
+
+        private static System.Type[] knownTypes;
+
+        /// <summary>The action types of the loaded assemblies, found once until <see cref="InvalidateKnownTypesCacheBAT"/>.</summary>
+        public static System.Type[] GetKnownTypes()
+        {
+            return knownTypes ?? (knownTypes = TorveNor.Utilities.TypeUtilities.FindAllPublicTypes(typeof(BaseActionType)));
+        }
+
+        /// <summary>Drops the known action types, found again when next asked (after modules brought new ones).</summary>
+        public static void InvalidateKnownTypesCacheBAT()
+        {
+            knownTypes = null;
+        }
     }
 }

@@ -6,6 +6,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
     using System.Web.Mvc;
 
     using ZalvoVia.Mvc.Host.Models;
+    using DisplayType = ZalvoVia.Mvc.Host.Models.DisplayType;
     using ZalvoVia.Mvc.Host.Models.PropertyGrid;
     using ZalvoVia.Security;
 
@@ -14,7 +15,6 @@ namespace ZalvoVia.Mvc.Host.Controllers
 
     using Welnotec.Core;
 
-    using ZalvoVia.Mvc.Host.Helpers.Serialization;
 
     using System.Collections.Generic;
 
@@ -323,7 +323,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
                     && elementRegistration.ElementAttribute.Contains(ElementType.Report))
                 {
                     model.ReportRunServiceURL = string.Format(
-                        "{0}/{1}/{2}", this.GetBaseUri(), instanceName, elementRegistration.GeneratedServiceName);
+                        "{0}/{1}/{2}", GetBaseUri(), instanceName, elementRegistration.GeneratedServiceName);
                 }
             }
 

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Script.Serialization;
-using ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers;
 using ZalvoVia.Mvc.Host.Helpers;
 using ZalvoVia.Mvc.Host.Models;
 using ZalvoVia.Mvc.Host.Models.PropertyGrid;
@@ -12,22 +11,19 @@ using ZalvoVia.Mvc.Host.Utilities;
 using ZalvoVia.Security;
 using TorveNor.Data.DataTypes;
 using TorveNor.Design.ConfigurationStorage.Attributes;
-using TorveNor.Design.ConfigurationStorage.UI.Util;
 using TorveNor.Design.Properties;
 using TorveNor.Design.Properties.Attributes;
 using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Services.Accounts;
-using TorveNor.ServiceLayer.Services.Approvals;
 using TorveNor.ServiceLayer.Services.ConfigurationStorage;
 using TorveNor.ServiceLayer.Services.ContextData;
-using TorveNor.ServiceLayer.Services.Document;
 using TorveNor.ServiceLayer.Services.Folder;
 using TorveNor.ServiceLayer.Services.Image;
-using TorveNor.ServiceLayer.Services.PortVisibility;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
 using System.IO;
 using System.Runtime.CompilerServices;
 using ZalvoVia.Mvc.Host.Tree;
+using ZalvoVia.Mvc.Host.Models.Tree;
 
 namespace ZalvoVia.Mvc.Host.Controllers
 {
@@ -256,7 +252,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
                 approvalChain = apChain;
             }
 
-            this.SetValue(editingContextId, path, approvalChain);
+            SetValue(editingContextId, path, approvalChain);
             return new EmptyResult();
         }
 
@@ -471,7 +467,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
                         break;
 
                 }
-                this.SetValue(editingContextId, path, imgInfo);
+                SetValue(editingContextId, path, imgInfo);
             }
             return new EmptyResult();
         }
