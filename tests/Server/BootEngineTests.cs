@@ -14,6 +14,7 @@ namespace Tests.Server
         public void ControlInstanceRunsItsStepsPhaseByPhaseInOrdinalOrder()
         {
             Settings.InstanceSettings = new InstanceParameters("Tests.CONTROLINSTANCE", ".", null, InstanceType.ControlInstance, null, null, null, -1);
+            Settings.GetSettings().ServerConfigurationPort = HostJobsTests.FreePort(); // its configuration service stays open here
             Type type = typeof(RenroNix.Program).Assembly.GetType("RenroNix.Instances.Implementations.ControlInstance");
             type.GetMethod("Start").Invoke(Activator.CreateInstance(type, true), null);
 
