@@ -37,6 +37,12 @@ namespace Tests.Report
     [Collection("Server")]
     public class ReportViewServiceTests
     {
+        /// <summary>The core services as ServerFixture hosts them (again if a test closed them), the clients pointed there.</summary>
+        internal static void HostCoreServices()
+        {
+            ServerFixture.Restore();
+        }
+
         internal static StoredReport StoreOrdersReport(string batch)
         {
             ORM<ReportTestOrder> orders = new ORM<ReportTestOrder>();

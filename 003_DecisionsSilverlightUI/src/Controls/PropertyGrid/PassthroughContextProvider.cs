@@ -35,6 +35,13 @@ namespace Decisions.Silverlight.UI.Controls.PropertyGrid
         public void SetValue(string[] path, object value) => inner.SetValue(path, value);
         public IContextProvider CreateContextForProperty(string[] path) => Wrap(inner.CreateContextForProperty(path));
         public IContextProvider CreateContextForProperty(string[] path, int index) => Wrap(inner.CreateContextForProperty(path, index));
+        public string ContextID { get => inner.ContextID; set => inner.ContextID = value; }
+        public ValidationIssue[] GetInvalidReasons(string[] path) => inner.GetInvalidReasons(path);
+        public System.Collections.Generic.Dictionary<string, object> GetEditorConfigurationValue(string[] path) => inner.GetEditorConfigurationValue(path);
+        public IContextProvider AddValueAndCreateContext(string[] path, string itemType) => Wrap(inner.AddValueAndCreateContext(path, itemType));
+        public void RemoveValue(string[] path, int index) => inner.RemoveValue(path, index);
+        public int MoveValueUp(string[] path, int index) => inner.MoveValueUp(path, index);
+        public int MoveValueDown(string[] path, int index) => inner.MoveValueDown(path, index);
 
         IContextProvider Wrap(IContextProvider sub)
         {

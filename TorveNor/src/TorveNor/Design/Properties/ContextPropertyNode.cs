@@ -8,5 +8,9 @@ namespace TorveNor.Design.Properties
 	{
 		[DataMember] public string DisplayLabel { get; set; }
 		[DataMember] public string EditorClassName { get; set; }
+		/// <summary>The property's type (full name).</summary>
+		[DataMember] public string PropertyTypeName { get; set; }
+		[DataMember] public bool IsReadOnly { get; set; }
+		[DataMember] public bool IsRequired { get; set; }
 	}
 }

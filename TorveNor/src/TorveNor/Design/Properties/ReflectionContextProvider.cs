@@ -1,126 +1,281 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using TorveNor.Design.Properties.Attributes;
+using TorveNor.Utilities;
 
 namespace TorveNor.Design.Properties
 {
-	/// <summary>
-	/// An object edited in place: its categories and properties are read from the [PropertyClassification] of its
-	/// public properties ([PropertyHidden] ones left out), its issues from its validation rules.
-	/// </summary>
-	public class ReflectionContextProvider : IContextProvider
-	{
-		readonly object target;
+    /// <summary>
+    /// Edits an object's public properties and fields by reflection: [PropertyClassification] places them in categories
+    /// and names them, [PropertyHidden] and [PropertyHiddenByValue...] keep them out, the member's editor attribute gives
+    /// its editor and settings; values are set back converted to the member's type and checked by the ValidationEngine.
+    /// </summary>
+    public class ReflectionContextProvider : IContextProvider
+    {
+        private readonly Dictionary<MemberInfo, object> originalValues;
 
-		public ReflectionContextProvider(object target)
-		{
-			this.target = target;
-		}
+        public ReflectionContextProvider(object target)
+        {
+            Target = target;
+            originalValues = Members().ToDictionary(m => m, GetMemberValue);
+        }
 
-		public event ContextProviderEventHandler NodeChanged;
-		public event ContextProviderEditCompleteEventHandler AfterEditComplete;
+        public object Target { get; private set; }
 
-		public bool IsAsync => false;
+        public string ContextID { get; set; }
 
-		IEnumerable<Tuple<PropertyInfo, PropertyClassificationAttribute>> Properties =>
-			target == null ? Enumerable.Empty<Tuple<PropertyInfo, PropertyClassificationAttribute>>() :
-			target.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
-				.Where(p => p.CanRead && p.GetIndexParameters().Length == 0 && !p.IsDefined(typeof(PropertyHiddenAttribute), true))
-				.Select(p => Tuple.Create(p, (PropertyClassificationAttribute)p.GetCustomAttributes(typeof(PropertyClassificationAttribute), true).FirstOrDefault()))
-				.Where(t => t.Item2 != null);
+        public event ContextProviderEventHandler NodeChanged;
+        public event ContextProviderEditCompleteEventHandler AfterEditComplete;
 
-		public ContextNode[] GetRootNodes() => GetChildrenNodes(new string[0]);
+        public bool IsAsync => false;
 
-		/// <summary>The categories and properties directly under the category path.</summary>
-		public ContextNode[] GetChildrenNodes(string[] path)
-		{
-			path = path ?? new string[0];
-			var nodes = new List<ContextNode>();
-			foreach (var property in Properties)
-			{
-				var categories = property.Item2.Categories ?? new string[0];
-				if (categories.Length < path.Length || !categories.Take(path.Length).SequenceEqual(path)) continue;
-				if (categories.Length == path.Length)
-				{
-					var editor = (PropertyEditorAttribute)property.Item1.GetCustomAttributes(typeof(PropertyEditorAttribute), true).FirstOrDefault();
-					nodes.Add(new ContextPropertyNode
-					{
-						Name = property.Item1.Name,
-						DisplayLabel = property.Item2.Name ?? property.Item1.Name,
-						Index = property.Item2.Order,
-						EditorClassName = editor != null ? editor.EditorTypeName : property.Item1.PropertyType.FullName
-					});
-				}
-				else
-				{
-					string category = categories[path.Length];
-					var existing = nodes.OfType<ContextCategoryNode>().FirstOrDefault(n => n.Name == category);
-					if (existing == null) nodes.Add(new ContextCategoryNode { Name = category, Index = property.Item2.Order });
-					else existing.Index = Math.Min(existing.Index, property.Item2.Order);
-				}
-			}
-			return nodes.OrderBy(n => n.Index).ThenBy(n => n.Name).ToArray();
-		}
+        public ObjectEditorInformation GetObjectEditors() => new ObjectEditorInformation { Editors = new EditorInformation[0] };
 
-		public ValidationIssue[] GetInvalidReasons() => target == null ? new ValidationIssue[0] : ValidationEngine.RunRulesOnObject(target);
+        private IEnumerable<MemberInfo> Members()
+        {
+            if (Target == null) return new MemberInfo[0];
+            return Target.GetType().GetMembers(BindingFlags.Public | BindingFlags.Instance)
+                .Where(m => (m is PropertyInfo p && p.CanRead && p.GetIndexParameters().Length == 0) || m is FieldInfo);
+        }
 
-		public ObjectEditorInformation GetObjectEditors() => new ObjectEditorInformation { Editors = new EditorInformation[0] };
+        private IEnumerable<MemberInfo> VisibleMembers()
+        {
+            return Members().Where(m => !m.IsDefined(typeof(PropertyHiddenAttribute), true)
+                && !m.GetCustomAttributes(typeof(PropertyHiddenByValueAttribute), true).Cast<PropertyHiddenByValueAttribute>().Any(a => a.IsHidden(Target)));
+        }
 
-		public IContextProvider CreateContextForProperty(string[] path)
-		{
-			var value = ValueAt(path);
-			return value == null ? null : new ReflectionContextProvider(value);
-		}
+        private static string[] Categories(MemberInfo member)
+        {
+            PropertyClassificationAttribute c = (PropertyClassificationAttribute)member.GetCustomAttributes(typeof(PropertyClassificationAttribute), true).FirstOrDefault();
+            return c == null ? new string[0] : c.Categories;
+        }
 
-		public IContextProvider CreateContextForProperty(string[] path, int index)
-		{
-			var list = ValueAt(path) as IList;
-			return list == null || index < 0 || index >= list.Count || list[index] == null ? null : new ReflectionContextProvider(list[index]);
-		}
+        private static int Order(MemberInfo member)
+        {
+            PropertyClassificationAttribute c = (PropertyClassificationAttribute)member.GetCustomAttributes(typeof(PropertyClassificationAttribute), true).FirstOrDefault();
+            return c == null ? 0 : c.Order;
+        }
 
-		/// <summary>The value of the named setting on the property's attributes (for instance its editor attribute).</summary>
-		public object GetEditorConfigurationValue(string[] path, string key)
-		{
-			var property = PropertyAt(path);
-			if (property == null) return null;
-			foreach (var attribute in property.GetCustomAttributes(true))
-			{
-				var setting = attribute.GetType().GetProperty(key, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
-				if (setting != null) return setting.GetValue(attribute, null);
-			}
-			return null;
-		}
+        private static Type MemberType(MemberInfo member)
+        {
+            return member is PropertyInfo p ? p.PropertyType : ((FieldInfo)member).FieldType;
+        }
 
-		public object GetValue(string[] path) => ValueAt(path);
+        private object GetMemberValue(MemberInfo member)
+        {
+            return member is PropertyInfo p ? p.GetValue(Target, null) : ((FieldInfo)member).GetValue(Target);
+        }
 
-		/// <summary>Sets the property and tells listeners that its node changed.</summary>
-		public void SetValue(string[] path, object value)
-		{
-			var property = PropertyAt(path);
-			if (property == null || !property.CanWrite) return;
-			property.SetValue(target, value, null);
-			if (NodeChanged != null)
-				NodeChanged(this, new ContextProviderEventArgs(path, GetChildrenNodes(path.Take(path.Length - 1).ToArray()).FirstOrDefault(n => n.Name == property.Name)));
-		}
+        private void SetMemberValue(MemberInfo member, object value)
+        {
+            if (member is PropertyInfo p) p.SetValue(Target, value, null);
+            else ((FieldInfo)member).SetValue(Target, value);
+        }
 
-		public void EditComplete(EditCompleteType result)
-		{
-			if (AfterEditComplete != null)
-				AfterEditComplete(this, new ContextProviderEditCompleteEventArgs(result));
-		}
+        private static Attribute EditorAttribute(MemberInfo member)
+        {
+            return member.GetCustomAttributes(true).OfType<Attribute>()
+                .FirstOrDefault(a => a is PropertyEditorAttribute || a.GetType().Name.EndsWith("EditorAttribute"));
+        }
 
-		PropertyInfo PropertyAt(string[] path)
-		{
-			string name = path != null && path.Length > 0 ? path[path.Length - 1] : null;
-			return name == null || target == null ? null : target.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
-		}
+        private ContextNode BuildPropertyNode(MemberInfo member)
+        {
+            Type type = MemberType(member);
+            PropertyClassificationAttribute c = (PropertyClassificationAttribute)member.GetCustomAttributes(typeof(PropertyClassificationAttribute), true).FirstOrDefault();
+            Attribute editor = EditorAttribute(member);
+            ContextPropertyNode node = type.IsArray ? new ContextListPropertyNode() { ItemTypeName = type.GetElementType().FullName } : new ContextPropertyNode();
+            node.Name = member.Name;
+            node.DisplayLabel = c != null && !string.IsNullOrEmpty(c.Name) ? c.Name : member.Name;
+            node.Index = Order(member);
+            node.PropertyTypeName = type.FullName;
+            node.EditorClassName = editor is PropertyEditorAttribute pe ? pe.EditorTypeName : editor != null ? editor.GetType().Name.Substring(0, editor.GetType().Name.Length - "Attribute".Length) : type.FullName;
+            node.IsReadOnly = (member is PropertyInfo p && !p.CanWrite) || member.IsDefined(typeof(ReadonlyEditorAttribute), true);
+            node.IsRequired = member.IsDefined(typeof(RequiredPropertyAttribute), true);
+            return node;
+        }
 
-		object ValueAt(string[] path)
-		{
-			var property = PropertyAt(path);
-			return property == null ? null : property.GetValue(target, null);
-		}
-	}
+        /// <summary>The categories directly under <paramref name="categoryPath"/> and the members placed at it.</summary>
+        private ContextNode[] GetNodesAt(string[] categoryPath)
+        {
+            List<ContextNode> nodes = new List<ContextNode>();
+            foreach (MemberInfo member in VisibleMembers())
+            {
+                string[] categories = Categories(member);
+                if (categories.Length < categoryPath.Length || !categories.Take(categoryPath.Length).SequenceEqual(categoryPath)) continue;
+                if (categories.Length == categoryPath.Length)
+                {
+                    nodes.Add(BuildPropertyNode(member));
+                    continue;
+                }
+                string name = categories[categoryPath.Length];
+                ContextNode category = nodes.FirstOrDefault(n => n is ContextCategoryNode && n.Name == name);
+                if (category == null) nodes.Add(new ContextCategoryNode() { Name = name, Index = Order(member) });
+                else category.Index = Math.Min(category.Index, Order(member));
+            }
+            return nodes.OrderBy(n => n.Index).ThenBy(n => n.Name).ToArray();
+        }
+
+        public ContextNode[] GetRootNodes()
+        {
+            return GetNodesAt(new string[0]);
+        }
+
+        public ContextNode[] GetChildrenNodes(string[] path)
+        {
+            return GetNodesAt(path ?? new string[0]);
+        }
+
+        /// <summary>The member a path names: its last segment, placed under the categories before it.</summary>
+        private MemberInfo FindMember(string[] path)
+        {
+            if (path == null || path.Length == 0) throw new ArgumentException("No member in an empty path.");
+            string[] categories = path.Take(path.Length - 1).ToArray();
+            MemberInfo member = VisibleMembers().FirstOrDefault(m => m.Name == path[path.Length - 1] && Categories(m).SequenceEqual(categories));
+            if (member == null) throw new ArgumentException("No property at " + string.Join(",", path));
+            return member;
+        }
+
+        public object GetValue(string[] path)
+        {
+            return GetMemberValue(FindMember(path));
+        }
+
+        /// <summary>Sets the member and tells listeners that its node changed.</summary>
+        public void SetValue(string[] path, object value)
+        {
+            MemberInfo member = FindMember(path);
+            SetMemberValue(member, ConvertTo(value, MemberType(member)));
+            if (NodeChanged != null)
+                NodeChanged(this, new ContextProviderEventArgs(path, BuildPropertyNode(member)));
+        }
+
+        private static object ConvertTo(object value, Type type)
+        {
+            if (value == null || type.IsInstanceOfType(value)) return value;
+            Type inner = Nullable.GetUnderlyingType(type) ?? type;
+            if (value is string text && text.Length == 0 && inner != typeof(string)) return null;
+            if (inner.IsEnum) return Enum.Parse(inner, value.ToString());
+            if (inner.IsArray && value is IEnumerable items)
+            {
+                object[] converted = items.Cast<object>().Select(i => ConvertTo(i, inner.GetElementType())).ToArray();
+                Array array = Array.CreateInstance(inner.GetElementType(), converted.Length);
+                Array.Copy(converted, array, converted.Length);
+                return array;
+            }
+            if (inner == typeof(Guid)) return new Guid(value.ToString());
+            if (inner == typeof(TimeSpan)) return TimeSpan.Parse(value.ToString(), CultureInfo.InvariantCulture);
+            return Convert.ChangeType(value, inner, CultureInfo.InvariantCulture);
+        }
+
+        public ValidationIssue[] GetInvalidReasons()
+        {
+            return ValidationEngine.RunRulesOnObject(Target);
+        }
+
+        public ValidationIssue[] GetInvalidReasons(string[] path)
+        {
+            string name = path == null || path.Length == 0 ? null : path[path.Length - 1];
+            return GetInvalidReasons().Where(i => i.ReferenceProperty == name).ToArray();
+        }
+
+        /// <summary>The settings of the member's editor: those a data-provider editor gives for the target, else the editor attribute's own properties.</summary>
+        public Dictionary<string, object> GetEditorConfigurationValue(string[] path)
+        {
+            Attribute editor = EditorAttribute(FindMember(path));
+            if (editor is PropertyEditorDataProviderAttribute provider)
+                return provider.GetEditorData(Target, new MemberInformation()) ?? new Dictionary<string, object>();
+            if (editor == null) return new Dictionary<string, object>();
+            return editor.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
+                .Where(p => p.DeclaringType != typeof(Attribute) && p.DeclaringType != typeof(PropertyEditorAttribute) && p.GetIndexParameters().Length == 0)
+                .ToDictionary(p => p.Name, p => p.GetValue(editor, null));
+        }
+
+        /// <summary>Cancel puts back the values the members had when the provider was made; the other ends keep the edits. Listeners are told.</summary>
+        public void EditComplete(EditCompleteType completeType)
+        {
+            if (completeType == EditCompleteType.Cancel)
+                foreach (KeyValuePair<MemberInfo, object> original in originalValues)
+                    if (!(original.Key is PropertyInfo p) || p.CanWrite) SetMemberValue(original.Key, original.Value);
+            if (AfterEditComplete != null)
+                AfterEditComplete(this, new ContextProviderEditCompleteEventArgs(completeType));
+        }
+
+        /// <summary>The value of the named setting (any case) on the member's attributes, for instance its editor attribute.</summary>
+        public object GetEditorConfigurationValue(string[] path, string key)
+        {
+            foreach (object attribute in FindMember(path).GetCustomAttributes(true))
+            {
+                PropertyInfo setting = attribute.GetType().GetProperty(key, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
+                if (setting != null) return setting.GetValue(attribute, null);
+            }
+            return null;
+        }
+
+        private List<object> GetList(string[] path, out MemberInfo member)
+        {
+            member = FindMember(path);
+            return ((IEnumerable)GetMemberValue(member) ?? new object[0]).Cast<object>().ToList();
+        }
+
+        private void SetList(MemberInfo member, List<object> items)
+        {
+            SetMemberValue(member, ConvertTo(items.ToArray(), MemberType(member)));
+        }
+
+        public void RemoveValue(string[] path, int index)
+        {
+            List<object> items = GetList(path, out MemberInfo member);
+            items.RemoveAt(index);
+            SetList(member, items);
+        }
+
+        public int MoveValueUp(string[] path, int index)
+        {
+            return Move(path, index, index - 1);
+        }
+
+        public int MoveValueDown(string[] path, int index)
+        {
+            return Move(path, index, index + 1);
+        }
+
+        /// <summary>Swaps the items at index and to; an item at the end it moves toward stays. Returns its index.</summary>
+        private int Move(string[] path, int index, int to)
+        {
+            List<object> items = GetList(path, out MemberInfo member);
+            if (to < 0 || to >= items.Count) return index;
+            object item = items[index];
+            items[index] = items[to];
+            items[to] = item;
+            SetList(member, items);
+            return to;
+        }
+
+        /// <summary>Adds a new item of itemType (the list's item type when none is named) to the list at path; the result edits it.</summary>
+        public IContextProvider AddValueAndCreateContext(string[] path, string itemType)
+        {
+            List<object> items = GetList(path, out MemberInfo member);
+            Type type = string.IsNullOrEmpty(itemType) ? MemberType(member).GetElementType() : TypeUtilities.FindTypeByFullName(itemType);
+            object item = Activator.CreateInstance(type);
+            items.Add(item);
+            SetList(member, items);
+            return new ReflectionContextProvider(item);
+        }
+
+        public IContextProvider CreateContextForProperty(string[] path)
+        {
+            object value = GetValue(path);
+            return value == null ? null : new ReflectionContextProvider(value);
+        }
+
+        public IContextProvider CreateContextForProperty(string[] path, int index)
+        {
+            List<object> items = GetList(path, out MemberInfo member);
+            return index < 0 || index >= items.Count || items[index] == null ? null : new ReflectionContextProvider(items[index]);
+        }
+    }
 }

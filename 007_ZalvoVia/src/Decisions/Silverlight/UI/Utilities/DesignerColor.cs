@@ -1,4 +1,5 @@
 using TorveNor.Design.ConfigurationStorage.Attributes;
+using TorveNor.ServiceLayer.Services.Theme;
 
 namespace Decisions.Silverlight.UI.Utilities
 {
@@ -18,5 +19,11 @@ namespace Decisions.Silverlight.UI.Utilities
         /// <summary>With a themed color: the theme brush, as "category.control.property".</summary>
         [WritableValue]
         public string ThemeBrushKey { get; set; }
+
+        [WritableValue]
+        public DesignerGradientDirection GradientDirection { get; set; }
+
+        [WritableValue]
+        public DesignerGradient[] GradientDefinition { get; set; }
     }
 }

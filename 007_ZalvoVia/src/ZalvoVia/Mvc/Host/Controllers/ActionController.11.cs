@@ -12,27 +12,15 @@ using TorveNor.Design.Form;
 using TorveNor.Design.Report;
 using TorveNor.Design.Report.Service;
 using TorveNor.Design.Report.Service.Comunication;
-using TorveNor.ServiceLayer.Data;
-using TorveNor.ServiceLayer.Data.ContentRepository;
-using TorveNor.ServiceLayer.Data.Personalization;
 using TorveNor.ServiceLayer.Services.Folder;
-using TorveNor.ServiceLayer.Services.Folder.EffectivePermissions;
-using TorveNor.ServiceLayer.Services.Search;
 using TorveNor.ServiceLayer.Services.Theme;
 using TorveNor.ServiceLayer.Utilities;
-using TorveNor.Utilities.Caching;
-using TorveNor.Utilities.ObjectLinker;
-using TorveNor.Utilities.Reflection;
 using TorveNor.Design.Properties;
-using TorveNor.Utilities.Derivation;
-using TorveNor.Utilities.Types;
-using ZalvoVia.Mvc.Host.Models.FormComponents;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
 using ZalvoVia.Mvc.Host.Helpers;
+using ZalvoVia.Mvc.Host.Helpers.Theming;
 using ZalvoVia.Mvc.Host.Models;
-using ZalvoVia.Mvc.Host.Models.EditModels;
 using ZalvoVia.Mvc.Host.Models.PropertyGrid;
-using ZalvoVia.Mvc.Host.Providers;
 using ZalvoVia.Security;
 using Newtonsoft.Json;
 using Welnotec.Components.Page;
@@ -87,7 +75,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
             
                 ViewBag.IsMobileRequest = isMobileRequest;
 
-                return PartialView("~/Views/Action/propertygrid/propertygridview.cshtml", contextProviderNodeModel);
+                return PartialView("~/Views/Action/PropertyGrid/PropertyGridView.cshtml", contextProviderNodeModel);
             }
             
             // Without a report context id, nothing is rendered.

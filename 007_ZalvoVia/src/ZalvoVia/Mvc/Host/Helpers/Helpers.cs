@@ -2,22 +2,25 @@ using System;
 using System.IO;
 using System.Web;
 using TorveNor.ServiceLayer.Services.Folder;
-using ZalvoVia.MVC.Host;
 
 namespace ZalvoVia.Mvc.Host.Helpers
 {
 	/// <summary>
 	/// What kind of browser a request comes from, as the Force* query switches (Global.asax.cs) set it in the session
-	/// or the ContextDisplayType cookie, else as its user agent tells; and the views and URLs that follow from it.
+	/// or the ContextDisplayType cookie, else as its user agent tells (phones: "Mobi", "iPhone", "Android"; tablets:
+	/// "iPad", "Tablet", Android without "Mobile"); and the views and URLs that follow from it.
 	/// </summary>
 	public static class Helpers
 	{
+		/// <summary>The session key and the mobile views' name of MvcApplication (Global.asax.cs).</summary>
+		private const string BROWSER_DISPLAY_TYPE = "BROWSER-DISPLAY-TYPE", MOBILE_VIEW_NAME = "Mobile";
+
 		/// <summary>The display type the request was forced to, if any.</summary>
 		private static DisplayType? GetForcedDisplayType(HttpContext context)
 		{
 			if (context == null) return null;
-			if (context.Session != null && context.Session[MvcApplication.BROWSER_DISPLAY_TYPE] is DisplayType)
-				return (DisplayType)context.Session[MvcApplication.BROWSER_DISPLAY_TYPE];
+			if (context.Session != null && context.Session[BROWSER_DISPLAY_TYPE] is DisplayType)
+				return (DisplayType)context.Session[BROWSER_DISPLAY_TYPE];
 			HttpCookie cookie = context.Request.Cookies["ContextDisplayType"];
 			DisplayType type;
 			if (cookie != null && Enum.TryParse(cookie.Value, out type)) return type;
@@ -31,9 +34,8 @@ namespace ZalvoVia.Mvc.Host.Helpers
 
 		public static bool IsMobileRequest(HttpContext context)
 		{
-			if (context == null) return false;
 			string agent = UserAgent(context);
-			return context.Request.Browser.IsMobileDevice || agent.IndexOf("Mobi", StringComparison.OrdinalIgnoreCase) >= 0
+			return agent.IndexOf("Mobi", StringComparison.OrdinalIgnoreCase) >= 0 || agent.IndexOf("iPhone", StringComparison.OrdinalIgnoreCase) >= 0
 				|| agent.IndexOf("Android", StringComparison.OrdinalIgnoreCase) >= 0 || agent.IndexOf("iPad", StringComparison.OrdinalIgnoreCase) >= 0;
 		}
 
@@ -65,10 +67,8 @@ namespace ZalvoVia.Mvc.Host.Helpers
 
 		public static bool IsIEBrowser()
 		{
-			HttpContext context = HttpContext.Current;
-			if (context == null) return false;
-			string agent = UserAgent(context);
-			return context.Request.Browser.Browser.IndexOf("IE", StringComparison.Ordinal) >= 0 || agent.IndexOf("Trident/", StringComparison.Ordinal) >= 0;
+			string agent = UserAgent(HttpContext.Current);
+			return agent.IndexOf("MSIE ", StringComparison.Ordinal) >= 0 || agent.IndexOf("Trident/", StringComparison.Ordinal) >= 0;
 		}
 
 		/// <summary>Whether the portal embeds its Silverlight client: on a desktop browser not forced to plain HTML.</summary>
@@ -86,7 +86,7 @@ namespace ZalvoVia.Mvc.Host.Helpers
 			HttpContext context = HttpContext.Current;
 			if (context != null && IsMobileNotIpad(context))
 			{
-				string mobilePath = path.Substring(0, path.Length - ".cshtml".Length) + "." + MvcApplication.MOBILE_VIEW_NAME + ".cshtml";
+				string mobilePath = path.Substring(0, path.Length - ".cshtml".Length) + "." + MOBILE_VIEW_NAME + ".cshtml";
 				if (File.Exists(context.Server.MapPath(mobilePath))) return mobilePath;
 			}
 			return path;

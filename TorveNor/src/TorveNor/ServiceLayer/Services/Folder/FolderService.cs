@@ -6,6 +6,7 @@ using TorveNor.Data.ORMapper;
 using TorveNor.ServiceLayer.Actions;
 using TorveNor.ServiceLayer.Actions.Common;
 using TorveNor.ServiceLayer.Services.Accounts;
+using TorveNor.ServiceLayer.Services.ContextData;
 using TorveNor.ServiceLayer.Utilities;
 using TorveNor.Utilities;
 
@@ -93,7 +94,8 @@ namespace TorveNor.ServiceLayer.Services.Folder
             for (Folder parent = folder.EntityFolderID == null ? null : folders.Fetch(folder.EntityFolderID); parent != null;
                 parent = parent.EntityFolderID == null ? null : folders.Fetch(parent.EntityFolderID))
                 parents.Add(new ParentFolderData() { FolderId = parent.FolderID, FolderName = parent.EntityName });
-            return new FolderViewData() { FolderID = folder.FolderID, FolderName = folder.EntityName, ShowInTree = folder.ShowInTree, Parents = parents.ToArray() };
+            return new FolderViewData() { FolderID = folder.FolderID, FolderName = folder.EntityName, ShowInTree = folder.ShowInTree, Parents = parents.ToArray(),
+                FolderData = new[] { new DataPair("EntityName", folder.EntityName), new DataPair("EntityDescription", folder.EntityDescription), new DataPair("FullPath", folder.FullPath) } };
         }
 
         /// <summary>The folders whose path starts with the given one ('/' or '\\' separated, any case).</summary>
@@ -141,13 +143,16 @@ namespace TorveNor.ServiceLayer.Services.Folder
             return isPublic || isHome ? FolderPermission.READ : FolderPermission.NONE;
         }
 
-        /// <summary>The actions offered on any entity (the global actions) of the given types; on a folder, those its
-        /// behaviour (FolderBehaviorType, else the default) makes of them.</summary>
+        /// <summary>The actions stored for the entity's type, then those offered on any entity (the global actions), of the
+        /// given types (All, the default: every kind); on a folder, those its behaviour (FolderBehaviorType, else the default) makes of them.</summary>
         [RegisterUser]
         public BaseActionType[] GetActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId)
         {
-            BaseActionType[] actions = CommonActionService.Instance.GetGlobalActionHeaders(userContext, types)
-                .Select(h => new BaseActionType() { ActionUniqueName = h.ActionUniqueName, Name = h.Name, Category = h.Category }).ToArray();
+            bool all = types == null || types.Contains(EntityActionType.All);
+            BaseActionType[] actions = new ORM<EntityTypeAction>().Fetch(new WhereCondition[] { new FieldWhereCondition("entity_type_name", QueryMatchType.Equals, entityTypeName) }, false, true)
+                .Where(a => all || types.Contains(a.ActionType)).OrderBy(a => a.Category).ThenBy(a => a.Name).Select(a => a.ToAction())
+                .Concat(CommonActionService.Instance.GetGlobalActionHeaders(userContext, types)
+                .Select(h => new BaseActionType() { ActionUniqueName = h.ActionUniqueName, Name = h.Name, Category = h.Category })).ToArray();
             Folder folder = entityTypeName == typeof(Folder).FullName && entityId != null ? folders.Fetch(entityId) : null;
             if (folder == null) return actions;
             return (TypeUtilities.InstantiateFromString<DefaultFolderBehavior>(folder.FolderBehaviorType) ?? new DefaultFolderBehavior()).GetFolderActions(folder, actions, types);
@@ -203,6 +208,80 @@ namespace TorveNor.ServiceLayer.Services.Folder
             folder = new Folder() { FolderID = folderId, EntityName = name, EntityFolderID = parentFolderId, FullPath = parent == null ? name : parent.FullPath + "/" + name };
             folders.Store(folder);
             return folder;
+        }
+
+        [RegisterUser]
+        public EntityDescriptionAndActions GetDescriptionAndActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId)
+        {
+            BaseActionType[] actions = GetActionsForAnyEntity(userContext, types, entityTypeName, entityId);
+            EntityHeaderData entity = GetEntityByID(userContext, entityId);
+            return new EntityDescriptionAndActions() { Actions = actions, ActionHeaders = actions.Cast<ActionHeader>().ToArray(), Description = entity == null ? null : entity.EntityDescription };
+        }
+
+        [RegisterUser]
+        public BaseActionType GetActionByUniqueName(AbstractUserContext userContext, string actionUniqueName)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            EntityTypeAction action = new ORM<EntityTypeAction>().Fetch(actionUniqueName);
+            return action == null ? null : action.ToAction();
+        }
+
+        /// <summary>The entity's header row; a folder's is made from the folder.</summary>
+        [RegisterUser]
+        public EntityHeaderData GetEntityByID(AbstractUserContext userContext, string entityId)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            EntityHeaderData entity = new ORM<EntityHeaderData>().Fetch(entityId);
+            Folder folder = entity == null ? folders.Fetch(entityId) : null;
+            if (folder != null)
+                entity = new EntityHeaderData() { Id = folder.FolderID, EntityName = folder.EntityName, FolderID = folder.EntityFolderID, TypeName = typeof(Folder).FullName, ShortTypeName = typeof(Folder).Name };
+            return entity;
+        }
+
+        /// <summary>The folder's parents, nearest first.</summary>
+        [RegisterUser]
+        public ParentFolderData[] GetParentFolders(AbstractUserContext userContext, string folderId)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            List<ParentFolderData> parents = new List<ParentFolderData>();
+            Folder folder = folders.Fetch(folderId);
+            for (Folder parent = folder == null || folder.EntityFolderID == null ? null : folders.Fetch(folder.EntityFolderID); parent != null;
+                parent = parent.EntityFolderID == null ? null : folders.Fetch(parent.EntityFolderID))
+                parents.Add(new ParentFolderData() { FolderId = parent.FolderID, FolderName = parent.EntityName, FolderDisplayName = parent.EntityName, ShowInTree = parent.ShowInTree });
+            return parents.ToArray();
+        }
+
+        /// <summary>The user's root folders (as GetMyRootFoldersForTree lists them).</summary>
+        [RegisterUser]
+        public Folder[] GetMyRootFolders(AbstractUserContext userContext)
+        {
+            return GetMyRootFoldersForTree(userContext).Select(f => folders.Fetch(f.FolderID)).ToArray();
+        }
+
+        /// <summary>The id of the system folder; null for the root, which is the folders without a parent.</summary>
+        [RegisterUser]
+        public string GetSystemFolderID(AbstractUserContext userContext, SystemFolder systemFolder)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            Folder folder = folders.Fetch(systemFolder.ToString());
+            return folder == null ? null : folder.FolderID;
+        }
+
+        /// <summary>The id of the folder at <paramref name="path"/> ("A/B") under the folder <paramref name="rootFolderId"/>; each missing folder is made with the behaviour given.</summary>
+        public static string CreateSubPath(AbstractUserContext userContext, string rootFolderId, string path, string folderBehaviorType)
+        {
+            string folderId = rootFolderId;
+            foreach (string name in (path ?? "").Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                Folder folder = Instance.GetSubFolders(userContext, folderId).FirstOrDefault(f => f.EntityName == name);
+                if (folder == null)
+                {
+                    folder = new Folder(Guid.NewGuid().ToString(), name, folderId) { FolderBehaviorType = folderBehaviorType };
+                    Instance.Save(userContext, folder);
+                }
+                folderId = folder.FolderID;
+            }
+            return folderId;
         }
     }
 }

@@ -15,16 +15,24 @@ namespace TorveNor.ServiceLayer.Services.Folder
         [OperationContract] FolderForTree GetFolderForTreeById(AbstractUserContext userContext, string folderId);
         [OperationContract] FolderForTree GetFolderForTreeByPath(AbstractUserContext userContext, string path);
         [OperationContract] bool HasSubFoldersInTree(AbstractUserContext userContext, string folderId);
-        [OperationContract] FolderViewData GetFolderViewData(AbstractUserContext userContext, string folderId, EntityActionType[] actionTypes);
-        [OperationContract] SubFolderData[] GetFoldersByPath(AbstractUserContext userContext, string path);
-        [OperationContract] EntityHeaderData[] SearchEntities(AbstractUserContext userContext, string textToSearch, EntityTypeInfo[] entityTypes, bool excludeHidden, bool searchDescription,
-            DateTime? olderThan, DateTime? newerThan, bool createdByMe, bool lastUpdatedByMe, DateTime? updatedWithinDays, DateTime? notUpdatedWithinDays, string[] tags, string rootFolderId, FolderSearchType? folderSearchType);
         /// <summary>
         /// The actions of the given types that the user may run on the entity (or folder) entityId of type entityTypeName.
         /// </summary>
         [OperationContract]
         [ServiceKnownType(typeof(SessionUserContext))]
         BaseActionType[] GetActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId);
+        [OperationContract] FolderViewData GetFolderViewData(AbstractUserContext userContext, string folderId, EntityActionType[] actionTypes);
+        [OperationContract] SubFolderData[] GetFoldersByPath(AbstractUserContext userContext, string path);
+        [OperationContract] EntityHeaderData[] SearchEntities(AbstractUserContext userContext, string textToSearch, EntityTypeInfo[] entityTypes, bool excludeHidden, bool searchDescription,
+            DateTime? olderThan, DateTime? newerThan, bool createdByMe, bool lastUpdatedByMe, DateTime? updatedWithinDays, DateTime? notUpdatedWithinDays, string[] tags, string rootFolderId, FolderSearchType? folderSearchType);
         [OperationContract] FolderPermission GetAccountEffectivePermission(AbstractUserContext userContext, string folderId, string accountId);
+        [OperationContract] EntityDescriptionAndActions GetDescriptionAndActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId);
+        [OperationContract] BaseActionType GetActionByUniqueName(AbstractUserContext userContext, string actionUniqueName);
+        [OperationContract] EntityHeaderData GetEntityByID(AbstractUserContext userContext, string entityId);
+        [OperationContract] Folder GetByID(AbstractUserContext userContext, string folderId);
+        [OperationContract] ParentFolderData[] GetParentFolders(AbstractUserContext userContext, string folderId);
+        [OperationContract] Folder[] GetSubFolders(AbstractUserContext userContext, string folderId);
+        [OperationContract] Folder[] GetMyRootFolders(AbstractUserContext userContext);
+        [OperationContract] string GetSystemFolderID(AbstractUserContext userContext, SystemFolder systemFolder);
     }
 }

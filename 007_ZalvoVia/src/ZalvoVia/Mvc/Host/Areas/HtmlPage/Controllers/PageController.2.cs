@@ -89,7 +89,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers {
             }
 
             // If no page matches, firstPage stays empty and Index gets an empty page name.
-            return Index(pageFolderId, firstPage, false, DeviceType: "Window");
+            return Index(pageFolderId, firstPage, false);
         }
 
         /// <summary>
@@ -101,7 +101,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers {
             if (child is SilverContainerBase) {
                 foreach (var childInfo in child.GetChildrenOneLevel<IFormComponent>()) {
                     var children = childInfo;
-                    if (HasViewForMobile(children, orignal != null ? orignal.FirstOrDefault(item => String.Equals(item.ElementId, children.ResourceID, StringComparison.CurrentCultureIgnoreCase)) : null, filtered, orignal)) {
+                    if (HasViewForMobile(children, orignal != null ? orignal.FirstOrDefault(item => String.Equals(item.ElementId, children.ComponentName, StringComparison.CurrentCultureIgnoreCase)) : null, filtered, orignal)) {
                         return true;
                     }
                 }
@@ -380,7 +380,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers {
             // service.
             pageNumber = page;
 
-            var reportConfiguration = updateReportConfiguration(reportId, reportContextId, folderId, sidx, groupBy, filterByData: filterByData);
+            var reportConfiguration = updateReportConfiguration(reportId, reportContextId, folderId, sidx, groupBy, filteringOptions: filterByData);
             reportConfiguration.RowsPerPage = numberOfRowsPerPage;
             reportConfiguration.TextFilter = searchString;
 
