@@ -11,7 +11,7 @@ using System.Windows.Media.Animation;
 using Decisions.Silverlight.UI.Controls.Timber;
 using Decisions.Silverlight.UI.Themes.Controls;
 using Decisions.Silverlight.UI.Tree;
-using DesignerColor = web::Decisions.Silverlight.UI.Utilities.DesignerColor;
+using DesignerColor = global::Decisions.Silverlight.UI.Utilities.DesignerColor;
 using TorveNor.ServiceLayer.Services.Theme;
 
 namespace Decisions.Silverlight.UI.Themes
