@@ -22,6 +22,8 @@ namespace TorveNor.ServiceLayer.Actions
         [DataMember] public RefreshScope RefreshScope { get; set; }
         [DataMember] public bool RequiresLeaseCheck { get; set; }
         [DataMember] public ServerActionHandler ServerActionHandler { get; set; }
+        /// <summary>The action's sort order (its header's Or).</summary>
+        public int Order { get { return Or; } set { Or = value; } }
 
         private static System.Type[] knownTypes;
 

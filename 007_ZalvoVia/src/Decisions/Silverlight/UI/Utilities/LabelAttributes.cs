@@ -14,5 +14,14 @@ namespace Decisions.Silverlight.UI.Utilities
 
         [WritableValue]
         public DesignerColor LabelColor { get; set; }
+
+        [WritableValue]
+        public bool IsBold { get; set; }
+
+        [WritableValue]
+        public bool IsItalic { get; set; }
+
+        [WritableValue]
+        public bool IsUnderlined { get; set; }
     }
 }

@@ -7,7 +7,7 @@ namespace ZalvoVia.Mvc.Host.Helpers
 {
     public class FormLabelHelper
     { 
-        public static string GetStyle(LabelAttributes Attributes, Welnotec.Components.LabelAlignment labelAlignment)
+        public static string GetStyle(LabelAttributes Attributes, global::Welnotec.Components.LabelAlignment labelAlignment)
         {
             string fontFamily = Attributes.FontFamily;
             string fontWeight = "Normal";
@@ -53,7 +53,7 @@ namespace ZalvoVia.Mvc.Host.Helpers
             return controlStyle;
         }
 
-       public static string GetClassNameForHorizontalAlignment(Welnotec.Components.LabelAlignment labelAlignment)
+       public static string GetClassNameForHorizontalAlignment(global::Welnotec.Components.LabelAlignment labelAlignment)
        {
            string horizontalAlignment = labelAlignment.ToString();
            string styleClassName = string.Empty;

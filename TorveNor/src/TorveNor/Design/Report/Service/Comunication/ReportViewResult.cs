@@ -14,5 +14,8 @@ namespace TorveNor.Design.Report.Service.Comunication
 
         [DataMember]
         public int RowCount { get; set; }
+
+        [DataMember]
+        public ReportCells ReportCells { get; set; }
     }
 }
