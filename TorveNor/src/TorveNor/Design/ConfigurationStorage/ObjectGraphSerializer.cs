@@ -40,7 +40,7 @@ namespace TorveNor.Design.ConfigurationStorage
         }
 
         /// <summary>Reads the stored graph into <paramref name="target"/> (its root's values) and returns it.</summary>
-        public static T Deserialize<T>(byte[] data, T target)
+        public static T Deserialize<T>(this byte[] data, T target)
         {
             XElement root = Load(data);
             if (root == null) return target;

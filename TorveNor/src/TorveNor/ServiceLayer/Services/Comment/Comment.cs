@@ -34,6 +34,9 @@ namespace TorveNor.ServiceLayer.Services.Comment
         [ORMField("hidden")]
         [DataMember] public bool Hidden { get; set; }
 
+        [ORMField("comment_type")]
+        [DataMember] public CommentType Type { get; set; }
+
         public string CommentName { get { return EntityName; } set { EntityName = value; } }
 
         public string CommentDescription { get { return EntityDescription; } set { EntityDescription = value; } }

@@ -7,7 +7,8 @@ namespace TorveNor.ServiceLayer.Services.Folder
     public class SilverlightPortalPage : ViewPageData
     {
         [DataMember] public string ConfigurationStorageID { get; set; }
-        [DataMember] public bool IsDefault { get; set; }
         [DataMember] public int Order { get; set; }
+        /// <summary>The device type the page is for ("Any", "Mobile"...); empty: every device.</summary>
+        [DataMember] public string DeviceType { get; set; }
     }
 }

@@ -9,5 +9,8 @@ namespace TorveNor.ServiceLayer.Services.Folder
     {
         [DataMember] public string ViewPageName { get; set; }
         [DataMember] public DisplayType[] DisplayType { get; set; } = new DisplayType[0];
+        [DataMember] public bool IsDefault { get; set; }
+        /// <summary>The form element the page is for (its component name).</summary>
+        [DataMember] public string ElementId { get; set; }
     }
 }

@@ -16,5 +16,12 @@ namespace TorveNor.Design.Report.Service.Comunication
 
 		[DataMember]
 		public string PreviewText { get; set; }
+
+		/// <summary>The cells' colors: one pair per colored column, its value a ReportColors.</summary>
+		[DataMember]
+		public DataPair[] CellColors { get; set; } = new DataPair[0];
+
+		[DataMember]
+		public ReportColors RowColors { get; set; }
 	}
 }

@@ -28,5 +28,7 @@ namespace TorveNor.Design.Report.Service.Comunication
         [DataMember] public bool HasCalendar { get; set; }
         [DataMember] public bool IsFavorite { get; set; }
         [DataMember] public bool IsSnapshot { get; set; }
+        [DataMember] public string[] SharedFilters { get; set; }
+        [DataMember] public TorveNor.Design.Report.Calendar.CalendarItem[] CalendarItems { get; set; }
     }
 }

@@ -3,26 +3,16 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers {
     using System.IO;
     using System.Web.Mvc;
     using System.Collections.Generic;
-    using Decisions.Silverlight.UI.Controls.Report;
     using TorveNor.ServiceLayer.Utilities;
     using System.ComponentModel;
     using System.Linq;
-    using Decisions.Silverlight.DesignSurface;
-    using Decisions.Silverlight.Entities;
     using TorveNor.ServiceLayer;
-    using Decisions.Silverlight.UI.Forms.Fields;
-    using Decisions.Silverlight.UI.Forms.Fields.NumericUpDown;
-    using Decisions.Silverlight.UI.Forms.Fields.PercentageBar;
-    using Decisions.Silverlight.UI.Forms.Rows;
-    using TorveNor.ServiceLayer.Entities;
     using TorveNor.Utilities;
     using TorveNor.ServiceLayer.Services.Folder;
     using Decisions.Silverlight.UI.Controls;
     using Welnotec.Designers.Forms.Containers;
     using Decisions.Silverlight.UI.Forms;
-    using Decisions.Silverlight.Report;
     using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
-    using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models.Chart;
     using ZalvoVia.Mvc.Host.Controllers;
     using ZalvoVia.Mvc.Host.Helpers;
     using ZalvoVia.Mvc.Host.Models;
@@ -37,14 +27,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers {
     using ChartSource = ZalvoVia.Mvc.Host.Areas.HtmlPage.Models.ChartSource;
     using TorveNor.Design.Report.SubcalcFields;
     using System.Reflection;
-    using TorveNor.Utilities.Extensions;
-    using TorveNor.Design.Report.Service.DataService;
     using System.Web;
-    using TorveNor.Design.Report.DynamicRendering;
-    using ZalvoVia.Mvc.Host.Areas.HtmlPage.Helpers;
-    using ZalvoVia.Mvc.Host.Areas.HtmlPage.Helpers.SilverFormComponent;
-    using ZalvoVia.Mvc.Host.Models.ReportPagination;
-    using ZalvoVia.Mvc.Host.Helpers.Meta;
 
     /// <summary>
     /// Only supports the "Default" location for the "SilverContainerBase".

@@ -2,18 +2,13 @@ using System;
 using System.Linq;
 using System.Web.Mvc;
 using System.Web.Security;
-using Decisions.Utilities;
 using ZalvoVia.Mvc.Host.Helpers;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
 using TorveNor;
 using TorveNor.Design.Report.Service;
 using TorveNor.Design.Report.Service.Comunication;
 using TorveNor.ServiceLayer;
-using TorveNor.ServiceLayer.Actions.Authentication;
-using TorveNor.ServiceLayer.Actions.Reporting;
-using TorveNor.ServiceLayer.Services.Authentication;
 using TorveNor.ServiceLayer.Services.ContextData;
-using TorveNor.ServiceLayer.Services.File;
 using TorveNor.Utilities.Data;
 using ZalvoVia.Mvc.Host.Controllers;
 using System.Data;
@@ -21,7 +16,6 @@ using TorveNor.Design.Report;
 using TorveNor.ServiceLayer.Services.Portal;
 using TorveNor.Utilities;
 using TorveNor.Data.DataTypes;
-using ReportViewer.Helpers;
 using System.Collections.Generic;
 using System.Web.WebPages;
 using ZalvoVia.Mvc.Host.Models;
@@ -30,6 +24,7 @@ using System.Web.Hosting;
 using System.Runtime.Serialization;
 using System.Web;
 using Newtonsoft.Json;
+using DateTimeFormat = TorveNor.Utilities.Data.DateTimeFormat;
 
 namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
 {

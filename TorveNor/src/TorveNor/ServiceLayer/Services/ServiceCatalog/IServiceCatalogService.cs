@@ -1,0 +1,11 @@
+using System.ServiceModel;
+using TorveNor.ServiceLayer.Utilities;
+
+namespace TorveNor.ServiceLayer.Services.ServiceCatalog
+{
+    [ServiceContract]
+    public interface IServiceCatalogService
+    {
+        [OperationContract] ServiceCatalogItem GetByID(AbstractUserContext userContext, string id);
+    }
+}

@@ -1,0 +1,14 @@
+using System.Runtime.Serialization;
+using TorveNor.Data.ORMapper;
+
+namespace TorveNor.ServiceLayer.Services.ServiceCatalog
+{
+    /// <summary>An item of a folder's service catalog.</summary>
+    [ORMEntity("service_catalog_item")]
+    [DataContract]
+    public class ServiceCatalogItem : BaseORMEntity
+    {
+        [ORMPrimaryKeyField("service_catalog_item_id")]
+        [DataMember] public string ID { get; set; }
+    }
+}
