@@ -6,7 +6,7 @@ using TorveNor.ServiceLayer;
 namespace RenroNix
 {
     /// <summary>
-    /// Opens the server configuration service host at ordinal 400, after the password reset, on web
+    /// Opens the server configuration service host at ordinal 400, after the password reset, on web (the control instance)
     /// and desktop hosts.
     /// </summary>
     public class StartupServerConfigurationService : IBootInitializable
@@ -27,7 +27,7 @@ namespace RenroNix
         {
             get 
             {
-                return new[] { InitializableHost.WebInstance, InitializableHost.DesktopInstance };
+                return new[] { InitializableHost.ControlInstance, InitializableHost.DesktopInstance };
             }
         }
 

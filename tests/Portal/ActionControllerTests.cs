@@ -202,7 +202,7 @@ namespace Tests.Portal
         {
             string folderId = Guid.NewGuid().ToString();
             new ORM<TorveNor.ServiceLayer.Services.Image.ImageDocument>().Store(new TorveNor.ServiceLayer.Services.Image.ImageDocument { Name = "logo", FolderId = folderId, Contents = new byte[] { 1, 2 } });
-            new ORM<TorveNor.ServiceLayer.Services.Document.Document>().Store(new TorveNor.ServiceLayer.Services.Document.Document { DocumentName = "terms.pdf", FolderID = folderId });
+            new ORM<TorveNor.ServiceLayer.Services.Document.Document>().Store(new TorveNor.ServiceLayer.Services.Document.Document { DocumentName = "terms.pdf", EntityFolderID = folderId });
             string shared = string.Join("", (System.Collections.Generic.List<string>)((JsonResult)Controller().LoadGenericPickerEntities(folderId, "Shared")).Data);
             Assert.Contains("src='data:image/jpeg;base64,AQI='", shared);
             Assert.Contains("<span class='imageLabel'>logo</span>", shared);
@@ -276,8 +276,8 @@ namespace Tests.Portal
             var b = new TorveNor.ServiceLayer.Services.ServiceCatalog.ServiceCatalogItem { CatalogItemOrder = 1 };
             items.Store(a);
             items.Store(b);
-            Controller().ReorderItems(null, "f", "c", b.Id + "|" + a.Id);
-            Assert.Equal(new[] { 1, 0 }, new[] { items.Fetch(a.Id).CatalogItemOrder, items.Fetch(b.Id).CatalogItemOrder });
+            Controller().ReorderItems(null, "f", "c", b.ID + "|" + a.ID);
+            Assert.Equal(new[] { 1, 0 }, new[] { items.Fetch(a.ID).CatalogItemOrder, items.Fetch(b.ID).CatalogItemOrder });
         }
 
         [Fact]

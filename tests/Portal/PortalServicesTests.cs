@@ -16,20 +16,10 @@ namespace Tests.Portal
     /// The server's boot steps make the first account and host the core services; the portal's clients reach them
     /// over BasicHttp as ServiceClientsAspNetHelper points them. Needs the local PostgreSQL of scripts/start-db.sh.
     /// </summary>
+    [Collection("Server")]
     public class PortalServicesTests
     {
         static readonly string email = Settings.GetSettings().DefaultAccountEmailAddress;
-
-        /// <summary>Each test: the services hosted again if a test closed them.</summary>
-        public PortalServicesTests()
-        {
-            Tests.Report.ReportViewServiceTests.HostCoreServices();
-        }
-
-        static PortalServicesTests()
-        {
-            Tests.Report.ReportViewServiceTests.HostCoreServices();
-        }
 
         [Fact]
         public void LogsInByPasswordAndRefusesAWrongOne()

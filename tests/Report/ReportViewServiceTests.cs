@@ -34,34 +34,13 @@ namespace Tests.Report
     }
 
     /// <summary>Through the report view service's client, as the server hosts it. Needs the local PostgreSQL of scripts/start-db.sh.</summary>
+    [Collection("Server")]
     public class ReportViewServiceTests
     {
-        static bool hosted;
-
+        /// <summary>The core services as ServerFixture hosts them (again if a test closed them), the clients pointed there.</summary>
         internal static void HostCoreServices()
         {
-            lock (typeof(ReportViewServiceTests))
-            {
-                // Hosted once; again when a test has closed every hosted service.
-                if (hosted && ZenreLia.Utilities.WCFServiceManager.GetInstance().GetServiceUrl(typeof(TorveNor.ServiceLayer.Services.Accounts.IAccountService).FullName, BindingType.NetHTTP) != null) return;
-                Settings s = Settings.GetSettings();
-                // A free port: other test runs on this machine host the same services.
-                System.Net.Sockets.TcpListener free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-                free.Start();
-                s.HttpEndpointPort = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
-                free.Stop();
-                // Hosted as the control instance hosts them (its name and virtual directory make the services' URLs).
-                InstanceParameters others = Settings.InstanceSettings;
-                Settings.InstanceSettings = new InstanceParameters(s.DefaultInstanceName, ".", s.GetDatabaseConnectionString(), InstanceType.ControlInstance, null, null, s.VirtualDirectoryName, -1);
-                new EnsureDefaultAccount().Initialize();
-                new HostCoreServices().Initialize();
-                Settings.InstanceSettings = others;
-                // The clients go where the services are (a control instance started by another test may have hosted them).
-                string accounts = ZenreLia.Utilities.WCFServiceManager.GetInstance().GetServiceUrl(typeof(TorveNor.ServiceLayer.Services.Accounts.IAccountService).FullName, BindingType.NetHTTP);
-                ServiceClientFactory.Setup(accounts.Replace("AccountService", "ServiceFetcher"), BindingType.NetHTTP);
-                ServiceClientFactory.GetInstance();
-                hosted = true;
-            }
+            ServerFixture.Restore();
         }
 
         internal static StoredReport StoreOrdersReport(string batch)
@@ -94,7 +73,6 @@ namespace Tests.Report
         {
             string batch = Guid.NewGuid().ToString();
             StoredReport report = StoreOrdersReport(batch);
-            HostCoreServices();
             ReportViewServiceClient service = new ReportViewServiceClient();
             AbstractUserContext user = new SystemUserContext();
             ReportViewContext view = service.BuildReportViewInfo(user, report.ReportId, null, null, null,

@@ -1,12 +1,14 @@
 using System.ServiceModel;
+using TorveNor.Data.DataTypes;
 using TorveNor.ServiceLayer.Utilities;
 
 namespace TorveNor.ServiceLayer.Services.Document
 {
-    /// <summary>The documents' contract: the operation the portal's image picker calls.</summary>
     [ServiceContract]
     public interface IDocumentService
     {
         [OperationContract] Document[] GetDocumentsByFolderId(AbstractUserContext userContext, string folderId);
+        [OperationContract] string AddDocument(AbstractUserContext userContext, string folderId, TitleDescriptionAndFile titleAndFile);
+        [OperationContract] FileData GetDocumentData(AbstractUserContext userContext, string documentId);
     }
 }

@@ -3,7 +3,6 @@ using TorveNor.ServiceLayer.Utilities;
 
 namespace TorveNor.ServiceLayer.Services.ServiceCatalog
 {
-    /// <summary>The service catalogs' items: the operations the portal's reordering calls.</summary>
     [ServiceContract]
     public interface IServiceCatalogService
     {

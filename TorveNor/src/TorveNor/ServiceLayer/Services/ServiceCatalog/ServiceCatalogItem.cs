@@ -3,13 +3,15 @@ using TorveNor.Data.ORMapper;
 
 namespace TorveNor.ServiceLayer.Services.ServiceCatalog
 {
-    /// <summary>An item of a service catalog; CatalogItemOrder is its place in the catalog.</summary>
+    /// <summary>An item of a folder's service catalog.</summary>
     [ORMEntity("service_catalog_item")]
     [DataContract]
     public class ServiceCatalogItem : BaseORMEntity
     {
-        [ORMPrimaryKeyField]
-        [DataMember] public string Id { get; set; }
+        [ORMPrimaryKeyField("service_catalog_item_id")]
+        [DataMember] public string ID { get; set; }
+
+        /// <summary>Its place in the catalog.</summary>
         [ORMField("catalog_item_order")]
         [DataMember] public int CatalogItemOrder { get; set; }
     }

@@ -331,7 +331,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Utilities
         /// <param name="htmlHelper">View html helper object</param>
         /// <param name="model">Datepicker model object.</param>
         /// <returns>returns the html markup for text box/Calender.</returns>
-        public static MvcHtmlString DecisionsDatePicker<TModel>(this HtmlHelper<TModel> htmlHelper, Models.DatePickerModel model)
+        public static MvcHtmlString DecisionsDatePicker<TModel>(this HtmlHelper<TModel> htmlHelper, Host.Models.DatePickerModel model)
         {
             if (model == null) throw new ArgumentNullException("model");
 
@@ -429,7 +429,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Utilities
         /// <param name="htmlHelper">View html helper object</param>
         /// <param name="model">Timepicker model object.</param>
         /// <returns>returns the html markup for text box/spinner.</returns>
-        public static MvcHtmlString DecisionsTimePicker<TModel>(this HtmlHelper<TModel> htmlHelper, Models.TimePickerModel model)
+        public static MvcHtmlString DecisionsTimePicker<TModel>(this HtmlHelper<TModel> htmlHelper, Host.Models.TimePickerModel model)
         {
             // Output nests: field-value > time-picker-holder > (error block, parentForTimePicker >
             // (clock, input with up/down arrows)). Element ids derive from InstanceId.
@@ -624,7 +624,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Utilities
         /// image in a 100x100 box gives ratios 0.25 and 0.5; 0.25 is used, so the result is 100x50.
         /// Upscaling happens as well when the box is larger than the image.
         /// </summary>
-        public static Size GetImageSize(byte[] rawImage, int requestedWidth, int requestedHeight)
+        public static Size GetImageSize(this byte[] rawImage, int requestedWidth, int requestedHeight)
         {
             if (rawImage != null && rawImage.Length > 0)
             {
