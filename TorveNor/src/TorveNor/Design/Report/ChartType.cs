@@ -19,6 +19,13 @@ namespace TorveNor.Design.Report
 		Counter,
 		Counters,
 		Bullets,
-		WinLoss
+		WinLoss,
+		Clustered_Area = AreaChart,
+		Clustered_Bar = BarChart,
+		Clustered_Column = ColumnsChart,
+		Stacked_Bar = Stackedbars,
+		Stacked_Column = Stackedbars,
+		Bar_Line_Combo = MixedBar,
+		Stacked_Area = AreaChart
 	}
 }

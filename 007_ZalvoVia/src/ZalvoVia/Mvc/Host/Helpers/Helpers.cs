@@ -1,6 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Web;
+using Decisions.Silverlight.UI.Utilities;
+using TorveNor.ServiceLayer.Services.Theme;
 using TorveNor.ServiceLayer.Services.Folder;
 
 namespace ZalvoVia.Mvc.Host.Helpers
@@ -97,6 +100,60 @@ namespace ZalvoVia.Mvc.Host.Helpers
 		{
 			HttpRequest request = HttpContext.Current.Request;
 			return string.Format("{0}://{1}{2}", request.Url.Scheme, request.Url.Authority, request.ApplicationPath.TrimEnd('/'));
+		}
+		/// <summary>The portal's address inside the site (its application path), without a trailing '/'.</summary>
+		public static string GetInternalPortalBaseURL()
+		{
+			return (HttpRuntime.AppDomainAppVirtualPath ?? "").TrimEnd('/');
+		}
+
+		/// <summary>A designer gradient as css: a background linear-gradient, or with isBorder its first stop as the border color.</summary>
+		public static string GetStyleForLinearGradientColor(DesignerGradient[] gradient, DesignerGradientDirection direction, bool isBorder, bool isImportant)
+		{
+			if (gradient == null || gradient.Length == 0) return string.Empty;
+			return GetGradientStyle(gradient.Select(g => new ThemeGradientBreak { Color = g.Color, Offset = g.Offset }).ToArray(), direction, isBorder, isImportant);
+		}
+
+		/// <summary>The css of the current theme's brush "Category.Control.Property": its color, or its gradient (with firstColorOnly its first stop).</summary>
+		public static string GetStyleForThemeKey(string themeKey, DesignerGradientDirection direction, bool isFontColor = false, bool isImportant = false, bool isBorder = false, bool firstColorOnly = false)
+		{
+			if (string.IsNullOrEmpty(themeKey) || themeKey.Split('.').Length < 3) return string.Empty;
+			string themeName = null;
+			ThemeData theme = ServerCache.GetUserThemeData(ref themeName);
+			if (theme == null) return string.Empty;
+			int last = themeKey.LastIndexOf('.'), control = themeKey.LastIndexOf('.', last - 1);
+			ThemeBrush brush = theme.Brushes.FirstOrDefault(b => b.Category == themeKey.Substring(0, control) && b.Control == themeKey.Substring(control + 1, last - control - 1) && b.Property == themeKey.Substring(last + 1));
+			if (brush == null) return string.Empty;
+			ThemeGradient gradient = brush.Gradient == null ? null : theme.Gradients.FirstOrDefault(g => g.Name == brush.Gradient);
+			ThemeGradientBreak[] stops = gradient != null && gradient.Gradients.Length > 0
+				? gradient.Gradients.Select(g => new ThemeGradientBreak { Color = ThemeColorValue(theme, g.Color), Offset = g.Offset }).ToArray()
+				: new[] { new ThemeGradientBreak { Color = ThemeColorValue(theme, brush.Color) } };
+			if (string.IsNullOrEmpty(stops[0].Color)) return string.Empty;
+			if (isFontColor) return string.Format("color:{0}{1};", Rgba(stops[0].Color), isImportant ? " !important" : "");
+			return GetGradientStyle(firstColorOnly ? stops.Take(1).ToArray() : stops, direction, isBorder, isImportant);
+		}
+
+		private static string ThemeColorValue(ThemeData theme, string name)
+		{
+			ThemeColor color = theme.Colors.FirstOrDefault(c => c.Name == name);
+			return color != null ? color.Color : name;
+		}
+
+		/// <summary>A color ("#AARRGGBB", "#RRGGBB" or a name) as css rgba().</summary>
+		private static string Rgba(string color)
+		{
+			System.Drawing.Color c = System.Drawing.ColorTranslator.FromHtml(color);
+			return string.Format(System.Globalization.CultureInfo.InvariantCulture, "rgba({0},{1},{2},{3})", c.R, c.G, c.B, c.A / 255.0);
+		}
+
+		private static string GetGradientStyle(ThemeGradientBreak[] stops, DesignerGradientDirection direction, bool isBorder, bool isImportant)
+		{
+			string important = isImportant ? " !important" : "";
+			if (isBorder || stops.Length == 1)
+				return string.Format("{0}:{1}{2};", isBorder ? "border-color" : "background", Rgba(stops[0].Color), important);
+			string to = direction == DesignerGradientDirection.LeftToRight ? "to right" : direction == DesignerGradientDirection.TopToBottom ? "to bottom" : "to bottom right";
+			return string.Format("background:linear-gradient({0},{1}){2};", to,
+				string.Join(",", stops.Select(s => string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} {1}%", Rgba(s.Color), s.Offset * 100))), important);
 		}
 	}
 }

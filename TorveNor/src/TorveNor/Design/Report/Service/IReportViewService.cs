@@ -3,6 +3,7 @@ using System.ServiceModel;
 using TorveNor.Design.Report.Calendar;
 using TorveNor.Design.Report.Matrix;
 using TorveNor.Design.Report.Service.Comunication;
+using TorveNor.Design.Report.Tiles;
 using TorveNor.ServiceLayer.Utilities;
 
 namespace TorveNor.Design.Report.Service
@@ -76,5 +77,11 @@ namespace TorveNor.Design.Report.Service
 
         [OperationContract]
         ReportForTree[] GetReportsForTree(AbstractUserContext userContext, string defaultReportId, string defaultFolderId, string currentFolderId, bool showDefaultReportList, bool includeCurrentFolder, bool includeFavorites);
+
+        [OperationContract]
+        Tile[] GetTiles(AbstractUserContext userContext, string reportContextId);
+
+        [OperationContract]
+        ReportViewContext LoadReportTileData(AbstractUserContext userContext, string reportContextId, int pageIndex, ReportTextOutputType outputType, string tileId, string searchText);
     }
 }

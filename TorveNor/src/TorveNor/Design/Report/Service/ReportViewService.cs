@@ -9,6 +9,7 @@ using TorveNor.Design.ConfigurationStorage.DataGraph;
 using TorveNor.Design.Report.Calendar;
 using TorveNor.Design.Report.Matrix;
 using TorveNor.Design.Report.Service.Comunication;
+using TorveNor.Design.Report.Tiles;
 using TorveNor.ServiceLayer.Services.Folder;
 using TorveNor.ServiceLayer.Utilities;
 using TorveNor.Utilities;
@@ -385,6 +386,25 @@ namespace TorveNor.Design.Report.Service
                     .Select(f => new ORM<StoredReport>().Fetch(f.ReportId)).Where(r => r != null).Select(r => new ReportForTree { Name = r.ReportName, ReportId = r.ReportId, FolderId = r.FolderId }).ToArray() });
             }
             return nodes.ToArray();
+        }
+
+        /// <summary>The view's rows by entity type, one tile a type.</summary>
+        public Tile[] GetTiles(AbstractUserContext userContext, string reportContextId)
+        {
+            ReportView view = Get(reportContextId);
+            return Rows(view, view.Context.Configuration).GroupBy(r => r.GetType())
+                .Select(g => new Tile { Id = g.Key.FullName, TileType = g.Key.Name, Count = g.Count() }).ToArray();
+        }
+
+        /// <summary>Opens the rows of a tile (those of its entity type), narrowed to the search text when given, as a view of its own.</summary>
+        public ReportViewContext LoadReportTileData(AbstractUserContext userContext, string reportContextId, int pageIndex, ReportTextOutputType outputType, string tileId, string searchText)
+        {
+            ReportView view = Get(reportContextId);
+            ReportView drill = Open(view.Report, view.Definition, Guid.NewGuid().ToString(), view.Context.FolderId,
+                Merge(view.Context.Configuration, string.IsNullOrEmpty(searchText) ? null : new ReportViewConfiguration { TextFilter = searchText }),
+                r => (view.Where == null || view.Where(r)) && r.GetType().FullName == tileId);
+            drill.Source = view.Source;
+            return Run(drill, pageIndex);
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using TorveNor.Design.Report.Calendar;
 using TorveNor.Design.Report.Matrix;
 using TorveNor.Design.Report.Service.Comunication;
+using TorveNor.Design.Report.Tiles;
 using TorveNor.ServiceLayer.Utilities;
 
 namespace TorveNor.Design.Report.Service
@@ -30,5 +31,9 @@ namespace TorveNor.Design.Report.Service
         public string BuildRuntimeEditContext(AbstractUserContext userContext, string reportContextId) { return Call(s => s.BuildRuntimeEditContext(userContext, reportContextId)); }
         public ReportForTree[] GetFolderReportsForTree(AbstractUserContext userContext, string parentFolderId) { return Call(s => s.GetFolderReportsForTree(userContext, parentFolderId)); }
         public ReportForTree[] GetReportsForTree(AbstractUserContext userContext, string defaultReportId, string defaultFolderId, string currentFolderId, bool showDefaultReportList, bool includeCurrentFolder, bool includeFavorites) { return Call(s => s.GetReportsForTree(userContext, defaultReportId, defaultFolderId, currentFolderId, showDefaultReportList, includeCurrentFolder, includeFavorites)); }
+            public Tile[] GetTiles(AbstractUserContext userContext, string reportContextId) { return Call(s => s.GetTiles(userContext, reportContextId)); }
+        public ReportViewContext LoadReportTileData(AbstractUserContext userContext, string reportContextId, int pageIndex, ReportTextOutputType outputType, string tileId, string searchText) { return Call(s => s.LoadReportTileData(userContext, reportContextId, pageIndex, outputType, tileId, searchText)); }
+            public ReportViewContext BuildReportViewInfo(AbstractUserContext userContext, string reportId, string folderId, string oldReportContextId, string snapShotName, ReportViewConfiguration configuration) { return BuildReportViewInfo(userContext, reportId, folderId, oldReportContextId, snapShotName, configuration, 0, ReportTextOutputType.Html); }
+        public ReportViewContext UpdateReportViewInfo(AbstractUserContext userContext, string reportContextId, ReportViewConfiguration configuration) { return UpdateReportViewInfo(userContext, reportContextId, configuration, 0, ReportTextOutputType.Html); }
     }
 }

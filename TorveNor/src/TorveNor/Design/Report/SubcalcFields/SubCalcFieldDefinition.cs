@@ -17,5 +17,13 @@ namespace TorveNor.Design.Report.SubcalcFields
 
         [WritableValue]
         public string Format { get; set; }
+
+        /// <summary>The color the field's series is drawn in.</summary>
+        [WritableValue]
+        public Decisions.Silverlight.UI.Utilities.DesignerColor Color { get; set; }
+
+        /// <summary>With a matrix as the chart's source: the series are the matrix's rows (else its columns).</summary>
+        [WritableValue]
+        public bool IsFromRowDimension { get; set; }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.ServiceModel;
 using TorveNor.Data.DataTypes;
@@ -50,6 +51,20 @@ namespace TorveNor.ServiceLayer.Services.Document
             Document document = documents.Fetch(documentId);
             if (document == null) throw new Exception("no document was found with id " + documentId);
             return new FileData(document.DocumentFileName, document.Contents);
+        }
+
+        /// <summary>The document's image converted to PNG.</summary>
+        [RegisterUser]
+        public FileData GetDocumentDataAsPng(AbstractUserContext userContext, string documentId)
+        {
+            FileData data = GetDocumentData(userContext, documentId);
+            using (MemoryStream source = new MemoryStream(data.Contents))
+            using (System.Drawing.Image image = System.Drawing.Image.FromStream(source))
+            using (MemoryStream png = new MemoryStream())
+            {
+                image.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+                return new FileData(Path.ChangeExtension(data.FileName, ".png"), png.ToArray());
+            }
         }
     }
 }

@@ -8,5 +8,6 @@ namespace TorveNor.ServiceLayer.Services.Document
         public Document[] GetDocumentsByFolderId(AbstractUserContext userContext, string folderId) { return Call(s => s.GetDocumentsByFolderId(userContext, folderId)); }
         public string AddDocument(AbstractUserContext userContext, string folderId, TitleDescriptionAndFile titleAndFile) { return Call(s => s.AddDocument(userContext, folderId, titleAndFile)); }
         public FileData GetDocumentData(AbstractUserContext userContext, string documentId) { return Call(s => s.GetDocumentData(userContext, documentId)); }
+        public FileData GetDocumentDataAsPng(AbstractUserContext userContext, string documentId) { return Call(s => s.GetDocumentDataAsPng(userContext, documentId)); }
     }
 }

@@ -10,5 +10,6 @@ namespace TorveNor.ServiceLayer.Services.Document
         [OperationContract] Document[] GetDocumentsByFolderId(AbstractUserContext userContext, string folderId);
         [OperationContract] string AddDocument(AbstractUserContext userContext, string folderId, TitleDescriptionAndFile titleAndFile);
         [OperationContract] FileData GetDocumentData(AbstractUserContext userContext, string documentId);
+        [OperationContract] FileData GetDocumentDataAsPng(AbstractUserContext userContext, string documentId);
     }
 }

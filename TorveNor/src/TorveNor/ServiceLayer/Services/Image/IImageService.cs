@@ -10,5 +10,7 @@ namespace TorveNor.ServiceLayer.Services.Image
 		[OperationContract] byte[] GetImageFromDocument(AbstractUserContext userContext, string documentId);
 		[OperationContract] byte[] GetStoredImageById(AbstractUserContext userContext, string imageId);
 		[OperationContract] byte[] GetImageFromUrl(AbstractUserContext userContext, string url);
+		[OperationContract] ImageDocument[] GetStoredImages(AbstractUserContext userContext, string folderId);
+		[OperationContract] ImageDocument[] SearchSharedImages(AbstractUserContext userContext, string searchString);
 	}
 }

@@ -12,6 +12,7 @@ namespace TorveNor.ServiceLayer.Services.Image
 		[DataMember] public string DocumentId { get; set; }
 		[DataMember] public string ImageId { get; set; }
 		[DataMember] public string ImageUrl { get; set; }
+		[DataMember] public string ImageName { get; set; }
 
 		/// <summary>The stored image or document the image is taken from; none for bytes or a URL.</summary>
 		public ElementUsageData[] GetElementUsages()

@@ -7,6 +7,11 @@ namespace TorveNor.ServiceLayer.Services.Image
 		BinaryContent = Buffer,
 		Document,
 		Stored,
-		Url
+		Url,
+		Upload = Buffer,
+		Shared = Stored,
+		BinaryData = Buffer,
+		DesignerEmbedded = Stored,
+		DocumentData = Document
 	}
 }

@@ -19,5 +19,7 @@ namespace TorveNor.ServiceLayer.Services.Portal
         [DataMember] public string SilverlightPageNamePrefix { get; set; }
         [ORMField("silverlight_page_name_suffix")]
         [DataMember] public string SilverlightPageNameSuffix { get; set; }
+        [ORMField("show_silverlight_actions")]
+        [DataMember] public bool ShowSilverlightActions { get; set; }
     }
 }

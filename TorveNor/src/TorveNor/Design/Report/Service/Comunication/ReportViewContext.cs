@@ -30,5 +30,6 @@ namespace TorveNor.Design.Report.Service.Comunication
         [DataMember] public bool IsSnapshot { get; set; }
         [DataMember] public string[] SharedFilters { get; set; }
         [DataMember] public TorveNor.Design.Report.Calendar.CalendarItem[] CalendarItems { get; set; }
+        [DataMember] public TorveNor.Design.Report.Tiles.Tile[] Tiles { get; set; }
     }
 }
