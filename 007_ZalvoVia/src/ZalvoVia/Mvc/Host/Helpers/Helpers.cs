@@ -4,6 +4,7 @@ using System.Linq;
 using System.Web;
 using Decisions.Silverlight.UI.Utilities;
 using TorveNor.ServiceLayer.Services.Theme;
+using ZalvoVia.Mvc.Host.Areas.HtmlPage.Utilities;
 using TorveNor.ServiceLayer.Services.Folder;
 
 namespace ZalvoVia.Mvc.Host.Helpers
@@ -129,7 +130,7 @@ namespace ZalvoVia.Mvc.Host.Helpers
 				? gradient.Gradients.Select(g => new ThemeGradientBreak { Color = ThemeColorValue(theme, g.Color), Offset = g.Offset }).ToArray()
 				: new[] { new ThemeGradientBreak { Color = ThemeColorValue(theme, brush.Color) } };
 			if (string.IsNullOrEmpty(stops[0].Color)) return string.Empty;
-			if (isFontColor) return string.Format("color:{0}{1};", Rgba(stops[0].Color), isImportant ? " !important" : "");
+			if (isFontColor) return string.Format("color:{0}{1};", HtmlHelperExtensions.GetRGBAColorForGradient(stops[0].Color), isImportant ? " !important" : "");
 			return GetGradientStyle(firstColorOnly ? stops.Take(1).ToArray() : stops, direction, isBorder, isImportant);
 		}
 
@@ -139,21 +140,14 @@ namespace ZalvoVia.Mvc.Host.Helpers
 			return color != null ? color.Color : name;
 		}
 
-		/// <summary>A color ("#AARRGGBB", "#RRGGBB" or a name) as css rgba().</summary>
-		private static string Rgba(string color)
-		{
-			System.Drawing.Color c = System.Drawing.ColorTranslator.FromHtml(color);
-			return string.Format(System.Globalization.CultureInfo.InvariantCulture, "rgba({0},{1},{2},{3})", c.R, c.G, c.B, c.A / 255.0);
-		}
-
 		private static string GetGradientStyle(ThemeGradientBreak[] stops, DesignerGradientDirection direction, bool isBorder, bool isImportant)
 		{
 			string important = isImportant ? " !important" : "";
 			if (isBorder || stops.Length == 1)
-				return string.Format("{0}:{1}{2};", isBorder ? "border-color" : "background", Rgba(stops[0].Color), important);
+				return string.Format("{0}:{1}{2};", isBorder ? "border-color" : "background", HtmlHelperExtensions.GetRGBAColorForGradient(stops[0].Color), important);
 			string to = direction == DesignerGradientDirection.LeftToRight ? "to right" : direction == DesignerGradientDirection.TopToBottom ? "to bottom" : "to bottom right";
 			return string.Format("background:linear-gradient({0},{1}){2};", to,
-				string.Join(",", stops.Select(s => string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} {1}%", Rgba(s.Color), s.Offset * 100))), important);
+				string.Join(",", stops.Select(s => string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} {1}%", HtmlHelperExtensions.GetRGBAColorForGradient(s.Color), s.Offset * 100))), important);
 		}
 	}
 }
