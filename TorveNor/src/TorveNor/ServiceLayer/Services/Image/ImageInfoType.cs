@@ -9,6 +9,9 @@ namespace TorveNor.ServiceLayer.Services.Image
 		Stored,
 		Url,
 		Upload = Buffer,
-		Shared = Stored
+		Shared = Stored,
+		BinaryData = Buffer,
+		DesignerEmbedded = Stored,
+		DocumentData = Document
 	}
 }
