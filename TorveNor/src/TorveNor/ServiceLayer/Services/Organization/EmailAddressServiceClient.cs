@@ -1,0 +1,12 @@
+using TorveNor.Data.ORMapper;
+using TorveNor.ServiceLayer.Utilities;
+
+namespace TorveNor.ServiceLayer.Services.Organization
+{
+    public class EmailAddressServiceClient : ServiceClient<IEmailAddressService>
+    {
+        public void AddEmailFromContactEditor(AbstractUserContext userContext, EmailForContactEditor item, string referenceId) { Call(s => s.AddEmailFromContactEditor(userContext, item, referenceId)); }
+        public EmailForContactEditor[] GetAllEmailsForAccountForContactEditor(AbstractUserContext userContext, string referenceId) { return Call(s => s.GetAllEmailsForAccountForContactEditor(userContext, referenceId)); }
+        public EmailAddress GetByID(AbstractUserContext userContext, string id) { return Call(s => s.GetByID(userContext, id)); }
+    }
+}

@@ -1,0 +1,15 @@
+using System.ServiceModel;
+using TorveNor.Data.ORMapper;
+using TorveNor.ServiceLayer.Utilities;
+
+namespace TorveNor.ServiceLayer.Services.Organization
+{
+    /// <summary>The addresses of an owner, as the contact editor keeps them.</summary>
+    [ServiceContract]
+    public interface IAddressService
+    {
+        [OperationContract] void AddAddressFromContactEditor(AbstractUserContext userContext, AddressForContactEditor item, string referenceId);
+        [OperationContract] AddressForContactEditor[] GetAllAddressesForAccountForContactEditor(AbstractUserContext userContext, string referenceId);
+        [OperationContract] Address GetByID(AbstractUserContext userContext, string id);
+    }
+}

@@ -1,0 +1,15 @@
+using System.ServiceModel;
+using TorveNor.Data.ORMapper;
+using TorveNor.ServiceLayer.Utilities;
+
+namespace TorveNor.ServiceLayer.Services.Organization
+{
+    /// <summary>The e-mail addresses of an owner, as the contact editor keeps them.</summary>
+    [ServiceContract]
+    public interface IEmailAddressService
+    {
+        [OperationContract] void AddEmailFromContactEditor(AbstractUserContext userContext, EmailForContactEditor item, string referenceId);
+        [OperationContract] EmailForContactEditor[] GetAllEmailsForAccountForContactEditor(AbstractUserContext userContext, string referenceId);
+        [OperationContract] EmailAddress GetByID(AbstractUserContext userContext, string id);
+    }
+}

@@ -1,0 +1,15 @@
+using System.ServiceModel;
+using TorveNor.Data.ORMapper;
+using TorveNor.ServiceLayer.Utilities;
+
+namespace TorveNor.ServiceLayer.Services.Organization
+{
+    /// <summary>The messenger addresses of an owner, as the contact editor keeps them.</summary>
+    [ServiceContract]
+    public interface IInstantMessengerService
+    {
+        [OperationContract] void AddIMFromContactEditor(AbstractUserContext userContext, InstantMessengerForContactEditor item, string referenceId);
+        [OperationContract] InstantMessengerForContactEditor[] GetAllIMsForAccountForContactEditor(AbstractUserContext userContext, string referenceId);
+        [OperationContract] InstantMessengerAddress GetByID(AbstractUserContext userContext, string id);
+    }
+}
