@@ -2,7 +2,6 @@ namespace Welnotec.Components
 {
     using System.Text;
     using System.Collections.Generic;
-    using CoreServices.Clients.WCF;
     using ZalvoVia.Mvc.Host.Models.PropertyGrid;
     using ZalvoVia.Mvc.Host.Helpers;
     using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;

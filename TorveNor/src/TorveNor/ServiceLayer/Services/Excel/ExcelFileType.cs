@@ -1,6 +1,6 @@
 namespace TorveNor.ServiceLayer.Services.Excel
 {
-    /// <summary>Spreadsheet file types (callers spell them two ways).</summary>
+    /// <summary>Spreadsheet file types (callers spell them three ways).</summary>
     public enum ExcelFileType
     {
         CSV,
@@ -8,6 +8,8 @@ namespace TorveNor.ServiceLayer.Services.Excel
         Excel_XLSX,
         Csv = CSV,
         Xls = Excel_XLS,
-        Xlsx = Excel_XLSX
+        Xlsx = Excel_XLSX,
+        OLDORXLSX = Excel_XLS,
+        XLSX = Excel_XLSX
     }
 }
