@@ -12,7 +12,7 @@ namespace Welnotec.Components
     using Decisions.Silverlight.UI.Core;
     using TorveNor.Design.Properties.Attributes;
     using TorveNor;
-    using TorveNor.Utilities.validation.Context;
+    using Welnotec.Editors.Attributes;
     using TorveNor.Design.ConfigurationStorage.Attributes;
     using Decisions.Silverlight.UI.Utilities;
     using TorveNor.ServiceLayer.Services.ConfigurationStorage;
@@ -236,7 +236,7 @@ namespace Welnotec.Components
         public void FormDataChanged(string[] dataPaths)
         {
 
-            // Only Pull mappings whose form data name appears among the changed paths trigger a
+            // Only FormControl mappings whose form data name appears among the changed paths trigger a
             // rerun, and at most once per call thanks to the break.
             dataPaths = dataPaths ?? new string[] { };
 
@@ -244,7 +244,7 @@ namespace Welnotec.Components
             {
                 foreach(var input in this.FlowInputData ?? new SilverComboInputData[]{ })
                 {
-                     if(input.SourceType == ComboInputMappingType.Pull)
+                     if(input.SourceType == SilverComboInputDataType.FormControl)
                      {
                          if(dataPaths.Contains(input.FormDataName))
                          {
@@ -335,7 +335,7 @@ namespace Welnotec.Components
                 // With no match, only the first requested item is appended to the current list and
                 // selected, so a value outside the list can still show.
                 var firstInList = items.First();
-                var foundItems = new List<Tuple<string, object>>(currentItemSource ?? new Tuple<string, object>[] { });
+                var foundItems = new List<Tuple<string, object>>(currentItemSource ?? new List<Tuple<string, object>>());
                 foundItems.Add(firstInList);
                 TypedContent.ItemsSource = foundItems.ToList();
                 // Item1 is set as the display path so appended tuples show their key text.
