@@ -7,5 +7,6 @@ namespace TorveNor.ServiceLayer.Services.Approvals
     public class ApprovalChain
     {
         [DataMember] public ApprovalData[] Levels { get; set; }
+        [DataMember] public ApprovalData ApprovalData { get; set; }
     }
 }

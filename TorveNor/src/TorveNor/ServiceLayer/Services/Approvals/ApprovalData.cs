@@ -6,5 +6,6 @@ namespace TorveNor.ServiceLayer.Services.Approvals
     [DataContract]
     public class ApprovalData
     {
+        [DataMember] public ApproverInfo[] Approvers { get; set; }
     }
 }
