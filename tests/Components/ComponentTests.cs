@@ -75,5 +75,17 @@ namespace Tests.Components
             Assert.Equal(120.7, export.Width.Value);
             Assert.Equal(ExportDimensionType.Pixels, export.Height.Type);
         }
+
+        [Fact]
+        public void ApprovalChainEditorProducesOnlyLevelsWithApprovers()
+        {
+            var editor = new ApprovalChainEditor { DataName = "Chain", RequiredOnOutputs = new[] { "Done" } };
+            var approver = new TorveNor.ServiceLayer.Services.Approvals.ApproverInfo { Name = "ann" };
+            editor.ConsumeData(new Dictionary<string, object> { { "Chain", new TorveNor.ServiceLayer.Services.Approvals.ApprovalChain { Levels = new[] {
+                new TorveNor.ServiceLayer.Services.Approvals.ApprovalData { Approvers = new[] { approver } }, new TorveNor.ServiceLayer.Services.Approvals.ApprovalData() } } } });
+
+            var chain = (TorveNor.ServiceLayer.Services.Approvals.ApprovalChain)editor.ProduceData("Done")["Chain"];
+            Assert.Same(approver, Assert.Single(Assert.Single(chain.Levels).Approvers));
+        }
     }
 }
