@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Core.Data.PremadeForms;
+using Welnotec.Editors.Attributes;
 using TorveNor;
 using TorveNor.Data.ORMapper;
 using TorveNor.Design;
@@ -15,7 +15,6 @@ using TorveNor.ServiceLayer.Services.ConfigurationStorage;
 using TorveNor.ServiceLayer.Utilities;
 using Decisions.Silverlight.UI.Core;
 using Decisions.Silverlight.UI.Core.FormDesignerModel;
-using Decisions.Silverlight.UI.Forms.Service;
 using Decisions.Silverlight.UI.Utilities;
 using ZalvoVia.Security;
 using TorveNor.Design.Flow.Service.Execution;

@@ -1,0 +1,9 @@
+namespace TorveNor.Design.Flow.CoreSteps.Metro
+{
+    public enum TileHorizontalAlign
+    {
+        Left,
+        Center,
+        Right
+    }
+}
