@@ -1,12 +1,9 @@
 using TorveNor;
-using TorveNor.ServiceLayer.Actions.ContextStorage;
-using TorveNor.ServiceLayer.Annotations;
+using ZalvoVia.Mvc.Host.Models.PropertyGrid;
 using Decisions.Silverlight.UI.Core.FormDesignerModel;
 using TorveNor.Design.Flow.Mapping;
-using TorveNor.Design.Flow.Mapping.Attributes;
 using TorveNor.Design.ConfigurationStorage.Attributes;
 using TorveNor.ServiceLayer.Utilities;
-using TorveNor.Design.ValidationHints;
 using TorveNor.Design.Properties;
 using TorveNor.Design.Properties.Attributes;
 using TorveNor.Utilities;
@@ -16,7 +13,6 @@ using System.Linq;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
 using TorveNor.Utilities.validation.Rules;
 using TorveNor.ServiceLayer.Services.ContextData;
-using Decisions.ResourceBundle;
 using TorveNor.Design.ConfigurationStorage;
 
 namespace Welnotec.Components

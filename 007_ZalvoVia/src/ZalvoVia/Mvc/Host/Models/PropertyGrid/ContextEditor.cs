@@ -10,5 +10,12 @@ namespace ZalvoVia.Mvc.Host.Models.PropertyGrid
         public bool IsObject { get; set; }
         public string DynamicEditingContextId { get; set; }
         public int NodeCount { get; set; }
+
+        /// <summary>Edits the context already registered under this provider id.</summary>
+        public void SetContextBuilder(string contextProviderId)
+        {
+            IsObject = false;
+            DynamicEditingContextId = contextProviderId;
+        }
     }
 }
