@@ -87,5 +87,13 @@ namespace Tests.Components
             var chain = (TorveNor.ServiceLayer.Services.Approvals.ApprovalChain)editor.ProduceData("Done")["Chain"];
             Assert.Same(approver, Assert.Single(Assert.Single(chain.Levels).Approvers));
         }
+
+        [Fact]
+        public void DynamicDataGridLinksACellThroughItsUrlTemplate()
+        {
+            string link = new SilverDynamicDataGrid().UpdateLinkColumn("42", "http://localhost/order?id=<input name=\"RowLink\">");
+
+            Assert.Equal("<a href='http://localhost/order?id=42' class='DatagridShowRowLink' target='_blank'>42</a>", link);
+        }
     }
 }
