@@ -24,7 +24,6 @@ namespace TorveNor
         public Log(Type type) : this(type == null ? "" : type.Name) { }
 
         public bool IsDebugEnabled => Level <= LogLevel.Debug;
-        public bool IsInfoEnabled => Level <= LogLevel.Info;
         public bool IsWarnEnabled => Level <= LogLevel.Warn;
         public bool IsErrorEnabled => Level <= LogLevel.Error;
 
