@@ -49,15 +49,28 @@ namespace RenroNix.ServicesDomain
         /// </summary>
         public void UpdateDynamicKnownTypesFiles()
         {
-            Write(Settings.InstanceSettings.DynamicKnownTypesForDotNet, BaseActionType.GetKnownTypes().Select(t => t.FullName));
+            updated = Write(Settings.InstanceSettings.DynamicKnownTypesForDotNet, BaseActionType.GetKnownTypes().Select(t => t.FullName));
             if (SLFrontendFrameworkTypesMapping.Mapping != null)
-                Write(Path.Combine(Settings.InstanceSettings.BaseDirectory, "DynamicKnownTypes.SL"), SLFrontendFrameworkTypesMapping.Mapping.Values);
+                updated |= Write(Path.Combine(Settings.InstanceSettings.BaseDirectory, "DynamicKnownTypes.SL"), SLFrontendFrameworkTypesMapping.Mapping.Values);
         }
 
-        private static void Write(string directory, System.Collections.Generic.IEnumerable<string> names)
+        private static bool updated;
+
+        /// <summary>True when the last <see cref="UpdateDynamicKnownTypesFiles"/> changed what the files hold.</summary>
+        public static bool HasDynamicKnownTypesBeenUpdated()
+        {
+            return updated;
+        }
+
+        /// <summary>Writes the file unless it holds these names already; true when written.</summary>
+        private static bool Write(string directory, System.Collections.Generic.IEnumerable<string> names)
         {
             FileUtilities.CheckExistsAndCreateDir(directory);
-            new XElement("types", names.Select(n => new XElement("type", n))).Save(Path.Combine(directory, "BaseActionType.xml"));
+            string path = Path.Combine(directory, "BaseActionType.xml");
+            XElement types = new XElement("types", names.Select(n => new XElement("type", n)));
+            if (File.Exists(path) && XNode.DeepEquals(XElement.Load(path), types)) return false;
+            types.Save(path);
+            return true;
         }
     }
 }

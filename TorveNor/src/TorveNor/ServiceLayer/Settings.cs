@@ -37,6 +37,8 @@ namespace TorveNor.ServiceLayer
         public string InstanceBaseDirectory { get; set; } = "Instances";
         public string DatabaseConnectionString { get; set; }
         public string VirtualDirectoryName { get; set; }
+        /// <summary>The web portal's address (scheme, host, port).</summary>
+        public string PortalBaseUrl { get; set; }
         public ServerType ServerType { get; set; } = ServerType.ServiceHost;
         public EndPointDefinition[] ControlInstanceEndpoints { get; set; } = new EndPointDefinition[0];
         public bool AsyncBootup { get; set; }

@@ -28,6 +28,16 @@ namespace TorveNor.ServiceLayer.Services.Portal
         [DataMember] public string ContactUsURL { get; set; }
         [ORMField("help_url")]
         [DataMember] public string HelpURL { get; set; }
+        [ORMField("confirmation_page_location")]
+        [DataMember] public string ConfirmationPageLocation { get; set; }
+        [ORMField("silver_part_base_show_actions_on_header")]
+        [DataMember] public bool SilverPartBaseShowActionsOnHeader { get; set; }
+        [ORMField("silver_part_container_show_actions_on_header")]
+        [DataMember] public bool SilverPartContainerShowActionsOnHeader { get; set; }
+        [ORMField("silver_part_child_show_actions_on_header")]
+        [DataMember] public bool SilverPartChildShowActionsOnHeader { get; set; }
+        [ORMField("silver_part_chromeless_show_actions_on_header")]
+        [DataMember] public bool SilverPartChromelessShowActionsOnHeader { get; set; }
         [ORMField("news_feed")]
         [DataMember] public string NewsFeed { get; set; }
         [ORMField("theme")]
