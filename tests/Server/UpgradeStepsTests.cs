@@ -2,6 +2,8 @@ using System.IO;
 using RenroNix;
 using RenroNix.BootInitializers;
 using TorveNor.ServiceLayer;
+using TorveNor.ServiceLayer.Services.ClientEvents;
+using TorveNor.ServiceLayer.Services.ContextData;
 using TorveNor.ServiceLayer.Services.Portal;
 using TorveNor.ServiceLayer.Utilities;
 using Xunit;
@@ -26,14 +28,23 @@ namespace Tests.Server
         }
 
         [Fact]
-        public void PortalSettingsStepsStoreTheirValues()
+        public void PortalSettingsStepsStoreTheirValuesAndTheClientsHearOfIt()
         {
+            new StartClientEventsService().Initialize();
+            var events = new ClientEventsServiceClient();
+            var context = new LocalMachineUserContext();
+            events.RegisterForEvents(context, "portal-1", new[] { "PortalSettings.Save" });
+
             new UpdatePortalSettingToShowActionHeader().Initialize();
             new UpdatePortalSettingsConfirmationPage().Initialize();
 
             PortalSettings stored = PortalSettingsService.Instance.GetPortalSettings();
             Assert.True(stored.SilverPartChromelessShowActionsOnHeader);
             Assert.Equal(Settings.GetSettings().PortalBaseUrl + "/ConfirmAccount.aspx", stored.ConfirmationPageLocation);
+            DataPair[] heard = events.GetEventsForSession(context, "portal-1", new[] { "PortalSettings.Save" });
+            Assert.Equal(2, heard.Length);
+            Assert.Equal(stored.ConfirmationPageLocation, ((PortalSettings)heard[1].OutputValue).ConfirmationPageLocation);
+            Assert.Empty(events.GetEventsForSession(context, "portal-1"));
         }
     }
 }

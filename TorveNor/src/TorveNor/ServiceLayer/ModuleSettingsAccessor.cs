@@ -1,5 +1,6 @@
 using System.Linq;
 using TorveNor.Data.ORMapper;
+using TorveNor.ServiceLayer.Services.ClientEvents;
 
 namespace TorveNor.ServiceLayer
 {
@@ -15,9 +16,11 @@ namespace TorveNor.ServiceLayer
             return settings;
         }
 
+        /// <summary>Stores them and raises the client event "&lt;type name&gt;.Save" with them (the portal's caches listen for it).</summary>
         public static void SaveSettings()
         {
             new ORM<T>().Store(settings ?? GetSettings());
+            ClientEventManagerService.RaiseEvent(typeof(T).Name + ".Save", settings);
         }
     }
 }

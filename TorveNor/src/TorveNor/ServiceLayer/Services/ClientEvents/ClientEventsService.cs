@@ -10,6 +10,7 @@ namespace TorveNor.ServiceLayer.Services.ClientEvents
         public void Disconnected(string clientSessionId)
         {
             log.LogDebug(null, "client session {0} disconnected", clientSessionId);
+            ClientEventManagerService.Instance.UnRegisterSession(null, clientSessionId);
         }
     }
 }
