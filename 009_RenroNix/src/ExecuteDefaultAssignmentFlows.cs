@@ -1,5 +1,4 @@
 using TorveNor.Data.ORMapper;
-using TorveNor.Data.ORMapper.Query;
 using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Services.Folder;
 using TorveNor.ServiceLayer.Services.ServiceCatalog;

@@ -1,6 +1,5 @@
 using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Utilities;
-using TorveNor.ServiceLayer.Services.Initialization;
 using System;
 using TorveNor.ServiceLayer.Services.Portal;
 using TorveNor;

@@ -1,6 +1,5 @@
 using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Services;
-using TorveNor.ServiceLayer.Services.Group;
 using TorveNor.ServiceLayer.Utilities;
 using System;
 
