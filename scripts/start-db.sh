@@ -12,7 +12,7 @@ fi
 VER=$(ls /usr/lib/postgresql | sort -n | tail -1)
 pg_lsclusters -h | grep -q "^$VER main" || pg_createcluster "$VER" main >/dev/null
 sed -i "s/^#\?listen_addresses.*/listen_addresses = '127.0.0.1'/" /etc/postgresql/$VER/main/postgresql.conf
-pg_lsclusters -h | grep "^$VER main" | grep -q online || pg_ctlcluster "$VER" main start
+su postgres -c "pg_isready -q" || pg_lsclusters -h | grep "^$VER main" | grep -q online || pg_ctlcluster "$VER" main start
 for i in $(seq 1 30); do su postgres -c "pg_isready -q" && break; sleep 1; done
 psql_() { su postgres -c "psql -v ON_ERROR_STOP=1 -tAq $*"; }
 [ "$(psql_ "-c \"SELECT 1 FROM pg_roles WHERE rolname='$DB_USER'\"")" = 1 ] || \

@@ -29,7 +29,7 @@ namespace TorveNor.ServiceLayer.Utilities
             foreach (Folder folder in folders)
             {
                 Folder stored = orm.Fetch(folder.FolderID);
-                if (stored == null) orm.Store(new Folder(folder.FolderID, folder.EntityName, folder.EntityFolderID));
+                if (stored == null) FolderService.Instance.EnsureFolder(folder.FolderID, folder.EntityName, folder.EntityFolderID);
                 else if (stored.EntityFolderID != folder.EntityFolderID)
                 {
                     stored.EntityFolderID = folder.EntityFolderID;

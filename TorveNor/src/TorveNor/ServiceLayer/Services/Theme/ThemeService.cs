@@ -42,7 +42,7 @@ namespace TorveNor.ServiceLayer.Services.Theme
                     new ThemeBrush() { Category = "Portal", Control = "Button", Property = "Background", Color = "Accent" } },
                 Gradients = new[] {
                     new ThemeGradient() { Name = "HeaderGradient", GradientType = ThemeGradientType.LinearGradient, StartPoint = "0.5,0", EndPoint = "0.5,1",
-                        Gradients = new[] { new ThemeGradientBreak() { Offset = 0, Color = "Accent" }, new ThemeGradientBreak() { Offset = 1, Color = "AccentLight" } } } },
+                        Gradients = new[] { new ThemeGradientBreak() { Offset = 0, Color = "{StaticResource Accent}" }, new ThemeGradientBreak() { Offset = 1, Color = "{StaticResource AccentLight}" } } } },
                 Fonts = new[] { new ThemeFont() { Name = "Default", FontName = "Segoe UI, Arial, sans-serif", Size = 12, Stretch = "Normal" } }
             };
         }
