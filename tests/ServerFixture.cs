@@ -27,7 +27,6 @@ namespace Tests
         public ServerFixture()
         {
             Restore();
-            new EnsureDefaultAccount().Initialize();
         }
 
         internal static void Restore()
@@ -36,7 +35,10 @@ namespace Tests
             s.HttpEndpointPort = port;
             Settings.InstanceSettings = control;
             if (WCFServiceManager.GetInstance().GetServiceUrl(typeof(IAccountService).FullName, BindingType.NetHTTP) == null)
+            {
                 new HostCoreServices().Initialize();
+                new EnsureDefaultAccount().Initialize();
+            }
             ServiceClientFactory.Setup(string.Format("http://localhost:{0}/{1}/{2}/API/ServiceFetcher", port, s.VirtualDirectoryName, s.DefaultInstanceName), BindingType.NetHTTP);
             ServiceClientFactory.GetInstance();
         }
