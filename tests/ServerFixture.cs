@@ -38,6 +38,7 @@ namespace Tests
             {
                 new HostCoreServices().Initialize();
                 new EnsureDefaultAccount().Initialize();
+                SystemFolders.CheckAndInitialize();
             }
             ServiceClientFactory.Setup(string.Format("http://localhost:{0}/{1}/{2}/API/ServiceFetcher", port, s.VirtualDirectoryName, s.DefaultInstanceName), BindingType.NetHTTP);
             ServiceClientFactory.GetInstance();

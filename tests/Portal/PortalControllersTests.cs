@@ -39,7 +39,7 @@ namespace Tests.Portal
         static PortalControllersTests()
         {
             // The portal's folder as the application's (what ASP.NET's host sets): System.Web reads its Web.config.
-            string portal = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../007_ZalvoVia/"));
+            string portal = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../007_ZalvoVia/"));
             AppDomain.CurrentDomain.SetData(".appPath", portal);
             AppDomain.CurrentDomain.SetData(".appVPath", "/");
             AppDomain.CurrentDomain.SetData(".hostingVirtualPath", "/");
