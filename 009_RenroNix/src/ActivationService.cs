@@ -59,7 +59,7 @@ namespace RenroNix
             if (activationServiceHost != null) throw new Exception("ActivationService is already open");
 
             activationServiceHost = new System.ServiceModel.ServiceHost(typeof(ActivationService));
-            activationServiceHost.AddServiceEndpoint(typeof(IActivationService), new NetNamedPipeBinding(NetNamedPipeSecurityMode.None), string.Format("net.pipe://localhost/decisions/{0}/activationservice", Settings.InstanceSettings.AppDomainName));
+            activationServiceHost.AddServiceEndpoint(typeof(IActivationService), new NetTcpBinding(SecurityMode.None), Settings.GetSettings().GetActivationServiceUrl(Settings.InstanceSettings));
 	    activationServiceHost.Open();
         }
 

@@ -66,7 +66,7 @@ namespace TorveNor
         }
 
         /// <summary>As <see cref="StripInvalidCharactersFromVariableName"/>; a leading digit gets an underscore before it, so the result is a C# identifier.</summary>
-        public static string StripInvalidCharactersFromLanguageName(string name)
+        public static string StripInvalidCharactersFromLanguageName(this string name)
         {
             string stripped = StripInvalidCharactersFromVariableName(name);
             return !string.IsNullOrEmpty(stripped) && char.IsDigit(stripped[0]) ? "_" + stripped : stripped;

@@ -56,6 +56,8 @@ namespace TorveNor.ServiceLayer
         public int ControlInstanceCommunicationPort { get; set; }
         /// <summary>Loopback port of the socket manager service.</summary>
         public int SocketManagerPort { get; set; }
+        /// <summary>Loopback port of the host instance's activation service; each other instance type takes the next ports, in InstanceType order.</summary>
+        public int ActivationServicePort { get; set; }
         public PushModeStatus PushMode { get; set; }
         public string SocketsAddress { get; set; }
 
@@ -144,6 +146,11 @@ namespace TorveNor.ServiceLayer
         public string GetServerConfigurationUrl()
         {
             return string.Format("net.tcp://{0}:{1}/decisions/ServiceConfiguration", ServerConfigurationAddress, ServerConfigurationPort);
+        }
+
+        public string GetActivationServiceUrl(InstanceParameters instance)
+        {
+            return string.Format("net.tcp://127.0.0.1:{0}/decisions/{1}/activationservice", ActivationServicePort + (int)instance.TypeOfInstance, instance.AppDomainName);
         }
 
         public string GetControlInstanceCommunicationUrl()

@@ -1,3 +1,5 @@
+using System.Linq;
+using TorveNor.Data.ORMapper;
 using TorveNor.ServiceLayer.Services.ServiceManagement;
 
 namespace TorveNor.ServiceLayer.Utilities
@@ -6,6 +8,18 @@ namespace TorveNor.ServiceLayer.Utilities
     public static class ServicesHelper
     {
         private static readonly Log log = new Log("BootInitialization");
+
+        /// <summary>The stored service registrations.</summary>
+        public static ServiceRegistration[] AllServices => new ORM<ServiceRegistration>().Fetch();
+
+        /// <summary>The registrations whose contract this instance hosts.</summary>
+        public static ServiceRegistration[] HostedServices => AllServices.Where(r => ServicesHolder.Loader != null && ServicesHolder.Loader.IsHosted(r.ServiceInterfaceName)).ToArray();
+
+        /// <summary>Hosts the registrations of that name, as <see cref="HostServices"/>.</summary>
+        public static void HostService(string serviceName)
+        {
+            HostServices(AllServices.Where(r => r.ServiceName == serviceName).ToArray());
+        }
 
         /// <summary>Each service on BasicHttp: http://127.0.0.1:{HttpEndpointPort}/{virtual directory}/{instance}/API/{name}.</summary>
         public static void HostServices(ServiceRegistration[] registrations)
