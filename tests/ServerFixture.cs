@@ -21,6 +21,7 @@ namespace Tests
     public class ServerFixture
     {
         static readonly int port = HostJobsTests.FreePort();
+        static readonly int activationPort = HostJobsTests.FreePort();
         static readonly InstanceParameters control = new InstanceParameters(Settings.GetSettings().DefaultInstanceName, ".", Settings.GetSettings().GetDatabaseConnectionString(),
             InstanceType.ControlInstance, null, new EndPointDefinition[0], Settings.GetSettings().VirtualDirectoryName, -1);
 
@@ -33,6 +34,8 @@ namespace Tests
         {
             Settings s = Settings.GetSettings();
             s.HttpEndpointPort = port;
+            s.ActivationServicePort = activationPort; // not the server's: a control instance the tests start opens that one
+            ActivationService.Close(); // each instance's boot (RunInitializableClasses) opens it
             Settings.InstanceSettings = control;
             if (WCFServiceManager.GetInstance().GetServiceUrl(typeof(IAccountService).FullName, BindingType.NetHTTP) == null)
             {

@@ -61,12 +61,14 @@ namespace RenroNix
             activationServiceHost = new System.ServiceModel.ServiceHost(typeof(ActivationService));
             activationServiceHost.AddServiceEndpoint(typeof(IActivationService), new NetTcpBinding(SecurityMode.None), Settings.GetSettings().GetActivationServiceUrl(Settings.InstanceSettings));
 	    activationServiceHost.Open();
+            AppDomain.CurrentDomain.DomainUnload += (sender, e) => Close(); // the instance stops or restarts: its port is let go
         }
 
         public static void Close()
         {
             if (activationServiceHost == null) return;
             activationServiceHost.Close();
+            activationServiceHost = null;
         }
         #endregion
     }

@@ -37,6 +37,7 @@ namespace Tests.Modules
         [Fact]
         public void AStoredScriptIsListedByItsFactoryAndItsSavedStepReturnsItsValue()
         {
+            ServerFixture.Restore();
             new RunInitializableClasses().Initialize();
             Assert.Equal(typeof(ScriptFolder).FullName, FolderService.Instance.GetByID(null, "SCRIPTS_FOLDER_ID").FolderBehaviorType);
             Assert.Contains(typeof(ScriptRuleEntityFactory), TypeUtilities.FindAllPublicTypes(typeof(IRuleStepFactory)));

@@ -19,8 +19,7 @@ namespace Tests.Server
             Settings.InstanceSettings = new InstanceParameters("Tests.CONTROLINSTANCE", ".", control.DatabaseConnectString, InstanceType.ControlInstance, null, null, "decisions", -1);
             new ORM<ServiceRegistration>().Store(new ServiceRegistration() { ServiceName = "Activation Echo", ServiceImplementationName = typeof(EchoService).FullName, ServiceInterfaceName = typeof(IEchoService).FullName });
             new RegisterServiceLoader().Initialize();
-            try { new ActivationService().Initialize(); }
-            catch (Exception e) when (e.Message == "ActivationService is already open") { } // the control instance's boot (BootEngineTests) opened it
+            new ActivationService().Initialize();
 
             var factory = new ChannelFactory<IActivationService>(new NetTcpBinding(SecurityMode.None), Settings.GetSettings().GetActivationServiceUrl(Settings.InstanceSettings));
             IActivationService activation = factory.CreateChannel();
