@@ -34,6 +34,16 @@ namespace TorveNor.ServiceLayer
             }
         }
 
+        /// <summary>Writes the settings back to their file.</summary>
+        public static void SaveSettings()
+        {
+            lock (loadLock)
+            {
+                using (FileStream stream = File.Create(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, FileName)))
+                    new XmlSerializer(typeof(Settings)).Serialize(stream, GetSettings());
+            }
+        }
+
         public string InstanceBaseDirectory { get; set; } = "Instances";
         public string DatabaseConnectionString { get; set; }
         public string VirtualDirectoryName { get; set; }

@@ -10,5 +10,8 @@ namespace TorveNor.ServiceLayer.Services.ServerManagement
     {
         [ORMPrimaryKeyField]
         [DataMember] public string EntityName { get; set; }
+
+        /// <summary>Its name, the key.</summary>
+        public string ServerName { get => EntityName; set => EntityName = value; }
     }
 }

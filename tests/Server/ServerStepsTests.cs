@@ -3,6 +3,8 @@ using System.ServiceModel;
 using RenroNix;
 using TorveNor.Data.ORMapper;
 using TorveNor.ServiceLayer;
+using TorveNor.ServiceLayer.Services.Portal;
+using TorveNor.ServiceLayer.Services.ServerManagement;
 using TorveNor.ServiceLayer.Services.ServiceManagement;
 using TorveNor.ServiceLayer.Utilities;
 using Xunit;
@@ -10,7 +12,8 @@ using Xunit;
 namespace Tests.Server
 {
     [Collection("Server")]
-    public class ActivationServiceTests
+    /// <summary>Boot steps of the host and control instances: the activation service, the server's registration.</summary>
+    public class ServerStepsTests
     {
         [Fact]
         public void ActivationServiceHostsARegisteredServiceWhenAskedFor()
@@ -28,6 +31,20 @@ namespace Tests.Server
             Assert.Equal(HostStatus.Hosted, activation.HostService("ActivationEcho"));
             Assert.Contains("Activation Echo", activation.GetHostedServices());
             factory.Close();
+        }
+
+        [Fact]
+        public void TheServerNamedBySettingsIsRegistered()
+        {
+            string name = "server-" + Guid.NewGuid().ToString("N");
+            Settings.GetSettings().ServerName = name;
+            try
+            {
+                new EnsureServerIsRegistered().Initialize();
+                Assert.True(ServersService.Instance.Exists(null, name));
+                Assert.Equal(name, new ORM<PlatformServer>().Fetch(name).EntityName);
+            }
+            finally { Settings.GetSettings().ServerName = null; }
         }
     }
 
