@@ -2,6 +2,7 @@ using System;
 using System.ServiceModel;
 using RenroNix;
 using TorveNor.Data.ORMapper;
+using TorveNor.Design.DataStructure;
 using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Services.Portal;
 using TorveNor.ServiceLayer.Services.ServerManagement;
@@ -12,7 +13,7 @@ using Xunit;
 namespace Tests.Server
 {
     [Collection("Server")]
-    /// <summary>Boot steps of the host and control instances: the activation service, the server's registration.</summary>
+    /// <summary>Boot steps of the host and control instances: the activation service, the server's registration, the native types.</summary>
     public class ServerStepsTests
     {
         [Fact]
@@ -31,6 +32,16 @@ namespace Tests.Server
             Assert.Equal(HostStatus.Hosted, activation.HostService("ActivationEcho"));
             Assert.Contains("Activation Echo", activation.GetHostedServices());
             factory.Close();
+        }
+
+        [Fact]
+        public void NativeTypesAreRegisteredFromTheCommonTypesAndTheCoreAssembly()
+        {
+            System.IO.Directory.CreateDirectory("Modules"); // EnsureModuleDirectories makes it in the server
+            new RegisterNativesTypes().Initialize();
+            var natives = new ORM<NativeDataType>();
+            Assert.True(natives.Exists(typeof(string).FullName, false, true));
+            Assert.True(natives.Fetch(typeof(TorveNor.ServiceLayer.Services.ServerManagement.Server).FullName).IsDataContract);
         }
 
         [Fact]

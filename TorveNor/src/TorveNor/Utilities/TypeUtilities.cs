@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization;
+using TorveNor.Data.ORMapper;
+using TorveNor.Design.DataStructure;
 
 namespace TorveNor.Utilities
 {
@@ -61,6 +64,19 @@ namespace TorveNor.Utilities
         {
             Type type = FindTypeByFullName(typeName);
             return type != null && typeof(T).IsAssignableFrom(type) ? (T)Activator.CreateInstance(type) : default(T);
+        }
+
+        /// <summary>Registers the type as a native data type (<see cref="NativeDataType"/>).</summary>
+        public static void RegisterNativeType(string typeName, bool isDataContract)
+        {
+            new ORM<NativeDataType>().Store(new NativeDataType() { TypeName = typeName, IsDataContract = isDataContract });
+        }
+
+        /// <summary>Registers each public [DataContract] type of the assembly as a native data type.</summary>
+        public static void UpdateNativeTypesInAssembly(Assembly assembly)
+        {
+            foreach (Type type in GetLoadableTypes(assembly).Where(t => t.IsPublic && !t.ContainsGenericParameters && t.GetCustomAttribute<DataContractAttribute>() != null))
+                RegisterNativeType(type.FullName, true);
         }
 
         private static IEnumerable<Type> GetLoadableTypes(Assembly assembly)

@@ -1,4 +1,7 @@
+using System;
 using TorveNor.Data.ORMapper;
+using TorveNor.Design.DataStructure;
+using TorveNor.Utilities;
 using TorveNor.ServiceLayer.Services.Folder;
 
 namespace TorveNor.ServiceLayer.Utilities
@@ -23,6 +26,27 @@ namespace TorveNor.ServiceLayer.Utilities
         };
 
         /// <summary>Stores each system folder that is missing and puts a moved one back under its parent.</summary>
+        private static readonly Type[] commonNativeTypes =
+        {
+            typeof(string), typeof(int), typeof(long), typeof(short), typeof(byte), typeof(bool), typeof(decimal), typeof(double),
+            typeof(float), typeof(char), typeof(DateTime), typeof(TimeSpan), typeof(Guid), typeof(byte[])
+        };
+
+        /// <summary>Registers the common .NET types (string, numbers, dates...) as native data types.</summary>
+        public static void CreateCommonNativesTypes()
+        {
+            foreach (Type type in commonNativeTypes)
+                TypeUtilities.RegisterNativeType(type.FullName, false);
+        }
+
+        /// <summary>Registers those of the common types that are not registered yet.</summary>
+        public static void UpdateCommonNativesTypes()
+        {
+            ORM<NativeDataType> orm = new ORM<NativeDataType>();
+            foreach (Type type in commonNativeTypes)
+                if (!orm.Exists(type.FullName, false, true)) TypeUtilities.RegisterNativeType(type.FullName, false);
+        }
+
         public static void CheckAndInitialize()
         {
             ORM<Folder> orm = new ORM<Folder>();
