@@ -45,6 +45,21 @@ namespace Tests.Server
         }
 
         [Fact]
+        public void TheInstancesKeyPairIsMadeAndItsPublicKeyWritten()
+        {
+            string dir = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "keypair_" + Guid.NewGuid().ToString("N"))).FullName;
+            Settings.InstanceSettings = new InstanceParameters("Tests.HOSTINSTANCE", dir, Settings.InstanceSettings.DatabaseConnectString, InstanceType.Host, null, null, "decisions", -1);
+            new CreateInstanceKeyPairForAgentCommunication().Initialize();
+            using (var file = System.IO.File.OpenRead(System.IO.Path.Combine(dir, "PortalPublicKey.key")))
+            {
+                var publicKey = (System.Security.Cryptography.RSAParameters)new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Deserialize(file);
+                Assert.NotEmpty(publicKey.Modulus);
+                Assert.Null(publicKey.D);
+            }
+            System.IO.Directory.Delete(dir, true);
+        }
+
+        [Fact]
         public void TheServerNamedBySettingsIsRegistered()
         {
             string name = "server-" + Guid.NewGuid().ToString("N");

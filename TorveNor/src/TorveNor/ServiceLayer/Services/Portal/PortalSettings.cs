@@ -28,6 +28,8 @@ namespace TorveNor.ServiceLayer.Services.Portal
         [DataMember] public string ContactUsURL { get; set; }
         [ORMField("help_url")]
         [DataMember] public string HelpURL { get; set; }
+        [ORMField("portal_private_key")]
+        public string PortalPrivateKey { get; set; }
         [ORMField("confirmation_page_location")]
         [DataMember] public string ConfirmationPageLocation { get; set; }
         [ORMField("silver_part_base_show_actions_on_header")]
