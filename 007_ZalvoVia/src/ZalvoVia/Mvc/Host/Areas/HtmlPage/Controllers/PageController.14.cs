@@ -11,7 +11,6 @@ using ZalvoVia.Mvc.Host.Attributes;
 using ZalvoVia.Mvc.Host.Helpers;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
 using ZalvoVia.Mvc.Host.Models;
-using ZalvoVia.Mvc.Host.Services;
 using ZalvoVia.Mvc.Host.Controllers;
 
 namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers

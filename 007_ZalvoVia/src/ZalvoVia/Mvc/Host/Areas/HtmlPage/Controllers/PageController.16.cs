@@ -17,7 +17,6 @@ using TorveNor.Design.Report.Service;
 using System.Web.Script.Serialization;
 using TorveNor.Design.ConfigurationStorage;
 using TorveNor;
-using TorveNor.Utilities.Increments;
 using ZalvoVia.Mvc.Host.Controllers;
 using TorveNor.Design.Report.Calendar;
 using Decisions.Model;

@@ -8,7 +8,6 @@ using ZalvoVia.Mvc.Host.Helpers;
 using ZalvoVia.Security;
 using Welnotec.Components.Page.Matrix;
 using Welnotec.Components.Page;
-using Welnotec.Silverpart.Managers;
 using TorveNor.Design.Report.Matrix;
 using System.Web;
 using System.Web.Script.Serialization;
