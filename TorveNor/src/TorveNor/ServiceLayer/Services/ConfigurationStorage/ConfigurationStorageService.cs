@@ -119,6 +119,19 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
             return registration == null ? null : registration.PreviewImage;
         }
 
+        /// <summary>The elements kept in the folder, with their kinds, tags and dates, for the designer folder view.</summary>
+        [RegisterUser]
+        public DesignerFolderItem[] GetDesignerItems(AbstractUserContext userContext, string folderId)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            return InFolder(folderId, null, null).Select(r => new DesignerFolderItem {
+                Id = r.ComponentRegistrationId, Name = r.EntityName, DisplayType = r.ElementType.ToString(),
+                ElementType = new[] { r.ElementType }.Concat(r.ElementAttribute ?? new ElementType[0]).Select(t => t.ToString()).Distinct().ToArray(),
+                HasThumbnail = r.Thumbnail != null && r.Thumbnail.Length > 0,
+                Tags = Tagging.TaggingService.Instance.GetTags(userContext, r.ComponentRegistrationId, typeof(ElementRegistration).FullName),
+                CreatedOn = r.CreatedOnDate, ModifiedOn = r.ModifiedDate }).ToArray();
+        }
+
         public ElementRegistration FindConfigurationInFolderByNameAndClassName(AbstractUserContext userContext, string folderId, string name, string className)
         {
             return registrations.Fetch(new WhereCondition[] {

@@ -15,5 +15,6 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
         public UserCustomPageInfo[] GetUserCustomPages(AbstractUserContext userContext) { return Call(s => s.GetUserCustomPages(userContext)); }
         public byte[] GetThumbnail(AbstractUserContext userContext, string entityId) { return Call(s => s.GetThumbnail(userContext, entityId)); }
         public byte[] GetPreviewImage(AbstractUserContext userContext, string entityId) { return Call(s => s.GetPreviewImage(userContext, entityId)); }
+        public DesignerFolderItem[] GetDesignerItems(AbstractUserContext userContext, string folderId) { return Call(s => s.GetDesignerItems(userContext, folderId)); }
     }
 }

@@ -82,5 +82,21 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
 
         [ORMField]
         public ElementType[] ElementAttribute { get; set; }
+
+        [ORMField]
+        [DataMember]
+        public System.DateTime CreatedOnDate { get; set; }
+
+        [ORMField]
+        [DataMember]
+        public System.DateTime ModifiedDate { get; set; }
+
+        /// <summary>Stamps the dates: created at the first store, modified at each.</summary>
+        public override void BeforeSave()
+        {
+            base.BeforeSave();
+            ModifiedDate = System.DateTime.Now;
+            if (CreatedOnDate == default(System.DateTime)) CreatedOnDate = ModifiedDate;
+        }
     }
 }

@@ -16,6 +16,15 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
         CaseEvent,
         StepEvent,
         TimeoutEvent,
-        Activity
+        Activity,
+        Subprocess,
+        Flowchart,
+        Interactive,
+        ServiceProvider,
+        Integration,
+        DataType,
+        Stage,
+        Event,
+        Widget
     }
 }

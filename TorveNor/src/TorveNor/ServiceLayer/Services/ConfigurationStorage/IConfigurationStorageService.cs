@@ -17,5 +17,6 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
         [OperationContract] UserCustomPageInfo[] GetUserCustomPages(AbstractUserContext userContext);
         [OperationContract] byte[] GetThumbnail(AbstractUserContext userContext, string entityId);
         [OperationContract] byte[] GetPreviewImage(AbstractUserContext userContext, string entityId);
+        [OperationContract] DesignerFolderItem[] GetDesignerItems(AbstractUserContext userContext, string folderId);
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Dynamic;
 using System.Web.Mvc;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
-using ZalvoVia.Mvc.Host.ConfigurationOptions;
 using ZalvoVia.Mvc.Host.Controllers;
 using Welnotec.Components.Page;
 using ZalvoVia.Mvc.Host.Helpers;
@@ -13,8 +12,6 @@ using TorveNor.Design.Form;
 using TorveNor.Design.Report.Service.Comunication;
 using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Utilities;
-using TorveNor.ServiceLayer.Services.Context;
-using TorveNor.Data.Remoting;
 using TorveNor.Data.ORMapper;
 using TorveNor;
 using TorveNor.Utilities;
@@ -22,7 +19,6 @@ using ZalvoVia.Mvc.Host.Areas.HtmlPage.Utilities;
 using TorveNor.Design.Report.Matrix.IntersectionTemplate;
 using System.Web;
 using Newtonsoft.Json;
-using Welnotec.Components.Page.Table.Conditional.FontStyleSection;
 
 namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
 {
