@@ -18,5 +18,15 @@ namespace TorveNor.Design.Report
 
         [WritableValue]
         public SubCalcFieldDefinition[] FieldsDefinition { get; set; }
+
+        [WritableValue]
+        public string Title { get; set; }
+
+        /// <summary>The chart's total is the report's row count.</summary>
+        [WritableValue]
+        public bool UseTotals { get; set; }
+
+        [WritableValue]
+        public bool CanUseCustomColors { get; set; }
     }
 }

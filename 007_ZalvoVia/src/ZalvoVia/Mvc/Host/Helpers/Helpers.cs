@@ -116,7 +116,7 @@ namespace ZalvoVia.Mvc.Host.Helpers
 		}
 
 		/// <summary>The css of the current theme's brush "Category.Control.Property": its color, or its gradient (with firstColorOnly its first stop).</summary>
-		public static string GetStyleForThemeKey(string themeKey, DesignerGradientDirection direction, bool isFontColor = false, bool isImportant = false, bool isBorder = false, bool firstColorOnly = false)
+		public static string GetStyleForThemeKey(string themeKey, DesignerGradientDirection direction = DesignerGradientDirection.LeftToRight, bool isFontColor = false, bool isImportant = false, bool isBorder = false, bool firstColorOnly = false)
 		{
 			if (string.IsNullOrEmpty(themeKey) || themeKey.Split('.').Length < 3) return string.Empty;
 			string themeName = null;

@@ -82,7 +82,7 @@ namespace ZalvoVia.Mvc.Host.Models
             }
         }
 
-        public static int CompareDays(DateTime dt1, DateTime dt2)
+        public static int CompareDays(this DateTime dt1, DateTime dt2)
         {
             // Compares dates only, so 10:00 and 18:00 on the same day return 0.
             return DateTime.Compare(DiscardTime(dt1).Value, DiscardTime(dt2).Value);

@@ -49,6 +49,9 @@ namespace TorveNor.Design.Report.Service
         ReportFieldInfo[] GetFields(AbstractUserContext userContext, string reportContextId);
 
         [OperationContract]
+        AbstractDimension[] GetDimensionsForType(AbstractUserContext userContext, string typeName);
+
+        [OperationContract]
         ReportViewResult LoadReportRawData(AbstractUserContext userContext, string reportId, string folderId);
 
         [OperationContract]

@@ -161,7 +161,13 @@ namespace TorveNor.Design.Report.Service
         {
             return TypeUtilities.FindTypeByFullName(Get(reportContextId).Definition.EntityTypeName).GetProperties()
                 .Where(p => p.CanRead && p.GetIndexParameters().Length == 0)
-                .Select(p => new ReportFieldInfo { FieldName = p.Name, DisplayName = p.Name }).ToArray();
+                .Select(p => new ReportFieldInfo { FieldName = p.Name, DisplayName = p.Name, TypeName = p.PropertyType.FullName }).ToArray();
+        }
+
+        /// <summary>The kinds of matrix heading a field of the type can have (none for a type not found): the matrix heads by values.</summary>
+        public AbstractDimension[] GetDimensionsForType(AbstractUserContext userContext, string typeName)
+        {
+            return TypeUtilities.FindTypeByFullName(typeName) == null ? null : new AbstractDimension[] { new SelectDimension() };
         }
 
         public ReportViewResult LoadReportRawData(AbstractUserContext userContext, string reportId, string folderId)
@@ -244,7 +250,7 @@ namespace TorveNor.Design.Report.Service
                 Report = report,
                 Definition = definition,
                 Where = where,
-                Context = new ReportViewContext
+                Context = new ReportViewInfo
                 {
                     ContextId = contextId,
                     ReportId = report.ReportId,
@@ -326,6 +332,7 @@ namespace TorveNor.Design.Report.Service
             context.ReportViewResult = ReportBuilder.GetPage(rows, context.Configuration, pageIndex, out pageCount);
             context.PageIndex = pageIndex;
             context.PageCount = pageCount;
+            context.HasTiles = rows.Count > 0;
             context.ReportAggregationData = ReportBuilder.Aggregate(rows, context.Configuration, context.SubTotals);
             return context;
         }

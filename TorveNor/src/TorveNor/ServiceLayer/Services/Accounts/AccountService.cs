@@ -142,5 +142,14 @@ namespace TorveNor.ServiceLayer.Services.Accounts
             CheckUserContext(userContext);
             return accounts.Fetch(new WhereCondition[] { new FieldWhereCondition("email_address", QueryMatchType.Equals, emailAddress) }, false, true).FirstOrDefault();
         }
+
+        /// <summary>The accounts whose name (e-mail address) holds the criteria, of accountIds only when given, none of excludedAccountIds, at most maxResults by name.</summary>
+        public AccountSearchReturn SearchAccounts(AbstractUserContext userContext, string criteria, string[] accountIds, string[] excludedAccountIds, int maxResults)
+        {
+            CheckUserContext(userContext);
+            return new AccountSearchReturn { AccountIdentifiers = accounts.Fetch(new WhereCondition[] { new FieldWhereCondition("email_address", QueryMatchType.Contains, criteria) }, false, true)
+                .Where(a => (accountIds == null || accountIds.Contains(a.AccountID)) && (excludedAccountIds == null || !excludedAccountIds.Contains(a.AccountID)))
+                .OrderBy(a => a.EmailAddress).Take(maxResults).Select(a => new AccountIdentifier { Name = a.EntityName }).ToArray() };
+        }
     }
 }

@@ -4,6 +4,7 @@ namespace TorveNor.ServiceLayer.Services.Accounts
 {
     public class AccountServiceClient : ServiceClient<IAccountService>
     {
+        public AccountSearchReturn SearchAccounts(AbstractUserContext userContext, string criteria, string[] accountIds, string[] excludedAccountIds, int maxResults) { return Call(s => s.SearchAccounts(userContext, criteria, accountIds, excludedAccountIds, maxResults)); }
         public void CheckUserContext(AbstractUserContext userContext) { Call(s => s.CheckUserContext(userContext)); }
         public SessionUserContext LoginUser(AbstractUserContext userContext) { return Call(s => s.LoginUser(userContext)); }
         public SessionUserContext LoginUserWithIP(AbstractUserContext userContext, string ipAddress) { return Call(s => s.LoginUserWithIP(userContext, ipAddress)); }

@@ -16,5 +16,6 @@ namespace TorveNor.ServiceLayer.Services.Accounts
         [OperationContract] void SetCurrentAccountCulture(AbstractUserContext userContext, string cultureName);
         [OperationContract] Account GetByID(AbstractUserContext userContext, string accountId);
         [OperationContract] Account GetByEmail(AbstractUserContext userContext, string emailAddress);
+        [OperationContract] AccountSearchReturn SearchAccounts(AbstractUserContext userContext, string criteria, string[] accountIds, string[] excludedAccountIds, int maxResults);
     }
 }

@@ -24,6 +24,9 @@ namespace TorveNor.ServiceLayer.Services.Document
         [ORMField("document_file_name")]
         [DataMember] public string DocumentFileName { get; set; }
 
+        [ORMField("document_type")]
+        [DataMember] public string DocumentType { get; set; }
+
         [ORMField("contents")]
         public byte[] Contents { get; set; }
 

@@ -44,6 +44,18 @@ namespace TorveNor.ServiceLayer.Services.Document
             return document.DocumentID;
         }
 
+        /// <summary>Stores the document (over the one of its id, if any) with the file's name and contents.</summary>
+        [RegisterUser]
+        public void AddDocumentInFolder(AbstractUserContext userContext, Document document, FileData fileData)
+        {
+            document.DocumentID = document.DocumentID ?? Guid.NewGuid().ToString();
+            document.DocumentFileName = fileData.FileName;
+            document.Contents = fileData.Contents;
+            document.CreatedBy = AccountService.Instance.GetCurrentAccount(userContext).EmailAddress;
+            document.CreatedOnDate = DateTime.Now;
+            documents.Store(document);
+        }
+
         [RegisterUser]
         public FileData GetDocumentData(AbstractUserContext userContext, string documentId)
         {

@@ -9,6 +9,7 @@ namespace TorveNor.ServiceLayer.Services.Document
     {
         [OperationContract] Document[] GetDocumentsByFolderId(AbstractUserContext userContext, string folderId);
         [OperationContract] string AddDocument(AbstractUserContext userContext, string folderId, TitleDescriptionAndFile titleAndFile);
+        [OperationContract] void AddDocumentInFolder(AbstractUserContext userContext, Document document, FileData fileData);
         [OperationContract] FileData GetDocumentData(AbstractUserContext userContext, string documentId);
         [OperationContract] FileData GetDocumentDataAsPng(AbstractUserContext userContext, string documentId);
     }

@@ -24,5 +24,13 @@ namespace TorveNor.ServiceLayer.Services.Groups
             AccountService.Instance.CheckUserContext(userContext);
             return new ORM<Group>().Fetch(groupId);
         }
+
+        /// <summary>The groups whose name holds the criteria, at most maxResults by name.</summary>
+        public GroupSearchReturn SearchGroups(AbstractUserContext userContext, string criteria, int maxResults)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            return new GroupSearchReturn { GroupIdentifiers = new ORM<Group>().Fetch(new WhereCondition[] { new FieldWhereCondition("entity_name", QueryMatchType.Contains, criteria) }, false, true)
+                .OrderBy(g => g.EntityName).Take(maxResults).Select(g => new GroupIdentifier { Name = g.EntityName }).ToArray() };
+        }
     }
 }

@@ -12,5 +12,6 @@ namespace TorveNor.ServiceLayer.Services.Groups
         [ServiceKnownType(typeof(SessionUserContext))]
         Group GetByGroupName(AbstractUserContext userContext, string groupName);
         [OperationContract] Group GetByID(AbstractUserContext userContext, string groupId);
+        [OperationContract] GroupSearchReturn SearchGroups(AbstractUserContext userContext, string criteria, int maxResults);
     }
 }

@@ -11,5 +11,6 @@ namespace TorveNor.ServiceLayer.Services.Relations
         [OperationContract] Relation[] GetRelationsForGroup(AbstractUserContext userContext, string groupId);
         [OperationContract] Relation[] GetRelationsByRelationInfoId(AbstractUserContext userContext, string relationInfoId);
         [OperationContract] RelationInfo GetByID(AbstractUserContext userContext, string relationInfoId);
+        [OperationContract] RelationSearchReturn SearchRelations(AbstractUserContext userContext, string criteria, int maxResults);
     }
 }

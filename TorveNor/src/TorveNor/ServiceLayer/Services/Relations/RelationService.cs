@@ -42,5 +42,13 @@ namespace TorveNor.ServiceLayer.Services.Relations
             AccountService.Instance.CheckUserContext(userContext);
             return new ORM<RelationInfo>().Fetch(relationInfoId);
         }
+
+        /// <summary>The relation kinds whose name holds the criteria, at most maxResults by name.</summary>
+        public RelationSearchReturn SearchRelations(AbstractUserContext userContext, string criteria, int maxResults)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            return new RelationSearchReturn { RelationIdentifiers = new ORM<RelationInfo>().Fetch(new WhereCondition[] { new FieldWhereCondition("entity_name", QueryMatchType.Contains, criteria) }, false, true)
+                .OrderBy(r => r.EntityName).Take(maxResults).Select(r => new RelationIdentifier { Name = r.EntityName }).ToArray() };
+        }
     }
 }

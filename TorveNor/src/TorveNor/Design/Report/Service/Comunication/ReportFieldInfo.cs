@@ -8,5 +8,7 @@ namespace TorveNor.Design.Report.Service.Comunication
     {
         [DataMember] public string FieldName { get; set; }
         [DataMember] public string DisplayName { get; set; }
+        /// <summary>The field's type (full name).</summary>
+        [DataMember] public string TypeName { get; set; }
     }
 }

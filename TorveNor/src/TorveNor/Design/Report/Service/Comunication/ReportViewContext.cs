@@ -10,6 +10,7 @@ namespace TorveNor.Design.Report.Service.Comunication
     /// (ReportAggregationData: rows are group values, columns the sub-totals) and the matrix. A snapshot's view shows the rows kept under its name (then ReportName).
     /// </summary>
     [DataContract]
+    [KnownType(typeof(ReportViewInfo))]
     public class ReportViewContext
     {
         [DataMember] public string ContextId { get; set; }
@@ -31,5 +32,12 @@ namespace TorveNor.Design.Report.Service.Comunication
         [DataMember] public string[] SharedFilters { get; set; }
         [DataMember] public TorveNor.Design.Report.Calendar.CalendarItem[] CalendarItems { get; set; }
         [DataMember] public TorveNor.Design.Report.Tiles.Tile[] Tiles { get; set; }
+
+        /// <summary>Runtime filters: the filter values of the configuration in force.</summary>
+        public bool HasRuntimeFilters { get { return RuntimeFiltersCount > 0; } }
+        public int RuntimeFiltersCount { get { return Configuration == null || Configuration.FilterValues == null ? 0 : Configuration.FilterValues.Length; } }
+
+        /// <summary>Whether the view has tiles (its rows by entity type): it has rows.</summary>
+        [DataMember] public bool HasTiles { get; set; }
     }
 }

@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using TorveNor.Design.Report;
+
+namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Models
+{
+    /// <summary>The kinds of chart the portal draws, each with its name as shown ("Simple Bar Chart").</summary>
+    public static class ChartHost
+    {
+        public static readonly IDictionary<ChartType, string> KnownCharts = Enum.GetValues(typeof(ChartType)).Cast<ChartType>().Distinct()
+            .ToDictionary(t => t, t => Regex.Replace(t.ToString(), "(?<=[a-z])(?=[A-Z])", " "));
+    }
+}

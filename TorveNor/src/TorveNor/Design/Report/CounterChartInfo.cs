@@ -1,0 +1,11 @@
+namespace TorveNor.Design.Report
+{
+    /// <summary>A chart of the kind Counter.</summary>
+    public class CounterChartInfo : ChartInfo
+    {
+        public CounterChartInfo()
+        {
+            ChartType = ChartType.Counter;
+        }
+    }
+}
