@@ -1,6 +1,5 @@
 using ZalvoVia.Mvc.Host.Helpers;
 using TorveNor.Design.Flow.Mapping;
-using TorveNor.ServiceLayer.Proxy;
 using Newtonsoft.Json;
 using System.Web;
 

@@ -7,5 +7,6 @@ namespace TorveNor.ServiceLayer.Services.Approvals
     public class ApprovalData
     {
         [DataMember] public ApproverInfo[] Approvers { get; set; }
+        [DataMember] public HowManyApprovers HowManyApprovers { get; set; }
     }
 }

@@ -38,5 +38,21 @@ namespace TorveNor.ServiceLayer.Services.Organization
             AccountService.Instance.CheckUserContext(userContext);
             return new ORM<Address>().Fetch(id, false, true);
         }
+
+        public void AddAddress(AbstractUserContext userContext, Address address, string referenceId)
+        {
+            OwnedContacts.Add(userContext, address, referenceId, (e, owner) => e.OwnerId = owner);
+        }
+
+        public Address AddAddressFromEditorContext(AbstractUserContext userContext, string editingContextId, string referenceId)
+        {
+            return OwnedContacts.AddFromEditor<Address>(userContext, editingContextId, referenceId, (e, owner) => e.OwnerId = owner);
+        }
+
+        /// <summary>The owner's entries; every one is shown to a logged-in user, read-only or not.</summary>
+        public Address[] GetPermittedAddressesForOwner(AbstractUserContext userContext, string referenceId, bool isReadonlyMode)
+        {
+            return OwnedContacts.ForOwner<Address>(userContext, referenceId);
+        }
     }
 }

@@ -33,5 +33,21 @@ namespace TorveNor.ServiceLayer.Services.Organization
             AccountService.Instance.CheckUserContext(userContext);
             return new ORM<EmailAddress>().Fetch(id, false, true);
         }
+
+        public void AddEmailAddress(AbstractUserContext userContext, EmailAddress emailAddress, string referenceId)
+        {
+            OwnedContacts.Add(userContext, emailAddress, referenceId, (e, owner) => e.OwnerId = owner);
+        }
+
+        public EmailAddress AddEmailAddressFromEditorContext(AbstractUserContext userContext, string editingContextId, string referenceId)
+        {
+            return OwnedContacts.AddFromEditor<EmailAddress>(userContext, editingContextId, referenceId, (e, owner) => e.OwnerId = owner);
+        }
+
+        /// <summary>The owner's entries; every one is shown to a logged-in user, read-only or not.</summary>
+        public EmailAddress[] GetPermittedEmailAddressesForOwner(AbstractUserContext userContext, string referenceId, bool isReadonlyMode)
+        {
+            return OwnedContacts.ForOwner<EmailAddress>(userContext, referenceId);
+        }
     }
 }

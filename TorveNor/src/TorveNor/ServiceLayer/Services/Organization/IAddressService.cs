@@ -11,5 +11,8 @@ namespace TorveNor.ServiceLayer.Services.Organization
         [OperationContract] void AddAddressFromContactEditor(AbstractUserContext userContext, AddressForContactEditor item, string referenceId);
         [OperationContract] AddressForContactEditor[] GetAllAddressesForAccountForContactEditor(AbstractUserContext userContext, string referenceId);
         [OperationContract] Address GetByID(AbstractUserContext userContext, string id);
+        [OperationContract] void AddAddress(AbstractUserContext userContext, Address address, string referenceId);
+        [OperationContract] Address AddAddressFromEditorContext(AbstractUserContext userContext, string editingContextId, string referenceId);
+        [OperationContract] Address[] GetPermittedAddressesForOwner(AbstractUserContext userContext, string referenceId, bool isReadonlyMode);
     }
 }

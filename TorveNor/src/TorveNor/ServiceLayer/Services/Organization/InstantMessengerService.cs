@@ -34,5 +34,21 @@ namespace TorveNor.ServiceLayer.Services.Organization
             AccountService.Instance.CheckUserContext(userContext);
             return new ORM<InstantMessengerAddress>().Fetch(id, false, true);
         }
+
+        public void AddInstantMessengerAddress(AbstractUserContext userContext, InstantMessengerAddress imAddress, string referenceId)
+        {
+            OwnedContacts.Add(userContext, imAddress, referenceId, (e, owner) => e.OwnerId = owner);
+        }
+
+        public InstantMessengerAddress AddInstantMessengerFromEditorContext(AbstractUserContext userContext, string editingContextId, string referenceId)
+        {
+            return OwnedContacts.AddFromEditor<InstantMessengerAddress>(userContext, editingContextId, referenceId, (e, owner) => e.OwnerId = owner);
+        }
+
+        /// <summary>The owner's entries; every one is shown to a logged-in user, read-only or not.</summary>
+        public InstantMessengerAddress[] GetPermittedInstantMessengerAddressesForOwner(AbstractUserContext userContext, string referenceId, bool isReadonlyMode)
+        {
+            return OwnedContacts.ForOwner<InstantMessengerAddress>(userContext, referenceId);
+        }
     }
 }

@@ -37,5 +37,22 @@ namespace TorveNor.ServiceLayer.Services.Organization
             AccountService.Instance.CheckUserContext(userContext);
             return new ORM<Phone>().Fetch(id, false, true);
         }
+
+        public void AddPhone(AbstractUserContext userContext, Phone phone, string referenceId)
+        {
+            OwnedContacts.Add(userContext, phone, referenceId, (e, owner) => e.OwnerId = owner);
+        }
+
+        public Phone AddPhoneFromEditorContext(AbstractUserContext userContext, string editingContextId, string referenceId, PhoneType type, bool isParsed)
+        {
+            // The type picked in the editor is kept only when it was parsed from the picker's value.
+            return OwnedContacts.AddFromEditor<Phone>(userContext, editingContextId, referenceId, (e, owner) => { e.OwnerId = owner; if (isParsed) e.PhoneType = type; });
+        }
+
+        /// <summary>The owner's entries; every one is shown to a logged-in user, read-only or not.</summary>
+        public Phone[] GetPermittedPhonesForOwner(AbstractUserContext userContext, string referenceId, bool isReadonlyMode)
+        {
+            return OwnedContacts.ForOwner<Phone>(userContext, referenceId);
+        }
     }
 }

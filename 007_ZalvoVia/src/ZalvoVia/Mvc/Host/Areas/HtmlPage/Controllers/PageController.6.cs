@@ -11,25 +11,19 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
 
     using TorveNor.Data.ORMapper;
     using TorveNor.Design.ConfigurationStorage.Attributes;
-    using TorveNor.Design.ConfigurationStorage.Configs;
     using TorveNor.Design.DataStructure;
     using TorveNor.Design.Report;
     using TorveNor.Design.Report.Service;
     using TorveNor.Design.Report.Service.Comunication;
-    using TorveNor.Design.Report.Service.RenderModel;
     using TorveNor.ServiceLayer;
     using TorveNor.ServiceLayer.Actions;
     using TorveNor.ServiceLayer.Actions.Common;
-    using TorveNor.ServiceLayer.Data.Folder.ROI;
     using TorveNor.ServiceLayer.Services.Accounts;
     using TorveNor.ServiceLayer.Services.Chat;
     using TorveNor.ServiceLayer.Services.ConfigurationStorage;
-    using TorveNor.ServiceLayer.Services.Context;
     using TorveNor.ServiceLayer.Services.ContextData;
     using TorveNor.ServiceLayer.Services.Document;
     using TorveNor.ServiceLayer.Services.Folder;
-    using TorveNor.ServiceLayer.Services.Razor;
-    using TorveNor.ServiceLayer.Services.Sql;
     using TorveNor.ServiceLayer.Utilities;
     using TorveNor.Utilities;
     using System.Reflection;
