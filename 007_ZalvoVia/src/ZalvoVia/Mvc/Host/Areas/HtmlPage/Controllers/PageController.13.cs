@@ -1,4 +1,3 @@
-using Decisions.MVC.ControlModels.ReportViewer;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
 using ZalvoVia.Mvc.Host.Controllers;
 using ZalvoVia.Mvc.Host.Helpers;
@@ -7,7 +6,6 @@ using ZalvoVia.Security;
 using TorveNor.Design.Report.Service.Comunication;
 using Newtonsoft.Json;
 using Welnotec.Components.Page.ReportViewer;
-using Welnotec.Pages.Document;
 using System;
 using System.Collections.Generic;
 using System.Linq;
