@@ -265,7 +265,7 @@ namespace ZalvoVia.Mvc.Host.Models
                     // The grid flag is ANDed with its incoming value, so the saved settings can
                     // only turn grid off. The earlier branch read the incoming value, before this
                     // line overwrote it, to decide whether to fetch or build a report view.
-                    this.IsGridViewEnabled = ((int)reportViewerPart.ReportViews & (int)Welnotec.Components.Page.ReportViewer.Views.Data) == (int)Welnotec.Components.Page.ReportViewer.Views.Grid && this.IsGridViewEnabled;
+                    this.IsGridViewEnabled = ((int)reportViewerPart.ReportViews & (int)Welnotec.Components.Page.ReportViewer.Views.Data) == (int)Welnotec.Components.Page.ReportViewer.Views.Data && this.IsGridViewEnabled;
                     this.IsTextViewEnabled = (((int)reportViewerPart.ReportViews & (int)Welnotec.Components.Page.ReportViewer.Views.Text) == (int)Welnotec.Components.Page.ReportViewer.Views.Text);
                     this.IsCellsViewEnabled = (((int)reportViewerPart.ReportViews & (int)Welnotec.Components.Page.ReportViewer.Views.Cells) == (int)Welnotec.Components.Page.ReportViewer.Views.Cells);
 
