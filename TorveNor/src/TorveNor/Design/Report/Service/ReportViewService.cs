@@ -10,7 +10,6 @@ using TorveNor.Design.Report.Calendar;
 using TorveNor.Design.Report.Matrix;
 using TorveNor.Design.Report.Service.Comunication;
 using TorveNor.Design.Report.Tiles;
-using TorveNor.ServiceLayer.Services.ContextData;
 using TorveNor.ServiceLayer.Services.Folder;
 using TorveNor.ServiceLayer.Utilities;
 using TorveNor.Utilities;
@@ -335,9 +334,6 @@ namespace TorveNor.Design.Report.Service
             context.PageCount = pageCount;
             context.HasTiles = rows.Count > 0;
             context.ReportAggregationData = ReportBuilder.Aggregate(rows, context.Configuration, context.SubTotals);
-            context.HasTiles = rows.Count > 0;
-            context.RuntimeFiltersCount = (context.Configuration.FilterValues ?? new DataPair[0]).Length;
-            context.HasRuntimeFilters = context.RuntimeFiltersCount > 0;
             return context;
         }
 

@@ -27,11 +27,6 @@ namespace TorveNor.Design.Report.Service.Comunication
         [DataMember] public Output MatrixOutput { get; set; }
         [DataMember] public bool HasMatrix { get; set; }
         [DataMember] public bool HasCalendar { get; set; }
-        /// <summary>Whether the view's rows fill any tile (one tile an entity type).</summary>
-        [DataMember] public bool HasTiles { get; set; }
-        /// <summary>The filter values in force (Configuration.FilterValues) and how many.</summary>
-        [DataMember] public bool HasRuntimeFilters { get; set; }
-        [DataMember] public int RuntimeFiltersCount { get; set; }
         [DataMember] public bool IsFavorite { get; set; }
         [DataMember] public bool IsSnapshot { get; set; }
         [DataMember] public string[] SharedFilters { get; set; }
