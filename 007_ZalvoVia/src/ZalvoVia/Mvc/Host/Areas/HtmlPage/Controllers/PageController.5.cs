@@ -84,7 +84,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
                 folder.Name = reportViewerTree.RooltFolderLabel;
             }
             ViewBag.DefaultReportID = reportViewerTree.DefaultReportId;
-            ViewBag.InsatnceID = reportViewerTree.InstanceId;
+            ViewBag.InstanceID = reportViewerTree.InstanceId;
             ViewBag.FolderID = reportViewerTree.CurrentFolderId;
             ViewBag.DisplayViewType = reportViewerTree.DisplayViewType;
             ViewBag.OutPutOption = reportViewerTree.OutputOption;
