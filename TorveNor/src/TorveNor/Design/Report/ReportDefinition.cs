@@ -21,5 +21,8 @@ namespace TorveNor.Design.Report
         [WritableValue] public string[] MatrixColumnFields { get; set; }
         [WritableValue] public SubCalcFieldDefinition MatrixValue { get; set; }
         [WritableValue] public string CalendarDateField { get; set; }
+        /// <summary>The layouts a matrix intersection's data and its summary are shown in.</summary>
+        [WritableValue] public TorveNor.Design.Report.Matrix.IntersectionTemplate.TableTemplate IntersectionTemplate { get; set; }
+        [WritableValue] public TorveNor.Design.Report.Matrix.IntersectionTemplate.TableTemplate SummaryIntersectionTemplate { get; set; }
     }
 }

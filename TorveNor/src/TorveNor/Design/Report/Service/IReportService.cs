@@ -10,5 +10,8 @@ namespace TorveNor.Design.Report.Service
     {
         [OperationContract]
         ReportFieldInfo[] GetColumnsForReport(AbstractUserContext userContext, string reportContextId);
+
+        [OperationContract]
+        TorveNor.Design.Flow.Mapping.DataDescription[] GetDataDescriptions(AbstractUserContext userContext, string reportContextId, string path);
     }
 }

@@ -83,5 +83,8 @@ namespace TorveNor.Design.Report.Service
 
         [OperationContract]
         ReportViewContext LoadReportTileData(AbstractUserContext userContext, string reportContextId, int pageIndex, ReportTextOutputType outputType, string tileId, string searchText);
+
+        [OperationContract]
+        TorveNor.Design.Report.Matrix.IntersectionTemplate.TableTemplate LoadTableTemplate(AbstractUserContext userContext, string reportContextId, bool isSummaryTemplate);
     }
 }

@@ -1,4 +1,7 @@
+using System;
+using System.Linq;
 using System.ServiceModel;
+using TorveNor.Design.Flow.Mapping;
 using TorveNor.Design.Report.Service.Comunication;
 using TorveNor.ServiceLayer.Utilities;
 
@@ -14,6 +17,20 @@ namespace TorveNor.Design.Report.Service
         public ReportFieldInfo[] GetColumnsForReport(AbstractUserContext userContext, string reportContextId)
         {
             return ReportViewService.Instance.GetFields(userContext, reportContextId);
+        }
+
+        /// <summary>The merge fields of the view's data: its fields at the root, else the readable members of the field the path names (dotted).</summary>
+        public DataDescription[] GetDataDescriptions(AbstractUserContext userContext, string reportContextId, string path)
+        {
+            ReportFieldInfo[] fields = ReportViewService.Instance.GetFields(userContext, reportContextId);
+            if (string.IsNullOrEmpty(path))
+                return fields.Select((f, i) => new DataDescription(f.DecisionsType, f.FieldName) { DisplayName = f.DisplayName, SortIndex = i }).ToArray();
+            string[] names = path.Split('.');
+            Type type = fields.First(f => f.FieldName == names[0]).DecisionsType.ToNativeType();
+            foreach (string name in names.Skip(1))
+                type = type.GetProperty(name).PropertyType;
+            return type.GetProperties().Where(p => p.CanRead && p.GetIndexParameters().Length == 0)
+                .Select((p, i) => new DataDescription(p.PropertyType, p.Name) { DisplayName = p.Name, SortIndex = i }).ToArray();
         }
     }
 }

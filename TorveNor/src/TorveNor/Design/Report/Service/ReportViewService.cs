@@ -161,7 +161,14 @@ namespace TorveNor.Design.Report.Service
         {
             return TypeUtilities.FindTypeByFullName(Get(reportContextId).Definition.EntityTypeName).GetProperties()
                 .Where(p => p.CanRead && p.GetIndexParameters().Length == 0)
-                .Select(p => new ReportFieldInfo { FieldName = p.Name, DisplayName = p.Name }).ToArray();
+                .Select(p => new ReportFieldInfo { FieldName = p.Name, DisplayName = p.Name, DecisionsType = new TorveNor.Design.Flow.Mapping.DecisionsNativeType(p.PropertyType) }).ToArray();
+        }
+
+        /// <summary>The view's report's intersection template (or its summary one); a new one when the report has none.</summary>
+        public TorveNor.Design.Report.Matrix.IntersectionTemplate.TableTemplate LoadTableTemplate(AbstractUserContext userContext, string reportContextId, bool isSummaryTemplate)
+        {
+            ReportDefinition definition = Get(reportContextId).Definition;
+            return (isSummaryTemplate ? definition.SummaryIntersectionTemplate : definition.IntersectionTemplate) ?? new TorveNor.Design.Report.Matrix.IntersectionTemplate.TableTemplate();
         }
 
         public ReportViewResult LoadReportRawData(AbstractUserContext userContext, string reportId, string folderId)

@@ -8,5 +8,6 @@ namespace TorveNor.ServiceLayer.Services.ServiceCatalog
     {
         [OperationContract] ServiceCatalogItem GetByID(AbstractUserContext userContext, string id);
         [OperationContract] void Save(AbstractUserContext userContext, ServiceCatalogItem item);
+        [OperationContract] ServiceCatalogItem[] GetServiceCatalogItemsByFolderId(AbstractUserContext userContext, string folderId);
     }
 }

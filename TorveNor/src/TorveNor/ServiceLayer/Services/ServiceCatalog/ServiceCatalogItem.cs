@@ -14,5 +14,9 @@ namespace TorveNor.ServiceLayer.Services.ServiceCatalog
         /// <summary>Its place in the catalog.</summary>
         [ORMField("catalog_item_order")]
         [DataMember] public int CatalogItemOrder { get; set; }
+
+        /// <summary>The folder whose catalog holds it.</summary>
+        [ORMField("entity_folder_id")]
+        [DataMember] public string EntityFolderID { get; set; }
     }
 }

@@ -22,5 +22,11 @@ namespace TorveNor.ServiceLayer.Services.ServiceCatalog
         {
             items.Store(item);
         }
+
+        [RegisterUser]
+        public ServiceCatalogItem[] GetServiceCatalogItemsByFolderId(AbstractUserContext userContext, string folderId)
+        {
+            return items.Fetch(new WhereCondition[] { new FieldWhereCondition("entity_folder_id", QueryMatchType.Equals, folderId) }, false, true);
+        }
     }
 }

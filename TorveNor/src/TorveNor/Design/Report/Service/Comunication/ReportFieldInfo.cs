@@ -8,5 +8,6 @@ namespace TorveNor.Design.Report.Service.Comunication
     {
         [DataMember] public string FieldName { get; set; }
         [DataMember] public string DisplayName { get; set; }
+        [DataMember] public TorveNor.Design.Flow.Mapping.DecisionsNativeType DecisionsType { get; set; }
     }
 }

@@ -285,7 +285,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
                 // On a cache miss the items are loaded again and cached under the same key, so
                 // later filter requests for this folder reuse them.
                 designerItemsList =
-                    ServiceHolder.ConfigurationStorageService.GetDesignerItems(UserContextHolder.GetCurrentUserContext(), folderid)
+                    ServiceHolder.ConfigurationStorageService.GetDesignerItems(ZalvoVia.Security.UserContextHolder.GetCurrentUserContext(), folderid)
                                  .ToList();
                 ControlDataCache.Store(Designer_Folder_Prefix + folderid, new ControlDataModel() { Model = designerItemsList.ToArray(), FolderId = folderid });
             }

@@ -5,14 +5,8 @@ using System.Web.UI.WebControls;
 using Welnotec.Designers.Forms;
 using Welnotec.Designers.Forms.Containers;
 using TorveNor.ServiceLayer;
-using ZalvoVia.Mvc.Host.HelperClasses;
-using TorveNor.ServiceLayer.DTO.ExternalDataSources;
-using TorveNor.ServiceLayer.Services.Culture;
-using TorveNor.ServiceLayer.Services.DataSources;
-using TorveNor.ServiceLayer.Services.ExternalDataSources;
 using TorveNor.Data.ORMapper;
 using TorveNor.Design.Flow;
-using TorveNor.Utilities.Types;
 
 namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Models
 {

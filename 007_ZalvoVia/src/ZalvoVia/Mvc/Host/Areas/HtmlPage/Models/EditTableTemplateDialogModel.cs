@@ -1,12 +1,10 @@
 using System.Drawing;
 using System.Web;
 using TorveNor.Design.Report.Matrix.IntersectionTemplate;
-using TorveNor.Design.UI;
 using TorveNor.Design.Flow.Mapping;
 using ZalvoVia.Mvc.Host.Helpers;
 using ZalvoVia.Security;
 using TorveNor.ServiceLayer;
-using TorveNor.ServiceLayer.Services.Report.Entities;
 using Newtonsoft.Json;
 using System.Web.Script.Serialization;
 

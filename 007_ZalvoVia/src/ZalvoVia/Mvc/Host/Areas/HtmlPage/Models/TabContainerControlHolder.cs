@@ -3,13 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using TorveNor.ServiceLayer;
-using TorveNor.ServiceLayer.Services.Cache;
 using TorveNor;
 using TorveNor.Data.ORMapper;
-using TorveNor.ServiceLayer.Services.Security;
-using TorveNor.Web;
-using TorveNor.Utilities.Xml;
-using TorveNor.ServiceLayer.Services.ExternalDataSources;
 using Welnotec.Designers.Forms;
 
 namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Models
