@@ -3,6 +3,7 @@ namespace Welnotec.Components
     using System.Text;
     using System.Collections.Generic;
     using ZalvoVia.Mvc.Host.Models.PropertyGrid;
+    using DynamicObjectContextProvider = ZalvoVia.Mvc.Host.Models.PropertyGrid.DynamicObjectContextProvider;
     using ZalvoVia.Mvc.Host.Helpers;
     using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
     using TorveNor.Data.DataTypes;

@@ -7,5 +7,6 @@ namespace TorveNor.Design.DataStructure
     {
         public DefinedTypeInfo GetDefinedDataStructureInfo(AbstractUserContext userContext, string definitionId) { return Call(s => s.GetDefinedDataStructureInfo(userContext, definitionId)); }
         public string[] GetEnumValuesByName(AbstractUserContext userContext, string enumName) { return Call(s => s.GetEnumValuesByName(userContext, enumName)); }
+        public string[] GetAllFolderEntityTypes(AbstractUserContext userContext) { return Call(s => s.GetAllFolderEntityTypes(userContext)); }
     }
 }

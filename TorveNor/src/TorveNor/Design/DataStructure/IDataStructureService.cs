@@ -8,5 +8,6 @@ namespace TorveNor.Design.DataStructure
     {
         [OperationContract] DefinedTypeInfo GetDefinedDataStructureInfo(AbstractUserContext userContext, string definitionId);
         [OperationContract] string[] GetEnumValuesByName(AbstractUserContext userContext, string enumName);
+        [OperationContract] string[] GetAllFolderEntityTypes(AbstractUserContext userContext);
     }
 }

@@ -375,7 +375,7 @@ namespace TorveNor.Design.Report.Service
             List<ReportForTree> nodes = new List<ReportForTree>();
             StoredReport defaultReport = string.IsNullOrEmpty(defaultReportId) ? null : new ORM<StoredReport>().Fetch(defaultReportId);
             if (defaultReport != null)
-                nodes.Add(new ReportForTree { Name = "Default Report", Children = new[] { new ReportForTree { Name = defaultReport.ReportName, ReportId = defaultReport.ReportId, FolderId = defaultReport.FolderId } } });
+                nodes.Add(new ReportForTree { Name = "Default Report", Children = new[] { new ReportForTree { Name = defaultReport.ReportName, ReportId = defaultReport.ReportId, FolderId = defaultReport.FolderId, IsDefault = true } } });
             if (showDefaultReportList && !string.IsNullOrEmpty(defaultFolderId))
                 nodes.Add(new ReportForTree { Name = "Default Folder", FolderId = defaultFolderId, Children = ReportsOf(defaultFolderId) });
             if (includeCurrentFolder && !string.IsNullOrEmpty(currentFolderId))

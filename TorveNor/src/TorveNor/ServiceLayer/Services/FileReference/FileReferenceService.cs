@@ -1,4 +1,5 @@
 using System;
+using TorveNor.Data.DataTypes;
 using System.Linq;
 using System.ServiceModel;
 using TorveNor.Data.ORMapper;
@@ -51,6 +52,17 @@ namespace TorveNor.ServiceLayer.Services.FileReference
                 throw new InvalidOperationException(string.Format("'{0}' has {1} of its {2} bytes", file.FileName, (file.Contents ?? new byte[0]).Length, file.Size));
             file.IsComplete = true;
             files.Store(file);
+        }
+
+        /// <summary>count bytes of the stored file from offset (fewer at its end), under its name.</summary>
+        [RegisterUser]
+        public FileData GetData(AbstractUserContext userContext, FileReference fileReference, int offset, int count)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            FileReference file = files.Fetch(fileReference.Id);
+            if (file == null)
+                throw new ArgumentException(string.Format("no file reference '{0}'", fileReference.Id));
+            return new FileData(file.FileName, (file.Contents ?? new byte[0]).Skip(offset).Take(count).ToArray());
         }
     }
 }

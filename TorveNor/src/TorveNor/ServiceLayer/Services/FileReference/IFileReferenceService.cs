@@ -1,4 +1,5 @@
 using System;
+using TorveNor.Data.DataTypes;
 using System.ServiceModel;
 using TorveNor.ServiceLayer.Utilities;
 
@@ -11,5 +12,6 @@ namespace TorveNor.ServiceLayer.Services.FileReference
         [OperationContract] FileReference StartUpload(AbstractUserContext userContext, string fileName, long length, DateTime createdOn);
         [OperationContract] void UploadChunk(AbstractUserContext userContext, string fileReferenceId, byte[] chunk);
         [OperationContract] void FinishUpload(AbstractUserContext userContext, string fileReferenceId);
+        [OperationContract] FileData GetData(AbstractUserContext userContext, FileReference fileReference, int offset, int count);
     }
 }

@@ -95,7 +95,8 @@ namespace TorveNor.ServiceLayer.Services.Folder
                 parent = parent.EntityFolderID == null ? null : folders.Fetch(parent.EntityFolderID))
                 parents.Add(new ParentFolderData() { FolderId = parent.FolderID, FolderName = parent.EntityName });
             return new FolderViewData() { FolderID = folder.FolderID, FolderName = folder.EntityName, ShowInTree = folder.ShowInTree, Parents = parents.ToArray(),
-                FolderData = new[] { new DataPair("EntityName", folder.EntityName), new DataPair("EntityDescription", folder.EntityDescription), new DataPair("FullPath", folder.FullPath) } };
+                FolderData = new[] { new DataPair("EntityName", folder.EntityName), new DataPair("EntityDescription", folder.EntityDescription), new DataPair("FullPath", folder.FullPath) }
+                    .Concat(StoredFolderData(folderId)).ToArray() };
         }
 
         /// <summary>The folders whose path starts with the given one ('/' or '\\' separated, any case).</summary>
@@ -363,6 +364,69 @@ namespace TorveNor.ServiceLayer.Services.Folder
                 object entity = type == null ? null : new DynamicORM().Fetch(type, e.Id, false, true);
                 return new FolderEntitySummaryData() { EntityFullTypeName = e.TypeName, EntityShortTypeName = e.ShortTypeName, EntityData = new DataPair(e.EntityName, entity), AssignedTo = (entity as Assignments.Assignment)?.AllAssignments };
             }).ToArray();
+        }
+
+        /// <summary>Stores the folder's additional data: EntityName and EntityDescription on the folder, the other values by name as text.</summary>
+        [RegisterUser]
+        public void CommitAdditionalFolderData(AbstractUserContext userContext, string folderId, DataPair[] data)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            Folder folder = folders.Fetch(folderId);
+            if (folder == null) throw new FolderNotFoundException("no folder " + folderId) { FolderID = folderId };
+            ORM<FolderDataValue> values = new ORM<FolderDataValue>();
+            foreach (DataPair pair in data ?? new DataPair[0])
+            {
+                if (pair.Name == "EntityName") folder.EntityName = Convert.ToString(pair.OutputValue);
+                else if (pair.Name == "EntityDescription") folder.EntityDescription = Convert.ToString(pair.OutputValue);
+                else if (pair.Name != "FullPath") values.Store(new FolderDataValue() { Id = folderId + "/" + pair.Name, FolderId = folderId, Name = pair.Name, Value = Convert.ToString(pair.OutputValue) });
+            }
+            folders.Store(folder);
+        }
+
+        /// <summary>The folder's stored additional data values.</summary>
+        private static DataPair[] StoredFolderData(string folderId)
+        {
+            return new ORM<FolderDataValue>().Fetch(new WhereCondition[] { new FieldWhereCondition("folder_id", QueryMatchType.Equals, folderId) }, false, true)
+                .OrderBy(v => v.Name).Select(v => new DataPair(v.Name, v.Value)).ToArray();
+        }
+
+        /// <summary>The entity's header row; without one, it is made from the stored entity of the type named (its name, description and folder).</summary>
+        private EntityHeaderData HeaderOf(AbstractUserContext userContext, string entityId, string typeName)
+        {
+            EntityHeaderData header = GetEntityByID(userContext, entityId);
+            Type type = header != null || string.IsNullOrEmpty(typeName) ? null : TypeUtilities.FindTypeByFullName(typeName);
+            object entity = type == null ? null : new DynamicORM().Fetch(type, entityId, false, true);
+            if (entity == null) return header;
+            AbstractEntity named = entity as AbstractEntity;
+            return new EntityHeaderData() { Id = entityId, TypeName = type.FullName, ShortTypeName = type.Name, EntityName = named?.EntityName,
+                EntityDescription = named?.EntityDescription, FolderID = (entity as AbstractFolderEntity)?.EntityFolderID };
+        }
+
+        /// <summary>The entities tagged with the tag.</summary>
+        [RegisterUser]
+        public EntityHeaderData[] GetTaggedEntities(AbstractUserContext userContext, string tagName)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            return new ORM<Tagging.EntityTag>().Fetch(new WhereCondition[] { new FieldWhereCondition("tag", QueryMatchType.Equals, tagName) }, false, true)
+                .Select(t => HeaderOf(userContext, t.EntityId, t.EntityTypeName)).Where(h => h != null).GroupBy(h => h.Id).Select(g => g.First()).ToArray();
+        }
+
+        /// <summary>At most count entities of the types in the folder: those stored of each type (its ExtensionTypeName when given) whose
+        /// table has an entity_folder_id column.</summary>
+        [RegisterUser]
+        public EntitySearchReturn GetEntitiesForFolder(AbstractUserContext userContext, string folderId, EntityTypeInfo[] types, int count)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            List<EntityIdentifier> found = new List<EntityIdentifier>();
+            foreach (EntityTypeInfo typeInfo in types ?? new EntityTypeInfo[0])
+            {
+                Type type = TypeUtilities.FindTypeByFullName(string.IsNullOrEmpty(typeInfo.ExtensionTypeName) ? typeInfo.EntityTypeName : typeInfo.ExtensionTypeName);
+                ORMTypeInfo info = type == null ? null : ORMTypeInfo.Get(type, false);
+                if (info == null || info.Key == null || !info.Columns.Any(c => c.Name == "entity_folder_id")) continue;
+                found.AddRange(new DynamicORM().Fetch(type, new WhereCondition[] { new FieldWhereCondition("entity_folder_id", QueryMatchType.Equals, folderId) }, false, true)
+                    .Select(e => new EntityIdentifier() { Id = Convert.ToString(info.Key.GetValue(e)), Name = (e as AbstractEntity)?.EntityName }));
+            }
+            return new EntitySearchReturn() { EntityIdentifiers = found.Take(count).ToArray() };
         }
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using TorveNor.Data.ORMapper;
+using TorveNor.ServiceLayer.Actions.Common;
+using TorveNor.ServiceLayer.Services.ContextData;
 using TorveNor.ServiceLayer.Actions;
 using TorveNor.ServiceLayer.Utilities;
 
@@ -38,5 +40,9 @@ namespace TorveNor.ServiceLayer.Services.Folder
         public FavoriteReturn[] GetMyFavoriteEntities(AbstractUserContext userContext, EntityTypeInfo[] types, string[] filters) { return Call(s => s.GetMyFavoriteEntities(userContext, types, filters)); }
         public Folder[] Search(AbstractUserContext userContext, string searchString, QueryMatchType matchType) { return Call(s => s.Search(userContext, searchString, matchType)); }
         public FolderEntitySummaryData[] GetFolderEntitySummaries(AbstractUserContext userContext, string folderId) { return Call(s => s.GetFolderEntitySummaries(userContext, folderId)); }
+        public EntityHeaderData[] SearchEntities(AbstractUserContext userContext, string textToSearch, EntityTypeInfo[] entityTypes, bool excludeHidden, bool searchDescription) { return SearchEntities(userContext, textToSearch, entityTypes, excludeHidden, searchDescription, null, null, false, false, null, null, null, null, null); }
+        public void CommitAdditionalFolderData(AbstractUserContext userContext, string folderId, DataPair[] data) { Call(s => s.CommitAdditionalFolderData(userContext, folderId, data)); }
+        public EntityHeaderData[] GetTaggedEntities(AbstractUserContext userContext, string tagName) { return Call(s => s.GetTaggedEntities(userContext, tagName)); }
+        public EntitySearchReturn GetEntitiesForFolder(AbstractUserContext userContext, string folderId, EntityTypeInfo[] types, int count) { return Call(s => s.GetEntitiesForFolder(userContext, folderId, types, count)); }
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using System.ServiceModel;
+using TorveNor.ServiceLayer.Actions.Common;
+using TorveNor.ServiceLayer.Services.ContextData;
 using TorveNor.Data.ORMapper;
 using TorveNor.ServiceLayer.Actions;
 using TorveNor.ServiceLayer.Utilities;
@@ -42,5 +44,8 @@ namespace TorveNor.ServiceLayer.Services.Folder
         [OperationContract] FavoriteReturn[] GetMyFavoriteEntities(AbstractUserContext userContext, EntityTypeInfo[] types, string[] filters);
         [OperationContract] Folder[] Search(AbstractUserContext userContext, string searchString, QueryMatchType matchType);
         [OperationContract] FolderEntitySummaryData[] GetFolderEntitySummaries(AbstractUserContext userContext, string folderId);
+        [OperationContract] void CommitAdditionalFolderData(AbstractUserContext userContext, string folderId, DataPair[] data);
+        [OperationContract] EntityHeaderData[] GetTaggedEntities(AbstractUserContext userContext, string tagName);
+        [OperationContract] EntitySearchReturn GetEntitiesForFolder(AbstractUserContext userContext, string folderId, EntityTypeInfo[] types, int count);
     }
 }

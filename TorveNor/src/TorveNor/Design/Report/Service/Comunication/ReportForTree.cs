@@ -13,5 +13,9 @@ namespace TorveNor.Design.Report.Service.Comunication
         [DataMember] public string ReportId { get; set; }
         [DataMember] public string FolderId { get; set; }
         [DataMember] public ReportForTree[] Children { get; set; }
+        /// <summary>The default report, under the "Default Report" node.</summary>
+        [DataMember] public bool IsDefault { get; set; }
+        public bool IsReport => !string.IsNullOrEmpty(ReportId);
+        public string Id => IsReport ? ReportId : FolderId;
     }
 }

@@ -129,7 +129,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
             // the editing context and renders the form.
             notificationReflectionContextProvider.AfterEditComplete += notificationReflectionContextProvider_AfterEditComplete;
             string folderContextID = DynamicObjectContextProvider.RegisterProviderContext(notificationReflectionContextProvider);
-            var nodes = Models.Helpers.GetDynamicObjectNodes(notificationReflectionContextProvider);
+            var nodes = Mvc.Host.Models.Helpers.GetDynamicObjectNodes(notificationReflectionContextProvider, new string[0]);
             ContextProviderNodeModel contextNode = new ContextProviderNodeModel(){ContextProviderNode = nodes, EditingContextID = folderContextID};
             ViewBag.IsDynamicObject = true;
             ViewBag.IContextProvider = notificationReflectionContextProvider;

@@ -317,7 +317,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
                                     }
                                 }
 
-                                TorveNor.ServiceLayer.Services.ContextData.DataPair dataPairDateTime = dataPairs.FirstOrDefault(o => o.OutputValue is TorveNor.ServiceLayer.Services.ContextData.DateTimeData);
+                                TorveNor.ServiceLayer.Services.ContextData.DataPair dataPairDateTime = dataPairs.FirstOrDefault(o => o.OutputValue is TorveNor.Utilities.Data.DateTimeFormat);
                                 if (dataPairDateTime != null && dataPairDateTime.OutputValue is TorveNor.Utilities.Data.DateTimeFormat)
                                 {
                                     TorveNor.Utilities.Data.DateTimeFormat format = (TorveNor.Utilities.Data.DateTimeFormat)dataPairDateTime.OutputValue;
