@@ -49,6 +49,9 @@ namespace TorveNor.Design.Report.Service
         ReportFieldInfo[] GetFields(AbstractUserContext userContext, string reportContextId);
 
         [OperationContract]
+        AbstractDimension[] GetDimensionsForType(AbstractUserContext userContext, string typeName);
+
+        [OperationContract]
         ReportViewResult LoadReportRawData(AbstractUserContext userContext, string reportId, string folderId);
 
         [OperationContract]
@@ -83,5 +86,8 @@ namespace TorveNor.Design.Report.Service
 
         [OperationContract]
         ReportViewContext LoadReportTileData(AbstractUserContext userContext, string reportContextId, int pageIndex, ReportTextOutputType outputType, string tileId, string searchText);
+
+        [OperationContract]
+        TorveNor.Design.Report.Matrix.IntersectionTemplate.TableTemplate LoadTableTemplate(AbstractUserContext userContext, string reportContextId, bool isSummaryTemplate);
     }
 }
