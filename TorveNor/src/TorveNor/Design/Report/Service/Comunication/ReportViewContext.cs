@@ -39,5 +39,10 @@ namespace TorveNor.Design.Report.Service.Comunication
 
         /// <summary>Whether the view has tiles (its rows by entity type): it has rows.</summary>
         [DataMember] public bool HasTiles { get; set; }
+
+        /// <summary>Whether the report has a text (HasTextSummary) or rich text (HasBlurbSummary) template; the tile title its text output is grouped by first.</summary>
+        [DataMember] public bool HasTextSummary { get; set; }
+        [DataMember] public bool HasBlurbSummary { get; set; }
+        [DataMember] public string DefaultTextViewGroupName { get; set; }
     }
 }

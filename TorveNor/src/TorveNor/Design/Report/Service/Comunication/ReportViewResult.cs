@@ -17,5 +17,11 @@ namespace TorveNor.Design.Report.Service.Comunication
 
         [DataMember]
         public ReportCells ReportCells { get; set; }
+
+        [DataMember]
+        public ReportTextOutput[] TextOutput { get; set; }
+
+        [DataMember]
+        public ReportTextOutput[] BlurbOutput { get; set; }
     }
 }

@@ -11,7 +11,6 @@ using TorveNor.ServiceLayer;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
 
 
-using ZalvoVia.Mvc.Areas.HtmlPage.Models;
 using ZalvoVia.Mvc.Host.Helpers;
 using ZalvoVia.Security;
 using TorveNor.ServiceLayer.Utilities;

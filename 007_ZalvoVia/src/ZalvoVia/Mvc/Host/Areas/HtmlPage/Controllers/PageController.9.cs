@@ -5,17 +5,11 @@ using System.Web;
 using System.Web.Mvc;
 using System.Text.RegularExpressions;
 using TorveNor;
-using TorveNor.Design.Cases;
-using TorveNor.Design.Cases.TransitionInfo;
-using TorveNor.Design.Morphs.Parameters;
 using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Actions;
-using TorveNor.ServiceLayer.Services.Authentication;
 using TorveNor.ServiceLayer.Services.ConfigurationStorage;
-using TorveNor.ServiceLayer.Services.ContentRepository;
 using TorveNor.ServiceLayer.Services.Folder;
 using TorveNor.ServiceLayer.Utilities;
-using TorveNor.ServiceLayer.Services.ResourceUrl;
 using TorveNor.Utilities;
 using System.Collections;
 using System.Web.Mvc;
@@ -23,7 +17,6 @@ using System.Web.Script.Serialization;
 using TorveNor.Design.Flow;
 using TorveNor.Design.Report.SubcalcFields;
 using TorveNor.ServiceLayer.Services;
-using TorveNor.ServiceLayer.Services.Context;
 using ZalvoVia.Mvc.Host.Utilities;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
 using ZalvoVia.Mvc.Host.Controllers;
@@ -34,11 +27,7 @@ using TorveNor.Design.Report;
 using TorveNor.Design.Report.Matrix;
 using TorveNor.Design.Report.Service;
 using TorveNor.Design.Report.Service.Comunication;
-using TorveNor.Design.Report.ViewerData;
-using TorveNor.Design.Report.ViewerData.Sections;
-using TorveNor.Design.Report.DataSource;
 using TorveNor.Data.ORMapper;
-using TorveNor.Data.ORMapper.Filters;
 
 namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers {
 	public partial class PageController : DecisionsController
