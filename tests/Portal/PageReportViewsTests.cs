@@ -1,0 +1,143 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
+using Decisions.Model;
+using Decisions.Models;
+using Newtonsoft.Json;
+using TorveNor.Data.ORMapper;
+using TorveNor.Design.Page;
+using TorveNor.Design.Report;
+using TorveNor.Design.Report.Service;
+using TorveNor.Design.Report.Service.Comunication;
+using TorveNor.Design.Report.Tiles;
+using TorveNor.ServiceLayer;
+using TorveNor.ServiceLayer.Services.Accounts;
+using TorveNor.ServiceLayer.Utilities;
+using Xunit;
+using ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers;
+using ZalvoVia.Mvc.Host.Models;
+using ZalvoVia.Security.Security;
+
+namespace Tests.Portal
+{
+    /// <summary>
+    /// PageController's report views, matrix, save and print as MVC calls them, on the stored orders report of
+    /// ReportViewServiceTests (the logged-in default administrator; PostgreSQL of scripts/start-db.sh).
+    /// </summary>
+    [Collection("Server")]
+    public class PageReportViewsTests
+    {
+        static SessionUserContext session;
+        readonly StoredReport report = Tests.Report.ReportViewServiceTests.StoreOrdersReport(Guid.NewGuid().ToString());
+
+        static PageController Page(string query = "")
+        {
+            if (session == null)
+                session = new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext() { UserID = Settings.GetSettings().DefaultAccountEmailAddress, Password = RenroNix.EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD });
+            HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/HtmlPage/Page", query), new HttpResponse(new StringWriter()));
+            System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new System.Web.SessionState.HttpSessionStateContainer("s",
+                new System.Web.SessionState.SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false));
+            HttpContext.Current.User = new DecisionsPrincipal(new DecisionsIdentity(Settings.GetSettings().DefaultInstanceName, session.SessionValue, session, true));
+            PageController controller = new PageController();
+            controller.ControllerContext = new ControllerContext(new HttpContextWrapper(HttpContext.Current), new RouteData(), controller);
+            controller.Url = new UrlHelper(controller.ControllerContext.RequestContext, new RouteCollection());
+            return controller;
+        }
+
+        string OpenView()
+        {
+            return new ReportViewServiceClient().BuildReportViewInfo(session, report.ReportId, report.FolderId, null, null, null, 0, ReportTextOutputType.Html).ContextId;
+        }
+
+        [Fact]
+        public void TileOfAReportView()
+        {
+            PageController page = Page();
+            Tile tile = (Tile)((ViewResult)page.RenderTileReportView("ReportTestOrder", report.ReportId, report.FolderId, OpenView(), "c1")).Model;
+            Assert.Equal(6, tile.Count);
+        }
+
+        [Fact]
+        public void CalendarShowsTheRowsOnTheirDays()
+        {
+            ViewResult view = (ViewResult)Page().RenderCalenderView("i1", report.FolderId, report.ReportId, null, null, null, null, null, new DateTime(2026, 3, 10));
+            CalendarViewModel calendar = (CalendarViewModel)view.Model;
+            Assert.Equal(1, calendar.CalanderDays.Single(d => d.Day == new DateTime(2026, 3, 1)).ItemCount);
+            Assert.Equal(5, calendar.CalanderDays.Single(d => d.Day == new DateTime(2026, 3, 2)).ItemCount);
+        }
+
+        [Fact]
+        public void ChartOfAKindTheReportLacksCountsTheField()
+        {
+            PageController page = Page();
+            ViewResult view = (ViewResult)page.DisplayChartForReport("By region", report.ReportId, report.FolderId, "i1", "Simple Bar Chart", "", OpenView(), "Region", "", "Data");
+            ChartDisplayModel chart = (ChartDisplayModel)view.Model;
+            Assert.Equal("~/Areas/HtmlPage/Views/Page/_SimpleBarChart.cshtml", view.ViewName);
+            Assert.Equal("Count(Region)", chart.ChartInformation.FieldsDefinition.Single().OutputName);
+            Assert.Equal("No Data Available", view.ViewBag.noDataMessege);
+            Assert.IsType<GaugeChartInfo>(((ChartDisplayModel)((ViewResult)page.DisplayChartForReport("Dial", null, null, "i1", "Gauge", "", OpenView(), "Quantity", null, null)).Model).ChartInformation);
+        }
+
+        [Fact]
+        public void MatrixHidesARowAndItsAddWizardOffersTheFields()
+        {
+            PageController page = Page();
+            dynamic matrix = ((ViewResult)page.LoadMatrixReport("{\"ReportId\":\"" + report.ReportId + "\"}", report.FolderId, report.ReportId, "h1", "c1")).Model;
+            string contextId = matrix.reportContextId;
+            Assert.Equal(9m, ((TorveNor.Design.Report.Matrix.Output)matrix.output).IntersectionData.Single(i => i.Row.Name == "East" && i.Column.Name == "Pins").ComputedValue);
+
+            dynamic hidden = ((ViewResult)page.ShowHideMatrixRowCol(report.FolderId, report.ReportId, "*Null*", "h1", "c1", null, contextId, "East", "East", "Row", null, "false", "true")).Model;
+            Assert.DoesNotContain(((TorveNor.Design.Report.Matrix.Output)hidden.output).Rows, r => r.Name == "East");
+
+            MatrixAddWizard wizard = (MatrixAddWizard)((ViewResult)page.RunAddWizard("c1", contextId, "false", null, null)).Model;
+            Assert.Equal("System.String", wizard.ReportFieldInfos.Single(f => f.FieldName == "Region").TypeName);
+            Assert.Contains("Select", ((ContentResult)page.GetDimensionsForType("System.String", "Region", "true")).Content);
+        }
+
+        [Fact]
+        public void SaveAsMyCopyStoresTheUsersReport()
+        {
+            string contextId = OpenView();
+            Page().OnSaveReport(new ReportViewModel { ReportID = report.ReportId, FolderId = report.FolderId, InstanceID = "i1" }, "My orders", "SaveAsMyCopy", contextId);
+            StoredReport copy = new ORM<StoredReport>().Fetch(new WhereCondition[] { new FieldWhereCondition("folder_id", QueryMatchType.Equals, report.FolderId) }, false, true)
+                .Single(r => r.ReportName == "My orders" && r.Owner == session.UserName && r.Definition.Configuration.FilterValues[0].OutputValue.Equals(report.Definition.Configuration.FilterValues[0].OutputValue));
+            Assert.Equal(typeof(Tests.Report.ReportTestOrder).FullName, copy.Definition.EntityTypeName);
+        }
+
+        [Fact]
+        public void PrintPreviewExportsTheMatrixToExcelAndPdf()
+        {
+            string contextId = OpenView();
+            string folderId = (string)((JsonResult)Page().PrintButtonPreview(new PrintExportModel { FolderId = report.FolderId, PageOrReportContextId = contextId, PrintExporterType = "xls", SelectedView = "Matrix" })).Data;
+            using (var xlsx = System.IO.Compression.ZipFile.OpenRead(Path.Combine(PrintExportService.ExportDirectory, folderId, "report.xlsx")))
+            using (var sheet = new StreamReader(xlsx.GetEntry("xl/worksheets/sheet1.xml").Open()))
+                Assert.Contains("<t>East</t>", sheet.ReadToEnd());
+
+            folderId = (string)((JsonResult)Page().PrintButtonPreview(new PrintExportModel { FolderId = report.FolderId, PageOrReportContextId = contextId, PrintExporterType = "pdf", SelectedView = "Data Grid" })).Data;
+            Assert.StartsWith("%PDF-", File.ReadAllText(Path.Combine(PrintExportService.ExportDirectory, folderId, "report.pdf")));
+        }
+
+        [Fact]
+        public void DrillDownIntoACalendarDayLoadsItsRows()
+        {
+            string contextId = OpenView();
+            var drill = new ReportDrillDownModel { ReportId = report.ReportId, FolderId = report.FolderId, DrillDownFrom = "Calendar", DrillDownMode = "Data",
+                CalendarStartDate = new DateTime(2026, 3, 1), CalendarEndDate = new DateTime(2026, 3, 1) };
+            ReportViewCommonModel model = (ReportViewCommonModel)((ViewResult)Page().RenderDrillDownReport(drill, contextId)).Model;
+            Assert.Equal(1, model.ReportContextInfo.ReportViewContext.ReportViewResult.RowCount);
+
+            JsonResult rows = Page().ReportLoad(JsonConvert.SerializeObject(drill), model.ReportViewerModel.ReportContextId);
+            Assert.Equal(1, (int)rows.Data.GetType().GetProperty("records").GetValue(rows.Data));
+        }
+
+        [Fact]
+        public void ApprovalListFindsTheAdministrator()
+        {
+            JsonResult result = Page().GetApprovalList("admin@");
+            Assert.Contains(((System.Collections.Generic.List<Approver>)result.Data), a => a.ApproverType == "User" && a.ApproverName == Settings.GetSettings().DefaultAccountEmailAddress);
+        }
+    }
+}
