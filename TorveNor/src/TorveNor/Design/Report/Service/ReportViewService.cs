@@ -265,7 +265,7 @@ namespace TorveNor.Design.Report.Service
                     FolderId = folderId,
                     Configuration = configuration,
                     SubTotals = definition.SubTotals,
-                    Charts = definition.Charts,
+                    Charts = definition.Charts ?? new ChartInfo[0],
                     HasMatrix = !ArrayUtilities.IsEmpty(definition.MatrixRowFields) || !ArrayUtilities.IsEmpty(definition.MatrixColumnFields),
                     HasCalendar = !string.IsNullOrEmpty(definition.CalendarDateField)
                 }
