@@ -24,5 +24,9 @@ namespace TorveNor.Design.Report
         /// <summary>The layouts a matrix intersection's data and its summary are shown in.</summary>
         [WritableValue] public TorveNor.Design.Report.Matrix.IntersectionTemplate.TableTemplate IntersectionTemplate { get; set; }
         [WritableValue] public TorveNor.Design.Report.Matrix.IntersectionTemplate.TableTemplate SummaryIntersectionTemplate { get; set; }
+        /// <summary>The text and rich text (blurb) a row is shown as, its fields as merge fields; the tile title its text output is grouped by first.</summary>
+        [WritableValue] public string TextTemplate { get; set; }
+        [WritableValue] public string BlurbTemplate { get; set; }
+        [WritableValue] public string DefaultTextViewGroupName { get; set; }
     }
 }

@@ -23,5 +23,18 @@ namespace TorveNor.ServiceLayer.Actions
         /// <summary>The header's sort order.</summary>
         [DataMember] public int Or { get; set; }
         [DataMember] public ActionDisplayType DisplayType { get; set; }
+        /// <summary>The categories it appears on (Categories) and its category's name (Category).</summary>
+        public string[] AppearsOnCategories { get { return Categories; } set { Categories = value; } }
+        public string CategoryName { get { return Category; } set { Category = value; } }
+        [DataMember] public bool IsShownInPreview { get; set; }
+        [DataMember] public bool ShowDescriptiononReport { get; set; }
+        [DataMember] public bool AllowManualExecution { get; set; }
+        /// <summary>How it runs on several selected entities at once (NotGroupAction: it doesn't).</summary>
+        [DataMember] public GroupActionStrategyType GroupActionStrategyType { get; set; }
+        /// <summary>It opens a folder; Navigatable: the folder can be navigated to.</summary>
+        [DataMember] public bool IsFolder { get; set; }
+        [DataMember] public bool Navigatable { get; set; }
+        /// <summary>Its label in a menu of group actions.</summary>
+        [DataMember] public string ActionGroupName { get; set; }
     }
 }

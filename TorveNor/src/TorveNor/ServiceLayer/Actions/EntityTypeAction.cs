@@ -26,12 +26,26 @@ namespace TorveNor.ServiceLayer.Actions
         public string ServerHandlerClassName { get; set; }
         [ORMField("is_default_grid_action")]
         public bool IsDefaultGridAction { get; set; }
+        [ORMField("is_shown_in_preview")]
+        public bool IsShownInPreview { get; set; }
+        [ORMField("show_description_on_report")]
+        public bool ShowDescriptiononReport { get; set; }
+        [ORMField("allow_manual_execution")]
+        public bool AllowManualExecution { get; set; }
+        [ORMField("group_action_strategy_type")]
+        public GroupActionStrategyType GroupActionStrategyType { get; set; }
+        [ORMField("is_folder")]
+        public bool IsFolder { get; set; }
+        [ORMField("navigatable")]
+        public bool Navigatable { get; set; }
 
         public BaseActionType ToAction()
         {
             return new BaseActionType()
             {
                 ActionUniqueName = ActionUniqueName, Name = Name, Category = Category, Categories = new[] { Category }, IsDefaultGridAction = IsDefaultGridAction,
+                IsShownInPreview = IsShownInPreview, ShowDescriptiononReport = ShowDescriptiononReport, AllowManualExecution = AllowManualExecution,
+                GroupActionStrategyType = GroupActionStrategyType, IsFolder = IsFolder, Navigatable = Navigatable,
                 MvcActionHandler = string.IsNullOrEmpty(MvcHandlerName) ? null : new MvcActionHandler() { HandlerName = MvcHandlerName },
                 ServerActionHandler = string.IsNullOrEmpty(ServerHandlerClassName) ? null : new ServerActionHandler() { ClassName = ServerHandlerClassName }
             };

@@ -22,6 +22,12 @@ namespace TorveNor.Design.Report.Service
         ReportViewContext UpdateReportViewInfo(AbstractUserContext userContext, string reportContextId, ReportViewConfiguration configuration, int pageIndex, ReportTextOutputType outputType);
 
         [OperationContract]
+        ReportViewInfo GetReportViewInfo(AbstractUserContext userContext, string reportId);
+
+        [OperationContract]
+        ReportViewResult LoadReportData(AbstractUserContext userContext, string reportContextId, int pageIndex, ReportTextOutputType outputType);
+
+        [OperationContract]
         ReportViewContext RefreshReportData(AbstractUserContext userContext, string reportContextId, ReportViewConfiguration configuration, int pageIndex, ReportTextOutputType outputType);
 
         [OperationContract]

@@ -62,7 +62,7 @@ namespace TorveNor.Design.Report.Service
                 view.Context.IsSnapshot = true;
                 view.Context.ReportName = snapShotName;
             }
-            return Run(view, pageIndex);
+            return Run(view, pageIndex, outputType);
         }
 
         /// <summary>A new view of the report for its matrix (the name, when given, names the view).</summary>
@@ -77,7 +77,25 @@ namespace TorveNor.Design.Report.Service
         {
             ReportView view = Get(reportContextId);
             view.Context.Configuration = Merge(view.Context.Configuration, configuration);
-            return Run(view, pageIndex);
+            return Run(view, pageIndex, outputType);
+        }
+
+        /// <summary>A report's view as it opens (its configuration, sub-totals, templates...), without its rows.</summary>
+        public ReportViewInfo GetReportViewInfo(AbstractUserContext userContext, string reportId)
+        {
+            StoredReport report = new ORM<StoredReport>().Fetch(reportId);
+            if (report == null)
+                throw new ArgumentException("There is no report " + reportId);
+            ReportView view = Open(report, report.Definition, Guid.NewGuid().ToString(), report.FolderId, Merge(report.Definition.Configuration ?? new ReportViewConfiguration(), null), null);
+            views.TryRemove(view.Context.ContextId, out view);
+            view.Context.IsFavorite = FindFavorite(userContext, reportId) != null;
+            return (ReportViewInfo)view.Context;
+        }
+
+        /// <summary>The rows of a page of a report view, in the given output.</summary>
+        public ReportViewResult LoadReportData(AbstractUserContext userContext, string reportContextId, int pageIndex, ReportTextOutputType outputType)
+        {
+            return Run(Get(reportContextId), pageIndex, outputType).ReportViewResult;
         }
 
         public ReportViewContext RefreshReportData(AbstractUserContext userContext, string reportContextId, ReportViewConfiguration configuration, int pageIndex, ReportTextOutputType outputType)
@@ -99,7 +117,7 @@ namespace TorveNor.Design.Report.Service
                 && (!useMatrix || intersection.Column == null || ReportBuilder.IsUnder(r, intersection.Column, view.Definition.MatrixColumnFields ?? new string[0]));
             ReportView drill = Open(view.Report, view.Definition, Guid.NewGuid().ToString(), view.Context.FolderId, Merge(configuration, null), where);
             drill.Source = view.Source;
-            return Run(drill, pageIndex);
+            return Run(drill, pageIndex, outputType);
         }
 
         /// <summary>The view's rows dated from start to end (days), by date, at most maxItemsPerDay a day when given.</summary>
@@ -126,7 +144,7 @@ namespace TorveNor.Design.Report.Service
             ReportView drill = Open(view.Report, view.Definition, Guid.NewGuid().ToString(), view.Context.FolderId, Merge(view.Context.Configuration, null),
                 r => (view.Where == null || view.Where(r)) && dated(r));
             drill.Source = view.Source;
-            return Run(drill, 0);
+            return Run(drill, 0, outputType);
         }
 
         public Output ComputeReportViewInfoMatrix(AbstractUserContext userContext, string reportContextId)
@@ -267,7 +285,10 @@ namespace TorveNor.Design.Report.Service
                     SubTotals = definition.SubTotals,
                     Charts = definition.Charts,
                     HasMatrix = !ArrayUtilities.IsEmpty(definition.MatrixRowFields) || !ArrayUtilities.IsEmpty(definition.MatrixColumnFields),
-                    HasCalendar = !string.IsNullOrEmpty(definition.CalendarDateField)
+                    HasCalendar = !string.IsNullOrEmpty(definition.CalendarDateField),
+                    HasTextSummary = !string.IsNullOrEmpty(definition.TextTemplate),
+                    HasBlurbSummary = !string.IsNullOrEmpty(definition.BlurbTemplate),
+                    DefaultTextViewGroupName = definition.DefaultTextViewGroupName
                 }
             };
             views[contextId] = view;
@@ -331,17 +352,55 @@ namespace TorveNor.Design.Report.Service
             return view.Where == null ? rows : rows.Where(view.Where).ToList();
         }
 
-        private static ReportViewContext Run(ReportView view, int pageIndex)
+        private static ReportViewContext Run(ReportView view, int pageIndex, ReportTextOutputType outputType = ReportTextOutputType.None)
         {
             ReportViewContext context = view.Context;
             List<object> rows = Rows(view, context.Configuration);
             int pageCount;
             context.ReportViewResult = ReportBuilder.GetPage(rows, context.Configuration, pageIndex, out pageCount);
+            FillOutput(view.Definition, context.ReportViewResult, outputType);
             context.PageIndex = pageIndex;
             context.PageCount = pageCount;
             context.HasTiles = rows.Count > 0;
             context.ReportAggregationData = ReportBuilder.Aggregate(rows, context.Configuration, context.SubTotals);
             return context;
+        }
+
+        /// <summary>
+        /// The page's rows as text (Text kinds), rich text (Blurb kinds: values HTML-encoded) or cells in the report's
+        /// intersection template (Cells). A row's text is its template merged with its values (its values, without one).
+        /// </summary>
+        private static void FillOutput(ReportDefinition definition, ReportViewResult result, ReportTextOutputType outputType)
+        {
+            if (outputType == ReportTextOutputType.Text || outputType == ReportTextOutputType.TextOnly || outputType == ReportTextOutputType.FlatText)
+                result.TextOutput = TextItems(result, definition.TextTemplate, false);
+            else if (outputType == ReportTextOutputType.Blurb || outputType == ReportTextOutputType.BlurbOnly)
+                result.BlurbOutput = TextItems(result, definition.BlurbTemplate, true);
+            else if (outputType == ReportTextOutputType.Cells)
+                result.ReportCells = new ReportCells { Template = definition.IntersectionTemplate ?? new TorveNor.Design.Report.Matrix.IntersectionTemplate.TableTemplate(),
+                    Cells = result.Rows.Select(r => new ReportCellOutput { Actions = r.EntityActions, CellData = r.Data, RowColors = r.RowColors }).ToArray() };
+        }
+
+        private static ReportTextOutput[] TextItems(ReportViewResult result, string template, bool html)
+        {
+            return result.Rows.Select(row =>
+            {
+                Dictionary<string, object> values = new Dictionary<string, object>();
+                foreach (ServiceLayer.Services.ContextData.DataPair pair in row.Data ?? new ServiceLayer.Services.ContextData.DataPair[0])
+                    values[pair.Name] = pair.OutputValue;
+                Func<object, string> text = v => Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture);
+                return new ReportTextOutput
+                {
+                    ItemText = string.IsNullOrEmpty(template) ? string.Join(" ", values.Values.Select(text)) : MergeDataUtility.GetRawMergedString(template, values, !html),
+                    TileDataList = (result.Columns ?? new ReportColumnInfo[0]).Select(c =>
+                    {
+                        object value;
+                        values.TryGetValue(c.ID ?? c.FieldName, out value);
+                        return new TileData { Title = c.Title ?? c.FieldName, Name = text(value), Data = text(value), TileDataType = c.FullTypeName ?? (value == null ? null : value.GetType().FullName) };
+                    }).ToArray(),
+                    Actions = row.EntityActions
+                };
+            }).ToArray();
         }
 
         private static ReportViewConfiguration Merge(ReportViewConfiguration current, ReportViewConfiguration given)
@@ -418,7 +477,7 @@ namespace TorveNor.Design.Report.Service
                 Merge(view.Context.Configuration, string.IsNullOrEmpty(searchText) ? null : new ReportViewConfiguration { TextFilter = searchText }),
                 r => (view.Where == null || view.Where(r)) && r.GetType().FullName == tileId);
             drill.Source = view.Source;
-            return Run(drill, pageIndex);
+            return Run(drill, pageIndex, outputType);
         }
     }
 }

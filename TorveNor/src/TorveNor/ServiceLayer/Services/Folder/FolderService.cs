@@ -224,6 +224,22 @@ namespace TorveNor.ServiceLayer.Services.Folder
             return new EntityDescriptionAndActions() { Actions = actions, ActionHeaders = actions.Cast<ActionHeader>().ToArray(), Description = entity == null ? null : entity.EntityDescription };
         }
 
+        /// <summary>The group actions (those that run on several entities) the given entities offer, each with the entities that offer it.</summary>
+        [RegisterUser]
+        public GroupAction[] GetGroupActionsForEntities(AbstractUserContext userContext, EntityActionType[] types, EntityTypeAndId[] entities)
+        {
+            List<GroupAction> groups = new List<GroupAction>();
+            foreach (EntityTypeAndId entity in entities ?? new EntityTypeAndId[0])
+                foreach (BaseActionType action in GetActionsForAnyEntity(userContext, types, entity.EntityTypeName, entity.EntityId).Where(a => a.GroupActionStrategyType != GroupActionStrategyType.NotGroupAction))
+                {
+                    GroupAction group = groups.FirstOrDefault(g => g.Action.ActionUniqueName == action.ActionUniqueName);
+                    if (group == null)
+                        groups.Add(group = new GroupAction() { Name = action.Name, Action = action, Entities = new EntityTypeAndId[0] });
+                    group.Entities = group.Entities.Concat(new[] { entity }).ToArray();
+                }
+            return groups.ToArray();
+        }
+
         [RegisterUser]
         public BaseActionType GetActionByUniqueName(AbstractUserContext userContext, string actionUniqueName)
         {

@@ -20,9 +20,11 @@ namespace TorveNor.ServiceLayer.Services.Folder
             return Call(s => s.SearchEntities(userContext, textToSearch, entityTypes, excludeHidden, searchDescription, olderThan, newerThan, createdByMe, lastUpdatedByMe,
                 updatedWithinDays, notUpdatedWithinDays, tags, rootFolderId, folderSearchType));
         }
+        public EntityHeaderData[] SearchEntities(AbstractUserContext userContext, string textToSearch, EntityTypeInfo[] entityTypes) { return SearchEntities(userContext, textToSearch, entityTypes, false, false, null, null, false, false, null, null, null, null, null); }
         public FolderPermission GetAccountEffectivePermission(AbstractUserContext userContext, string folderId, string accountId) { return Call(s => s.GetAccountEffectivePermission(userContext, folderId, accountId)); }
         public BaseActionType[] GetActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId) { return Call(s => s.GetActionsForAnyEntity(userContext, types, entityTypeName, entityId)); }
         public EntityDescriptionAndActions GetDescriptionAndActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId) { return Call(s => s.GetDescriptionAndActionsForAnyEntity(userContext, types, entityTypeName, entityId)); }
+        public GroupAction[] GetGroupActionsForEntities(AbstractUserContext userContext, EntityActionType[] types, EntityTypeAndId[] entities) { return Call(s => s.GetGroupActionsForEntities(userContext, types, entities)); }
         public BaseActionType GetActionByUniqueName(AbstractUserContext userContext, string actionUniqueName) { return Call(s => s.GetActionByUniqueName(userContext, actionUniqueName)); }
         public EntityHeaderData GetEntityByID(AbstractUserContext userContext, string entityId) { return Call(s => s.GetEntityByID(userContext, entityId)); }
         public Folder GetByID(AbstractUserContext userContext, string folderId) { return Call(s => s.GetByID(userContext, folderId)); }

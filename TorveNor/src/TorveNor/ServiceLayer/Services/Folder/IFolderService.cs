@@ -27,6 +27,7 @@ namespace TorveNor.ServiceLayer.Services.Folder
             DateTime? olderThan, DateTime? newerThan, bool createdByMe, bool lastUpdatedByMe, DateTime? updatedWithinDays, DateTime? notUpdatedWithinDays, string[] tags, string rootFolderId, FolderSearchType? folderSearchType);
         [OperationContract] FolderPermission GetAccountEffectivePermission(AbstractUserContext userContext, string folderId, string accountId);
         [OperationContract] EntityDescriptionAndActions GetDescriptionAndActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId);
+        [OperationContract] GroupAction[] GetGroupActionsForEntities(AbstractUserContext userContext, EntityActionType[] types, EntityTypeAndId[] entities);
         [OperationContract] BaseActionType GetActionByUniqueName(AbstractUserContext userContext, string actionUniqueName);
         [OperationContract] EntityHeaderData GetEntityByID(AbstractUserContext userContext, string entityId);
         [OperationContract] Folder GetByID(AbstractUserContext userContext, string folderId);

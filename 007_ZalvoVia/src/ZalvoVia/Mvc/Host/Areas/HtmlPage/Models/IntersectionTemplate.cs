@@ -11,5 +11,6 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Models
         public DataPair[] Values { get; set; }
         public IntersectionType IntersectionType { get; set; }
         public EntityReportAction[] Actions { get; set; }
+        public ReportColors RowColors { get; set; }
     }
 }
