@@ -48,7 +48,7 @@ namespace Tests.Portal
             session = new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext() { UserID = Settings.GetSettings().DefaultAccountEmailAddress, Password = RenroNix.EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD });
         }
 
-        static T Request<T>(T controller, string path, string query = "") where T : Controller
+        internal static T Request<T>(T controller, string path, string query = "") where T : Controller
         {
             HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost" + path, query), new HttpResponse(new StringWriter()));
             System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new System.Web.SessionState.HttpSessionStateContainer("s",
