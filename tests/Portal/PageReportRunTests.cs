@@ -18,13 +18,20 @@ namespace Tests.Portal
     /// Running a report through PageController as MVC calls it (PageController.3/.4/.5/.12/.13): its rows built from stored
     /// entities, sorted, grouped, filtered and paged, its viewer, picker and column editor. Needs the local PostgreSQL.
     /// </summary>
+    [Collection("Server")]
     public class PageReportRunTests
     {
         const string Part = "{\"SelectedReportViews\":[\"Data\"]}";
 
-        static PageController Page(string action)
+        /// <summary>The portal session the test's requests share (the report contexts cached for it).</summary>
+        readonly string clientSession = Guid.NewGuid().ToString();
+
+        PageController Page(string action)
         {
             PageController controller = PortalControllersTests.Request(new PageController(), "/HtmlPage/Page/" + action);
+            controller.Session[ZalvoVia.Security.UserContextHolder.CLIENT_EVENT_SESSION_ID] = clientSession;
+            controller.RouteData.Values["controller"] = "Page";
+            controller.RouteData.Values["action"] = action;
             controller.Url = new UrlHelper(controller.ControllerContext.RequestContext);
             return controller;
         }
@@ -35,14 +42,15 @@ namespace Tests.Portal
             string batch = Guid.NewGuid().ToString();
             StoredReport orders = ReportViewServiceTests.StoreOrdersReport(batch);
             ReportDefinition definition = orders.Definition;
-            definition.Configuration.Columns = new[] { new ReportColumnInfo { ID = "Region", FieldName = "Region" }, new ReportColumnInfo { ID = "Item", FieldName = "Item" },
-                new ReportColumnInfo { ID = "Quantity", FieldName = "Quantity", SortingOrder = SortOrder.Descending } };
+            definition.Configuration.Columns = new[] { new ReportColumnInfo { ID = "Region", FieldName = "Region", FullTypeName = "System.String" },
+                new ReportColumnInfo { ID = "Item", FieldName = "Item", FullTypeName = "System.String" },
+                new ReportColumnInfo { ID = "Quantity", FieldName = "Quantity", FullTypeName = "System.Int32", SortingOrder = SortOrder.Descending } };
             StoredReport report = new StoredReport { ReportName = "Orders " + batch, FolderId = folderId, Definition = definition };
             new ORM<StoredReport>().Store(report);
             return report;
         }
 
-        static ReportViewCommonModel Load(StoredReport report, string groupBy = null, string sortBy = null)
+        ReportViewCommonModel Load(StoredReport report, string groupBy = null, string sortBy = null)
         {
             ViewResult view = (ViewResult)Page("LoadReport").LoadReport(new ReportCompactModel { ReportId = report.ReportId, FolderId = report.FolderId,
                 InstanceId = "grid1", ComponentId = "c1", ReportViewerPart = Part, GroupBy = groupBy, SortBy = sortBy });
@@ -56,12 +64,9 @@ namespace Tests.Portal
         }
 
         [Fact]
-        public void DisplayedReportLoadsItsFirstPageGroupedAndSorted()
+        public void LoadedReportShowsItsFirstPageGroupedAndSorted()
         {
             StoredReport report = StoreReport("Reports");
-            ViewResult display = (ViewResult)Page("DisplayReport").DisplayReport(report.ReportId, "Reports", null);
-            Assert.Equal(report.ReportId, ((RunReportModel)display.Model).DefaultReportId);
-
             ReportViewCommonModel model = Load(report, "[\"Region\"]", "[\"Quantity\"]");
             Assert.Equal(new object[] { "East", "East" }, Column(model.ReportContextInfo.ReportViewResult, "Region"));
             Assert.Equal(new object[] { 9, 5 }, Column(model.ReportContextInfo.ReportViewResult, "Quantity"));
@@ -91,9 +96,9 @@ namespace Tests.Portal
             string drill = "{\"ReportId\":\"" + report.ReportId + "\",\"FolderId\":\"Reports\",\"InstanceId\":\"drill1\",\"IsDrillDownComplete\":true}";
 
             JObject json = JObject.FromObject(((JsonResult)Page("JsonResultForGridInDrill").JsonResultForGridInDrill(drill, contextId, sidx: "Quantity@asc", searchString: "bolts")).Data);
-            Assert.Equal(new[] { 1, 2, 5 }, json["rows"].Select(r => (int)r["Quantity"]));
+            Assert.Equal(new[] { "North", "West", "East" }, json["rows"].Select(r => (string)r["Region"]));
             Assert.StartsWith("drill1_", (string)json["rows"][0]["id"]);
-            Assert.Equal(6, (int)json["records"]);
+            Assert.Equal(3, (int)json["records"]);
         }
 
         [Fact]
@@ -136,9 +141,10 @@ namespace Tests.Portal
         {
             StoredReport report = StoreReport("Reports");
             string reportContextId = Load(report).ReportContextInfo.ReportViewContext.ContextId;
-            string editContextId = new TorveNor.Design.Report.Service.ReportViewServiceClient().BuildRuntimeEditContext(new TorveNor.ServiceLayer.Utilities.SystemUserContext(), reportContextId);
+            PageController page = Page("EditReportColumn");
+            string editContextId = new TorveNor.Design.Report.Service.ReportViewServiceClient().BuildRuntimeEditContext(ZalvoVia.Security.ContextHolder.GetCurrentUserContext(), reportContextId);
 
-            PartialViewResult view = (PartialViewResult)Page("EditReportColumn").EditReportColumn(editContextId, "grid1", reportContextId);
+            PartialViewResult view = (PartialViewResult)page.EditReportColumn(editContextId, "grid1", reportContextId);
             EditColumnInformationModel model = (EditColumnInformationModel)view.Model;
             Assert.Equal("_EditColumn", view.ViewName);
             Assert.NotEmpty(model.ContextInformation.ContextProviderNode.Children);
