@@ -364,7 +364,7 @@ namespace RenroNix
                 {
                     // The code bucket is rebuilt only when a DefinedDataStructure was imported,
                     // because that is the only type checked for here.
-                    DataStructureService.RebuildCodeBucket(new string[0], "GeneratedCodeBuckets.dll.next", false, false, true);
+                    TorveNor.ServiceLayer.Services.DataStore.DataStructureService.RebuildCodeBucket(new string[0], "GeneratedCodeBuckets.dll.next", false, false, true);
                 }
             }
             ObjectsToImportList = new List<IORMEntity>();

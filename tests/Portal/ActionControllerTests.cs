@@ -193,7 +193,7 @@ namespace Tests.Portal
         [Fact]
         public void ApprovalChainEditorLevelIsTheLastLevelsIndex()
         {
-            string contextId = DynamicObjectContextProvider.RegisterDynamicObjectContext(new TorveNor.ServiceLayer.Services.Approvals.ApprovalChain { Levels = new TorveNor.ServiceLayer.Services.Approvals.ApprovalData[3] }, "");
+            string contextId = ZalvoVia.Mvc.Host.Models.PropertyGrid.DynamicObjectContextProvider.RegisterDynamicObjectContext(new TorveNor.ServiceLayer.Services.Approvals.ApprovalChain { Levels = new TorveNor.ServiceLayer.Services.Approvals.ApprovalData[3] }, "");
             Assert.Equal(2, Controller().GetApprovalChainEditorLevel(contextId).Data);
         }
 
