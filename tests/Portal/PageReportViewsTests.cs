@@ -30,13 +30,18 @@ namespace Tests.Portal
     [Collection("Server")]
     public class PageReportViewsTests
     {
-        static SessionUserContext session;
+        static readonly SessionUserContext session;
         readonly StoredReport report = Tests.Report.ReportViewServiceTests.StoreOrdersReport(Guid.NewGuid().ToString());
+
+        static PageReportViewsTests()
+        {
+            // The portal's folder as the application's (System.Web reads its Web.config), as PortalControllersTests sets it.
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(PortalControllersTests).TypeHandle);
+            session = new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext() { UserID = Settings.GetSettings().DefaultAccountEmailAddress, Password = RenroNix.EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD });
+        }
 
         static PageController Page(string query = "")
         {
-            if (session == null)
-                session = new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext() { UserID = Settings.GetSettings().DefaultAccountEmailAddress, Password = RenroNix.EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD });
             HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/HtmlPage/Page", query), new HttpResponse(new StringWriter()));
             System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new System.Web.SessionState.HttpSessionStateContainer("s",
                 new System.Web.SessionState.SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false));
@@ -47,9 +52,23 @@ namespace Tests.Portal
             return controller;
         }
 
-        string OpenView()
+        string OpenView(ReportViewConfiguration configuration = null)
         {
-            return new ReportViewServiceClient().BuildReportViewInfo(session, report.ReportId, report.FolderId, null, null, null, 0, ReportTextOutputType.Html).ContextId;
+            return new ReportViewServiceClient().BuildReportViewInfo(session, report.ReportId, report.FolderId, null, null, configuration, 0, ReportTextOutputType.Html).ContextId;
+        }
+
+        [Fact]
+        public void TextBlurbAndCellsOfTheReportRows()
+        {
+            string contextId = OpenView(new ReportViewConfiguration { Sorts = new[] { "q" } });
+            ReportContextInfo text = (ReportContextInfo)((ViewResult)Page().RenderTextView(new LoadReportDataModel { ReportContextId = contextId, FolderId = report.FolderId, ReportOutputType = "Text", PageIndex = 1, SearchKey = "pins" })).Model;
+            Assert.Equal("East Pins 9", text.ReportViewResult.TextOutput.Single().ItemText);
+
+            ReportContextInfo blurb = (ReportContextInfo)((ViewResult)Page().RenderBlurbView(new LoadReportDataModel { ReportContextId = contextId, IsRefresh = true, PageIndex = 1 })).Model;
+            Assert.Equal(2, blurb.ReportViewResult.BlurbOutput.Length);
+
+            ReportContextInfo cells = (ReportContextInfo)((ViewResult)Page().RenderCellsView(new LoadReportDataModel { ReportContextId = contextId, ReportOutputType = "Cells", PageIndex = 2 })).Model;
+            Assert.Equal(new object[] { "East", "Nuts", 3 }, cells.Cells[1].CellData.Select(d => d.OutputValue));
         }
 
         [Fact]
@@ -101,7 +120,7 @@ namespace Tests.Portal
         public void SaveAsMyCopyStoresTheUsersReport()
         {
             string contextId = OpenView();
-            Page().OnSaveReport(new ReportViewModel { ReportID = report.ReportId, FolderId = report.FolderId, InstanceID = "i1" }, "My orders", "SaveAsMyCopy", contextId);
+            Page().OnSaveReport(new ReportViewModel { ReportID = report.ReportId, FolderId = report.FolderId, InstanceID = "i1", InitialData = "{}" }, "My orders", "SaveAsMyCopy", contextId);
             StoredReport copy = new ORM<StoredReport>().Fetch(new WhereCondition[] { new FieldWhereCondition("folder_id", QueryMatchType.Equals, report.FolderId) }, false, true)
                 .Single(r => r.ReportName == "My orders" && r.Owner == session.UserName && r.Definition.Configuration.FilterValues[0].OutputValue.Equals(report.Definition.Configuration.FilterValues[0].OutputValue));
             Assert.Equal(typeof(Tests.Report.ReportTestOrder).FullName, copy.Definition.EntityTypeName);
@@ -116,6 +135,8 @@ namespace Tests.Portal
             using (var sheet = new StreamReader(xlsx.GetEntry("xl/worksheets/sheet1.xml").Open()))
                 Assert.Contains("<t>East</t>", sheet.ReadToEnd());
 
+            // The PDF module loaded, as the server loads its modules.
+            Assert.Contains(typeof(PDFCreator.PDFExportRenderer), TorveNor.Utilities.TypeUtilities.FindAllPublicTypes(typeof(IPDFExportRenderer)));
             folderId = (string)((JsonResult)Page().PrintButtonPreview(new PrintExportModel { FolderId = report.FolderId, PageOrReportContextId = contextId, PrintExporterType = "pdf", SelectedView = "Data Grid" })).Data;
             Assert.StartsWith("%PDF-", File.ReadAllText(Path.Combine(PrintExportService.ExportDirectory, folderId, "report.pdf")));
         }

@@ -367,14 +367,14 @@ namespace TorveNor.Design.Report.Service
         }
 
         /// <summary>
-        /// The page's rows as text (Text kinds), rich text (Blurb kinds: values HTML-encoded) or cells in the report's
+        /// The page's rows as text (Text kinds), rich text (Blurb kinds and HTML: values HTML-encoded) or cells in the report's
         /// intersection template (Cells). A row's text is its template merged with its values (its values, without one).
         /// </summary>
         private static void FillOutput(ReportDefinition definition, ReportViewResult result, ReportTextOutputType outputType)
         {
             if (outputType == ReportTextOutputType.Text || outputType == ReportTextOutputType.TextOnly || outputType == ReportTextOutputType.FlatText)
                 result.TextOutput = TextItems(result, definition.TextTemplate, false);
-            else if (outputType == ReportTextOutputType.Blurb || outputType == ReportTextOutputType.BlurbOnly)
+            else if (outputType == ReportTextOutputType.Blurb || outputType == ReportTextOutputType.BlurbOnly || outputType == ReportTextOutputType.HTML)
                 result.BlurbOutput = TextItems(result, definition.BlurbTemplate, true);
             else if (outputType == ReportTextOutputType.Cells)
                 result.ReportCells = new ReportCells { Template = definition.IntersectionTemplate ?? new TorveNor.Design.Report.Matrix.IntersectionTemplate.TableTemplate(),
