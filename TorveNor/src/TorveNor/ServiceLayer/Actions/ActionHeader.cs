@@ -13,7 +13,7 @@ namespace TorveNor.ServiceLayer.Actions
         [DataMember] public string ActionUniqueName { get; set; }
         [DataMember] public bool IsCreateElementAction { get; set; }
         [DataMember] public bool IsViewElementPreviewAction { get; set; }
-        /// <summary>The header's text (its tooltip).</summary>
+        /// <summary>The clients that run it: H the HTML portal, M the mobile portal.</summary>
         [DataMember] public string HT { get; set; }
         [DataMember] public string[] Categories { get; set; }
         [DataMember] public bool IsDefaultGridAction { get; set; }

@@ -44,6 +44,7 @@ namespace TorveNor.ServiceLayer.Actions
             return new BaseActionType()
             {
                 ActionUniqueName = ActionUniqueName, Name = Name, Category = Category, Categories = new[] { Category }, IsDefaultGridAction = IsDefaultGridAction,
+                HT = string.IsNullOrEmpty(MvcHandlerName) ? "" : "HM",
                 IsShownInPreview = IsShownInPreview, ShowDescriptiononReport = ShowDescriptiononReport, AllowManualExecution = AllowManualExecution,
                 GroupActionStrategyType = GroupActionStrategyType, IsFolder = IsFolder, Navigatable = Navigatable,
                 MvcActionHandler = string.IsNullOrEmpty(MvcHandlerName) ? null : new MvcActionHandler() { HandlerName = MvcHandlerName },

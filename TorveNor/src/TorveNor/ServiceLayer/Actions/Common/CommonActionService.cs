@@ -23,7 +23,7 @@ namespace TorveNor.ServiceLayer.Actions.Common
             AccountService.Instance.CheckUserContext(userContext);
             bool all = actionTypes == null || actionTypes.Contains(EntityActionType.All);
             return new ORM<GlobalAction>().Fetch(false, true).Where(a => all || actionTypes.Contains(a.ActionType)).OrderBy(a => a.Category).ThenBy(a => a.Name)
-                .Select(a => new ActionHeader() { ActionUniqueName = a.ActionUniqueName, Name = a.Name, Category = a.Category }).ToArray();
+                .Select(a => new ActionHeader() { ActionUniqueName = a.ActionUniqueName, Name = a.Name, Category = a.Category, HT = "" }).ToArray();
         }
 
         /// <summary>
