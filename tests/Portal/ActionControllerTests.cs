@@ -21,6 +21,7 @@ using Xunit;
 using ZalvoVia.Mvc.Host.Controllers;
 using ZalvoVia.Mvc.Host.Models;
 using ZalvoVia.Mvc.Host.Models.PropertyGrid;
+using DynamicObjectContextProvider = ZalvoVia.Mvc.Host.Models.PropertyGrid.DynamicObjectContextProvider;
 using ZalvoVia.Security.Security;
 
 namespace Tests.Portal

@@ -45,23 +45,18 @@ namespace Tests.Portal
     /// PageController's folder parts and editors (PageController.6/.20/.22/.23) as MVC calls them: a request of the
     /// logged-in default administrator, the core's services hosted as the server hosts them. Needs the local PostgreSQL.
     /// </summary>
+    [Collection("Server")]
     public class PagePartsTests
     {
-        static readonly SessionUserContext session;
+        static SessionUserContext session;
 
-        static PagePartsTests()
+        public PagePartsTests()
         {
             AppDomain.CurrentDomain.SetData(".appPath", Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../007_ZalvoVia/")));
             AppDomain.CurrentDomain.SetData(".appVPath", "/");
             AppDomain.CurrentDomain.SetData(".hostingVirtualPath", "/");
             AppDomain.CurrentDomain.SetData(".hostingInstallDir", Path.GetDirectoryName(typeof(object).Assembly.Location));
-            Tests.Report.ReportViewServiceTests.HostCoreServices();
-            session = new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext() { UserID = Settings.GetSettings().DefaultAccountEmailAddress, Password = RenroNix.EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD });
-        }
-
-        public PagePartsTests()
-        {
-            Tests.Report.ReportViewServiceTests.HostCoreServices();
+            session = session ?? new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext() { UserID = Settings.GetSettings().DefaultAccountEmailAddress, Password = RenroNix.EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD });
         }
 
         static readonly System.Web.SessionState.HttpSessionStateContainer browserSession = new System.Web.SessionState.HttpSessionStateContainer("s",

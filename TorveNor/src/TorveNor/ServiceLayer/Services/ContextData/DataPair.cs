@@ -39,7 +39,8 @@ namespace TorveNor.ServiceLayer.Services.ContextData
             return new[]
             {
                 typeof(FileData), typeof(FileData[]), typeof(DataPair), typeof(DataPair[]), typeof(string[]), typeof(int[]), typeof(long[]),
-                typeof(bool[]), typeof(double[]), typeof(decimal[]), typeof(DateTime[]), typeof(Guid[]), typeof(object[])
+                typeof(bool[]), typeof(double[]), typeof(decimal[]), typeof(DateTime[]), typeof(Guid[]), typeof(object[]),
+                typeof(Approvals.ApprovalData) // a level of an approval chain, opened for editing in its advanced dialog
             }.Concat(DataPairKnownTypes.DisableDynamicKnownTypes ? new Type[0] : DynamicKnownTypes.GetInstance().Types).ToArray();
         }
 

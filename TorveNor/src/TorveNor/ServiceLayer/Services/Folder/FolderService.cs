@@ -97,7 +97,7 @@ namespace TorveNor.ServiceLayer.Services.Folder
             // The folder's pages: the page elements stored in it, in name order, each a default page for every display type.
             ViewPageData[] pages = ConfigurationStorage.ConfigurationStorageService.Instance.FindConfigurationsInFolderByQuery(userContext, folderId, null)
                 .Where(r => r.ElementType == ConfigurationStorage.ElementType.Page).OrderBy(r => r.EntityName)
-                .Select((r, i) => new SilverlightPortalPage() { ViewPageName = r.EntityName, ConfigurationStorageID = r.ComponentRegistrationId, IsDefault = true, Order = i,
+                .Select((r, i) => (ViewPageData)new SilverlightPortalPage() { ViewPageName = r.EntityName, ConfigurationStorageID = r.ComponentRegistrationId, IsDefault = true, Order = i,
                     DisplayType = (DisplayType[])Enum.GetValues(typeof(DisplayType)) }).ToArray();
             return new FolderViewData() { FolderID = folder.FolderID, FolderName = folder.EntityName, ShowInTree = folder.ShowInTree, Parents = parents.ToArray(),
                 Pages = pages, DefaultPageName = pages.Select(p => p.ViewPageName).FirstOrDefault(),
@@ -403,9 +403,14 @@ namespace TorveNor.ServiceLayer.Services.Folder
             Type type = header != null || string.IsNullOrEmpty(typeName) ? null : TypeUtilities.FindTypeByFullName(typeName);
             object entity = type == null ? null : new DynamicORM().Fetch(type, entityId, false, true);
             if (entity == null) return header;
-            AbstractEntity named = entity as AbstractEntity;
-            return new EntityHeaderData() { Id = entityId, TypeName = type.FullName, ShortTypeName = type.Name, EntityName = named?.EntityName,
-                EntityDescription = named?.EntityDescription, FolderID = (entity as AbstractFolderEntity)?.EntityFolderID };
+            return new EntityHeaderData() { Id = entityId, TypeName = type.FullName, ShortTypeName = type.Name, EntityName = Member(entity, "EntityName"),
+                EntityDescription = Member(entity, "EntityDescription"), FolderID = Member(entity, "EntityFolderID") };
+        }
+
+        /// <summary>A stored entity's text property by name (the entities name, describe and file themselves alike), or null.</summary>
+        private static string Member(object entity, string name)
+        {
+            return entity.GetType().GetProperty(name)?.GetValue(entity, null) as string;
         }
 
         /// <summary>The entities tagged with the tag.</summary>
@@ -430,7 +435,7 @@ namespace TorveNor.ServiceLayer.Services.Folder
                 ORMTypeInfo info = type == null ? null : ORMTypeInfo.Get(type, false);
                 if (info == null || info.Key == null || !info.Columns.Any(c => c.Name == "entity_folder_id")) continue;
                 found.AddRange(new DynamicORM().Fetch(type, new WhereCondition[] { new FieldWhereCondition("entity_folder_id", QueryMatchType.Equals, folderId) }, false, true)
-                    .Select(e => new EntityIdentifier() { Id = Convert.ToString(info.Key.GetValue(e)), Name = (e as AbstractEntity)?.EntityName }));
+                    .Select(e => new EntityIdentifier() { Id = Convert.ToString(info.Key.GetValue(e)), Name = Member(e, "EntityName") }));
             }
             return new EntitySearchReturn() { EntityIdentifiers = found.Take(count).ToArray() };
         }
