@@ -358,7 +358,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
             var reports = GetReportForTree(defaultReportId, defaultFolderId, currentFolderId, selectedPickerReportSource, false);
 
             ViewBag.DefaultReportID = defaultReportId;
-            ViewBag.InsatnceID = instanceId;
+            ViewBag.InstanceID = instanceId;
             ViewBag.FolderID = currentFolderId;
             ViewBag.DisplayViewType = displayViewType;
             ViewBag.OutPutOption = outPutOption;
