@@ -97,7 +97,7 @@ namespace TorveNor.ServiceLayer.Services.Folder
             // The folder's pages: the page elements stored in it, in name order, each a default page for every display type.
             ViewPageData[] pages = ConfigurationStorage.ConfigurationStorageService.Instance.FindConfigurationsInFolderByQuery(userContext, folderId, null)
                 .Where(r => r.ElementType == ConfigurationStorage.ElementType.Page).OrderBy(r => r.EntityName)
-                .Select((r, i) => new SilverlightPortalPage() { ViewPageName = r.EntityName, ConfigurationStorageID = r.ComponentRegistrationId, IsDefault = true, Order = i,
+                .Select((r, i) => (ViewPageData)new SilverlightPortalPage() { ViewPageName = r.EntityName, ConfigurationStorageID = r.ComponentRegistrationId, IsDefault = true, Order = i,
                     DisplayType = (DisplayType[])Enum.GetValues(typeof(DisplayType)) }).ToArray();
             return new FolderViewData() { FolderID = folder.FolderID, FolderName = folder.EntityName, ShowInTree = folder.ShowInTree, Parents = parents.ToArray(),
                 Pages = pages, DefaultPageName = pages.Select(p => p.ViewPageName).FirstOrDefault(),
