@@ -101,6 +101,15 @@ namespace Tests.Portal
         }
 
         [Fact]
+        public void AddChartDialogOffersTheCountByFieldFirstThenTheSubTotals()
+        {
+            var dialog = (ZalvoVia.Mvc.Host.Areas.HtmlPage.Models.AddChartDialogContent)((ViewResult)Page().AddAdHocChartWindow(report.ReportId, report.FolderId, "c1", "i1", null, null)).Model;
+            Assert.Equal(new[] { "Count", "Sum" }, dialog.Definitions.Select(d => d.TypeOfCalc.ToString()));
+            Assert.Contains(new System.Collections.Generic.KeyValuePair<ChartType, string>(ChartType.SimpleBarChart, "Simple Bar Chart"), dialog.KnownCharts);
+            Assert.DoesNotContain(dialog.KnownCharts, c => c.Key == ChartType.NoChart);
+        }
+
+        [Fact]
         public void MatrixHidesARowAndItsAddWizardOffersTheFields()
         {
             PageController page = Page();

@@ -282,7 +282,7 @@ namespace TorveNor.Design.Report.Service
                     ReportName = report.ReportName,
                     FolderId = folderId,
                     Configuration = configuration,
-                    SubTotals = definition.SubTotals,
+                    SubTotals = definition.SubTotals ?? new SubcalcFields.SubCalcFieldDefinition[0],
                     Charts = definition.Charts ?? new ChartInfo[0],
                     HasMatrix = !ArrayUtilities.IsEmpty(definition.MatrixRowFields) || !ArrayUtilities.IsEmpty(definition.MatrixColumnFields),
                     HasCalendar = !string.IsNullOrEmpty(definition.CalendarDateField),
@@ -410,7 +410,7 @@ namespace TorveNor.Design.Report.Service
             {
                 Columns = ArrayUtilities.IsEmpty(given.Columns) ? current.Columns : given.Columns,
                 Sorts = given.Sorts ?? current.Sorts,
-                Groups = given.Groups ?? current.Groups,
+                Groups = given.Groups ?? current.Groups ?? new string[0],
                 FilterValues = given.FilterValues ?? current.FilterValues,
                 RowsPerPage = given.RowsPerPage ?? current.RowsPerPage,
                 UsePaging = given.UsePaging ?? current.UsePaging,
