@@ -199,6 +199,19 @@ namespace Tests.Portal
         }
 
         [Fact]
+        public void GridPageOfAStoredReport()
+        {
+            StoredReport report = Tests.Report.ReportViewServiceTests.StoreOrdersReport(Guid.NewGuid().ToString());
+            object grid = ((JsonResult)Page().DisplayGridPage(report.ReportId, "Reports", null, 4, 2)).Data;
+            Func<string, object> field = name => grid.GetType().GetProperty(name).GetValue(grid);
+            // six orders, four a page: the second (one-based) page holds two
+            Assert.Equal(2, field("total"));
+            Assert.Equal(2, field("page"));
+            Assert.Equal(6, field("records"));
+            Assert.Equal(2, ((Dictionary<string, object>[])field("rows")).Length);
+        }
+
+        [Fact]
         public void MatrixPartShowsTheCachedMatrixOfAReportView()
         {
             StoredReport report = Tests.Report.ReportViewServiceTests.StoreOrdersReport(Guid.NewGuid().ToString());
