@@ -212,6 +212,25 @@ namespace Tests.Portal
         }
 
         [Fact]
+        public void NavigatesToAFolderByItsPath()
+        {
+            string folderId = Guid.NewGuid().ToString();
+            FolderService.Instance.EnsureFolder(folderId, "Sales", null);
+            Assert.Equal("~/Path/" + FolderService.Instance.GetByID(session, folderId).FullPath, ((RedirectResult)Page().NavigateToFolder(folderId)).Url);
+        }
+
+        [Fact]
+        public void IntersectionTemplateDialogOfAReportView()
+        {
+            StoredReport report = Tests.Report.ReportViewServiceTests.StoreOrdersReport(Guid.NewGuid().ToString());
+            ReportViewContext view = new ReportViewServiceClient().BuildReportViewInfo(session, report.ReportId, null, null, null, null, 0, ReportTextOutputType.Grid);
+            EditTableTemplateDialogModel dialog = (EditTableTemplateDialogModel)((PartialViewResult)Page().ShowEditTemplateDialog(view.ContextId, true, "ok", "cancel")).Model;
+            Assert.Equal("Edit Summary Intersection Template", dialog.WindowTitle);
+            Assert.NotNull(dialog.TableTemplate);
+            Assert.Empty(((IMergeCalculatedDataLoader)dialog.ImagesDataLoader).LoadCalculateData());
+        }
+
+        [Fact]
         public void MatrixPartShowsTheCachedMatrixOfAReportView()
         {
             StoredReport report = Tests.Report.ReportViewServiceTests.StoreOrdersReport(Guid.NewGuid().ToString());
