@@ -14,7 +14,7 @@ namespace Tests.Portal
     /// configuration service opened here in a domain of its own). Needs the local PostgreSQL of scripts/start-db.sh.
     /// </summary>
     [Collection("Server")]
-    public class RunningPortalTests
+    public partial class RunningPortalTests
     {
         static readonly string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../"));
 
