@@ -294,5 +294,15 @@ namespace Tests.Portal
             Assert.Equal("c", left.Single()["Name"]);
             Assert.Equal(0, left.Single()["_RowIndex"]);
         }
+
+        [Fact]
+        public void DeletedGridRowCountsOnlyTheRowsThere()
+        {
+            string formData = PortalContexts.RegisterDynamicObjectContext(new object[] { "a", null, "b", "c" }, Guid.NewGuid().ToString());
+            string processed = PortalContexts.RegisterDynamicObjectContext(new object[0], Guid.NewGuid().ToString());
+            Page().DeleteDataGridFromEditorContext(new DynamicGridEditorModel { ContextIDForFormData = formData, ContextIDForProcessedData = processed, CurrentRowId = "2" });
+            Assert.Equal(new object[] { "a", null, "c" }, (object[])PortalContexts.GetRegisteredObject(formData));
+            Assert.Same(PortalContexts.GetRegisteredObject(formData), PortalContexts.GetRegisteredObject(processed));
+        }
     }
 }
