@@ -1,16 +1,26 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Web;
 using System.Web.Mvc;
+using System.Web.Routing;
+using System.Web.SessionState;
 using Newtonsoft.Json.Linq;
+using RenroNix;
 using Tests.Report;
 using TorveNor.Data.ORMapper;
 using TorveNor.Design.Report;
 using TorveNor.Design.Report.Service.Comunication;
+using TorveNor.ServiceLayer;
+using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Services.ContextData;
+using TorveNor.ServiceLayer.Utilities;
 using Xunit;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
 using ZalvoVia.Mvc.Host.Models;
+using ZalvoVia.Security;
+using ZalvoVia.Security.Security;
 
 namespace Tests.Portal
 {
@@ -23,15 +33,21 @@ namespace Tests.Portal
     {
         const string Part = "{\"SelectedReportViews\":[\"Data\"]}";
 
-        /// <summary>The portal session the test's requests share (the report contexts cached for it).</summary>
-        readonly string clientSession = Guid.NewGuid().ToString();
+        readonly SessionUserContext user = new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext() { UserID = Settings.GetSettings().DefaultAccountEmailAddress, Password = EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD });
 
+        /// <summary>A request of the test's portal session (the report contexts are cached for it) as MVC routes it to the action.</summary>
         PageController Page(string action)
         {
-            PageController controller = PortalControllersTests.Request(new PageController(), "/HtmlPage/Page/" + action);
-            controller.Session[ZalvoVia.Security.UserContextHolder.CLIENT_EVENT_SESSION_ID] = clientSession;
-            controller.RouteData.Values["controller"] = "Page";
-            controller.RouteData.Values["action"] = action;
+            HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/HtmlPage/Page/" + action, ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer("s", new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true,
+                HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            HttpContext.Current.Session[ZalvoVia.Security.UserContextHolder.CLIENT_EVENT_SESSION_ID] = user.SessionValue;
+            HttpContext.Current.User = new DecisionsPrincipal(new DecisionsIdentity(Settings.GetSettings().DefaultInstanceName, user.SessionValue, user, true));
+            PageController controller = new PageController();
+            RouteData route = new RouteData();
+            route.Values["controller"] = "Page";
+            route.Values["action"] = action;
+            controller.ControllerContext = new ControllerContext(new HttpContextWrapper(HttpContext.Current), route, controller);
             controller.Url = new UrlHelper(controller.ControllerContext.RequestContext);
             return controller;
         }
@@ -42,9 +58,8 @@ namespace Tests.Portal
             string batch = Guid.NewGuid().ToString();
             StoredReport orders = ReportViewServiceTests.StoreOrdersReport(batch);
             ReportDefinition definition = orders.Definition;
-            definition.Configuration.Columns = new[] { new ReportColumnInfo { ID = "Region", FieldName = "Region", FullTypeName = "System.String" },
-                new ReportColumnInfo { ID = "Item", FieldName = "Item", FullTypeName = "System.String" },
-                new ReportColumnInfo { ID = "Quantity", FieldName = "Quantity", FullTypeName = "System.Int32", SortingOrder = SortOrder.Descending } };
+            definition.Configuration.Columns = new[] { new ReportColumnInfo { ID = "Region", FieldName = "Region" }, new ReportColumnInfo { ID = "Item", FieldName = "Item" },
+                new ReportColumnInfo { ID = "Quantity", FieldName = "Quantity", SortingOrder = SortOrder.Descending } };
             StoredReport report = new StoredReport { ReportName = "Orders " + batch, FolderId = folderId, Definition = definition };
             new ORM<StoredReport>().Store(report);
             return report;
@@ -142,7 +157,7 @@ namespace Tests.Portal
             StoredReport report = StoreReport("Reports");
             string reportContextId = Load(report).ReportContextInfo.ReportViewContext.ContextId;
             PageController page = Page("EditReportColumn");
-            string editContextId = new TorveNor.Design.Report.Service.ReportViewServiceClient().BuildRuntimeEditContext(ZalvoVia.Security.ContextHolder.GetCurrentUserContext(), reportContextId);
+            string editContextId = new TorveNor.Design.Report.Service.ReportViewServiceClient().BuildRuntimeEditContext(ContextHolder.GetCurrentUserContext(), reportContextId);
 
             PartialViewResult view = (PartialViewResult)page.EditReportColumn(editContextId, "grid1", reportContextId);
             EditColumnInformationModel model = (EditColumnInformationModel)view.Model;

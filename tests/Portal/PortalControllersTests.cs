@@ -67,6 +67,7 @@ namespace Tests.Portal
             PortalSettings settings = PortalSettingsService.Instance.GetPortalSettings();
             settings.Logo = new byte[] { 137, 80, 78, 71 };
             new ORM<PortalSettings>().Store(settings);
+            ZalvoVia.Mvc.Host.Helpers.ServerCache.Remove(ZalvoVia.Mvc.Host.Helpers.ServerCache.PORTAL_SETTING_KEY);
 
             ThemeController controller = Request(new ThemeController(), "/Theme/Css");
             controller.Request.Cookies.Add(new HttpCookie("themename", "Tests"));

@@ -19,7 +19,10 @@ namespace TorveNor.Design.Report.Service
     /// </summary>
     public static class ReportBuilder
     {
-        /// <summary>The entities (of <paramref name="source"/> when given) that the configuration shows, in its order.</summary>
+        /// <summary>
+        /// The entities (of <paramref name="source"/> when given) that the configuration shows, in its order. A column
+        /// without its type takes the type of its field.
+        /// </summary>
         public static List<object> Select(ReportDefinition definition, ReportViewConfiguration configuration, IEnumerable<object> source = null)
         {
             Type type = TypeUtilities.FindTypeByFullName(definition.EntityTypeName);
@@ -27,6 +30,11 @@ namespace TorveNor.Design.Report.Service
                 throw new InvalidOperationException("The report's data source type is not found: " + definition.EntityTypeName);
             IEnumerable<object> rows = source ?? new DynamicORM().Fetch(type, false, false);
             ReportColumnInfo[] columns = configuration.Columns ?? new ReportColumnInfo[0];
+            foreach (ReportColumnInfo column in columns.Where(c => c.FullTypeName == null))
+            {
+                PropertyInfo property = type.GetProperty(column.FieldName ?? string.Empty, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
+                column.FullTypeName = property == null ? null : property.PropertyType.FullName;
+            }
             foreach (DataPair filter in configuration.FilterValues ?? new DataPair[0])
             {
                 string field = FieldOf(columns, filter.Name), wanted = Text(filter.OutputValue);

@@ -20,7 +20,7 @@ namespace TorveNor.Design.Report.Service
     /// The report view service: a report is opened into a view kept under its context id (its stored
     /// report, definition and the configuration in force); each call rebuilds the view's rows from the
     /// stored entities. A configuration given to a call replaces the view's members it sets (null keeps
-    /// them; empty columns keep the columns). A snapshot's view takes its rows from the snapshot instead.
+    /// them; empty columns keep the columns; the filter values in force are never null). A snapshot's view takes its rows from the snapshot instead.
     /// </summary>
     [AutoRegisterService("ReportViewService", typeof(IReportViewService))]
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, IncludeExceptionDetailInFaults = true)]
@@ -411,7 +411,7 @@ namespace TorveNor.Design.Report.Service
                 Columns = ArrayUtilities.IsEmpty(given.Columns) ? current.Columns : given.Columns,
                 Sorts = given.Sorts ?? current.Sorts,
                 Groups = given.Groups ?? current.Groups,
-                FilterValues = given.FilterValues ?? current.FilterValues,
+                FilterValues = given.FilterValues ?? current.FilterValues ?? new ServiceLayer.Services.ContextData.DataPair[0],
                 RowsPerPage = given.RowsPerPage ?? current.RowsPerPage,
                 UsePaging = given.UsePaging ?? current.UsePaging,
                 CanAddColumns = given.CanAddColumns ?? current.CanAddColumns,
