@@ -39,7 +39,7 @@ namespace Tests.Portal
         static PortalControllersTests()
         {
             // The portal's folder as the application's (what ASP.NET's host sets): System.Web reads its Web.config.
-            string portal = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../007_ZalvoVia/"));
+            string portal = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../007_ZalvoVia/"));
             AppDomain.CurrentDomain.SetData(".appPath", portal);
             AppDomain.CurrentDomain.SetData(".appVPath", "/");
             AppDomain.CurrentDomain.SetData(".hostingVirtualPath", "/");
@@ -67,7 +67,7 @@ namespace Tests.Portal
             PortalSettings settings = PortalSettingsService.Instance.GetPortalSettings();
             settings.Logo = new byte[] { 137, 80, 78, 71 };
             new ORM<PortalSettings>().Store(settings);
-            ZalvoVia.Mvc.Host.Helpers.ServerCache.Remove(ZalvoVia.Mvc.Host.Helpers.ServerCache.PORTAL_SETTING_KEY);
+            ZalvoVia.Mvc.Host.Helpers.ServerCache.Remove(ZalvoVia.Mvc.Host.Helpers.ServerCache.PORTAL_SETTING_KEY); // read and cached by an earlier test's report rows
 
             ThemeController controller = Request(new ThemeController(), "/Theme/Css");
             controller.Request.Cookies.Add(new HttpCookie("themename", "Tests"));
