@@ -36,10 +36,10 @@ namespace TorveNor.ServiceLayer.Services.Theme
                     new ThemeColor() { Name = "Accent", Color = "#FF2B79C2" },
                     new ThemeColor() { Name = "AccentLight", Color = "#FFDCEBF8" } },
                 Brushes = new[] {
-                    new ThemeBrush() { Category = "Portal", Control = "Page", Property = "Background", Color = "{StaticResource Background}" },
-                    new ThemeBrush() { Category = "Portal", Control = "Page", Property = "Foreground", Color = "{StaticResource Foreground}" },
+                    new ThemeBrush() { Category = "Portal", Control = "Page", Property = "Background", Color = "Background" },
+                    new ThemeBrush() { Category = "Portal", Control = "Page", Property = "Foreground", Color = "Foreground" },
                     new ThemeBrush() { Category = "Portal", Control = "Header", Property = "Background", Gradient = "HeaderGradient" },
-                    new ThemeBrush() { Category = "Portal", Control = "Button", Property = "Background", Color = "{StaticResource Accent}" } },
+                    new ThemeBrush() { Category = "Portal", Control = "Button", Property = "Background", Color = "Accent" } },
                 Gradients = new[] {
                     new ThemeGradient() { Name = "HeaderGradient", GradientType = ThemeGradientType.LinearGradient, StartPoint = "0.5,0", EndPoint = "0.5,1",
                         Gradients = new[] { new ThemeGradientBreak() { Offset = 0, Color = "{StaticResource Accent}" }, new ThemeGradientBreak() { Offset = 1, Color = "{StaticResource AccentLight}" } } } },
