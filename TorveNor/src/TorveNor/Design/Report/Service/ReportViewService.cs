@@ -367,21 +367,21 @@ namespace TorveNor.Design.Report.Service
         }
 
         /// <summary>
-        /// The page's rows as text (Text kinds), rich text (Blurb kinds and HTML: values HTML-encoded) or cells in the report's
-        /// intersection template (Cells). A row's text is its template merged with its values (its values, without one).
+        /// The page's rows as text (Text kinds), rich text (Blurb kinds and HTML) or cells in the report's intersection template
+        /// (Cells). A row's text is its template (HTML) merged with its values, HTML-encoded (its values, without one).
         /// </summary>
         private static void FillOutput(ReportDefinition definition, ReportViewResult result, ReportTextOutputType outputType)
         {
             if (outputType == ReportTextOutputType.Text || outputType == ReportTextOutputType.TextOnly || outputType == ReportTextOutputType.FlatText)
-                result.TextOutput = TextItems(result, definition.TextTemplate, false);
+                result.TextOutput = TextItems(result, definition.TextTemplate);
             else if (outputType == ReportTextOutputType.Blurb || outputType == ReportTextOutputType.BlurbOnly || outputType == ReportTextOutputType.HTML)
-                result.BlurbOutput = TextItems(result, definition.BlurbTemplate, true);
+                result.BlurbOutput = TextItems(result, definition.BlurbTemplate);
             else if (outputType == ReportTextOutputType.Cells)
                 result.ReportCells = new ReportCells { Template = definition.IntersectionTemplate ?? new TorveNor.Design.Report.Matrix.IntersectionTemplate.TableTemplate(),
                     Cells = result.Rows.Select(r => new ReportCellOutput { Actions = r.EntityActions, CellData = r.Data, RowColors = r.RowColors }).ToArray() };
         }
 
-        private static ReportTextOutput[] TextItems(ReportViewResult result, string template, bool html)
+        private static ReportTextOutput[] TextItems(ReportViewResult result, string template)
         {
             return result.Rows.Select(row =>
             {
@@ -391,7 +391,7 @@ namespace TorveNor.Design.Report.Service
                 Func<object, string> text = v => Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture);
                 return new ReportTextOutput
                 {
-                    ItemText = string.IsNullOrEmpty(template) ? string.Join(" ", values.Values.Select(text)) : MergeDataUtility.GetRawMergedString(template, values, !html),
+                    ItemText = string.IsNullOrEmpty(template) ? System.Net.WebUtility.HtmlEncode(string.Join(" ", values.Values.Select(text))) : MergeDataUtility.GetRawMergedString(template, values, false),
                     TileDataList = (result.Columns ?? new ReportColumnInfo[0]).Select(c =>
                     {
                         object value;
