@@ -199,6 +199,38 @@ namespace Tests.Portal
         }
 
         [Fact]
+        public void GridPageOfAStoredReport()
+        {
+            StoredReport report = Tests.Report.ReportViewServiceTests.StoreOrdersReport(Guid.NewGuid().ToString());
+            object grid = ((JsonResult)Page().DisplayGridPage(report.ReportId, "Reports", null, 4, 2)).Data;
+            Func<string, object> field = name => grid.GetType().GetProperty(name).GetValue(grid);
+            // six orders, four a page: the second (one-based) page holds two
+            Assert.Equal(2, field("total"));
+            Assert.Equal(2, field("page"));
+            Assert.Equal(6, field("records"));
+            Assert.Equal(2, ((Dictionary<string, object>[])field("rows")).Length);
+        }
+
+        [Fact]
+        public void NavigatesToAFolderByItsPath()
+        {
+            string folderId = Guid.NewGuid().ToString();
+            FolderService.Instance.EnsureFolder(folderId, "Sales", null);
+            Assert.Equal("~/Path/" + FolderService.Instance.GetByID(session, folderId).FullPath, ((RedirectResult)Page().NavigateToFolder(folderId)).Url);
+        }
+
+        [Fact]
+        public void IntersectionTemplateDialogOfAReportView()
+        {
+            StoredReport report = Tests.Report.ReportViewServiceTests.StoreOrdersReport(Guid.NewGuid().ToString());
+            ReportViewContext view = new ReportViewServiceClient().BuildReportViewInfo(session, report.ReportId, null, null, null, null, 0, ReportTextOutputType.Grid);
+            EditTableTemplateDialogModel dialog = (EditTableTemplateDialogModel)((PartialViewResult)Page().ShowEditTemplateDialog(view.ContextId, true, "ok", "cancel")).Model;
+            Assert.Equal("Edit Summary Intersection Template", dialog.WindowTitle);
+            Assert.NotNull(dialog.TableTemplate);
+            Assert.Empty(((IMergeCalculatedDataLoader)dialog.ImagesDataLoader).LoadCalculateData());
+        }
+
+        [Fact]
         public void MatrixPartShowsTheCachedMatrixOfAReportView()
         {
             StoredReport report = Tests.Report.ReportViewServiceTests.StoreOrdersReport(Guid.NewGuid().ToString());
