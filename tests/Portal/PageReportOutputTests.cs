@@ -84,6 +84,33 @@ namespace Tests.Portal
         }
 
         [Fact]
+        public void FolderActionsLeaveOutNavigatableFoldersWhenAsked()
+        {
+            string id = Guid.NewGuid().ToString("N");
+            foreach (var a in new[] { ("Open", true, true), ("Sub", true, false), ("Rename", false, false) })
+                new ORM<EntityTypeAction>().Store(new EntityTypeAction { ActionUniqueName = id + "|" + a.Item1, EntityTypeName = typeof(Folder).FullName, Name = a.Item1 + " " + id,
+                    ActionType = EntityActionType.Navigation, MvcHandlerName = "FolderView", IsFolder = a.Item2, Navigatable = a.Item3 });
+
+            JsonResult json = (JsonResult)Page("BuildActions").BuildActions("f1", "folder-" + id, true);
+            IEnumerable<string> names = ((ZalvoVia.MVC.Host.Controllers.ActionsWrapper[])json.Data).Single().ActionsHeader.Select(a => a.Name).Where(n => n.EndsWith(id));
+            Assert.Equal(new[] { "Rename " + id, "Sub " + id }, names.OrderBy(n => n));
+        }
+
+        [Fact]
+        public void CellsMergeShowsTheEditedInputsInItsTemplate()
+        {
+            PageController page = Page("GetCellsMergeOutput");
+            string mergeId = Guid.NewGuid().ToString();
+            new ORM<TorveNor.Design.Text.Cells.CellsMerge>().Store(new TorveNor.Design.Text.Cells.CellsMerge { CellsMergeId = mergeId, Template = new TorveNor.Design.Report.Matrix.IntersectionTemplate.TableTemplate() });
+            string inputs = TorveNor.Design.Form.FormEditService.Instance.GetEditObjectContext(ZalvoVia.Security.ContextHolder.GetCurrentUserContext(),
+                new DataPair("Inputs", new[] { new DataPair("Customer", "Acme") }));
+
+            IntersectionTemplate cell = ((IntersectionTemplate[])((ViewResult)page.GetCellsMergeOutput(mergeId, inputs, null)).Model).Single();
+            Assert.Equal("Acme", cell.Values.Single(v => v.Name == "Customer").OutputValue);
+            Assert.NotNull(cell.TableTemplate);
+        }
+
+        [Fact]
         public void TextOutputMergesTheTemplateAndKeepsTheSearchedRows()
         {
             StoredReport report = StoreReport("<input name=\"i\"> in <input name=\"r\"><img src=\"box.png\">");
