@@ -1,9 +1,12 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text.RegularExpressions;
+using TorveNor.Data.ORMapper;
 using TorveNor.ServiceLayer;
+using TorveNor.ServiceLayer.Services.Assignments;
 using Xunit;
 
 namespace Tests.Portal
@@ -26,6 +29,17 @@ namespace Tests.Portal
                 Settings.GetSettings().ServerConfigurationPort = (int)AppDomain.CurrentDomain.GetData("port");
                 Settings.GetSettings().HttpEndpointPort = (int)AppDomain.CurrentDomain.GetData("http");
                 new RenroNix.StartupServerConfigurationService().Initialize();
+            }
+
+            /// <summary>Opened in a domain of its own on a free port, which is returned.</summary>
+            internal static int OpenInDomain()
+            {
+                int port = Tests.Server.HostJobsTests.FreePort();
+                AppDomain domain = AppDomain.CreateDomain("RunningPortal", null, AppDomain.CurrentDomain.SetupInformation);
+                domain.SetData("port", port);
+                domain.SetData("http", Settings.GetSettings().HttpEndpointPort.Value);
+                domain.DoCallBack(Open);
+                return port;
             }
         }
 
@@ -84,14 +98,9 @@ namespace Tests.Portal
         [Fact]
         public void UserLogsInAndHomeServesTheShell()
         {
-            int configurationPort = Tests.Server.HostJobsTests.FreePort();
-            AppDomain domain = AppDomain.CreateDomain("RunningPortal", null, AppDomain.CurrentDomain.SetupInformation);
-            domain.SetData("port", configurationPort);
-            domain.SetData("http", Settings.GetSettings().HttpEndpointPort.Value);
-            domain.DoCallBack(ConfigurationService.Open);
             int port;
             string dir;
-            Process portal = StartPortal(configurationPort, out port, out dir);
+            Process portal = StartPortal(ConfigurationService.OpenInDomain(), out port, out dir);
             try
             {
                 CookieContainer cookies = new CookieContainer();
@@ -109,6 +118,59 @@ namespace Tests.Portal
                 HttpWebResponse refused = Get(port, "/Home/Index?UserId=admin@localhost&Password=wrong", new CookieContainer());
                 Assert.Equal(HttpStatusCode.Found, refused.StatusCode);
                 Assert.StartsWith("/Login.html", refused.Headers["Location"]);
+            }
+            finally
+            {
+                Stop(portal, dir);
+            }
+        }
+
+        /// <summary>The fields posted as the form surface's script posts them (multipart form data); the answer's text.</summary>
+        static string Post(int port, string path, CookieContainer cookies, params string[] fields)
+        {
+            HttpWebRequest request = WebRequest.CreateHttp(string.Format("http://127.0.0.1:{0}{1}", port, path));
+            request.CookieContainer = cookies;
+            request.Method = "POST";
+            request.ContentType = "multipart/form-data; boundary=b";
+            using (StreamWriter writer = new StreamWriter(request.GetRequestStream()))
+            {
+                for (int i = 0; i < fields.Length; i += 2)
+                    writer.Write("--b\r\nContent-Disposition: form-data; name=\"{0}\"\r\n\r\n{1}\r\n", fields[i], fields[i + 1]);
+                writer.Write("--b--\r\n");
+            }
+            return Body((HttpWebResponse)request.GetResponse());
+        }
+
+        static string Field(string page, string name)
+        {
+            return Regex.Match(page, "name=\"" + name + "\" value=\"([^\"]*)\"").Groups[1].Value;
+        }
+
+        [Fact]
+        public void RunsAStoredFlowAndItsAssignedFormTakesTheUsersInput()
+        {
+            int port;
+            string dir;
+            Process portal = StartPortal(ConfigurationService.OpenInDomain(), out port, out dir);
+            try
+            {
+                CookieContainer cookies = new CookieContainer();
+                Body(Get(port, "/Home/Index?UserId=admin@localhost&Password=admin", cookies));
+                string formId; Guid boxId;
+                string flowId = FormTests.StoreFlow(out formId, out boxId, null, Settings.GetSettings().DefaultAccountEmailAddress);
+
+                // Home's RunFlow shows the form step; its assignment shows the same form through Home's RunAssignment
+                string tracking = Field(Body(Get(port, "/Home/RunFlow?FlowId=" + flowId + "&name=Ann", cookies)), "_flowTrackingId");
+                string assignmentId = new ORM<Assignment>().Fetch(new WhereCondition[] { new FieldWhereCondition("flow_tracking_id", QueryMatchType.Equals, tracking) }, false, true).Single().AssignmentId;
+                string page = Body(Get(port, "/Home/RunAssignment?assignmentId=" + assignmentId, cookies));
+                Assert.Equal(tracking, Field(page, "_flowTrackingId"));
+
+                string[] fields = new[] { "_formId", "_flowTrackingId", "_flowStepTrackingId", "_instanceId" }.SelectMany(n => new[] { n, Field(page, n) })
+                    .Concat(new[] { "_outcomePath", "Submit", boxId.ToString() }).ToArray();
+                Assert.Contains("\"IsFormSumbit\":false", Post(port, "/HtmlPage/Form/ContinueFlow", cookies, fields.Concat(new[] { "" }).ToArray()));
+                string[] hello = fields.Concat(new[] { "Hello" }).ToArray();
+                Assert.Contains("\"IsFormSumbit\":true", Post(port, "/HtmlPage/Form/ContinueFlow", cookies, hello));
+                Assert.Contains("<dt>greeting</dt><dd>Hello</dd>", Post(port, "/HtmlPage/Form/ContinueFlow", cookies, hello));
             }
             finally
             {

@@ -17,7 +17,7 @@ namespace Welnotec.Components
     /// DataName and hands it back on the outcome paths listed as required or optional.
     /// </summary>
     [Writable]
-    public abstract class DataContentBase<CT, DT> : ContentBase<CT>, ISilverFormDataProducerEx, ISilverFormDataConsumer, IRuntimeValidationRulesProvider, ISilverFormEventsProvider
+    public abstract class DataContentBase<CT, DT> : ContentBase<CT>, ISilverFormDataProducerEx, ISilverFormDataConsumer, IRuntimeValidationProvider, IRuntimeValidationRulesProvider, ISilverFormEventsProvider
     {
         protected DataContentBase()
         {
