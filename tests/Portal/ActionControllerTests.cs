@@ -21,6 +21,7 @@ using Xunit;
 using ZalvoVia.Mvc.Host.Controllers;
 using ZalvoVia.Mvc.Host.Models;
 using ZalvoVia.Mvc.Host.Models.PropertyGrid;
+using DynamicObjectContextProvider = ZalvoVia.Mvc.Host.Models.PropertyGrid.DynamicObjectContextProvider;
 using ZalvoVia.Security.Security;
 
 namespace Tests.Portal
@@ -193,7 +194,7 @@ namespace Tests.Portal
         [Fact]
         public void ApprovalChainEditorLevelIsTheLastLevelsIndex()
         {
-            string contextId = DynamicObjectContextProvider.RegisterDynamicObjectContext(new TorveNor.ServiceLayer.Services.Approvals.ApprovalChain { Levels = new TorveNor.ServiceLayer.Services.Approvals.ApprovalData[3] }, "");
+            string contextId = ZalvoVia.Mvc.Host.Models.PropertyGrid.DynamicObjectContextProvider.RegisterDynamicObjectContext(new TorveNor.ServiceLayer.Services.Approvals.ApprovalChain { Levels = new TorveNor.ServiceLayer.Services.Approvals.ApprovalData[3] }, "");
             Assert.Equal(2, Controller().GetApprovalChainEditorLevel(contextId).Data);
         }
 

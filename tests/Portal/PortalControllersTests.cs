@@ -48,7 +48,7 @@ namespace Tests.Portal
             session = new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext() { UserID = Settings.GetSettings().DefaultAccountEmailAddress, Password = RenroNix.EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD });
         }
 
-        static T Request<T>(T controller, string path, string query = "") where T : Controller
+        internal static T Request<T>(T controller, string path, string query = "") where T : Controller
         {
             HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost" + path, query), new HttpResponse(new StringWriter()));
             System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new System.Web.SessionState.HttpSessionStateContainer("s",
@@ -67,6 +67,7 @@ namespace Tests.Portal
             PortalSettings settings = PortalSettingsService.Instance.GetPortalSettings();
             settings.Logo = new byte[] { 137, 80, 78, 71 };
             new ORM<PortalSettings>().Store(settings);
+            ZalvoVia.Mvc.Host.Helpers.ServerCache.Remove(ZalvoVia.Mvc.Host.Helpers.ServerCache.PORTAL_SETTING_KEY); // read and cached by an earlier test's report rows
 
             ThemeController controller = Request(new ThemeController(), "/Theme/Css");
             controller.Request.Cookies.Add(new HttpCookie("themename", "Tests"));

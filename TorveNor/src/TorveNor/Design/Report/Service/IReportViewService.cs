@@ -22,6 +22,12 @@ namespace TorveNor.Design.Report.Service
         ReportViewContext UpdateReportViewInfo(AbstractUserContext userContext, string reportContextId, ReportViewConfiguration configuration, int pageIndex, ReportTextOutputType outputType);
 
         [OperationContract]
+        ReportViewInfo GetReportViewInfo(AbstractUserContext userContext, string reportId);
+
+        [OperationContract]
+        ReportViewResult LoadReportData(AbstractUserContext userContext, string reportContextId, int pageIndex, ReportTextOutputType outputType);
+
+        [OperationContract]
         ReportViewContext RefreshReportData(AbstractUserContext userContext, string reportContextId, ReportViewConfiguration configuration, int pageIndex, ReportTextOutputType outputType);
 
         [OperationContract]
@@ -47,6 +53,9 @@ namespace TorveNor.Design.Report.Service
 
         [OperationContract]
         ReportFieldInfo[] GetFields(AbstractUserContext userContext, string reportContextId);
+
+        [OperationContract]
+        AbstractDimension[] GetDimensionsForType(AbstractUserContext userContext, string typeName);
 
         [OperationContract]
         ReportViewResult LoadReportRawData(AbstractUserContext userContext, string reportId, string folderId);
@@ -83,5 +92,8 @@ namespace TorveNor.Design.Report.Service
 
         [OperationContract]
         ReportViewContext LoadReportTileData(AbstractUserContext userContext, string reportContextId, int pageIndex, ReportTextOutputType outputType, string tileId, string searchText);
+
+        [OperationContract]
+        TorveNor.Design.Report.Matrix.IntersectionTemplate.TableTemplate LoadTableTemplate(AbstractUserContext userContext, string reportContextId, bool isSummaryTemplate);
     }
 }

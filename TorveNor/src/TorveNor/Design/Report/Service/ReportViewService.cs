@@ -20,7 +20,7 @@ namespace TorveNor.Design.Report.Service
     /// The report view service: a report is opened into a view kept under its context id (its stored
     /// report, definition and the configuration in force); each call rebuilds the view's rows from the
     /// stored entities. A configuration given to a call replaces the view's members it sets (null keeps
-    /// them; empty columns keep the columns). A snapshot's view takes its rows from the snapshot instead.
+    /// them; empty columns keep the columns; the filter values in force are never null). A snapshot's view takes its rows from the snapshot instead.
     /// </summary>
     [AutoRegisterService("ReportViewService", typeof(IReportViewService))]
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, IncludeExceptionDetailInFaults = true)]
@@ -62,7 +62,7 @@ namespace TorveNor.Design.Report.Service
                 view.Context.IsSnapshot = true;
                 view.Context.ReportName = snapShotName;
             }
-            return Run(view, pageIndex);
+            return Run(view, pageIndex, outputType);
         }
 
         /// <summary>A new view of the report for its matrix (the name, when given, names the view).</summary>
@@ -77,7 +77,25 @@ namespace TorveNor.Design.Report.Service
         {
             ReportView view = Get(reportContextId);
             view.Context.Configuration = Merge(view.Context.Configuration, configuration);
-            return Run(view, pageIndex);
+            return Run(view, pageIndex, outputType);
+        }
+
+        /// <summary>A report's view as it opens (its configuration, sub-totals, templates...), without its rows.</summary>
+        public ReportViewInfo GetReportViewInfo(AbstractUserContext userContext, string reportId)
+        {
+            StoredReport report = new ORM<StoredReport>().Fetch(reportId);
+            if (report == null)
+                throw new ArgumentException("There is no report " + reportId);
+            ReportView view = Open(report, report.Definition, Guid.NewGuid().ToString(), report.FolderId, Merge(report.Definition.Configuration ?? new ReportViewConfiguration(), null), null);
+            views.TryRemove(view.Context.ContextId, out view);
+            view.Context.IsFavorite = FindFavorite(userContext, reportId) != null;
+            return (ReportViewInfo)view.Context;
+        }
+
+        /// <summary>The rows of a page of a report view, in the given output.</summary>
+        public ReportViewResult LoadReportData(AbstractUserContext userContext, string reportContextId, int pageIndex, ReportTextOutputType outputType)
+        {
+            return Run(Get(reportContextId), pageIndex, outputType).ReportViewResult;
         }
 
         public ReportViewContext RefreshReportData(AbstractUserContext userContext, string reportContextId, ReportViewConfiguration configuration, int pageIndex, ReportTextOutputType outputType)
@@ -99,7 +117,7 @@ namespace TorveNor.Design.Report.Service
                 && (!useMatrix || intersection.Column == null || ReportBuilder.IsUnder(r, intersection.Column, view.Definition.MatrixColumnFields ?? new string[0]));
             ReportView drill = Open(view.Report, view.Definition, Guid.NewGuid().ToString(), view.Context.FolderId, Merge(configuration, null), where);
             drill.Source = view.Source;
-            return Run(drill, pageIndex);
+            return Run(drill, pageIndex, outputType);
         }
 
         /// <summary>The view's rows dated from start to end (days), by date, at most maxItemsPerDay a day when given.</summary>
@@ -126,7 +144,7 @@ namespace TorveNor.Design.Report.Service
             ReportView drill = Open(view.Report, view.Definition, Guid.NewGuid().ToString(), view.Context.FolderId, Merge(view.Context.Configuration, null),
                 r => (view.Where == null || view.Where(r)) && dated(r));
             drill.Source = view.Source;
-            return Run(drill, 0);
+            return Run(drill, 0, outputType);
         }
 
         public Output ComputeReportViewInfoMatrix(AbstractUserContext userContext, string reportContextId)
@@ -161,7 +179,20 @@ namespace TorveNor.Design.Report.Service
         {
             return TypeUtilities.FindTypeByFullName(Get(reportContextId).Definition.EntityTypeName).GetProperties()
                 .Where(p => p.CanRead && p.GetIndexParameters().Length == 0)
-                .Select(p => new ReportFieldInfo { FieldName = p.Name, DisplayName = p.Name }).ToArray();
+                .Select(p => new ReportFieldInfo { FieldName = p.Name, DisplayName = p.Name, TypeName = p.PropertyType.FullName, DecisionsType = new TorveNor.Design.Flow.Mapping.DecisionsNativeType(p.PropertyType) }).ToArray();
+        }
+
+        /// <summary>The view's report's intersection template (or its summary one); a new one when the report has none.</summary>
+        public TorveNor.Design.Report.Matrix.IntersectionTemplate.TableTemplate LoadTableTemplate(AbstractUserContext userContext, string reportContextId, bool isSummaryTemplate)
+        {
+            ReportDefinition definition = Get(reportContextId).Definition;
+            return (isSummaryTemplate ? definition.SummaryIntersectionTemplate : definition.IntersectionTemplate) ?? new TorveNor.Design.Report.Matrix.IntersectionTemplate.TableTemplate();
+        }
+
+        /// <summary>The kinds of matrix heading a field of the type can have (none for a type not found): the matrix heads by values.</summary>
+        public AbstractDimension[] GetDimensionsForType(AbstractUserContext userContext, string typeName)
+        {
+            return TypeUtilities.FindTypeByFullName(typeName) == null ? null : new AbstractDimension[] { new SelectDimension() };
         }
 
         public ReportViewResult LoadReportRawData(AbstractUserContext userContext, string reportId, string folderId)
@@ -244,17 +275,20 @@ namespace TorveNor.Design.Report.Service
                 Report = report,
                 Definition = definition,
                 Where = where,
-                Context = new ReportViewContext
+                Context = new ReportViewInfo
                 {
                     ContextId = contextId,
                     ReportId = report.ReportId,
                     ReportName = report.ReportName,
                     FolderId = folderId,
                     Configuration = configuration,
-                    SubTotals = definition.SubTotals,
-                    Charts = definition.Charts,
+                    SubTotals = definition.SubTotals ?? new SubcalcFields.SubCalcFieldDefinition[0],
+                    Charts = definition.Charts ?? new ChartInfo[0],
                     HasMatrix = !ArrayUtilities.IsEmpty(definition.MatrixRowFields) || !ArrayUtilities.IsEmpty(definition.MatrixColumnFields),
-                    HasCalendar = !string.IsNullOrEmpty(definition.CalendarDateField)
+                    HasCalendar = !string.IsNullOrEmpty(definition.CalendarDateField),
+                    HasTextSummary = !string.IsNullOrEmpty(definition.TextTemplate),
+                    HasBlurbSummary = !string.IsNullOrEmpty(definition.BlurbTemplate),
+                    DefaultTextViewGroupName = definition.DefaultTextViewGroupName
                 }
             };
             views[contextId] = view;
@@ -318,16 +352,55 @@ namespace TorveNor.Design.Report.Service
             return view.Where == null ? rows : rows.Where(view.Where).ToList();
         }
 
-        private static ReportViewContext Run(ReportView view, int pageIndex)
+        private static ReportViewContext Run(ReportView view, int pageIndex, ReportTextOutputType outputType = ReportTextOutputType.None)
         {
             ReportViewContext context = view.Context;
             List<object> rows = Rows(view, context.Configuration);
             int pageCount;
             context.ReportViewResult = ReportBuilder.GetPage(rows, context.Configuration, pageIndex, out pageCount);
+            FillOutput(view.Definition, context.ReportViewResult, outputType);
             context.PageIndex = pageIndex;
             context.PageCount = pageCount;
+            context.HasTiles = rows.Count > 0;
             context.ReportAggregationData = ReportBuilder.Aggregate(rows, context.Configuration, context.SubTotals);
             return context;
+        }
+
+        /// <summary>
+        /// The page's rows as text (Text kinds), rich text (Blurb kinds and HTML) or cells in the report's intersection template
+        /// (Cells). A row's text is its template (HTML) merged with its values, HTML-encoded (its values, without one).
+        /// </summary>
+        private static void FillOutput(ReportDefinition definition, ReportViewResult result, ReportTextOutputType outputType)
+        {
+            if (outputType == ReportTextOutputType.Text || outputType == ReportTextOutputType.TextOnly || outputType == ReportTextOutputType.FlatText)
+                result.TextOutput = TextItems(result, definition.TextTemplate);
+            else if (outputType == ReportTextOutputType.Blurb || outputType == ReportTextOutputType.BlurbOnly || outputType == ReportTextOutputType.HTML)
+                result.BlurbOutput = TextItems(result, definition.BlurbTemplate);
+            else if (outputType == ReportTextOutputType.Cells)
+                result.ReportCells = new ReportCells { Template = definition.IntersectionTemplate ?? new TorveNor.Design.Report.Matrix.IntersectionTemplate.TableTemplate(),
+                    Cells = result.Rows.Select(r => new ReportCellOutput { Actions = r.EntityActions, CellData = r.Data, RowColors = r.RowColors }).ToArray() };
+        }
+
+        private static ReportTextOutput[] TextItems(ReportViewResult result, string template)
+        {
+            return result.Rows.Select(row =>
+            {
+                Dictionary<string, object> values = new Dictionary<string, object>();
+                foreach (ServiceLayer.Services.ContextData.DataPair pair in row.Data ?? new ServiceLayer.Services.ContextData.DataPair[0])
+                    values[pair.Name] = pair.OutputValue;
+                Func<object, string> text = v => Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture);
+                return new ReportTextOutput
+                {
+                    ItemText = string.IsNullOrEmpty(template) ? System.Net.WebUtility.HtmlEncode(string.Join(" ", values.Values.Select(text))) : MergeDataUtility.GetRawMergedString(template, values, false),
+                    TileDataList = (result.Columns ?? new ReportColumnInfo[0]).Select(c =>
+                    {
+                        object value;
+                        values.TryGetValue(c.ID ?? c.FieldName, out value);
+                        return new TileData { Title = c.Title ?? c.FieldName, Name = text(value), Data = text(value), TileDataType = c.FullTypeName ?? (value == null ? null : value.GetType().FullName) };
+                    }).ToArray(),
+                    Actions = row.EntityActions
+                };
+            }).ToArray();
         }
 
         private static ReportViewConfiguration Merge(ReportViewConfiguration current, ReportViewConfiguration given)
@@ -337,8 +410,8 @@ namespace TorveNor.Design.Report.Service
             {
                 Columns = ArrayUtilities.IsEmpty(given.Columns) ? current.Columns : given.Columns,
                 Sorts = given.Sorts ?? current.Sorts,
-                Groups = given.Groups ?? current.Groups,
-                FilterValues = given.FilterValues ?? current.FilterValues,
+                Groups = given.Groups ?? current.Groups ?? new string[0],
+                FilterValues = given.FilterValues ?? current.FilterValues ?? new ServiceLayer.Services.ContextData.DataPair[0],
                 RowsPerPage = given.RowsPerPage ?? current.RowsPerPage,
                 UsePaging = given.UsePaging ?? current.UsePaging,
                 CanAddColumns = given.CanAddColumns ?? current.CanAddColumns,
@@ -375,7 +448,7 @@ namespace TorveNor.Design.Report.Service
             List<ReportForTree> nodes = new List<ReportForTree>();
             StoredReport defaultReport = string.IsNullOrEmpty(defaultReportId) ? null : new ORM<StoredReport>().Fetch(defaultReportId);
             if (defaultReport != null)
-                nodes.Add(new ReportForTree { Name = "Default Report", Children = new[] { new ReportForTree { Name = defaultReport.ReportName, ReportId = defaultReport.ReportId, FolderId = defaultReport.FolderId } } });
+                nodes.Add(new ReportForTree { Name = "Default Report", Children = new[] { new ReportForTree { Name = defaultReport.ReportName, ReportId = defaultReport.ReportId, FolderId = defaultReport.FolderId, IsDefault = true } } });
             if (showDefaultReportList && !string.IsNullOrEmpty(defaultFolderId))
                 nodes.Add(new ReportForTree { Name = "Default Folder", FolderId = defaultFolderId, Children = ReportsOf(defaultFolderId) });
             if (includeCurrentFolder && !string.IsNullOrEmpty(currentFolderId))
@@ -404,7 +477,7 @@ namespace TorveNor.Design.Report.Service
                 Merge(view.Context.Configuration, string.IsNullOrEmpty(searchText) ? null : new ReportViewConfiguration { TextFilter = searchText }),
                 r => (view.Where == null || view.Where(r)) && r.GetType().FullName == tileId);
             drill.Source = view.Source;
-            return Run(drill, pageIndex);
+            return Run(drill, pageIndex, outputType);
         }
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using System.ServiceModel;
+using TorveNor.ServiceLayer.Actions.Common;
+using TorveNor.ServiceLayer.Services.ContextData;
 using TorveNor.Data.ORMapper;
 using TorveNor.ServiceLayer.Actions;
 using TorveNor.ServiceLayer.Utilities;
@@ -27,6 +29,7 @@ namespace TorveNor.ServiceLayer.Services.Folder
             DateTime? olderThan, DateTime? newerThan, bool createdByMe, bool lastUpdatedByMe, DateTime? updatedWithinDays, DateTime? notUpdatedWithinDays, string[] tags, string rootFolderId, FolderSearchType? folderSearchType);
         [OperationContract] FolderPermission GetAccountEffectivePermission(AbstractUserContext userContext, string folderId, string accountId);
         [OperationContract] EntityDescriptionAndActions GetDescriptionAndActionsForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId);
+        [OperationContract] GroupAction[] GetGroupActionsForEntities(AbstractUserContext userContext, EntityActionType[] types, EntityTypeAndId[] entities);
         [OperationContract] BaseActionType GetActionByUniqueName(AbstractUserContext userContext, string actionUniqueName);
         [OperationContract] EntityHeaderData GetEntityByID(AbstractUserContext userContext, string entityId);
         [OperationContract] Folder GetByID(AbstractUserContext userContext, string folderId);
@@ -42,5 +45,8 @@ namespace TorveNor.ServiceLayer.Services.Folder
         [OperationContract] FavoriteReturn[] GetMyFavoriteEntities(AbstractUserContext userContext, EntityTypeInfo[] types, string[] filters);
         [OperationContract] Folder[] Search(AbstractUserContext userContext, string searchString, QueryMatchType matchType);
         [OperationContract] FolderEntitySummaryData[] GetFolderEntitySummaries(AbstractUserContext userContext, string folderId);
+        [OperationContract] void CommitAdditionalFolderData(AbstractUserContext userContext, string folderId, DataPair[] data);
+        [OperationContract] EntityHeaderData[] GetTaggedEntities(AbstractUserContext userContext, string tagName);
+        [OperationContract] EntitySearchReturn GetEntitiesForFolder(AbstractUserContext userContext, string folderId, EntityTypeInfo[] types, int count);
     }
 }

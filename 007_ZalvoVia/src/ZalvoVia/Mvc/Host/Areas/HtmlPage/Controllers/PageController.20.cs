@@ -6,8 +6,6 @@ using System.Web.Mvc;
 using System.Web.SessionState;
 using TorveNor;
 using TorveNor.Design.Properties;
-using TorveNor.Design.ViewModel.DatabaseAccess;
-using TorveNor.Design.ViewModel.Security;
 using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Actions;
 using TorveNor.ServiceLayer.Actions.Common;
@@ -30,7 +28,6 @@ using TorveNor.Data.ORMapper;
 using TorveNor.Design.Report;
 using TorveNor.Design.Report.Service;
 using TorveNor.Design.Report.Service.Comunication;
-using TorveNor.ServiceLayer.Services.Validation;
 using System.Collections.Generic;
 using TorveNor.Utilities;
 using TorveNor.ServiceLayer.Services.Notifications;
@@ -132,7 +129,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
             // the editing context and renders the form.
             notificationReflectionContextProvider.AfterEditComplete += notificationReflectionContextProvider_AfterEditComplete;
             string folderContextID = DynamicObjectContextProvider.RegisterProviderContext(notificationReflectionContextProvider);
-            var nodes = Models.Helpers.GetDynamicObjectNodes(notificationReflectionContextProvider);
+            var nodes = Mvc.Host.Models.Helpers.GetDynamicObjectNodes(notificationReflectionContextProvider, new string[0]);
             ContextProviderNodeModel contextNode = new ContextProviderNodeModel(){ContextProviderNode = nodes, EditingContextID = folderContextID};
             ViewBag.IsDynamicObject = true;
             ViewBag.IContextProvider = notificationReflectionContextProvider;
