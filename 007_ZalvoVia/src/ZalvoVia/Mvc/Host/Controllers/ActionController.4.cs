@@ -15,7 +15,7 @@ using TorveNor.ServiceLayer.Services.ContextData;
 using TorveNor.Design.Form;
 using TorveNor.Data.DataTypes;
 using Welnotec.Components;
-using ToolBar = Welnotec.Components.ToolBar;
+using TorveNor.ServiceLayer.Services.Organization;
 
 #endregion
 

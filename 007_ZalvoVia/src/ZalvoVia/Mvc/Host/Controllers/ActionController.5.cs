@@ -29,7 +29,6 @@ using TorveNor.Design.ConfigurationStorage.Attributes;
 using TorveNor.Design.ConfigurationStorage;
 using TorveNor.Data.DataTypes;
 using System.Web.UI.WebControls;
-using DynamicObjectContextProvider = ZalvoVia.Mvc.Host.Models.PropertyGrid.DynamicObjectContextProvider;
 
 namespace ZalvoVia.Mvc.Host.Controllers
 {

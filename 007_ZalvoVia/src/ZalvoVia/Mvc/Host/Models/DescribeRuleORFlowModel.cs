@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Web;
 using ZalvoVia.Mvc.Host.Helpers;
 using TorveNor.Utilities;
-using TorveNor.Utilities.Mapping.EntityRelationships;
 
 namespace ZalvoVia.Mvc.Host.Models
 {
