@@ -5,7 +5,7 @@ namespace TorveNor.Utilities
     public static class TypeExtensions
     {
         /// <summary>True for Nullable&lt;T&gt;.</summary>
-        public static bool IsNullable(Type type)
+        public static bool IsNullable(this Type type)
         {
             return type != null && Nullable.GetUnderlyingType(type) != null;
         }

@@ -24,6 +24,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
     using TorveNor.Design.Properties;
     using TorveNor.ServiceLayer.Services.ConfigurationStorage;
     using TorveNor.ServiceLayer.Services.Folder;
+    using TorveNor.ServiceLayer.Services.ServiceInformation;
 
     /// <summary>
     /// The action controller.

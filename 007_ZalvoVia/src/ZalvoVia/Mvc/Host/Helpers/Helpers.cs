@@ -102,6 +102,11 @@ namespace ZalvoVia.Mvc.Host.Helpers
 			HttpRequest request = HttpContext.Current.Request;
 			return string.Format("{0}://{1}{2}", request.Url.Scheme, request.Url.Authority, request.ApplicationPath.TrimEnd('/'));
 		}
+		/// <summary>The portal's base address (as GetBaseUri gives it).</summary>
+		public static string GetPortalBaseURL()
+		{
+			return GetBaseUri();
+		}
 		/// <summary>The portal's address inside the site (its application path), without a trailing '/'.</summary>
 		public static string GetInternalPortalBaseURL()
 		{

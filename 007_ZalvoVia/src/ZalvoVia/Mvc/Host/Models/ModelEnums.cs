@@ -107,6 +107,7 @@ namespace ZalvoVia.Mvc.Host.Models
     /// </summary>
     public enum RestDataOption
     {
+        Default,
         XML,
         JSON,
         Raw,

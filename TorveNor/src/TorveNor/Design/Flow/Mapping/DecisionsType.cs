@@ -20,6 +20,9 @@ namespace TorveNor.Design.Flow.Mapping
             return Key;
         }
 
+        /// <summary>The full type name (as the key names it), e.g. for an API caller's "__type".</summary>
+        public string Descriptor { get { return Key; } }
+
         /// <summary>The .NET type the data is held in, or null when it is not loaded.</summary>
         public abstract Type GetNativeType();
 

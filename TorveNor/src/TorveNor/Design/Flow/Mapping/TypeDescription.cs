@@ -6,5 +6,7 @@ namespace TorveNor.Design.Flow.Mapping
         public bool IsComplexType { get; set; }
         public DataDescription ParentNode { get; set; }
         public DataDescription[] ChildNodes { get; set; }
+        /// <summary>The value the input takes when the caller gives none; null when it has none.</summary>
+        public TorveNor.ServiceLayer.Services.ContextData.DataPair DefaultValue { get; set; }
     }
 }

@@ -83,6 +83,39 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
         [ORMField]
         public ElementType[] ElementAttribute { get; set; }
 
+        /// <summary>Whether a service is generated for the element, its name and main method, and whether REST calls may run it.</summary>
+        [ORMField]
+        [DataMember]
+        public bool ShouldGenerateService { get; set; }
+
+        [ORMField]
+        [DataMember]
+        public string GeneratedServiceName { get; set; }
+
+        [ORMField]
+        [DataMember]
+        public string GeneratedServiceMethod { get; set; }
+
+        [ORMField]
+        [DataMember]
+        public bool AllowRESTAPICalls { get; set; }
+
+        /// <summary>The full name of the element's behavior class (e.g. a flow's post-to-flow behavior).</summary>
+        [ORMField]
+        [DataMember]
+        public string BehaviorType { get; set; }
+
+        [ORMField]
+        [DataMember]
+        private byte[] inputData;
+
+        /// <summary>The inputs the element takes.</summary>
+        public DataDescription[] InputData
+        {
+            get { return inputData == null ? null : (DataDescription[])ObjectGraphSerializer.Deserialize(inputData, ReferenceUpdatePolicy.NeverUpdate); }
+            set { inputData = value == null ? null : ObjectGraphSerializer.Serialize(value); }
+        }
+
         [ORMField]
         [DataMember]
         public System.DateTime CreatedOnDate { get; set; }

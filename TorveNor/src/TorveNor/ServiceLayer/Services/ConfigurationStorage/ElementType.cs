@@ -25,6 +25,12 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
         DataType,
         Stage,
         Event,
-        Widget
+        Widget,
+        DecisionFlow,
+        BRMSPackage,
+        Component,
+        Type,
+        ServicesFlow,
+        TestFlow
     }
 }
