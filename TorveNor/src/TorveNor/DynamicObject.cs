@@ -8,5 +8,7 @@ namespace TorveNor
     public class DynamicObject
     {
         [DataMember] public DataPair[] Data { get; set; }
+        /// <summary>The run-time defined type the object is of.</summary>
+        [DataMember] public TorveNor.Design.Flow.Mapping.DecisionsDefinedType Type { get; set; }
     }
 }

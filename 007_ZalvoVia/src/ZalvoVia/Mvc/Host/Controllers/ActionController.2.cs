@@ -274,7 +274,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
                             encodedLessThanSign, encodedGreaterThanSign, encodedLessThanSlashSign);
                         break;
                     case RestDataOption.JSON:
-                        model.InputString = this.GetJsonString(elementInputTypeDescription.TypeDescription, apiModel);
+                        model.InputString = GetJsonString(elementInputTypeDescription.TypeDescription, apiModel);
                         model.OutputString = this.GetOutcomeSenarios(elementOutputTypeDescription, model.ElementType, apiModel.SelectedRestData, null, null, null);
                         break;
                 }
@@ -308,7 +308,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
                             userContext,
                             elementRegistration.ComponentRegistrationId);
 
-                    model.ParameterDisplay = this.GetJsonByDataDescription(returnInfo.TypeDescription);
+                    model.ParameterDisplay = GetJsonByDataDescription(returnInfo.TypeDescription);
                     model.ParametersAndTypes = this.GetParameters(elementRegistration, true);
 
                     if (model.ElementType == ElementType.Report)

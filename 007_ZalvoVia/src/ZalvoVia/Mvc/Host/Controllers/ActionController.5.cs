@@ -29,6 +29,9 @@ using TorveNor.Design.ConfigurationStorage.Attributes;
 using TorveNor.Design.ConfigurationStorage;
 using TorveNor.Data.DataTypes;
 using System.Web.UI.WebControls;
+using TorveNor.ServiceLayer.Services.Approvals;
+using TorveNor.ServiceLayer.Services.Document;
+using TorveNor.ServiceLayer.Services.Portal;
 
 namespace ZalvoVia.Mvc.Host.Controllers
 {

@@ -145,6 +145,15 @@ namespace TorveNor.ServiceLayer.Actions.Common
         public void ProcessMultiTextAction(AbstractUserContext userContext, EntityAction[] entities, string answer) { RunOnEntities(userContext, entities, answer); }
 
         [RegisterUser]
+        public void ProcessFileAction(AbstractUserContext userContext, string actionUniqueName, string entityId, TorveNor.Data.DataTypes.FileData file) { RunOnEntities(userContext, One(actionUniqueName, entityId), file); }
+
+        [RegisterUser]
+        public void ProcessTitleDescriptionAndFileAction(AbstractUserContext userContext, string actionUniqueName, string entityId, TorveNor.ServiceLayer.Services.Document.TitleDescriptionAndFile answer) { RunOnEntities(userContext, One(actionUniqueName, entityId), answer); }
+
+        [RegisterUser]
+        public void ProcessMultiTitleDescriptionAndFileAction(AbstractUserContext userContext, EntityAction[] entities, TorveNor.ServiceLayer.Services.Document.TitleDescriptionAndFile answer) { RunOnEntities(userContext, entities, answer); }
+
+        [RegisterUser]
         public void MultiPickFolder(AbstractUserContext userContext, EntityAction[] entities, string folderId) { RunOnEntities(userContext, entities, folderId); }
 
         /// <summary>The headers of the actions the user may run on the entity.</summary>

@@ -26,6 +26,9 @@ namespace TorveNor.ServiceLayer.Actions.Common
         [OperationContract] void ProcessMultiTitleAndDescriptionAction(AbstractUserContext userContext, EntityAction[] entities, TitleAndDescription titleAndDescription);
         [OperationContract] void ProcessDateTimeAction(AbstractUserContext userContext, string actionUniqueName, string entityId, System.DateTime value);
         [OperationContract] void ProcessMultiTextAction(AbstractUserContext userContext, EntityAction[] entities, string answer);
+        [OperationContract] void ProcessFileAction(AbstractUserContext userContext, string actionUniqueName, string entityId, TorveNor.Data.DataTypes.FileData file);
+        [OperationContract] void ProcessTitleDescriptionAndFileAction(AbstractUserContext userContext, string actionUniqueName, string entityId, TorveNor.ServiceLayer.Services.Document.TitleDescriptionAndFile answer);
+        [OperationContract] void ProcessMultiTitleDescriptionAndFileAction(AbstractUserContext userContext, EntityAction[] entities, TorveNor.ServiceLayer.Services.Document.TitleDescriptionAndFile answer);
         [OperationContract] void MultiPickFolder(AbstractUserContext userContext, EntityAction[] entities, string folderId);
         [OperationContract] ActionHeader[] GetActionHeadersForAnyEntity(AbstractUserContext userContext, EntityActionType[] types, string entityTypeName, string entityId);
     }

@@ -2,6 +2,8 @@ using System;
 using System.Linq;
 using System.ServiceModel;
 using TorveNor.Data.ORMapper;
+using TorveNor.Design.Flow.Mapping;
+using TorveNor.Utilities.Data;
 using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Utilities;
 
@@ -130,6 +132,41 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
                 HasThumbnail = r.Thumbnail != null && r.Thumbnail.Length > 0,
                 Tags = Tagging.TaggingService.Instance.GetTags(userContext, r.ComponentRegistrationId, typeof(ElementRegistration).FullName),
                 CreatedOn = r.CreatedOnDate, ModifiedOn = r.ModifiedDate }).ToArray();
+        }
+
+        /// <summary>The registrations of the folder with the name.</summary>
+        [RegisterUser]
+        public ElementRegistration[] FindConfigurationsInFolderByName(AbstractUserContext userContext, string folderId, string name)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            return InFolder(folderId, null, null).Where(r => r.EntityName == name).ToArray();
+        }
+
+        /// <summary>Each data as an API caller gives it: a composite type with its members.</summary>
+        private static TypeDescription[] Describe(DataDescription[] data)
+        {
+            return (data ?? new DataDescription[0]).Select(d => {
+                Type native = d.Type == null ? null : d.Type.GetNativeType();
+                bool complex = d.Type is DecisionsDefinedType || (native != null && DataUtilities.IsComposite(native));
+                return new TypeDescription { ParentNode = d, IsComplexType = complex, ChildNodes = complex ? DataUtilities.GetDataDescriptionsForType(d.Type, DataDescriptionType.Writable) : new DataDescription[0] };
+            }).ToArray();
+        }
+
+        /// <summary>The element's inputs with their types' members.</summary>
+        [RegisterUser]
+        public ElementInputTypeDescription GetElementInputTypeDescription(AbstractUserContext userContext, string id)
+        {
+            ElementRegistration registration = GetByID(userContext, id);
+            return registration == null ? null : new ElementInputTypeDescription { TypeDescription = Describe(registration.InputData) };
+        }
+
+        /// <summary>The element's outcome paths, each with its data and their types' members.</summary>
+        [RegisterUser]
+        public ElementOutputTypeDescription[] GetElementOutputTypeDescription(AbstractUserContext userContext, string id)
+        {
+            ElementRegistration registration = GetByID(userContext, id);
+            return registration == null ? null : (registration.OutcomeData ?? new OutcomeScenarioData[0])
+                .Select(o => new ElementOutputTypeDescription { PathName = o.ExitPointName, TypeDescriptions = Describe(o.OutputData) }).ToArray();
         }
 
         public ElementRegistration FindConfigurationInFolderByNameAndClassName(AbstractUserContext userContext, string folderId, string name, string className)

@@ -15,6 +15,9 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
         public UserCustomPageInfo[] GetUserCustomPages(AbstractUserContext userContext) { return Call(s => s.GetUserCustomPages(userContext)); }
         public byte[] GetThumbnail(AbstractUserContext userContext, string entityId) { return Call(s => s.GetThumbnail(userContext, entityId)); }
         public byte[] GetPreviewImage(AbstractUserContext userContext, string entityId) { return Call(s => s.GetPreviewImage(userContext, entityId)); }
+        public ElementRegistration[] FindConfigurationsInFolderByName(AbstractUserContext userContext, string folderId, string name) { return Call(s => s.FindConfigurationsInFolderByName(userContext, folderId, name)); }
+        public ElementInputTypeDescription GetElementInputTypeDescription(AbstractUserContext userContext, string id) { return Call(s => s.GetElementInputTypeDescription(userContext, id)); }
+        public ElementOutputTypeDescription[] GetElementOutputTypeDescription(AbstractUserContext userContext, string id) { return Call(s => s.GetElementOutputTypeDescription(userContext, id)); }
         public DesignerFolderItem[] GetDesignerItems(AbstractUserContext userContext, string folderId) { return Call(s => s.GetDesignerItems(userContext, folderId)); }
     }
 }

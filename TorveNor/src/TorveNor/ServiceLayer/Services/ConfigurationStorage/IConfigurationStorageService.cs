@@ -18,5 +18,8 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
         [OperationContract] byte[] GetThumbnail(AbstractUserContext userContext, string entityId);
         [OperationContract] byte[] GetPreviewImage(AbstractUserContext userContext, string entityId);
         [OperationContract] DesignerFolderItem[] GetDesignerItems(AbstractUserContext userContext, string folderId);
+        [OperationContract] ElementRegistration[] FindConfigurationsInFolderByName(AbstractUserContext userContext, string folderId, string name);
+        [OperationContract] ElementInputTypeDescription GetElementInputTypeDescription(AbstractUserContext userContext, string id);
+        [OperationContract] ElementOutputTypeDescription[] GetElementOutputTypeDescription(AbstractUserContext userContext, string id);
     }
 }
