@@ -53,6 +53,41 @@ namespace TorveNor.ServiceLayer.Services.ServiceInformation
             };
         }
 
+        /// <summary>The hosted service with its operations; its WSDL is read at its BasicHttp address.</summary>
+        [RegisterUser]
+        public ServiceInformation GetServiceInformation(AbstractUserContext userContext, string serviceName)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            string wsdlUrl = new ServiceManagement.BasicHTTPEndPointDefinition() { Port = Settings.GetSettings().GetHttpEndPointPort() }.GetUrl(serviceName) + "?wsdl";
+            return new ServiceInformation() { Name = serviceName, WsdlUrl = wsdlUrl, MethodsInformation = GetOperations(GetContract(serviceName)).Select(m => new ServiceMethodInformation() { Name = m.Name }).ToArray() };
+        }
+
+        /// <summary>The type (by full name) and the composite types of its properties, each with its properties.</summary>
+        [RegisterUser]
+        public ServiceUsedDataType[] GetServiceUsedDataTypes(AbstractUserContext userContext, string typeName)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            Type type = TypeUtilities.FindTypeByFullName(typeName, true);
+            if (type == null) throw new Exception("no type named " + typeName);
+            var used = new System.Collections.Generic.List<Type>();
+            var pending = new System.Collections.Generic.Queue<Type>(new[] { type });
+            while (pending.Count > 0)
+            {
+                Type next = pending.Dequeue();
+                if (used.Contains(next)) continue;
+                used.Add(next);
+                foreach (PropertyInfo property in next.GetProperties(BindingFlags.Public | BindingFlags.Instance))
+                {
+                    Type propertyType = property.PropertyType.IsArray ? property.PropertyType.GetElementType() : property.PropertyType;
+                    if (TorveNor.Utilities.Data.DataUtilities.IsComposite(propertyType) && propertyType.Assembly != typeof(object).Assembly) pending.Enqueue(propertyType);
+                }
+            }
+            return used.Select(t => new ServiceUsedDataType() {
+                TypeName = t.FullName,
+                PropertyNames = t.GetProperties(BindingFlags.Public | BindingFlags.Instance).Select(p => p.Name).ToArray(),
+                PropertyTypeNames = t.GetProperties(BindingFlags.Public | BindingFlags.Instance).Select(p => p.PropertyType.Name).ToArray() }).ToArray();
+        }
+
         [RegisterUser]
         public NamedSession[] GetAllNamedSession(AbstractUserContext userContext)
         {
