@@ -9,5 +9,6 @@ namespace TorveNor.Design.Flow.Service
     {
         [OperationContract] ExternalFormStepInfo GetExternalFormStepInfoForFlowInSession(AbstractUserContext userContext, string flowSessionId, string stepId);
         [OperationContract] ExternalFormStepInfo GetExternalFormStepInfoForFlow(AbstractUserContext userContext, string flowId, string stepId);
+        [OperationContract] StepInfo[] GetAllExternalFormStepInfoForFlow(AbstractUserContext userContext, string flowId);
     }
 }

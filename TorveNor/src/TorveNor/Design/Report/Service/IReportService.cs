@@ -12,6 +12,9 @@ namespace TorveNor.Design.Report.Service
         ReportFieldInfo[] GetColumnsForReport(AbstractUserContext userContext, string reportContextId);
 
         [OperationContract]
+        string[] GetReportExampleQueryParameters(AbstractUserContext userContext, string reportId);
+
+        [OperationContract]
         TorveNor.Design.Flow.Mapping.DataDescription[] GetDataDescriptions(AbstractUserContext userContext, string reportContextId, string path);
     }
 }

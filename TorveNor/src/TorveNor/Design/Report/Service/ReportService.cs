@@ -19,6 +19,16 @@ namespace TorveNor.Design.Report.Service
             return ReportViewService.Instance.GetFields(userContext, reportContextId);
         }
 
+        /// <summary>The stored report's filters as query parameters ("name=value", URL-encoded) an API call of the report may give.</summary>
+        public string[] GetReportExampleQueryParameters(AbstractUserContext userContext, string reportId)
+        {
+            TorveNor.ServiceLayer.Services.Accounts.AccountService.Instance.CheckUserContext(userContext);
+            StoredReport report = new TorveNor.Data.ORMapper.ORM<StoredReport>().Fetch(reportId);
+            if (report == null) throw new ArgumentException(string.Format("no report is stored as '{0}'", reportId));
+            return ((report.Definition.Configuration ?? new ReportViewConfiguration()).FilterValues ?? new TorveNor.ServiceLayer.Services.ContextData.DataPair[0])
+                .Select(f => Uri.EscapeDataString(f.Name) + "=" + Uri.EscapeDataString(Convert.ToString(f.OutputValue, System.Globalization.CultureInfo.InvariantCulture) ?? "")).ToArray();
+        }
+
         /// <summary>The merge fields of the view's data: its fields at the root, else the readable members of the field the path names (dotted).</summary>
         public DataDescription[] GetDataDescriptions(AbstractUserContext userContext, string reportContextId, string path)
         {

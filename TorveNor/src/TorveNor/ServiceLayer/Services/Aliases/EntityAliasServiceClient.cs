@@ -1,7 +1,9 @@
+using TorveNor.ServiceLayer.Utilities;
+
 namespace TorveNor.ServiceLayer.Services.Aliases
 {
-    /// <summary>The client of the EntityAliasService. The portal's ServiceHolder hands it out; its operations come with the jobs that call them.</summary>
-    public class EntityAliasServiceClient
+    public class EntityAliasServiceClient : ServiceClient<IEntityAliasService>
     {
+        public string[] GetEntityAliases(AbstractUserContext userContext, string entityId) { return Call(s => s.GetEntityAliases(userContext, entityId)); }
     }
 }
