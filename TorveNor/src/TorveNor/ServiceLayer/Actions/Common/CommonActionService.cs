@@ -153,6 +153,49 @@ namespace TorveNor.ServiceLayer.Actions.Common
         [RegisterUser]
         public void ProcessMultiTitleDescriptionAndFileAction(AbstractUserContext userContext, EntityAction[] entities, TorveNor.ServiceLayer.Services.Document.TitleDescriptionAndFile answer) { RunOnEntities(userContext, entities, answer); }
 
+        /// <summary>The server handler of the download action of the unique name; an action without one fails.</summary>
+        private IDownloadFileActionHandler GetDownloadHandler(AbstractUserContext userContext, string actionUniqueName, out BaseActionType action)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            action = FolderService.Instance.GetActionByUniqueName(userContext, actionUniqueName);
+            IDownloadFileActionHandler handler = action == null || action.ServerActionHandler == null ? null : TypeUtilities.InstantiateFromString<object>(action.ServerActionHandler.ClassName) as IDownloadFileActionHandler;
+            if (handler == null)
+                throw new InvalidOperationException(string.Format("Action {0} downloads no file", actionUniqueName));
+            return handler;
+        }
+
+        [RegisterUser]
+        public TorveNor.ServiceLayer.Services.FileReference.FileReference ProcessDownloadFileActionForFileReference(AbstractUserContext userContext, string actionUniqueName, string entityId)
+        {
+            BaseActionType action;
+            return GetDownloadHandler(userContext, actionUniqueName, out action).GetFileReference(userContext, action, One(actionUniqueName, entityId)[0]);
+        }
+
+        [RegisterUser]
+        public TorveNor.Data.DataTypes.FileData ProcessDownloadFileAction(AbstractUserContext userContext, string actionUniqueName, string entityId)
+        {
+            BaseActionType action;
+            return GetDownloadHandler(userContext, actionUniqueName, out action).GetFile(userContext, action, One(actionUniqueName, entityId)[0]);
+        }
+
+        /// <summary>The entities' files in one zip archive, each under its own name.</summary>
+        [RegisterUser]
+        public TorveNor.Data.DataTypes.FileData ProcessDownloadFileMultipleAction(AbstractUserContext userContext, string actionUniqueName, EntityAction[] entities)
+        {
+            BaseActionType action;
+            IDownloadFileActionHandler handler = GetDownloadHandler(userContext, actionUniqueName, out action);
+            System.IO.MemoryStream zip = new System.IO.MemoryStream();
+            using (System.IO.Compression.ZipArchive archive = new System.IO.Compression.ZipArchive(zip, System.IO.Compression.ZipArchiveMode.Create, true))
+                foreach (EntityAction entity in entities ?? new EntityAction[0])
+                {
+                    TorveNor.Data.DataTypes.FileData file = handler.GetFile(userContext, action, entity);
+                    if (file == null) continue;
+                    using (System.IO.Stream entry = archive.CreateEntry(file.FileName).Open())
+                        entry.Write(file.Contents ?? new byte[0], 0, (file.Contents ?? new byte[0]).Length);
+                }
+            return new TorveNor.Data.DataTypes.FileData(action.Name + ".zip", zip.ToArray());
+        }
+
         [RegisterUser]
         public void MultiPickFolder(AbstractUserContext userContext, EntityAction[] entities, string folderId) { RunOnEntities(userContext, entities, folderId); }
 
