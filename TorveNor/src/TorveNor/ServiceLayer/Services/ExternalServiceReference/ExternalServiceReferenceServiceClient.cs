@@ -1,7 +1,9 @@
+using TorveNor.ServiceLayer.Utilities;
+
 namespace TorveNor.ServiceLayer.Services.ExternalServiceReference
 {
-    /// <summary>The client of the ExternalServiceReferenceService. The portal's ServiceHolder hands it out; its operations come with the jobs that call them.</summary>
-    public class ExternalServiceReferenceServiceClient
+    public class ExternalServiceReferenceServiceClient : ServiceClient<IExternalServiceReferenceService>
     {
+        public ImportedEndpointDefinition[] GetAllEndpointsForWsdlUrl(AbstractUserContext userContext, string wsdlUrl, BasicHttpServiceBindingDefinition binding, string serviceName) { return Call(s => s.GetAllEndpointsForWsdlUrl(userContext, wsdlUrl, binding, serviceName)); }
     }
 }
