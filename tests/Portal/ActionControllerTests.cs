@@ -56,14 +56,20 @@ namespace Tests.Portal
                 public override string MapPath(string path) { return Path.Combine((string)AppDomain.CurrentDomain.GetData(".appPath"), path.TrimStart('~', '/')); }
             }
             public override HttpServerUtilityBase Server { get { return new MappedServer(); } }
+            class RootedRequest : HttpRequestWrapper
+            {
+                public RootedRequest() : base(HttpContext.Current.Request) { }
+                public override string ApplicationPath { get { return "/"; } }
+            }
+            public override HttpRequestBase Request { get { return new RootedRequest(); } }
         }
 
         static readonly System.Web.SessionState.HttpSessionStateContainer browserSession = new System.Web.SessionState.HttpSessionStateContainer("s",
             new System.Web.SessionState.SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false);
 
-        static ActionController Controller()
+        static ActionController Controller(string query = "")
         {
-            HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/Action", ""), new HttpResponse(new StringWriter()));
+            HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/Action", query), new HttpResponse(new StringWriter()));
             System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, browserSession);
             HttpContext.Current.User = new DecisionsPrincipal(new DecisionsIdentity(Settings.GetSettings().DefaultInstanceName, session.SessionValue, session, true));
             ActionController controller = new ActionController();
@@ -300,6 +306,110 @@ namespace Tests.Portal
             var buttons = (System.Collections.Generic.List<string>)((JsonResult)Controller().GetActionsForFolderTimelineItem("f", type, "e1")).Data;
             Assert.Contains("IsCategory='False'", buttons.First());
             Assert.Contains(">Manage</span>", buttons.Last());
+        }
+            [Fact]
+        public void IntegrationDetailsOfAFlowGiveItsAliasFormStepsAndPostUrl()
+        {
+            TorveNor.Design.Flow.Flow flow = new TorveNor.Design.Flow.Flow { Name = "Intake", Steps = new[] { new TorveNor.Design.Flow.FlowStep { StepId = "s1", Step = new TorveNor.Design.Flow.CoreSteps.Form.FormStep { FormId = "no such form" } } } };
+            var registration = new TorveNor.ServiceLayer.Services.ConfigurationStorage.ElementRegistration { EntityName = "Intake", EntityFolderID = SystemFolder.PublicFolder.ToString(),
+                ElementAttribute = new[] { TorveNor.ServiceLayer.Services.ConfigurationStorage.ElementType.DecisionFlow }, BehaviorType = "TorveNor.Design.Flow.PostToFlowBehavior" };
+            registration.SetData(TorveNor.Design.ConfigurationStorage.ObjectGraphSerializer.Serialize(flow));
+            new ORM<TorveNor.ServiceLayer.Services.ConfigurationStorage.ElementRegistration>().Store(registration);
+            new ORM<TorveNor.ServiceLayer.Services.Aliases.EntityAlias>().Store(new TorveNor.ServiceLayer.Services.Aliases.EntityAlias { EntityId = registration.ComponentRegistrationId, Alias = "intake" });
+            string theme = TorveNor.ServiceLayer.Services.Theme.ThemeService.DEFAULT_THEME_NAME; // its stylesheet made already (no view engine here)
+            Directory.CreateDirectory(Path.Combine(HttpRuntime.AppDomainAppPath, "ThemeData"));
+            File.WriteAllText(Path.Combine(HttpRuntime.AppDomainAppPath, "ThemeData", theme + ".css"), "");
+            ActionController controller = Controller("theme=" + theme);
+            controller.Url = new UrlHelper(controller.ControllerContext.RequestContext);
+            ViewIntegrationDetailsModel model = (ViewIntegrationDetailsModel)((ViewResult)controller.ViewIntegrationDetails(registration.ComponentRegistrationId, null)).Model;
+            Assert.Equal("intake", model.Alias);
+            Assert.Equal("s1", Assert.Single(model.StepInfos).StepId);
+            Assert.EndsWith("/PostDataToFlow/" + FolderService.Instance.GetByID(session, SystemFolder.PublicFolder.ToString()).FullPath + "/Intake", model.PostToFlowUrl);
+        }
+
+        [Fact]
+        public void RestDescriptionOfAFlowGivesItsJsonBodyAndGetUrl()
+        {
+            var registration = new TorveNor.ServiceLayer.Services.ConfigurationStorage.ElementRegistration { EntityName = "Count", ElementAttribute = new[] { TorveNor.ServiceLayer.Services.ConfigurationStorage.ElementType.DecisionFlow },
+                InputData = new[] { new TorveNor.Design.Flow.Mapping.DataDescription(typeof(int), "Count") } };
+            new ORM<TorveNor.ServiceLayer.Services.ConfigurationStorage.ElementRegistration>().Store(registration);
+            PartialViewResult result = (PartialViewResult)Controller().DescribeRuleOrFlow(new ViewIntegrationDetailsModel { EntityId = registration.ComponentRegistrationId, ElementType = TorveNor.ServiceLayer.Services.ConfigurationStorage.ElementType.DecisionFlow,
+                ServiceApiDisplayType = ZalvoVia.Mvc.Host.Models.DisplayType.REST, SelectedRestData = RestDataOption.JSON, Credential = Credential.UserId, UserID = "u", Password = "p", ReferBy = ReferBy.Id });
+            DescribeRuleORFlowModel model = (DescribeRuleORFlowModel)result.Model;
+            Assert.Contains("\"Count\":\"0\"", model.InputString);
+            Assert.Contains("\"userid\":\"u\"", model.InputString);
+            Assert.EndsWith("/?DecisionFlowId=" + registration.ComponentRegistrationId + "&Action=api&userid=u&password=p&outputtype=JSON&Count=0", model.GetUrl);
+            Assert.Equal("Int32", model.ParametersAndTypes["Count"]);
+        }
+
+        [Fact]
+        public void GeneratedUrlsNameTheFlowOrFolderAndTheDisplay()
+        {
+            string flowUrl = (string)Controller().GenerateRunFlowUrl(new CopyUrlModel { ReferBy = ReferBy.Id, EntityId = "f1", ElementType = TorveNor.ServiceLayer.Services.ConfigurationStorage.ElementType.DecisionFlow,
+                Credential = Credential.Guest, UrlDisplayType = UrlDisplayType.HTML, AutoRestartOnComplete = true }).Data;
+            Assert.Equal("http://localhost/" + Settings.GetSettings().DefaultInstanceName + "/H/?DecisionFlowId=f1&Guest=true&ForceFormat=true&Location=Maximized&Chrome=Hidden&AutoRestart=True", flowUrl);
+            string folderUrl = (string)Controller().GenerateFolderUrl(new CopyUrlModel { ReferBy = ReferBy.Path, EntityId = SystemFolder.PublicFolder.ToString(), IsFolder = true, EmbedType = "Website" }).Data;
+            Assert.Equal("<embed src=\"http://localhost/" + Settings.GetSettings().DefaultInstanceName + "/?FolderPath=" + HttpUtility.UrlEncode(FolderService.Instance.GetByID(session, SystemFolder.PublicFolder.ToString()).FullPath + "/") + "&Chrome=Visible\" style=\"height:100%; width:100%;\"></embed>", folderUrl);
+        }
+
+        [Fact]
+        public void ServiceDescriptionsNameTheEndpointAndTheDataTypesProperties()
+        {
+            Assert.Equal(new[] { "BasicHttpBinding_IAccountService" }, ((DescribeServiceModel)((PartialViewResult)Controller().DescribeService("AccountService", null)).Model).Endpoints);
+            var types = ((DisplayServiceDataTypePropertiesModel)((PartialViewResult)Controller().DisplayServiceDataTypeProperties(typeof(TorveNor.ServiceLayer.Services.Organization.Address).FullName)).Model).UsedDataTypes;
+            Assert.Contains("City", types.Single(t => t.TypeName == typeof(TorveNor.ServiceLayer.Services.Organization.Address).FullName).PropertyNames);
+        }
+
+        [Fact]
+        public void UploadedFileGoesToTheFileActionsHandler()
+        {
+            StoreAction("Folder|Manage|Attach", false, typeof(Pick).FullName);
+            Controller("qqfile=a.txt").UploadFile("Folder|Manage|Attach");
+            Controller().ProcessFileAction("e1", "Folder|Manage|Attach", "data:text/plain;base64,QUJD");
+            Assert.Equal(("a.txt", "ABC"), (((TorveNor.Data.DataTypes.FileData)Pick.Answer).FileName, System.Text.Encoding.ASCII.GetString(((TorveNor.Data.DataTypes.FileData)Pick.Answer).Contents)));
+        }
+
+        public class Download : IDownloadFileActionHandler
+        {
+            public TorveNor.ServiceLayer.Services.FileReference.FileReference GetFileReference(AbstractUserContext userContext, BaseActionType action, EntityAction entity)
+            {
+                return entity.EntityId == "ref" ? new ORM<TorveNor.ServiceLayer.Services.FileReference.FileReference>().Fetch("download-ref") : null;
+            }
+            public TorveNor.Data.DataTypes.FileData GetFile(AbstractUserContext userContext, BaseActionType action, EntityAction entity) { return new TorveNor.Data.DataTypes.FileData(entity.EntityId + ".txt", new byte[] { 1 }); }
+        }
+
+        [Fact]
+        public void DownloadActionsServeTheFileReferenceOrTheHandlersFiles()
+        {
+            StoreAction("Folder|Manage|Download", false, typeof(Download).FullName);
+            byte[] contents = Enumerable.Range(0, 120000).Select(i => (byte)i).ToArray();
+            new ORM<TorveNor.ServiceLayer.Services.FileReference.FileReference>().Store(new TorveNor.ServiceLayer.Services.FileReference.FileReference { Id = "download-ref", FileName = "big.bin", Size = contents.Length, Contents = contents, IsComplete = true });
+            FileContentResult file = Controller().ProcessDownloadFileAction("Folder|Manage|Download", "ref");
+            Assert.Equal("big.bin", file.FileDownloadName);
+            Assert.Equal(contents, file.FileContents);
+            Assert.Equal("e1.txt", Controller().ProcessDownloadFileAction("Folder|Manage|Download", "e1").FileDownloadName);
+            FileContentResult zip = Controller().ProcessMultipleDownloadFileAction(new FormCollection { { "actionUniqueId", "Folder%7CManage%7CDownload" }, { "entities", "[{\"EntityId\":\"a\"},{\"EntityId\":\"b\"}]" } });
+            Assert.Equal("Download.zip", zip.FileDownloadName);
+            Assert.Equal(new[] { "a.txt", "b.txt" }, new System.IO.Compression.ZipArchive(new MemoryStream(zip.FileContents)).Entries.Select(e => e.FullName));
+        }
+
+        [Fact]
+        public void ContactEditorOpensOnTheSavedAddress()
+        {
+            ActionController controller = Controller();
+            controller.SaveAddressInTempData(new TorveNor.ServiceLayer.Services.Organization.Address { City = "Oslo" });
+            ContextProviderNodeModel grid = (ContextProviderNodeModel)((PartialViewResult)controller.OpenEditorWithValues("Address", "done")).Model;
+            Assert.Equal("Oslo", grid.ContextProviderNode.Children.Single(c => c.Node.Name == "City").Value.OutputValue);
+        }
+
+        [Fact]
+        public void ApprovalLevelEditorShowsTheLevelsSettings()
+        {
+            var chain = new TorveNor.ServiceLayer.Services.Approvals.ApprovalChain { Levels = new[] { new TorveNor.ServiceLayer.Services.Approvals.ApprovalData(), new TorveNor.ServiceLayer.Services.Approvals.ApprovalData() } };
+            string contextId = ZalvoVia.Mvc.Host.Models.PropertyGrid.DynamicObjectContextProvider.RegisterDynamicObjectContext(chain, "");
+            PartialViewResult result = (PartialViewResult)Controller().GetApprovalAdvancedPopupView(contextId, "1", "done");
+            Assert.Equal("~/Views/Action/PropertyGrid/PropertyGridView.cshtml", result.ViewName);
+            Assert.NotEmpty(((ContextProviderNodeModel)result.Model).ContextProviderNode.Children);
         }
     }
 }

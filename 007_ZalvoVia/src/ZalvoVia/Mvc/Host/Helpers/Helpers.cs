@@ -100,7 +100,7 @@ namespace ZalvoVia.Mvc.Host.Helpers
 		public static string GetBaseUri()
 		{
 			HttpRequest request = HttpContext.Current.Request;
-			return string.Format("{0}://{1}{2}", request.Url.Scheme, request.Url.Authority, request.ApplicationPath.TrimEnd('/'));
+			return string.Format("{0}://{1}{2}", request.Url.Scheme, request.Url.Authority, (HttpRuntime.AppDomainAppVirtualPath ?? "").TrimEnd('/'));
 		}
 		/// <summary>The portal's base address (as GetBaseUri gives it).</summary>
 		public static string GetPortalBaseURL()

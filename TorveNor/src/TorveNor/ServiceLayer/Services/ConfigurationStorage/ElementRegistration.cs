@@ -81,6 +81,7 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
         public string ClassName { get; set; }
 
         [ORMField]
+        [DataMember]
         public ElementType[] ElementAttribute { get; set; }
 
         /// <summary>Whether a service is generated for the element, its name and main method, and whether REST calls may run it.</summary>

@@ -39,7 +39,10 @@ namespace TorveNor.ServiceLayer.Services.ContextData
             return new[]
             {
                 typeof(FileData), typeof(FileData[]), typeof(DataPair), typeof(DataPair[]), typeof(string[]), typeof(int[]), typeof(long[]),
-                typeof(bool[]), typeof(double[]), typeof(decimal[]), typeof(DateTime[]), typeof(Guid[]), typeof(object[])
+                typeof(bool[]), typeof(double[]), typeof(decimal[]), typeof(DateTime[]), typeof(Guid[]), typeof(object[]),
+                // the values the portal's contact and approval level editors edit
+                typeof(Organization.Address), typeof(Organization.Phone), typeof(Organization.EmailAddress), typeof(Organization.InstantMessengerAddress),
+                typeof(Organization.OtherContact), typeof(Approvals.ApprovalData), typeof(Approvals.HowManyApprovers), typeof(Approvals.ApproverInfo[])
             }.Concat(DataPairKnownTypes.DisableDynamicKnownTypes ? new Type[0] : DynamicKnownTypes.GetInstance().Types).ToArray();
         }
 
