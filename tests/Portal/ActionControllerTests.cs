@@ -411,5 +411,28 @@ namespace Tests.Portal
             Assert.Equal("~/Views/Action/PropertyGrid/PropertyGridView.cshtml", result.ViewName);
             Assert.NotEmpty(((ContextProviderNodeModel)result.Model).ContextProviderNode.Children);
         }
+            [Fact]
+        public void DataGridRowEditorShowsTheChosenRowsSelectedColumns()
+        {
+            string contextId = ZalvoVia.Mvc.Host.Models.PropertyGrid.DynamicObjectContextProvider.RegisterDynamicObjectContext(new object[] {
+                new TorveNor.ServiceLayer.Services.Organization.Address { City = "Oslo" }, null, new TorveNor.ServiceLayer.Services.Organization.Address { City = "Bergen" } }, "");
+            PartialViewResult result = (PartialViewResult)Controller().EditDataGridWithValues(new DynamicGridEditorModel { ContextIDForFormData = contextId, CurrentRowId = "2", SelectedColumns = new[] { "City" } });
+            Assert.Equal("~/Areas/HtmlPage/Views/Page/_EditRow.cshtml", result.ViewName);
+            DynamicGridRowEditorModel row = (DynamicGridRowEditorModel)result.Model;
+            Assert.True(row.IsEdit);
+            Assert.Equal("Bergen", Assert.Single(row.ContextProviderNode.ContextProviderNode.Children).Value.OutputValue);
+        }
+
+        [Fact]
+        public void TextArrayAndListEditorsSetTheValuesList()
+        {
+            StoredReport report = Tests.Report.ReportViewServiceTests.StoreOrdersReport(Guid.NewGuid().ToString());
+            ReportViewContext view = new ReportViewServiceClient().BuildReportViewInfo(session, report.ReportId, null, null, null, new ReportViewConfiguration(), 0, ReportTextOutputType.Grid);
+            ContextProviderNodeModel grid = (ContextProviderNodeModel)((PartialViewResult)Controller().ShowfiltersRTE(view.ContextId, "r1", "true", "done")).Model;
+            Controller().SetTextArrayValue(grid.EditingContextID, "Sorts", "Region\nItem");
+            Assert.Equal(new[] { "Region", "Item" }, (string[])ContextProviderService.Instance.GetValue(session, grid.EditingContextID, new[] { "Sorts" }));
+            Controller().RemoveGroupNameFromList(grid.EditingContextID, "Sorts", null);
+            Assert.Empty((string[])ContextProviderService.Instance.GetValue(session, grid.EditingContextID, new[] { "Sorts" }));
+        }
     }
 }
