@@ -95,5 +95,43 @@ namespace Tests.Components
 
             Assert.Equal("<a href='http://localhost/order?id=42' class='DatagridShowRowLink' target='_blank'>42</a>", link);
         }
+            /// <summary>The file the portal serves at a download component's URL (an address of the portal's ActionController).</summary>
+        static byte[] FollowDownloadUrl(string url)
+        {
+            System.Collections.Specialized.NameValueCollection query = System.Web.HttpUtility.ParseQueryString(url.Substring(url.IndexOf('?')));
+            Assert.StartsWith("/Action/ProcessDownloadFileAction?", url);
+            return Tests.Portal.ActionControllerTests.Controller().ProcessDownloadFileAction(query["actionUniqueId"], query["entityId"]).FileContents;
+        }
+
+        static TorveNor.ServiceLayer.Services.FileReference.FileReference StoreFile(string name, byte[] contents)
+        {
+            var file = new TorveNor.ServiceLayer.Services.FileReference.FileReference { Id = System.Guid.NewGuid().ToString(), FileName = name, Size = contents.Length, Contents = contents, IsComplete = true };
+            new TorveNor.Data.ORMapper.ORM<TorveNor.ServiceLayer.Services.FileReference.FileReference>().Store(file);
+            return file;
+        }
+
+        [Fact]
+        public void FileDownloadOffersAReferenceAtTheUrlThePortalServes()
+        {
+            var file = StoreFile("terms.pdf", new byte[] { 1, 2, 3 });
+            Tests.Portal.ActionControllerTests.Controller(); // the request the component runs in
+            var download = new SilverFileDownload { DataName = "Terms", FileOutputType = OutputType.FileReference, FileReferenceOutputType = FileReferenceOutputType.Url };
+            download.ConsumeData(new Dictionary<string, object> { { "Terms", file } });
+            var info = (DownloadFileInfo)download.ConsumeDataReturnValue;
+            Assert.Equal("DownloadFile_URL", info.FileType);
+            Assert.Equal(new byte[] { 1, 2, 3 }, FollowDownloadUrl(info.FileUrl));
+        }
+
+        [Fact]
+        public void MultiFileDownloadOffersEachReferenceAtItsUrl()
+        {
+            var files = new[] { StoreFile("a.txt", new byte[] { 1 }), StoreFile("b.txt", new byte[] { 2 }) };
+            Tests.Portal.ActionControllerTests.Controller();
+            var download = new SilverMultiFileDownload { DataName = "Files", FileOutputType = OutputType.FileReference, FileReferenceOutputType = FileReferenceOutputType.Url };
+            download.ConsumeData(new Dictionary<string, object> { { "Files", files } });
+            var infos = (DownloadFileInfo[])download.ConsumeDataReturnValue;
+            Assert.Equal(new[] { "a.txt", "b.txt" }, infos.Select(i => i.FileName));
+            Assert.Equal(new byte[] { 2 }, FollowDownloadUrl(infos[1].FileUrl));
+        }
     }
 }

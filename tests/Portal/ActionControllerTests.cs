@@ -67,7 +67,7 @@ namespace Tests.Portal
         static readonly System.Web.SessionState.HttpSessionStateContainer browserSession = new System.Web.SessionState.HttpSessionStateContainer("s",
             new System.Web.SessionState.SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false);
 
-        static ActionController Controller(string query = "")
+        internal static ActionController Controller(string query = "")
         {
             HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/Action", query), new HttpResponse(new StringWriter()));
             System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, browserSession);

@@ -11,7 +11,6 @@ using ZalvoVia.Mvc.Host.Helpers;
 using ZalvoVia.Mvc.Host.Models.PropertyGrid;
 using ZalvoVia.Security;
 using System.Collections.Generic;
-using Decisions.Silverlight.UI.ConfigurationStorage;
 using System;
 
 namespace Welnotec.Components

@@ -64,5 +64,23 @@ namespace TorveNor.ServiceLayer.Services.FileReference
                 throw new ArgumentException(string.Format("no file reference '{0}'", fileReference.Id));
             return new FileData(file.FileName, (file.Contents ?? new byte[0]).Skip(offset).Take(count).ToArray());
         }
+
+        /// <summary>The download action of file references, which the portal's Action/ProcessDownloadFileAction runs.</summary>
+        public const string DOWNLOAD_ACTION_NAME = "FileReference|Download";
+
+        /// <summary>
+        /// The portal's address (from its root) that serves the file reference: the download action of file references
+        /// (stored when it is not yet) on the reference's id.
+        /// </summary>
+        [RegisterUser]
+        public string GetDirectDownloadURL(AbstractUserContext userContext, string fileReferenceId)
+        {
+            AccountService.Instance.CheckUserContext(userContext);
+            ORM<Actions.EntityTypeAction> actions = new ORM<Actions.EntityTypeAction>();
+            if (actions.Fetch(DOWNLOAD_ACTION_NAME) == null)
+                actions.Store(new Actions.EntityTypeAction { ActionUniqueName = DOWNLOAD_ACTION_NAME, EntityTypeName = typeof(FileReference).FullName, Name = "Download",
+                    ActionType = Actions.EntityActionType.FILE, ServerHandlerClassName = typeof(FileReferenceDownloadHandler).FullName });
+            return string.Format("/Action/ProcessDownloadFileAction?actionUniqueId={0}&entityId={1}", Uri.EscapeDataString(DOWNLOAD_ACTION_NAME), Uri.EscapeDataString(fileReferenceId));
+        }
     }
 }

@@ -13,5 +13,6 @@ namespace TorveNor.ServiceLayer.Services.FileReference
         [OperationContract] void UploadChunk(AbstractUserContext userContext, string fileReferenceId, byte[] chunk);
         [OperationContract] void FinishUpload(AbstractUserContext userContext, string fileReferenceId);
         [OperationContract] FileData GetData(AbstractUserContext userContext, FileReference fileReference, int offset, int count);
+        [OperationContract] string GetDirectDownloadURL(AbstractUserContext userContext, string fileReferenceId);
     }
 }
