@@ -98,7 +98,7 @@ namespace TorveNor.ServiceLayer.Services.Folder
             ViewPageData[] pages = ConfigurationStorage.ConfigurationStorageService.Instance.FindConfigurationsInFolderByQuery(userContext, folderId, null)
                 .Where(r => r.ElementType == ConfigurationStorage.ElementType.Page).OrderBy(r => r.EntityName)
                 .Select((r, i) => new SilverlightPortalPage() { ViewPageName = r.EntityName, ConfigurationStorageID = r.ComponentRegistrationId, IsDefault = true, Order = i,
-                    DisplayType = (DisplayType[])Enum.GetValues(typeof(DisplayType)) }).ToArray();
+                    DisplayType = (DisplayType[])Enum.GetValues(typeof(DisplayType)) }).ToArray<ViewPageData>();
             return new FolderViewData() { FolderID = folder.FolderID, FolderName = folder.EntityName, ShowInTree = folder.ShowInTree, Parents = parents.ToArray(),
                 Pages = pages, DefaultPageName = pages.Select(p => p.ViewPageName).FirstOrDefault(),
                 FolderData = new[] { new DataPair("EntityName", folder.EntityName), new DataPair("EntityDescription", folder.EntityDescription), new DataPair("FullPath", folder.FullPath) }
