@@ -21,6 +21,7 @@ using Xunit;
 using ZalvoVia.Mvc.Host.Controllers;
 using ZalvoVia.Mvc.Host.Models;
 using ZalvoVia.Mvc.Host.Models.PropertyGrid;
+using DynamicObjectContextProvider = ZalvoVia.Mvc.Host.Models.PropertyGrid.DynamicObjectContextProvider;
 using ZalvoVia.Security.Security;
 
 namespace Tests.Portal
@@ -171,6 +172,7 @@ namespace Tests.Portal
         [Fact]
         public void EntityPickerSearchNamesTheFolderOfSameNamedEntities()
         {
+            new RenroNix.CheckAndEnforceSystemFolders().Initialize(); // "SYSTEM FOLDER"
             string type = "Picker" + Guid.NewGuid().ToString("N");
             foreach (string folder in new[] { SystemFolder.PublicFolder.ToString(), "SYSTEM FOLDER" })
                 new ORM<EntityHeaderData>().Store(new EntityHeaderData { EntityName = "Needle", FolderID = folder, TypeName = type });
