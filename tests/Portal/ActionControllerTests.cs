@@ -436,5 +436,16 @@ namespace Tests.Portal
             Controller().RemoveGroupNameFromList(grid.EditingContextID, "Sorts", null);
             Assert.Empty((string[])ContextProviderService.Instance.GetValue(session, grid.EditingContextID, new[] { "Sorts" }));
         }
+            [Fact]
+        public void GridEditorAddsAListItemAndOpensAnExistingOne()
+        {
+            var chain = new TorveNor.ServiceLayer.Services.Approvals.ApprovalChain { Levels = new[] { new TorveNor.ServiceLayer.Services.Approvals.ApprovalData { HowManyApprovers = TorveNor.ServiceLayer.Services.Approvals.HowManyApprovers.Any } } };
+            string editorId = ZalvoVia.Mvc.Host.Models.PropertyGrid.DynamicObjectContextProvider.RegisterProviderContext(new ReflectionContextProvider(chain));
+            PartialViewResult added = (PartialViewResult)Controller().AddValueAndOpenEditor(editorId, "Levels", null, "levels", "done");
+            Assert.Equal(2, chain.Levels.Length);
+            Assert.NotEqual(editorId, ((ContextProviderNodeModel)added.Model).EditingContextID);
+            ContextProviderNodeModel first = (ContextProviderNodeModel)((PartialViewResult)Controller().EditValueAndOpenEditor(editorId, "Levels", 0, "done")).Model;
+            Assert.Equal(TorveNor.ServiceLayer.Services.Approvals.HowManyApprovers.Any, first.ContextProviderNode.Children.Single(c => c.Node.Name == "HowManyApprovers").Value.OutputValue);
+        }
     }
 }
