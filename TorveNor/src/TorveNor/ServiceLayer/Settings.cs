@@ -34,9 +34,21 @@ namespace TorveNor.ServiceLayer
             }
         }
 
+        /// <summary>Writes the settings back to their file.</summary>
+        public static void SaveSettings()
+        {
+            lock (loadLock)
+            {
+                using (FileStream stream = File.Create(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, FileName)))
+                    new XmlSerializer(typeof(Settings)).Serialize(stream, GetSettings());
+            }
+        }
+
         public string InstanceBaseDirectory { get; set; } = "Instances";
         public string DatabaseConnectionString { get; set; }
         public string VirtualDirectoryName { get; set; }
+        /// <summary>The web portal's address (scheme, host, port).</summary>
+        public string PortalBaseUrl { get; set; }
         public ServerType ServerType { get; set; } = ServerType.ServiceHost;
         public EndPointDefinition[] ControlInstanceEndpoints { get; set; } = new EndPointDefinition[0];
         public bool AsyncBootup { get; set; }
@@ -54,6 +66,8 @@ namespace TorveNor.ServiceLayer
         public int ControlInstanceCommunicationPort { get; set; }
         /// <summary>Loopback port of the socket manager service.</summary>
         public int SocketManagerPort { get; set; }
+        /// <summary>Loopback port of the host instance's activation service; each other instance type takes the next ports, in InstanceType order.</summary>
+        public int ActivationServicePort { get; set; }
         public PushModeStatus PushMode { get; set; }
         public string SocketsAddress { get; set; }
 
@@ -142,6 +156,11 @@ namespace TorveNor.ServiceLayer
         public string GetServerConfigurationUrl()
         {
             return string.Format("net.tcp://{0}:{1}/decisions/ServiceConfiguration", ServerConfigurationAddress, ServerConfigurationPort);
+        }
+
+        public string GetActivationServiceUrl(InstanceParameters instance)
+        {
+            return string.Format("net.tcp://127.0.0.1:{0}/decisions/{1}/activationservice", ActivationServicePort + (int)instance.TypeOfInstance, instance.AppDomainName);
         }
 
         public string GetControlInstanceCommunicationUrl()

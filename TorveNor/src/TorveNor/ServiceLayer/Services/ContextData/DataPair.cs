@@ -40,7 +40,8 @@ namespace TorveNor.ServiceLayer.Services.ContextData
             {
                 typeof(FileData), typeof(FileData[]), typeof(DataPair), typeof(DataPair[]), typeof(string[]), typeof(int[]), typeof(long[]),
                 typeof(bool[]), typeof(double[]), typeof(decimal[]), typeof(DateTime[]), typeof(Guid[]), typeof(object[]),
-                typeof(Approvals.ApprovalData) // a level of an approval chain, opened for editing in its advanced dialog
+                typeof(Approvals.ApprovalData), // a level of an approval chain, opened for editing in its advanced dialog
+                typeof(Portal.PortalSettings) // the client event "PortalSettings.Save"
             }.Concat(DataPairKnownTypes.DisableDynamicKnownTypes ? new Type[0] : DynamicKnownTypes.GetInstance().Types).ToArray();
         }
 
