@@ -1,7 +1,6 @@
 using System.Web;
 using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Services;
-using TorveNor.ServiceLayer.Services.Document;
 
 namespace RenroNix
 {

@@ -47,6 +47,21 @@ namespace TorveNor.ServiceLayer.Utilities
                 if (!orm.Exists(type.FullName, false, true)) TypeUtilities.RegisterNativeType(type.FullName, false);
         }
 
+        /// <summary>Saves every folder again from the roots down, so each full path follows its parent's.</summary>
+        public static void UpdateFoldersPath()
+        {
+            UpdateFoldersPath(null);
+        }
+
+        private static void UpdateFoldersPath(string parentFolderId)
+        {
+            foreach (Folder folder in FolderService.Instance.GetSubFolders(new SystemUserContext(), parentFolderId))
+            {
+                FolderService.Instance.Save(new SystemUserContext(), folder);
+                UpdateFoldersPath(folder.FolderID);
+            }
+        }
+
         public static void CheckAndInitialize()
         {
             ORM<Folder> orm = new ORM<Folder>();

@@ -1,0 +1,35 @@
+using RenroNix;
+using RenroNix.BootInitializers;
+using TorveNor.Data.ORMapper;
+using TorveNor.ServiceLayer;
+using TorveNor.ServiceLayer.Services.Folder;
+using TorveNor.ServiceLayer.Utilities;
+using Xunit;
+
+namespace Tests.Server
+{
+    /// <summary>Needs the local PostgreSQL of scripts/start-db.sh.</summary>
+    [Collection("Server")]
+    public class BootStepsTests
+    {
+        public BootStepsTests()
+        {
+            Settings.InstanceSettings = new InstanceParameters("Tests.HOSTINSTANCE", ".", Settings.GetSettings().GetDatabaseConnectionString(), InstanceType.Host, null, null, null, -1);
+        }
+
+        [Fact]
+        public void FolderFullPathsFollowARenamedParent()
+        {
+            var context = new SystemUserContext();
+            Folder parent = FolderService.Instance.EnsureFolder("BOOTSTEPS PARENT", "Old Name", null);
+            Folder child = FolderService.Instance.EnsureFolder("BOOTSTEPS CHILD", "Child", parent.FolderID);
+            parent.EntityName = "New Name";
+            new ORM<Folder>().Store(parent);
+
+            new UpdateFolderFullPath().Initialize();
+
+            Assert.Equal("New Name/Child", FolderService.Instance.GetByID(context, child.FolderID).FullPath);
+            FolderService.Instance.DeleteFolder(context, parent.FolderID, false);
+        }
+    }
+}
