@@ -31,5 +31,21 @@ namespace Tests.Server
             Assert.Equal("New Name/Child", FolderService.Instance.GetByID(context, child.FolderID).FullPath);
             FolderService.Instance.DeleteFolder(context, parent.FolderID, false);
         }
+
+        [Fact]
+        public void OnlyEmptyJsonStructureFoldersAreDeleted()
+        {
+            var context = new SystemUserContext();
+            SystemFolders.CheckAndInitialize();
+            FolderService.Instance.EnsureFolder("BOOTSTEPS EMPTY", "Empty", "JSON DATA STRUCTURES FOLDER");
+            FolderService.Instance.EnsureFolder("BOOTSTEPS FULL", "Full", "JSON DATA STRUCTURES FOLDER");
+            FolderService.Instance.EnsureFolder("BOOTSTEPS INSIDE", "Inside", "BOOTSTEPS FULL");
+
+            new CleanupJSONDataStructureFolders().Initialize();
+
+            Assert.Null(FolderService.Instance.GetByID(context, "BOOTSTEPS EMPTY"));
+            Assert.NotNull(FolderService.Instance.GetByID(context, "BOOTSTEPS FULL"));
+            FolderService.Instance.DeleteFolder(context, "BOOTSTEPS FULL", false);
+        }
     }
 }

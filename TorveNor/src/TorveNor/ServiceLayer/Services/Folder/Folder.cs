@@ -1,5 +1,9 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.Serialization;
 using TorveNor.Data.ORMapper;
+using TorveNor.Utilities;
 
 namespace TorveNor.ServiceLayer.Services.Folder
 {
@@ -47,5 +51,22 @@ namespace TorveNor.ServiceLayer.Services.Folder
 
         /// <summary>Not stored: the folder service sets it when it hands the folder out.</summary>
         [DataMember] public bool HasSubFolders { get; set; }
+
+        /// <summary>The stored entities filed in this folder (its sub folders among them), of every entity type whose table has entity_folder_id.</summary>
+        public AbstractFolderEntity[] AllFolderEntities
+        {
+            get
+            {
+                List<AbstractFolderEntity> found = new List<AbstractFolderEntity>();
+                foreach (Type type in TypeUtilities.FindAllPublicTypes(typeof(AbstractFolderEntity)))
+                {
+                    ORMTypeInfo info = ORMTypeInfo.Get(type, false);
+                    if (info.Key == null || !info.Columns.Any(c => c.Name == "entity_folder_id")) continue;
+                    found.AddRange(new DynamicORM().Fetch(type, new WhereCondition[] { new FieldWhereCondition("entity_folder_id", QueryMatchType.Equals, FolderID) }, false, true)
+                        .Cast<AbstractFolderEntity>());
+                }
+                return found.ToArray();
+            }
+        }
     }
 }
