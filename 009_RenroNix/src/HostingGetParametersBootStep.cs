@@ -47,7 +47,7 @@ namespace RenroNix
 				string connString = GetXmlResultValue(resultXml, "DatabaseConnectString");
 				string virtualDir = GetXmlResultValue(resultXml, "VirtualDirectory");
 				LogConstants.BOOT_INIT.Warn("Using connection from hosting management server.");
-				Settings.GetSettings().DatabaseConnectString = connString;
+				Settings.GetSettings().DatabaseConnectionString = connString;
 				Settings.GetSettings().PortalBaseUrl = virtualDir;
 				Settings.SaveSettings();
 				Settings.ReloadSettings();

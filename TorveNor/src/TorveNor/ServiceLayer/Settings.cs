@@ -44,12 +44,21 @@ namespace TorveNor.ServiceLayer
             }
         }
 
+        /// <summary>Drops the settings read, so the next <see cref="GetSettings"/> reads the file again.</summary>
+        public static void ReloadSettings()
+        {
+            lock (loadLock) settings = null;
+        }
+
         public string InstanceBaseDirectory { get; set; } = "Instances";
         public string DatabaseConnectionString { get; set; }
         public string VirtualDirectoryName { get; set; }
         /// <summary>The web portal's address (scheme, host, port).</summary>
         public string PortalBaseUrl { get; set; }
         public ServerType ServerType { get; set; } = ServerType.ServiceHost;
+        public ServerType GetServerType() { return ServerType; }
+        /// <summary>The hosting management server a Hosted server asks for its database and address.</summary>
+        public string HostingConfigurationServerBaseURL { get; set; }
         public EndPointDefinition[] ControlInstanceEndpoints { get; set; } = new EndPointDefinition[0];
         public bool AsyncBootup { get; set; }
         public bool WaitForDebugger { get; set; }

@@ -6,5 +6,6 @@ namespace TorveNor.ServiceLayer.Utilities
     public static class LogConstants
     {
         public static readonly Log SYSTEM = new Log("System");
+        public static readonly Log BOOT_INIT = new Log("BootInit");
     }
 }
