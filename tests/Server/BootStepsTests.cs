@@ -47,5 +47,18 @@ namespace Tests.Server
             Assert.NotNull(FolderService.Instance.GetByID(context, "BOOTSTEPS FULL"));
             FolderService.Instance.DeleteFolder(context, "BOOTSTEPS FULL", false);
         }
+
+        [Fact]
+        public void AHostedServerWithoutAHostingServerDoesNotStart()
+        {
+            Settings settings = Settings.GetSettings();
+            ServerType before = settings.ServerType;
+            settings.ServerType = ServerType.Hosted;
+            try
+            {
+                Assert.Contains("no HostingConfigurationServerBaseURL", Assert.Throws<System.Exception>(() => new HostingGetParametersBootStep().Initialize()).Message);
+            }
+            finally { settings.ServerType = before; }
+        }
     }
 }
