@@ -113,6 +113,9 @@ namespace Tests.Portal
             Assert.IsType<HttpNotFoundResult>(Page().Index(Guid.NewGuid().ToString(), null, false));
         }
 
+        /// <summary>A component no view is written for.</summary>
+        class Unviewed : SilverLabel { }
+
         [Fact]
         public void DisplaysAComponentThroughItsViewOrTheUnknownItemView()
         {
@@ -120,7 +123,7 @@ namespace Tests.Portal
             ViewResult label = (ViewResult)controller.DisplayComponent(new SilverStackChildInfo(new SilverLabel { Text = "Hi" }), null);
             Assert.Equal("SilverLabelView", label.ViewName);
             Assert.Equal("Hi", ((TypedSilverlightComponentModel<SilverLabel>)label.Model).TypedComponent.Text);
-            Assert.Equal("~/Areas/HtmlPage/Views/Page/UnknownItemView.cshtml", ((ViewResult)Page().DisplayComponent(new SilverCheckBox(), null)).ViewName);
+            Assert.Equal("~/Areas/HtmlPage/Views/Page/UnknownItemView.cshtml", ((ViewResult)Page().DisplayComponent(new Unviewed(), null)).ViewName);
         }
 
         [Fact]

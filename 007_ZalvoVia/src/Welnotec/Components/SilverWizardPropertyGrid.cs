@@ -62,8 +62,8 @@ namespace Welnotec.Components
         #region Wizard Methods
 
         /// <summary>
-        /// The next caption comes from a stored SilverWizardNextButton object, and the read throws
-        /// if that entry comes back null. The previous caption is read as a plain string.
+        /// The next caption comes from a stored SilverWizardNextButton object (none when Save wrote
+        /// none). The previous caption is read as a plain string.
         /// </summary>
         public override void Read(ReadStream stream)
         {
@@ -71,7 +71,7 @@ namespace Welnotec.Components
             requiredOnOutputs = stream.GetValue<string[]>("RequiredOnOutputs");
             optionalOnOutputs = stream.GetValue<string[]>("OptionalOnOutputs");
             type = stream.GetValue<DecisionsType>("Type");
-            wizardNextButtonName = stream.GetValue<SilverWizardNextButton>("WizardNextButton").NextCaption;
+            wizardNextButtonName = stream.GetValue<SilverWizardNextButton>("WizardNextButton")?.NextCaption;
             wizardPreviousButtonName = stream.GetValue<string>("PreviousButton");
         }
 

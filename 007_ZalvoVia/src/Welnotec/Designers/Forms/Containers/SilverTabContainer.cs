@@ -12,7 +12,7 @@ namespace Welnotec.Designers.Forms.Containers
     /// <summary>
     /// The silver tab container component.
     /// </summary>
-    public sealed class SilverTabContainer : SilverContainerBase, IBeforeRead, IReadComplete, IFormContainer
+    public sealed class SilverTabContainer : SilverContainerBase, IBeforeRead, IReadComplete, IFormContainer, IBeforeWrite
     {
         /// <summary>
         /// A tab index is saved only for SilverTabChildInfo children; other infos keep just the
@@ -158,6 +158,12 @@ namespace Welnotec.Designers.Forms.Containers
         public void ReadComplete()
         {
             this.ChildRead -= this.OnChildRead;
+        }
+
+        // The base class writes ChildrenInfo, so it takes the live children before each write.
+        public void BeforeWrite()
+        {
+            ChildrenInfo = Children.ToArray();
         }
 
         IFormComponent[] IFormContainer.Children

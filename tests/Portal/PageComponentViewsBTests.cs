@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Net;
+using System.Text.RegularExpressions;
+using Decisions.Silverlight.UI.Forms;
+using TorveNor.Data.ORMapper;
+using TorveNor.Design.ConfigurationStorage;
+using TorveNor.ServiceLayer;
+using TorveNor.ServiceLayer.Services.ConfigurationStorage;
+using TorveNor.ServiceLayer.Services.Folder;
+using Welnotec.Components;
+using Welnotec.Components.Page;
+using Welnotec.Designers.Forms.Containers;
+using Xunit;
+using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
+
+namespace Tests.Portal
+{
+    public partial class RunningPortalTests
+    {
+        /// <summary>The component types of views-B, by namespace.</summary>
+        static readonly string[] viewsBTypes =
+        {
+            "Welnotec.Components: ApprovalChainEditor CurrentLogoSilverImage SilverAutoCompleteBox SilverCheckBox",
+            "Welnotec.Components: SilverCloseFormButton SilverCompactTag SilverCSVEditor SilverCurrentUser",
+            "Welnotec.Components: SilverDateTimePicker SilverDynamicDataGrid SilverDynamicDataGridRemoveButton",
+            "Welnotec.Components: SilverEventButton SilverFileUpload SilverHyperlinkButton SilverHyperLinkPreviousButton",
+            "Welnotec.Components: SilverImageButton SilverImagePreviousButton SilverList SilverMaskedTextBox",
+            "Welnotec.Components: SilverNumberBox SilverPasswordBox SilverProgress SilverRichLabel SilverRichTextDisplay",
+            "Welnotec.Components: SilverSortableCheckBoxList SilverStartFlowHyperLinkButton SilverTextArea SilverTileLabel",
+            "Welnotec.Components: SilverTimePicker SilverToggleButton SilverWizardNextButton SilverWizardPropertyGrid",
+            "Welnotec.Components.Navigation: NavigationTreeFormControl",
+            "Welnotec.Components.OpenURLComponents: SilverHyperLinkButtonOpenURL",
+            "Welnotec.Components.Page: AccountInfoSilverPart ActionsBar AddCommentPart ContactInfoSilverPart FolderActions",
+            "Welnotec.Components.Page: FolderHeaderDataPart FolderTreePart GoogleSearch ImagePart IncrementalSearchPart",
+            "Welnotec.Components.Page: NavigateToFolder PageViewerPart RichTextPart RunReportSettingsFlow",
+            "Welnotec.Components.Page: SystemInformationPart UserTimeZonePart",
+            "Welnotec.Components.Page.ActionButtons: RunFlowButton RunReportButton",
+            "Welnotec.Components.Page.Activity: FolderTimelineGaugePart",
+            "Welnotec.Components.Page.ApplicationStore: AppStorePart",
+            "Welnotec.Components.Page.Charts: AreasChartPart BubblesChartPart ChartLegendPart ColumnsChartPart",
+            "Welnotec.Components.Page.Charts: CountersChartPart GaugesChartPart MixedBarsChartPart RingChartPart",
+            "Welnotec.Components.Page.Charts: StackedBarsChartPart",
+            "Welnotec.Components.Page.FolderData: DynamicImage FolderDataRichTextBoxPart FolderDataSilverPart",
+            "Welnotec.Components.Page.FolderData: FolderDataTextBoxPart",
+            "Welnotec.Components.Page.Logging: ClientLogViewerPart",
+            "Welnotec.Components.Page.Notifications: NotificationsPart",
+            "Welnotec.Components.Page.Printing: PrintDataTextBlock",
+            "Welnotec.Components.Page.ReportViewer: BlurbReportViewer FolderViewer TextOutputReportViewer",
+            "Welnotec.Components.Page.ServiceCatalog: MultipleCategoryServiceCatalog",
+            "Welnotec.Components.Page.Tagging: TagBrowser",
+            "Welnotec.Components.Page.Tiles: TileHtmlSilverPart TileSimpleHtmlSilverPart",
+            "Welnotec.Designers.Flows.Executioner: FlowRunSilverPart",
+            "Welnotec.Designers.Forms.Containers: PageTemplateContent SilverContainerBase SilverPartContainer",
+            "Welnotec.Designers.Forms.Containers: SilverSplitPanelHorizontal SilverTabContainer"
+        };
+
+        static void StorePage(string folderId, string name, SilverFormComponentBase component)
+        {
+            SilverVerticalStack stack = new SilverVerticalStack();
+            stack.Children.Add(new SilverStackChildInfo(component));
+            ElementRegistration page = new ElementRegistration { ComponentRegistrationId = Guid.NewGuid().ToString(), EntityName = name, ElementType = ElementType.Page, EntityFolderID = folderId };
+            page.SetData(ObjectGraphSerializer.Serialize(new SilverlightPageViewModel { Root = stack }));
+            new ORM<ElementRegistration>().Store(page);
+        }
+
+        /// <summary>
+        /// A stored page of components rendered by PageController in the running portal, each component through the view of its
+        /// MVCViewName; then every type of views-B alone on a page: each compiles and none falls to UnknownItemView.
+        /// </summary>
+        [Fact]
+        public void PortalRendersEachComponentThroughItsOwnView()
+        {
+            string folderId = Guid.NewGuid().ToString();
+            FolderService.Instance.EnsureFolder(folderId, "Views", null);
+            SilverTabContainer tabs = new SilverTabContainer { Pages = new[] { new TabPageInformation { Header = "First tab" } } };
+            tabs.Children.Add(new SilverTabChildInfo(new SilverCheckBox { Text = "I agree", StaticInput = true, DefaultValue = true }, 0));
+            SilverVerticalStack stack = new SilverVerticalStack();
+            stack.Children.Add(new SilverStackChildInfo(tabs));
+            stack.Children.Add(new SilverStackChildInfo(new SilverTextArea { StaticInput = true, DefaultValue = "Some notes" }));
+            stack.Children.Add(new SilverStackChildInfo(new RichTextPart { Title = "News", RichText = "All is well" }));
+            stack.Children.Add(new SilverStackChildInfo(new SilverCurrentUser()));
+            ElementRegistration page = new ElementRegistration { ComponentRegistrationId = Guid.NewGuid().ToString(), EntityName = "Overview", ElementType = ElementType.Page, EntityFolderID = folderId };
+            page.SetData(ObjectGraphSerializer.Serialize(new SilverlightPageViewModel { Root = stack }));
+            new ORM<ElementRegistration>().Store(page);
+            List<string> types = new List<string>();
+            foreach (string line in viewsBTypes)
+                foreach (string name in line.Split(':')[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    types.Add(name);
+                    StorePage(folderId, name, (SilverFormComponentBase)Activator.CreateInstance(typeof(SilverLabel).Assembly.GetType(line.Split(':')[0] + "." + name, true)));
+                }
+
+            int configurationPort = Tests.Server.HostJobsTests.FreePort();
+            AppDomain domain = AppDomain.CreateDomain("RunningPortalViewsB", null, AppDomain.CurrentDomain.SetupInformation);
+            domain.SetData("port", configurationPort);
+            domain.SetData("http", Settings.GetSettings().HttpEndpointPort.Value);
+            domain.DoCallBack(ConfigurationService.Open);
+            int port;
+            string dir;
+            Process portal = StartPortal(configurationPort, out port, out dir);
+            try
+            {
+                CookieContainer cookies = new CookieContainer();
+                Body(Get(port, "/Home/Index?UserId=admin@localhost&Password=admin", cookies));
+
+                string shown = Body(Get(port, "/HtmlPage/Page/Index?isSLPage=false&defaultPageName=Overview&folderId=" + folderId, cookies));
+                Assert.Contains("<h4 class=\"tab-header\">First tab</h4>", shown);
+                Assert.Contains("checked=\"checked\" />I agree</label>", shown);
+                Assert.Contains(">Some notes</textarea>", shown);
+                Assert.Contains("<h3 class=\"part-title\">News</h3>", shown);
+                Assert.Contains("<div class=\"rich-text\">All is well</div>", shown);
+                Assert.Contains(">admin@localhost</span>", shown);
+
+                List<string> failed = new List<string>();
+                foreach (string type in types)
+                {
+                    string body = Body(Get(port, "/HtmlPage/Page/Index?isSLPage=false&folderId=" + folderId + "&defaultPageName=" + type, cookies));
+                    if (!body.Contains("data-page-name=\"" + type + "\"") || body.Contains("unknown-item"))
+                        failed.Add(type + ": " + Regex.Match(body, "error-message\">([^<]*)").Groups[1].Value);
+                }
+                Assert.Empty(failed);
+            }
+            finally
+            {
+                Stop(portal, dir);
+            }
+        }
+    }
+}
