@@ -56,10 +56,11 @@ namespace Tests.Portal
             "Welnotec.Designers.Forms.Containers: SilverSplitPanelHorizontal SilverTabContainer"
         };
 
-        static void StorePage(string folderId, string name, SilverFormComponentBase component)
+        static void StorePage(string folderId, string name, params object[] components)
         {
             SilverVerticalStack stack = new SilverVerticalStack();
-            stack.Children.Add(new SilverStackChildInfo(component));
+            foreach (object component in components)
+                stack.Children.Add(new SilverStackChildInfo(component));
             ElementRegistration page = new ElementRegistration { ComponentRegistrationId = Guid.NewGuid().ToString(), EntityName = name, ElementType = ElementType.Page, EntityFolderID = folderId };
             page.SetData(ObjectGraphSerializer.Serialize(new SilverlightPageViewModel { Root = stack }));
             new ORM<ElementRegistration>().Store(page);
@@ -76,20 +77,14 @@ namespace Tests.Portal
             FolderService.Instance.EnsureFolder(folderId, "Views", null);
             SilverTabContainer tabs = new SilverTabContainer { Pages = new[] { new TabPageInformation { Header = "First tab" } } };
             tabs.Children.Add(new SilverTabChildInfo(new SilverCheckBox { Text = "I agree", StaticInput = true, DefaultValue = true }, 0));
-            SilverVerticalStack stack = new SilverVerticalStack();
-            stack.Children.Add(new SilverStackChildInfo(tabs));
-            stack.Children.Add(new SilverStackChildInfo(new SilverTextArea { StaticInput = true, DefaultValue = "Some notes" }));
-            stack.Children.Add(new SilverStackChildInfo(new RichTextPart { Title = "News", RichText = "All is well" }));
-            stack.Children.Add(new SilverStackChildInfo(new SilverCurrentUser()));
-            ElementRegistration page = new ElementRegistration { ComponentRegistrationId = Guid.NewGuid().ToString(), EntityName = "Overview", ElementType = ElementType.Page, EntityFolderID = folderId };
-            page.SetData(ObjectGraphSerializer.Serialize(new SilverlightPageViewModel { Root = stack }));
-            new ORM<ElementRegistration>().Store(page);
+            StorePage(folderId, "Overview", tabs, new SilverTextArea { StaticInput = true, DefaultValue = "Some notes" },
+                new RichTextPart { Title = "News", RichText = "All is well" }, new SilverCurrentUser());
             List<string> types = new List<string>();
             foreach (string line in viewsBTypes)
                 foreach (string name in line.Split(':')[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
                 {
                     types.Add(name);
-                    StorePage(folderId, name, (SilverFormComponentBase)Activator.CreateInstance(typeof(SilverLabel).Assembly.GetType(line.Split(':')[0] + "." + name, true)));
+                    StorePage(folderId, name, Activator.CreateInstance(typeof(SilverLabel).Assembly.GetType(line.Split(':')[0] + "." + name, true)));
                 }
 
             int configurationPort = Tests.Server.HostJobsTests.FreePort();
