@@ -107,5 +107,13 @@ namespace Tests.Portal
             Assert.Equal("Boot", view.ViewBag.Title);
             Assert.Equal("2026,2,1,9,0,30", view.ViewBag.end);
         }
+
+        [Fact]
+        public void IntegrationShowsAStoredFlowsFormStep()
+        {
+            string flowId = FormTests.StoreFlow(out string formId, out Guid boxId);
+            ViewResult view = (ViewResult)Request(new IntegrationController(), "/Integration/ExternalFormIntegrationDetail").ExternalFormIntegrationDetail(flowId, "ask");
+            Assert.Equal("Greeting form", ((TorveNor.ServiceLayer.Services.ConfigurationStorage.ExternalFormStepInfo)view.Model).StepName);
+        }
     }
 }
