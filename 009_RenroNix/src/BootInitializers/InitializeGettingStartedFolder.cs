@@ -1,8 +1,6 @@
 using System;
 using TorveNor.ServiceLayer;
-using TorveNor.ServiceLayer.Services.Resources;
 using TorveNor.ServiceLayer.Services.RootNodes;
-using TorveNor.Data.Messaging.Synchronization;
 using TorveNor;
 using TorveNor.Data.ORMapper;
 
@@ -65,6 +63,9 @@ namespace RenroNix.BootInitializers
         {
             get { return 20000; }
         }
+
+        // The interface asks for it: the host, as InitializeHtmlPortal (whose log this step shares).
+        public InitializableHost[] Environments => new InitializableHost[] { InitializableHost.ControlHost, InitializableHost.ServiceHost };
 
         public InitializablePhase Phase
         {
