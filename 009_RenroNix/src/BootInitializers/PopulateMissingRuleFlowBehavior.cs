@@ -30,7 +30,7 @@ namespace RenroNix.BootInitializers
             // not picked up again on the next boot.
             ServerElementRegistration[] elements = dataStore.Fetch(new WhereCondition[] {
                 new FieldWhereCondition("behavior_type", QueryMatchType.IsNull, true),
-                new FieldWhereCondition("component_registration_data_id", QueryMatchType.NotEquals, true),
+                new FieldWhereCondition("component_registration_data", QueryMatchType.IsNull, false), // the data is held in the row
                 new OrWhereSet(
                     new FieldWhereCondition("is_flow", QueryMatchType.Equals, true),
                     new FieldWhereCondition("is_rule", QueryMatchType.Equals, true))

@@ -2,7 +2,7 @@ namespace TorveNor.ServiceLayer
 {
     /// <summary>
     /// The environment a boot step runs in. The callers spell the server's host instance (the Windows
-    /// service "ServiceHostManager") four ways; those names share one value. The control instance is the one
+    /// service "ServiceHostManager") five ways; those names share one value. The control instance is the one
     /// serving the portal: the steps name it Instance and Designer.
     /// </summary>
     public enum InitializableHost
@@ -11,6 +11,7 @@ namespace TorveNor.ServiceLayer
         ServiceHostManager = ServerHost,
         ServiceHost = ServerHost,
         WindowsService = ServerHost,
+        Server = ServerHost,
         ControlInstance,
         Instance = ControlInstance,
         Designer = ControlInstance,
@@ -30,7 +31,6 @@ namespace TorveNor.ServiceLayer
         InstanceService,
         MultiUserInstance,
         PortalApplication,
-        Server,
         Service,
         TownHouse,
         WebApplication,

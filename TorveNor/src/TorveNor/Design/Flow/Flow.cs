@@ -19,6 +19,14 @@ namespace TorveNor.Design.Flow
         public string StartStepId { get; set; }
         [WritableValue]
         public FlowStep[] Steps { get; set; }
+        [WritableValue]
+        public IFlowBehavior Behavior { get; set; }
+
+        /// <summary>The flow's behavior; the default one when it names none.</summary>
+        public IFlowBehavior GetFlowBehavior()
+        {
+            return Behavior ?? new DefaultFlowBehavior();
+        }
 
         public FlowStep GetStep(string stepId)
         {

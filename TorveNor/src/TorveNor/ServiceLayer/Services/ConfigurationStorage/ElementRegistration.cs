@@ -83,6 +83,17 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
         [ORMField]
         public ElementType[] ElementAttribute { get; set; }
 
+        /// <summary>The full name of the flow's or rule's behavior type (PopulateMissingRuleFlowBehavior fills it in).</summary>
+        [ORMField]
+        public string BehaviorType { get; set; }
+
+        /// <summary>Whether ElementAttribute names a flow / a rule (set at each store, for queries).</summary>
+        [ORMField]
+        public bool IsFlow { get; set; }
+
+        [ORMField]
+        public bool IsRule { get; set; }
+
         [ORMField]
         [DataMember]
         public System.DateTime CreatedOnDate { get; set; }
@@ -95,6 +106,8 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
         public override void BeforeSave()
         {
             base.BeforeSave();
+            IsFlow = ElementAttribute != null && System.Array.IndexOf(ElementAttribute, ElementType.Flow) >= 0;
+            IsRule = ElementAttribute != null && System.Array.IndexOf(ElementAttribute, ElementType.Rule) >= 0;
             ModifiedDate = System.DateTime.Now;
             if (CreatedOnDate == default(System.DateTime)) CreatedOnDate = ModifiedDate;
         }

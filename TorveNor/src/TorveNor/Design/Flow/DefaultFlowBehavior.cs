@@ -1,0 +1,7 @@
+namespace TorveNor.Design.Flow
+{
+    /// <summary>The behavior of a flow that names none.</summary>
+    public class DefaultFlowBehavior : IFlowBehavior
+    {
+    }
+}
