@@ -1,6 +1,5 @@
 using System.ServiceModel;
 using TorveNor.Data.ORMapper;
-using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Utilities;
 
 namespace TorveNor.ServiceLayer.Services.ScheduledJob
@@ -12,11 +11,10 @@ namespace TorveNor.ServiceLayer.Services.ScheduledJob
     {
         public static readonly ScheduledJobService Instance = new ScheduledJobService();
 
-        /// <summary>The job with the id; null when there is none.</summary>
-        [RegisterUser]
+        /// <summary>The job with the id; null when there is none. The context is not checked: the boot asks (as the system
+        /// user) before any account exists.</summary>
         public JobSchedule GetByID(AbstractUserContext userContext, string id)
         {
-            AccountService.Instance.CheckUserContext(userContext);
             return new ORM<JobSchedule>().Fetch(id);
         }
     }
