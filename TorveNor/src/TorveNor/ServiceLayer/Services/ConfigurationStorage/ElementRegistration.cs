@@ -117,6 +117,13 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
             set { inputData = value == null ? null : ObjectGraphSerializer.Serialize(value); }
         }
 
+        /// <summary>Whether ElementAttribute names a flow / a rule (set at each store, for queries).</summary>
+        [ORMField]
+        public bool IsFlow { get; set; }
+
+        [ORMField]
+        public bool IsRule { get; set; }
+
         [ORMField]
         [DataMember]
         public System.DateTime CreatedOnDate { get; set; }
@@ -129,6 +136,8 @@ namespace TorveNor.ServiceLayer.Services.ConfigurationStorage
         public override void BeforeSave()
         {
             base.BeforeSave();
+            IsFlow = ElementAttribute != null && System.Array.IndexOf(ElementAttribute, ElementType.Flow) >= 0;
+            IsRule = ElementAttribute != null && System.Array.IndexOf(ElementAttribute, ElementType.Rule) >= 0;
             ModifiedDate = System.DateTime.Now;
             if (CreatedOnDate == default(System.DateTime)) CreatedOnDate = ModifiedDate;
         }
