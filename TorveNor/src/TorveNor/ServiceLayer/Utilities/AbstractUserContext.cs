@@ -18,5 +18,11 @@ namespace TorveNor.ServiceLayer.Utilities
 
         /// <summary>The portal session's id under which client events are searched.</summary>
         public string ClientEventSessionId { get; set; }
+
+        /// <summary>The account this context works as, read through the ORM.</summary>
+        public TorveNor.ServiceLayer.Services.Accounts.Account GetAccount()
+        {
+            return TorveNor.ServiceLayer.Services.Accounts.AccountService.Instance.GetCurrentAccount(this);
+        }
     }
 }

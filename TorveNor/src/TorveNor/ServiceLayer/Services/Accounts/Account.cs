@@ -29,6 +29,12 @@ namespace TorveNor.ServiceLayer.Services.Accounts
         [ORMField("timezone_name")]
         [DataMember] public string TimezoneName { get; set; }
 
+        /// <summary>The account's time zone; null when it has none.</summary>
+        public System.TimeZoneInfo GetUserTimeZone()
+        {
+            return TimezoneName == null ? null : System.TimeZoneInfo.FindSystemTimeZoneById(TimezoneName);
+        }
+
         [ORMField("user_culture")]
         [DataMember] public string UserCulture { get; set; }
 
