@@ -363,6 +363,14 @@ namespace Tests.Portal
         }
 
         [Fact]
+        public void WcfServiceDescriptionReadsTheEndpointsFromTheHostedServicesWsdl()
+        {
+            var model = (DescribeServiceModel)((PartialViewResult)Controller().DescribeService("AccountService", null, ZalvoVia.Mvc.Host.Models.DisplayType.WCF)).Model;
+            model.LoadServiceInformation();
+            Assert.Equal(new[] { "BasicHttpBinding_IAccountService" }, model.Endpoints);
+        }
+
+        [Fact]
         public void UploadedFileGoesToTheFileActionsHandler()
         {
             StoreAction("Folder|Manage|Attach", false, typeof(Pick).FullName);

@@ -42,6 +42,10 @@ namespace ZenreLia.Utilities
                 host.Description.Behaviors.Add(new CleanUserContextOnExitBehavior());
                 foreach (EndPointDefinition endPoint in endPoints)
                     host.AddServiceEndpoint(contract, endPoint.CreateBinding(), endPoint.GetUrl(serviceName));
+                // The service's WSDL is read at its BasicHttp address + "?wsdl" (ServiceInformationService.GetServiceInformation).
+                foreach (EndPointDefinition endPoint in endPoints)
+                    if (endPoint is BasicHTTPEndPointDefinition && host.Description.Behaviors.Find<ServiceMetadataBehavior>() == null)
+                        host.Description.Behaviors.Add(new ServiceMetadataBehavior() { HttpGetEnabled = true, HttpGetUrl = new Uri(endPoint.GetUrl(serviceName)) });
                 host.Open();
                 hosts.Add(serviceName, host);
                 log.LogDebug(null, "service '{0}' hosted", serviceName);
