@@ -28,7 +28,7 @@ namespace Tests.Server
             structures.Store(new DefinedDataStructure { Id = Guid.NewGuid().ToString(), EntityName = typeof(GeneratedSampleStructure).FullName });
             structures.Store(new DefinedDataStructure { Id = Guid.NewGuid().ToString(), EntityName = "Not.Generated.Yet" });
             new CheckStructureGeneratedTables().Initialize();
-            using (var connection = new NpgsqlConnection(DynamicORM.DatabaseDriver.ConnectionString))
+            using (var connection = new NpgsqlConnection(new NpgsqlConnectionStringBuilder(DynamicORM.DatabaseDriver.ConnectionString) { Enlist = false }.ConnectionString))
             {
                 connection.Open();
                 var command = new NpgsqlCommand("SELECT count(*) FROM information_schema.columns WHERE table_name = 'generated_sample_structure' AND column_name = 'title'", connection);
