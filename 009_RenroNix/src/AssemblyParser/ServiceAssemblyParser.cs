@@ -214,7 +214,7 @@ namespace RenroNix.AssemblyParser
             if (log.IsDebugEnabled) log.LogDebug(null, "Setting up Assembly Resolve for AppDomain " + AppDomain.CurrentDomain.FriendlyName);
             // The framework resolver is registered first, so this class's resolver only sees names
             // the framework one did not resolve.
-            AppDomain.CurrentDomain.AssemblyResolve += TorveNor.Utilities.AssemblyHandling.AssembyResolve;
+            AppDomain.CurrentDomain.AssemblyResolve += TorveNor.AssemblyHandling.AssembyResolve;
             AppDomain.CurrentDomain.AssemblyResolve += AssembyResolve;
             //register user context
             UserContextHolder.Register(userContext);

@@ -85,6 +85,8 @@ namespace TorveNor.ServiceLayer
         public bool AutoSignIn { get; set; }
         public double ClientStorageQuota { get; set; } = 10;
         public string DefaultAccountEmailAddress { get; set; } = DEFAULT_ACCOUNT_EMAIL;
+        /// <summary>The infrastructure administrator's e-mail, which the control instance gives the instances.</summary>
+        public string InfrastructureAdminEmail { get; set; }
         public bool GenerateServiceClientsAssemblyDebugInfo { get; set; }
         /// <summary>Where the generated services clients and their code are written.</summary>
         public string ServiceClientDLLLocation { get; set; } = "ServiceClientDlls";

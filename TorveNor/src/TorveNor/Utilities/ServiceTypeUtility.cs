@@ -20,6 +20,22 @@ namespace TorveNor.Utilities
             return assembly.GetTypes().Where(t => t.IsClass && !t.IsAbstract && t.IsDefined(typeof(AutoRegisterServiceAttribute), false)).ToArray();
         }
 
+        /// <summary>The contracts a service class is hosted with, by service name (one per [AutoRegisterService]).</summary>
+        public static Dictionary<string, Type> GetAllInterfaces(Type serviceType)
+        {
+            Dictionary<string, Type> interfaces = new Dictionary<string, Type>();
+            foreach (AutoRegisterServiceAttribute attribute in serviceType.GetCustomAttributes(typeof(AutoRegisterServiceAttribute), false))
+                interfaces[attribute.Name ?? string.Empty] = attribute.GetInterfaceFor(serviceType);
+            return interfaces;
+        }
+
+        /// <summary>Throws when the type is no valid WCF contract (its description can't be built).</summary>
+        public static void CheckContractType(Type contractType)
+        {
+            if (contractType == null) throw new ArgumentNullException("contractType", "the service type implements no contract its attribute names");
+            ContractDescription.GetContract(contractType);
+        }
+
         /// <summary>
         /// The WCF description of each contract interface, built in parallel. includeAllMethods: the
         /// description holds the operations of the interface and of the contracts it inherits. With

@@ -24,6 +24,13 @@ namespace TorveNor.ServiceLayer.Services.ServerManagement
             return modules;
         }
 
+        public static string GetInfrastructureAdminEmail()
+        {
+            string email = null;
+            Call(service => email = service.GetInfrastructureAdminEmail());
+            return email;
+        }
+
         private static void Call(System.Action<IControlInstanceCommunicationService> call)
         {
             var factory = new ChannelFactory<IControlInstanceCommunicationService>(new NetTcpBinding(SecurityMode.None), Settings.GetSettings().GetControlInstanceCommunicationUrl());

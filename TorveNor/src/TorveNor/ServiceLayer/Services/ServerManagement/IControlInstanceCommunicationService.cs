@@ -17,5 +17,9 @@ namespace TorveNor.ServiceLayer.Services.ServerManagement
         /// <summary>The modules the instance is to have (a hosted instance's).</summary>
         [OperationContract]
         string[] GetModulesForCurrentInstance(string instanceId);
+
+        /// <summary>The e-mail address of the infrastructure administrator (EnsureInfrastructureAdmin).</summary>
+        [OperationContract]
+        string GetInfrastructureAdminEmail();
     }
 }
