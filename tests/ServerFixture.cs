@@ -36,6 +36,7 @@ namespace Tests
             s.HttpEndpointPort = port;
             s.ActivationServicePort = activationPort; // not the server's: a control instance the tests start opens that one
             ActivationService.Close(); // each instance's boot (RunInitializableClasses) opens it
+            TorveNor.ServiceLayer.Services.ServerManagement.ControlInstanceCommunicationService.Close(); // and this one in a control instance
             Settings.InstanceSettings = control;
             if (WCFServiceManager.GetInstance().GetServiceUrl(typeof(IAccountService).FullName, BindingType.NetHTTP) == null)
             {

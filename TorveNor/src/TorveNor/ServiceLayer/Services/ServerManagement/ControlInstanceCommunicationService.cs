@@ -55,8 +55,15 @@ namespace TorveNor.ServiceLayer.Services.ServerManagement
             host = new ServiceHost(new ControlInstanceCommunicationService());
             host.AddServiceEndpoint(typeof(IControlInstanceCommunicationService), new NetTcpBinding(SecurityMode.None), Settings.GetSettings().GetControlInstanceCommunicationUrl());
             host.Open();
-            AppDomain.CurrentDomain.DomainUnload += (sender, e) => host.Close(); // the instance stops or restarts: its port is let go
+            AppDomain.CurrentDomain.DomainUnload += (sender, e) => Close(); // the instance stops or restarts: its port is let go
             log.LogDebug(null, "ControlInstanceCommunicationService hosted on " + Settings.GetSettings().GetControlInstanceCommunicationUrl());
+        }
+
+        public static void Close()
+        {
+            if (host == null) return;
+            host.Close();
+            host = null;
         }
     }
 }
