@@ -24,6 +24,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
     using TorveNor.Design.Properties;
     using TorveNor.ServiceLayer.Services.ConfigurationStorage;
     using TorveNor.ServiceLayer.Services.Folder;
+    using TorveNor.ServiceLayer.Services.ServiceInformation;
 
     /// <summary>
     /// The action controller.
@@ -273,7 +274,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
                             encodedLessThanSign, encodedGreaterThanSign, encodedLessThanSlashSign);
                         break;
                     case RestDataOption.JSON:
-                        model.InputString = this.GetJsonString(elementInputTypeDescription.TypeDescription, apiModel);
+                        model.InputString = GetJsonString(elementInputTypeDescription.TypeDescription, apiModel);
                         model.OutputString = this.GetOutcomeSenarios(elementOutputTypeDescription, model.ElementType, apiModel.SelectedRestData, null, null, null);
                         break;
                 }
@@ -307,7 +308,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
                             userContext,
                             elementRegistration.ComponentRegistrationId);
 
-                    model.ParameterDisplay = this.GetJsonByDataDescription(returnInfo.TypeDescription);
+                    model.ParameterDisplay = GetJsonByDataDescription(returnInfo.TypeDescription);
                     model.ParametersAndTypes = this.GetParameters(elementRegistration, true);
 
                     if (model.ElementType == ElementType.Report)

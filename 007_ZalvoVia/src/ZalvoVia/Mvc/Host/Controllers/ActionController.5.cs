@@ -29,7 +29,9 @@ using TorveNor.Design.ConfigurationStorage.Attributes;
 using TorveNor.Design.ConfigurationStorage;
 using TorveNor.Data.DataTypes;
 using System.Web.UI.WebControls;
-using DynamicObjectContextProvider = ZalvoVia.Mvc.Host.Models.PropertyGrid.DynamicObjectContextProvider;
+using TorveNor.ServiceLayer.Services.Approvals;
+using TorveNor.ServiceLayer.Services.Document;
+using TorveNor.ServiceLayer.Services.Portal;
 
 namespace ZalvoVia.Mvc.Host.Controllers
 {

@@ -41,7 +41,11 @@ namespace TorveNor.ServiceLayer.Services.ContextData
                 typeof(FileData), typeof(FileData[]), typeof(DataPair), typeof(DataPair[]), typeof(string[]), typeof(int[]), typeof(long[]),
                 typeof(bool[]), typeof(double[]), typeof(decimal[]), typeof(DateTime[]), typeof(Guid[]), typeof(object[]),
                 typeof(Approvals.ApprovalData), // a level of an approval chain, opened for editing in its advanced dialog
-                typeof(Portal.PortalSettings) // the client event "PortalSettings.Save"
+                typeof(Portal.PortalSettings), // the client event "PortalSettings.Save"
+                typeof(Approvals.HowManyApprovers), typeof(Approvals.ApproverInfo[]), // and its values
+                // the values the portal's contact editors edit
+                typeof(Organization.Address), typeof(Organization.Phone), typeof(Organization.EmailAddress), typeof(Organization.InstantMessengerAddress),
+                typeof(Organization.OtherContact)
             }.Concat(DataPairKnownTypes.DisableDynamicKnownTypes ? new Type[0] : DynamicKnownTypes.GetInstance().Types).ToArray();
         }
 
