@@ -11,7 +11,7 @@ namespace TorveNor.Utilities
         }
 
         /// <summary>The T of Nullable&lt;T&gt;; any other type is returned as it is.</summary>
-        public static Type GetInnerType(Type type)
+        public static Type GetInnerType(this Type type)
         {
             return Nullable.GetUnderlyingType(type) ?? type;
         }

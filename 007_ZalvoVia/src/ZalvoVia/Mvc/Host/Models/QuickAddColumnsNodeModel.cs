@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ZalvoVia.Mvc.Host.Tree;
+using ZalvoVia.Mvc.Host.Models.Tree;
 using TorveNor.ServiceLayer;
 using ZalvoVia.Mvc.Host.Report.ToolBox;
 using TorveNor.Design.Report.Service.Comunication;

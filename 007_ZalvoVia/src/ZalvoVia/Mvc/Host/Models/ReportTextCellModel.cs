@@ -6,7 +6,6 @@ using TorveNor.Design.Report.Service.Comunication;
 using TorveNor.Design.Report;
 using TorveNor.Design.ConfigurationStorage.Attributes;
 
-using Decisions.Silverlight.WPF.Utilities;
 using Decisions.Silverlight.UI.Utilities;
 
 

@@ -6,7 +6,6 @@ using TorveNor.Utilities;
 using System.ServiceModel;
 using System.Security.Principal;
 using ZalvoVia.MVC.Host;
-using TorveNor.Security;
 using TorveNor.ServiceLayer.Services.Portal;
 
 namespace ZalvoVia.MVC.Host.Models.Account

@@ -1,7 +1,6 @@
 using TorveNor;
 using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Services.Folder;
-using TorveNor.ServiceLayer.Services.ActiveDirectory;
 using System.Web.Mvc;
 
 namespace ZalvoVia.Mvc.Host.Models.Folder

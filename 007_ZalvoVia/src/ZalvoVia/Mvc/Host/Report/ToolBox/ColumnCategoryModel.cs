@@ -1,4 +1,5 @@
 using ZalvoVia.Mvc.Host.Tree;
+using ZalvoVia.Mvc.Host.Models.Tree;
 using System;
 using System.Linq;
 using ZalvoVia.Mvc.Host.Report.ToolBox;
@@ -84,6 +85,7 @@ namespace ZalvoVia.Mvc.Host.Report.ToolBox
 			}
 		}
 		public event EventHandler Initialized;
+		public event EventHandler<HtmlTreeAsyncModelErrorArgs> InitializeError; // the built IHtmlTreeAsyncModel (Models/Tree) has the error event
 
 		private void InvokeInitialized(EventArgs e)
 		{

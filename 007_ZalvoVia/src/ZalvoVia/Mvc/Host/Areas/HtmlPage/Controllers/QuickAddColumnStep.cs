@@ -4,7 +4,6 @@ using TorveNor.Design.Report;
 using ZalvoVia.Mvc.Host.Models;
 using TorveNor.Design.Report.Service.Comunication;
 using ZalvoVia.Mvc.Host.Models.Tree;
-using TorveNor.Security;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
 
 namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
