@@ -54,7 +54,7 @@ namespace Tests.Portal
                 typeof(AbstractMetroTileSilverPart), typeof(TileLabelSilverPart), typeof(TileSimpleTextSilverPart), typeof(SilverAdvancedMaskedTextBox),
                 typeof(SilverCaptureImagePanel), typeof(SilverCheckBoxList), typeof(SilverCombo), typeof(SilverContactEditor), typeof(SilverCurrentTime), typeof(SilverDatePicker),
                 typeof(SilverDropDownButton), typeof(SilverDynamicDataGridAddButton), typeof(SilverEntityViewer), typeof(SilverEventHyperlink), typeof(SilverFormSteps),
-                typeof(SilverHyperlinkCloseButton), typeof(SilverImage), typeof(SilverImageCloseButton), typeof(SilverLinkList), typeof(SilverLoopBackButton),
+                typeof(SilverHyperlinkCloseButton), typeof(Welnotec.Components.SilverImage), typeof(SilverImageCloseButton), typeof(SilverLinkList), typeof(SilverLoopBackButton),
                 typeof(SilverMultiFileUpload), typeof(SilverNumberSpinner), typeof(SilverPreviousButton), typeof(SilverPropertyGrid), typeof(SilverRichTextBox), typeof(SilverSlider),
                 typeof(SilverStartFlowButton), typeof(SilverStartFlowImageButton), typeof(SilverTextBlock), typeof(SilverTimeline), typeof(SilverTimerExit), typeof(SilverVideo),
                 typeof(SilverWizardPreviousButton), typeof(ViewFlowButtonPart), typeof(SilverCanvas).Assembly.GetType("Welnotec.Designers.Flows.Executioner.SilverFlowRunContainer"), typeof(SilverCanvas), typeof(SilverCurvePanel), typeof(SilverScrollBox),

@@ -1,11 +1,20 @@
+using System.ComponentModel;
 using TorveNor.Design.ConfigurationStorage.Attributes;
 
 namespace TorveNor.Design.Report.SubcalcFields
 {
     /// <summary>A calculated field of a report (a sub-total, a chart series): the calculation over a field, named by its output.</summary>
     [Writable]
-    public class SubCalcFieldDefinition
+    public class SubCalcFieldDefinition : INotifyPropertyChanged
     {
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        protected void OnPropertyChanged(string propertyName)
+        {
+            if (PropertyChanged != null)
+                PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+        }
+
         [WritableValue]
         public string OutputName { get; set; }
 

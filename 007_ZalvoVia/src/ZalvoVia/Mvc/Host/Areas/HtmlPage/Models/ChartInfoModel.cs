@@ -1,6 +1,5 @@
 using TorveNor.Design.Report.Matrix;
 using TorveNor.Design.ConfigurationStorage.Attributes;
-using TorveNor.Utilities.Data.DynamicDataset;
 using Decisions.Silverlight.UI.Utilities;
 
 namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Models

@@ -1,6 +1,7 @@
 using TorveNor.Design.Report;
 using TorveNor.Design.Report.Matrix.IntersectionTemplate;
 using Decisions.Silverlight.UI.Utilities;
+using System.Windows;
 
 namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Models
 {

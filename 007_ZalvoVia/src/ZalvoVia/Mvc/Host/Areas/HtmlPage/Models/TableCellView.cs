@@ -2,6 +2,7 @@ using System.Collections.Generic;
 
 using TorveNor.Design.Report.Matrix.IntersectionTemplate;
 using Decisions.Silverlight.UI.Utilities;
+using System.Windows;
 
 namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Models
 {
