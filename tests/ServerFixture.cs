@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Reflection;
 using RenroNix;
 using Tests.Server;
@@ -28,6 +30,15 @@ namespace Tests
         public ServerFixture()
         {
             Restore();
+        }
+
+        /// <summary>The portal's folder as the application's (what ASP.NET's host sets): System.Web reads its Web.config and views there.</summary>
+        internal static void UsePortalFolder()
+        {
+            AppDomain.CurrentDomain.SetData(".appPath", Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../007_ZalvoVia/")));
+            AppDomain.CurrentDomain.SetData(".appVPath", "/");
+            AppDomain.CurrentDomain.SetData(".hostingVirtualPath", "/");
+            AppDomain.CurrentDomain.SetData(".hostingInstallDir", Path.GetDirectoryName(typeof(object).Assembly.Location));
         }
 
         internal static void Restore()

@@ -36,13 +36,7 @@ namespace Tests.Portal
 
         static ActionControllerTests()
         {
-            // The portal's folder as the application's (what ASP.NET's host sets), so that views are found on disk.
-            string root = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(root, "007_ZalvoVia"))) root = Path.GetDirectoryName(root.TrimEnd('/'));
-            AppDomain.CurrentDomain.SetData(".appPath", Path.Combine(root, "007_ZalvoVia/"));
-            AppDomain.CurrentDomain.SetData(".appVPath", "/");
-            AppDomain.CurrentDomain.SetData(".hostingVirtualPath", "/");
-            AppDomain.CurrentDomain.SetData(".hostingInstallDir", Path.GetDirectoryName(typeof(object).Assembly.Location));
+            ServerFixture.UsePortalFolder();
             Tests.Report.ReportViewServiceTests.HostCoreServices();
             session = new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext() { UserID = Settings.GetSettings().DefaultAccountEmailAddress, Password = RenroNix.EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD });
         }

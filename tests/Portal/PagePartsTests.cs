@@ -52,10 +52,7 @@ namespace Tests.Portal
 
         public PagePartsTests()
         {
-            AppDomain.CurrentDomain.SetData(".appPath", Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../007_ZalvoVia/")));
-            AppDomain.CurrentDomain.SetData(".appVPath", "/");
-            AppDomain.CurrentDomain.SetData(".hostingVirtualPath", "/");
-            AppDomain.CurrentDomain.SetData(".hostingInstallDir", Path.GetDirectoryName(typeof(object).Assembly.Location));
+            ServerFixture.UsePortalFolder();
             session = session ?? new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext() { UserID = Settings.GetSettings().DefaultAccountEmailAddress, Password = RenroNix.EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD });
         }
 
