@@ -40,6 +40,103 @@ namespace TorveNor.ServiceLayer.Services.Portal
         [DataMember] public bool SilverPartChildShowActionsOnHeader { get; set; }
         [ORMField("silver_part_chromeless_show_actions_on_header")]
         [DataMember] public bool SilverPartChromelessShowActionsOnHeader { get; set; }
+        // Defaults of each page part type (a part's own setting, where it has one, wins).
+        [ORMField("silver_part_base_has_dark_theme")]
+        [DataMember] public bool SilverPartBaseHasDarkTheme { get; set; }
+        [ORMField("silver_part_base_hide_action_menu")]
+        [DataMember] public bool SilverPartBaseHideActionMenu { get; set; }
+        [ORMField("silver_part_base_show_actions_as_icons")]
+        [DataMember] public bool SilverPartBaseShowActionsAsIcons { get; set; }
+        [ORMField("silver_part_base_hide_header")]
+        [DataMember] public bool SilverPartBaseHideHeader { get; set; }
+        [ORMField("silver_part_base_small_title")]
+        [DataMember] public bool SilverPartBaseSmallTitle { get; set; }
+        [ORMField("silver_part_base_is_closable")]
+        [DataMember] public bool SilverPartBaseIsClosable { get; set; }
+        [ORMField("silver_part_base_is_collapsable")]
+        [DataMember] public bool SilverPartBaseIsCollapsable { get; set; }
+        [ORMField("silver_part_base_is_transparent")]
+        [DataMember] public bool SilverPartBaseIsTransparent { get; set; }
+        [ORMField("silver_part_base_vertical_margin_at_border")]
+        [DataMember] public int SilverPartBaseVerticalMarginAtBorder { get; set; }
+        [ORMField("silver_part_base_horizontal_margin_at_border")]
+        [DataMember] public int SilverPartBaseHorizontalMarginAtBorder { get; set; }
+        [ORMField("silver_part_base_vertical_margin_inside")]
+        [DataMember] public int SilverPartBaseVerticalMarginInside { get; set; }
+        [ORMField("silver_part_base_horizontal_margin_inside")]
+        [DataMember] public int SilverPartBaseHorizontalMarginInside { get; set; }
+        [ORMField("silver_part_container_has_dark_theme")]
+        [DataMember] public bool SilverPartContainerHasDarkTheme { get; set; }
+        [ORMField("silver_part_container_hide_action_menu")]
+        [DataMember] public bool SilverPartContainerHideActionMenu { get; set; }
+        [ORMField("silver_part_container_show_actions_as_icons")]
+        [DataMember] public bool SilverPartContainerShowActionsAsIcons { get; set; }
+        [ORMField("silver_part_container_hide_header")]
+        [DataMember] public bool SilverPartContainerHideHeader { get; set; }
+        [ORMField("silver_part_container_small_title")]
+        [DataMember] public bool SilverPartContainerSmallTitle { get; set; }
+        [ORMField("silver_part_container_is_closable")]
+        [DataMember] public bool SilverPartContainerIsClosable { get; set; }
+        [ORMField("silver_part_container_is_collapsable")]
+        [DataMember] public bool SilverPartContainerIsCollapsable { get; set; }
+        [ORMField("silver_part_container_is_transparent")]
+        [DataMember] public bool SilverPartContainerIsTransparent { get; set; }
+        [ORMField("silver_part_container_vertical_margin_at_border")]
+        [DataMember] public int SilverPartContainerVerticalMarginAtBorder { get; set; }
+        [ORMField("silver_part_container_horizontal_margin_at_border")]
+        [DataMember] public int SilverPartContainerHorizontalMarginAtBorder { get; set; }
+        [ORMField("silver_part_container_vertical_margin_inside")]
+        [DataMember] public int SilverPartContainerVerticalMarginInside { get; set; }
+        [ORMField("silver_part_container_horizontal_margin_inside")]
+        [DataMember] public int SilverPartContainerHorizontalMarginInside { get; set; }
+        [ORMField("silver_part_child_has_dark_theme")]
+        [DataMember] public bool SilverPartChildHasDarkTheme { get; set; }
+        [ORMField("silver_part_child_hide_action_menu")]
+        [DataMember] public bool SilverPartChildHideActionMenu { get; set; }
+        [ORMField("silver_part_child_show_actions_as_icons")]
+        [DataMember] public bool SilverPartChildShowActionsAsIcons { get; set; }
+        [ORMField("silver_part_child_hide_header")]
+        [DataMember] public bool SilverPartChildHideHeader { get; set; }
+        [ORMField("silver_part_child_small_title")]
+        [DataMember] public bool SilverPartChildSmallTitle { get; set; }
+        [ORMField("silver_part_child_is_closable")]
+        [DataMember] public bool SilverPartChildIsClosable { get; set; }
+        [ORMField("silver_part_child_is_collapsable")]
+        [DataMember] public bool SilverPartChildIsCollapsable { get; set; }
+        [ORMField("silver_part_child_is_transparent")]
+        [DataMember] public bool SilverPartChildIsTransparent { get; set; }
+        [ORMField("silver_part_child_vertical_margin_at_border")]
+        [DataMember] public int SilverPartChildVerticalMarginAtBorder { get; set; }
+        [ORMField("silver_part_child_horizontal_margin_at_border")]
+        [DataMember] public int SilverPartChildHorizontalMarginAtBorder { get; set; }
+        [ORMField("silver_part_child_vertical_margin_inside")]
+        [DataMember] public int SilverPartChildVerticalMarginInside { get; set; }
+        [ORMField("silver_part_child_horizontal_margin_inside")]
+        [DataMember] public int SilverPartChildHorizontalMarginInside { get; set; }
+        [ORMField("silver_part_chromeless_has_dark_theme")]
+        [DataMember] public bool SilverPartChromelessHasDarkTheme { get; set; }
+        [ORMField("silver_part_chromeless_hide_action_menu")]
+        [DataMember] public bool SilverPartChromelessHideActionMenu { get; set; }
+        [ORMField("silver_part_chromeless_show_actions_as_icons")]
+        [DataMember] public bool SilverPartChromelessShowActionsAsIcons { get; set; }
+        [ORMField("silver_part_chromeless_hide_header")]
+        [DataMember] public bool SilverPartChromelessHideHeader { get; set; }
+        [ORMField("silver_part_chromeless_small_title")]
+        [DataMember] public bool SilverPartChromelessSmallTitle { get; set; }
+        [ORMField("silver_part_chromeless_is_closable")]
+        [DataMember] public bool SilverPartChromelessIsClosable { get; set; }
+        [ORMField("silver_part_chromeless_is_collapsable")]
+        [DataMember] public bool SilverPartChromelessIsCollapsable { get; set; }
+        [ORMField("silver_part_chromeless_is_transparent")]
+        [DataMember] public bool SilverPartChromelessIsTransparent { get; set; }
+        [ORMField("silver_part_chromeless_vertical_margin_at_border")]
+        [DataMember] public int SilverPartChromelessVerticalMarginAtBorder { get; set; }
+        [ORMField("silver_part_chromeless_horizontal_margin_at_border")]
+        [DataMember] public int SilverPartChromelessHorizontalMarginAtBorder { get; set; }
+        [ORMField("silver_part_chromeless_vertical_margin_inside")]
+        [DataMember] public int SilverPartChromelessVerticalMarginInside { get; set; }
+        [ORMField("silver_part_chromeless_horizontal_margin_inside")]
+        [DataMember] public int SilverPartChromelessHorizontalMarginInside { get; set; }
         [ORMField("news_feed")]
         [DataMember] public string NewsFeed { get; set; }
         [ORMField("theme")]

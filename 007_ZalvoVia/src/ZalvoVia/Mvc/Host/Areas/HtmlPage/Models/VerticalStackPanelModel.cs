@@ -1,4 +1,3 @@
-using TorveNor.Design.Forms;
 using Welnotec.Designers.Forms.Containers;
 using Welnotec.Designers.Forms.Containers.Internals;
 using System.Collections.Generic;
