@@ -14,6 +14,13 @@ namespace System.Windows
             Right = uniformLength;
             Top = uniformLength;
         }
+        public Thickness(double left, double top, double right, double bottom) : this()
+        {
+            Left = left;
+            Top = top;
+            Right = right;
+            Bottom = bottom;
+        }
         public double Bottom { get; set; }
         public double Left { get;  set; }
         public double Right { get;  set; }

@@ -6,5 +6,14 @@ namespace TorveNor.Design.Report.Matrix.IntersectionTemplate
     [DataContract]
     public class TableTemplate
     {
+        /// <summary>Space between neighbouring cells.</summary>
+        [DataMember] public double PaddingLeft { get; set; }
+        [DataMember] public double PaddingTop { get; set; }
+        [DataMember] public double PaddingRight { get; set; }
+        [DataMember] public double PaddingBottom { get; set; }
+        [DataMember] public CellTemplate[] Cells { get; set; }
+        /// <summary>Rows and columns given a size or a behaviour when all their cells are empty.</summary>
+        [DataMember] public TableSlotInfo[] ConfiguredRows { get; set; }
+        [DataMember] public TableSlotInfo[] ConfiguredColumns { get; set; }
     }
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ZalvoVia.Mvc.Host.Areas.HtmlPage.DTO;
+using System.Windows;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
 using TorveNor.Design.Report;
 using TorveNor.Design.Report.Matrix.IntersectionTemplate;
