@@ -1,6 +1,10 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
+using System.Web.SessionState;
 using RenroNix;
 using Tests.Server;
 using TorveNor;
@@ -10,6 +14,7 @@ using TorveNor.ServiceLayer.Services.ServiceManagement;
 using TorveNor.ServiceLayer.Utilities;
 using Xunit;
 using Xunit.Sdk;
+using ZalvoVia.Security.Security;
 using ZenreLia.Utilities;
 
 namespace Tests
@@ -39,6 +44,53 @@ namespace Tests
             AppDomain.CurrentDomain.SetData(".appVPath", "/");
             AppDomain.CurrentDomain.SetData(".hostingVirtualPath", "/");
             AppDomain.CurrentDomain.SetData(".hostingInstallDir", Path.GetDirectoryName(typeof(object).Assembly.Location));
+        }
+
+        /// <summary>A new session of the default administrator, the services hosted first (again if a test closed them).</summary>
+        internal static SessionUserContext Login()
+        {
+            Restore();
+            return new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext() { UserID = Settings.GetSettings().DefaultAccountEmailAddress, Password = EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD });
+        }
+
+        internal static HttpSessionStateContainer NewSession()
+        {
+            return new HttpSessionStateContainer("s", new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
+        }
+
+        /// <summary>
+        /// The controller as MVC gives it a request of the user at the path: in the browser's session given (else a new one), the
+        /// portal's folder the application's, its Server mapping virtual paths there and its application path the root (no ASP.NET host here).
+        /// </summary>
+        internal static T Request<T>(T controller, SessionUserContext user, string path, string query = "", HttpSessionStateContainer browserSession = null) where T : Controller
+        {
+            UsePortalFolder();
+            HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost" + path, query), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, browserSession ?? NewSession());
+            HttpContext.Current.User = new DecisionsPrincipal(new DecisionsIdentity(Settings.GetSettings().DefaultInstanceName, user.SessionValue, user, true));
+            controller.ControllerContext = new ControllerContext(new PortalContext(HttpContext.Current), new RouteData(), controller);
+            controller.Url = new UrlHelper(controller.ControllerContext.RequestContext);
+            return controller;
+        }
+
+        class PortalContext : HttpContextWrapper
+        {
+            readonly HttpContext context;
+            public PortalContext(HttpContext context) : base(context) { this.context = context; }
+            public override HttpServerUtilityBase Server { get { return new MappedServer(context.Server); } }
+            public override HttpRequestBase Request { get { return new RootedRequest(context.Request); } }
+        }
+
+        class MappedServer : HttpServerUtilityWrapper
+        {
+            public MappedServer(HttpServerUtility server) : base(server) { }
+            public override string MapPath(string path) { return Path.Combine((string)AppDomain.CurrentDomain.GetData(".appPath"), path.TrimStart('~', '/')); }
+        }
+
+        class RootedRequest : HttpRequestWrapper
+        {
+            public RootedRequest(HttpRequest request) : base(request) { }
+            public override string ApplicationPath { get { return "/"; } }
         }
 
         internal static void Restore()

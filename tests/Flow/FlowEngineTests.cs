@@ -10,13 +10,10 @@ using TorveNor.Design.Flow.Mapping;
 using TorveNor.Design.Flow.Service.Execution;
 using TorveNor.Design.Form;
 using TorveNor.ServiceLayer;
-using TorveNor.ServiceLayer.Actions;
-using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Services.Assignments;
 using TorveNor.ServiceLayer.Services.ConfigurationStorage;
 using TorveNor.ServiceLayer.Services.ContextData;
 using TorveNor.ServiceLayer.Utilities;
-using RenroNix;
 using Xunit;
 
 namespace Tests.Flow
@@ -33,7 +30,7 @@ namespace Tests.Flow
 
         public FlowEngineTests()
         {
-            Tests.Report.ReportViewServiceTests.HostCoreServices();
+            ServerFixture.Restore();
         }
 
         static FlowEngineTests()
@@ -129,7 +126,7 @@ namespace Tests.Flow
         public void AnAssignedFormIsTakenByItsAccountAndClosedWhenSubmitted()
         {
             string email = Settings.GetSettings().DefaultAccountEmailAddress;
-            SessionUserContext session = new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext() { UserID = email, Password = EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD });
+            SessionUserContext session = ServerFixture.Login();
             FormStep form = new FormStep { FormId = "approval", AssignedTo = email, OutcomeScenarios = new[] { new OutcomeScenarioData("Approve") } };
             string flowId = Store(new TorveNor.Design.Flow.Flow
             {

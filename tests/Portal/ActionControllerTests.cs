@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
-using System.Web.Routing;
 using TorveNor.Data.ORMapper;
 using TorveNor.Design.Properties;
 using TorveNor.Design.Report;
@@ -13,7 +12,6 @@ using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Actions;
 using TorveNor.ServiceLayer.Actions.Common;
 using TorveNor.ServiceLayer.Services.Accounts;
-using TorveNor.ServiceLayer.Services.ContextData;
 using TorveNor.ServiceLayer.Services.Folder;
 using TorveNor.ServiceLayer.Services.Relations;
 using TorveNor.ServiceLayer.Utilities;
@@ -21,8 +19,6 @@ using Xunit;
 using ZalvoVia.Mvc.Host.Controllers;
 using ZalvoVia.Mvc.Host.Models;
 using ZalvoVia.Mvc.Host.Models.PropertyGrid;
-using DynamicObjectContextProvider = ZalvoVia.Mvc.Host.Models.PropertyGrid.DynamicObjectContextProvider;
-using ZalvoVia.Security.Security;
 
 namespace Tests.Portal
 {
@@ -37,39 +33,14 @@ namespace Tests.Portal
         static ActionControllerTests()
         {
             ServerFixture.UsePortalFolder();
-            Tests.Report.ReportViewServiceTests.HostCoreServices();
-            session = new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext() { UserID = Settings.GetSettings().DefaultAccountEmailAddress, Password = RenroNix.EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD });
+            session = ServerFixture.Login();
         }
 
-        /// <summary>A request's context whose Server maps virtual paths into the portal's folder (no ASP.NET host here).</summary>
-        class Context : HttpContextWrapper
-        {
-            public Context() : base(HttpContext.Current) { }
-            class MappedServer : HttpServerUtilityWrapper
-            {
-                public MappedServer() : base(HttpContext.Current.Server) { }
-                public override string MapPath(string path) { return Path.Combine((string)AppDomain.CurrentDomain.GetData(".appPath"), path.TrimStart('~', '/')); }
-            }
-            public override HttpServerUtilityBase Server { get { return new MappedServer(); } }
-            class RootedRequest : HttpRequestWrapper
-            {
-                public RootedRequest() : base(HttpContext.Current.Request) { }
-                public override string ApplicationPath { get { return "/"; } }
-            }
-            public override HttpRequestBase Request { get { return new RootedRequest(); } }
-        }
-
-        static readonly System.Web.SessionState.HttpSessionStateContainer browserSession = new System.Web.SessionState.HttpSessionStateContainer("s",
-            new System.Web.SessionState.SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false);
+        static readonly System.Web.SessionState.HttpSessionStateContainer browserSession = ServerFixture.NewSession();
 
         internal static ActionController Controller(string query = "")
         {
-            HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/Action", query), new HttpResponse(new StringWriter()));
-            System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, browserSession);
-            HttpContext.Current.User = new DecisionsPrincipal(new DecisionsIdentity(Settings.GetSettings().DefaultInstanceName, session.SessionValue, session, true));
-            ActionController controller = new ActionController();
-            controller.ControllerContext = new ControllerContext(new Context(), new RouteData(), controller);
-            return controller;
+            return ServerFixture.Request(new ActionController(), session, "/Action", query, browserSession);
         }
 
         static void StoreAction(string uniqueName, bool isDefault, string serverHandler)
@@ -316,7 +287,6 @@ namespace Tests.Portal
             Directory.CreateDirectory(Path.Combine(HttpRuntime.AppDomainAppPath, "ThemeData"));
             File.WriteAllText(Path.Combine(HttpRuntime.AppDomainAppPath, "ThemeData", theme + ".css"), "");
             ActionController controller = Controller("theme=" + theme);
-            controller.Url = new UrlHelper(controller.ControllerContext.RequestContext);
             ViewIntegrationDetailsModel model = (ViewIntegrationDetailsModel)((ViewResult)controller.ViewIntegrationDetails(registration.ComponentRegistrationId, null)).Model;
             Assert.Equal("intake", model.Alias);
             Assert.Equal("s1", Assert.Single(model.StepInfos).StepId);

@@ -20,7 +20,7 @@ namespace Tests.Portal
             StoredReport report = Tests.Report.ReportViewServiceTests.StoreOrdersReport(Guid.NewGuid().ToString());
             string contextId = new ReportViewServiceClient().BuildReportViewInfo(new SystemUserContext(), report.ReportId, report.FolderId, null, null, null, 0, ReportTextOutputType.Html).ContextId;
 
-            JsonResult result = (JsonResult)PortalControllersTests.Request(new DesignerController(), "/HtmlPage/Designer/GetQuickAddColumnStep").GetQuickAddColumnStep(contextId, "addColumn");
+            JsonResult result = (JsonResult)ServerFixture.Request(new DesignerController(), PortalControllersTests.session, "/HtmlPage/Designer/GetQuickAddColumnStep").GetQuickAddColumnStep(contextId, "addColumn");
 
             Assert.Equal(JsonRequestBehavior.AllowGet, result.JsonRequestBehavior);
             Assert.Subset(((ReportFieldInfo[])result.Data).Select(f => f.FieldName).ToList().ToHashSet(), new[] { "Region", "Item", "Quantity" }.ToHashSet());

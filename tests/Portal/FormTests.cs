@@ -11,7 +11,6 @@ using TorveNor.Design.Flow.CoreSteps.Form;
 using TorveNor.Design.Flow.Mapping;
 using TorveNor.Design.Flow.Service.Execution;
 using TorveNor.ServiceLayer;
-using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Services.ConfigurationStorage;
 using TorveNor.ServiceLayer.Utilities;
 using Decisions.Silverlight.UI.Forms;
@@ -20,7 +19,6 @@ using Welnotec.Designers.Forms.Containers;
 using Xunit;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
-using ZalvoVia.Security.Security;
 
 namespace Tests.Portal
 {
@@ -35,19 +33,12 @@ namespace Tests.Portal
         static FormTests()
         {
             ServerFixture.UsePortalFolder();
-            Tests.Report.ReportViewServiceTests.HostCoreServices();
-            session = new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext() { UserID = Settings.GetSettings().DefaultAccountEmailAddress, Password = RenroNix.EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD });
+            session = ServerFixture.Login();
         }
 
         static FormController Request(string query = "")
         {
-            HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/HtmlPage/Form", query), new HttpResponse(new StringWriter()));
-            System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new System.Web.SessionState.HttpSessionStateContainer("s",
-                new System.Web.SessionState.SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false));
-            HttpContext.Current.User = new DecisionsPrincipal(new DecisionsIdentity(Settings.GetSettings().DefaultInstanceName, session.SessionValue, session, true));
-            FormController controller = new FormController();
-            controller.ControllerContext = new ControllerContext(new HttpContextWrapper(HttpContext.Current), new RouteData(), controller);
-            return controller;
+            return ServerFixture.Request(new FormController(), session, "/HtmlPage/Form", query);
         }
 
         /// <summary>A stored form (a text box giving "greeting" on "Submit", a Submit button) and a flow with input "name" that shows it.</summary>

@@ -1,12 +1,10 @@
 using System;
-using System.Diagnostics;
 using System.Linq;
 using System.Net;
 using Decisions.Silverlight.UI.Controls;
 using Decisions.Silverlight.UI.Forms;
 using TorveNor.Data.ORMapper;
 using TorveNor.Design.ConfigurationStorage;
-using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Services.ConfigurationStorage;
 using TorveNor.ServiceLayer.Services.Folder;
 using Welnotec.Components;
@@ -83,13 +81,8 @@ namespace Tests.Portal
                 registration.SetData(ObjectGraphSerializer.Serialize(page));
                 new ORM<ElementRegistration>().Store(registration);
 
-                int port;
-                string dir;
-                Process portal = StartPortal(ConfigurationService.OpenInDomain(), out port, out dir);
-                try
+                LoggedIn((port, cookies) =>
                 {
-                    CookieContainer cookies = new CookieContainer();
-                    Body(Get(port, "/Home/Index?UserId=admin@localhost&Password=admin", cookies));
                     HttpWebResponse response = Get(port, "/HtmlPage/Page/Index?isSLPage=false&folderId=" + folderId, cookies);
                     Assert.Equal(HttpStatusCode.OK, response.StatusCode);
                     string shown = Body(response);
@@ -101,11 +94,7 @@ namespace Tests.Portal
                     Assert.Contains("<li class=\"current\">Shipped</li>", shown);
                     Assert.Contains("<h3 class=\"part-title\">Sales by month</h3>", shown);
                     Assert.Contains(">On the canvas</span>", shown);
-                }
-                finally
-                {
-                    Stop(portal, dir);
-                }
+                });
             }
         }
     }

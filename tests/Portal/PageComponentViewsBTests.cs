@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.Net;
 using System.Text.RegularExpressions;
-using Decisions.Silverlight.UI.Forms;
 using TorveNor.Data.ORMapper;
 using TorveNor.Design.ConfigurationStorage;
-using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Services.ConfigurationStorage;
 using TorveNor.ServiceLayer.Services.Folder;
 using Welnotec.Components;
@@ -87,19 +83,8 @@ namespace Tests.Portal
                     StorePage(folderId, name, Activator.CreateInstance(typeof(SilverLabel).Assembly.GetType(line.Split(':')[0] + "." + name, true)));
                 }
 
-            int configurationPort = Tests.Server.HostJobsTests.FreePort();
-            AppDomain domain = AppDomain.CreateDomain("RunningPortalViewsB", null, AppDomain.CurrentDomain.SetupInformation);
-            domain.SetData("port", configurationPort);
-            domain.SetData("http", Settings.GetSettings().HttpEndpointPort.Value);
-            domain.DoCallBack(ConfigurationService.Open);
-            int port;
-            string dir;
-            Process portal = StartPortal(configurationPort, out port, out dir);
-            try
+            LoggedIn((port, cookies) =>
             {
-                CookieContainer cookies = new CookieContainer();
-                Body(Get(port, "/Home/Index?UserId=admin@localhost&Password=admin", cookies));
-
                 string shown = Body(Get(port, "/HtmlPage/Page/Index?isSLPage=false&defaultPageName=Overview&folderId=" + folderId, cookies));
                 Assert.Contains("<h4 class=\"tab-header\">First tab</h4>", shown);
                 Assert.Contains("checked=\"checked\" />I agree</label>", shown);
@@ -116,11 +101,7 @@ namespace Tests.Portal
                         failed.Add(type + ": " + Regex.Match(body, "error-message\">([^<]*)").Groups[1].Value);
                 }
                 Assert.Empty(failed);
-            }
-            finally
-            {
-                Stop(portal, dir);
-            }
+            });
         }
     }
 }

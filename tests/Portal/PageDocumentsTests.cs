@@ -1,11 +1,8 @@
 using System;
 using System.Linq;
 using System.Text;
-using RenroNix;
-using TorveNor;
 using TorveNor.Data.DataTypes;
 using TorveNor.ServiceLayer;
-using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Services.Chat;
 using TorveNor.ServiceLayer.Services.Comment;
 using TorveNor.ServiceLayer.Services.Document;
@@ -18,16 +15,10 @@ namespace Tests.Portal
     /// <summary>The documents, comments and chats of a folder through their clients, as the page's jobs call them. Needs the local PostgreSQL.</summary>
     public class PageDocumentsTests
     {
-        static SessionUserContext Login()
-        {
-            Tests.Report.ReportViewServiceTests.HostCoreServices();
-            return new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext() { UserID = Settings.GetSettings().DefaultAccountEmailAddress, Password = EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD });
-        }
-
         [Fact]
         public void DocumentCommentKeepsItsFileInTheFolder()
         {
-            SessionUserContext user = Login();
+            SessionUserContext user = ServerFixture.Login();
             string folderId = Guid.NewGuid().ToString();
             new CommentServiceClient().AddDocumentComment(user, folderId, new Comment() { CommentName = "Spec" }, new FileData("spec.txt", Encoding.UTF8.GetBytes("v1")));
 
@@ -39,7 +30,7 @@ namespace Tests.Portal
         [Fact]
         public void KnowledgeBaseSearchesTheFolderItemsByType()
         {
-            SessionUserContext user = Login();
+            SessionUserContext user = ServerFixture.Login();
             string folderId = Guid.NewGuid().ToString();
             new DocumentServiceClient().AddDocument(user, folderId, new TitleDescriptionAndFile() { Title = "Manual", File = new FileData("m.txt", new byte[1]) });
             new CommentServiceClient().AddQuickComment(user, folderId, "see the manual");
@@ -52,7 +43,7 @@ namespace Tests.Portal
         [Fact]
         public void ChatOfAFolderHasItsCreatorAsParticipant()
         {
-            SessionUserContext user = Login();
+            SessionUserContext user = ServerFixture.Login();
             string folderId = Guid.NewGuid().ToString();
             ChatServiceClient chats = new ChatServiceClient();
             string chatId = chats.CreateChat(user, "Chat", ChatType.GROUP, ChatClosingOptions.NEVER_CLOSE, folderId, "30");

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text;
-using System.Web;
 using System.Web.Mvc;
-using System.Web.Routing;
 using TorveNor;
 using TorveNor.Data.DataTypes;
 using TorveNor.Data.ORMapper;
@@ -36,7 +33,6 @@ using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
 using ZalvoVia.Mvc.Host.Models;
 using ZalvoVia.Mvc.Host.Models.Account;
 using ZalvoVia.Mvc.Host.Models.PropertyGrid;
-using ZalvoVia.Security.Security;
 using PortalContexts = ZalvoVia.Mvc.Host.Models.PropertyGrid.DynamicObjectContextProvider;
 
 namespace Tests.Portal
@@ -53,20 +49,14 @@ namespace Tests.Portal
         public PagePartsTests()
         {
             ServerFixture.UsePortalFolder();
-            session = session ?? new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext() { UserID = Settings.GetSettings().DefaultAccountEmailAddress, Password = RenroNix.EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD });
+            session = session ?? ServerFixture.Login();
         }
 
-        static readonly System.Web.SessionState.HttpSessionStateContainer browserSession = new System.Web.SessionState.HttpSessionStateContainer("s",
-            new System.Web.SessionState.SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false);
+        static readonly System.Web.SessionState.HttpSessionStateContainer browserSession = ServerFixture.NewSession();
 
         static PageController Page(string query = "")
         {
-            HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/HtmlPage/Page", query), new HttpResponse(new StringWriter()));
-            System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, browserSession);
-            HttpContext.Current.User = new DecisionsPrincipal(new DecisionsIdentity(Settings.GetSettings().DefaultInstanceName, session.SessionValue, session, true));
-            PageController controller = new PageController();
-            controller.ControllerContext = new ControllerContext(new HttpContextWrapper(HttpContext.Current), new RouteData(), controller);
-            return controller;
+            return ServerFixture.Request(new PageController(), session, "/HtmlPage/Page", query, browserSession);
         }
 
         static string NewFolder(string name)

@@ -1,19 +1,14 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
-using System.Web.Routing;
 using Decisions.Silverlight.UI.Forms;
 using TorveNor.Data.ORMapper;
 using TorveNor.Design.ConfigurationStorage;
-using TorveNor.Design.Flow.Service.Execution;
 using TorveNor.Design.Report;
 using TorveNor.Design.Report.Service;
 using TorveNor.Design.Report.Service.Comunication;
-using TorveNor.ServiceLayer;
-using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Services.ConfigurationStorage;
 using TorveNor.ServiceLayer.Services.Folder;
 using TorveNor.ServiceLayer.Services.Portal;
@@ -27,7 +22,6 @@ using ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
 using ZalvoVia.Mvc.Host.Helpers;
 using ZalvoVia.Mvc.Host.Models;
-using ZalvoVia.Security.Security;
 
 namespace Tests.Portal
 {
@@ -43,41 +37,17 @@ namespace Tests.Portal
         static PageRenderTests()
         {
             ServerFixture.UsePortalFolder();
-            Tests.Report.ReportViewServiceTests.HostCoreServices();
-            session = new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext() { UserID = Settings.GetSettings().DefaultAccountEmailAddress, Password = RenroNix.EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD });
+            session = ServerFixture.Login();
         }
 
         public PageRenderTests()
         {
-            Tests.Report.ReportViewServiceTests.HostCoreServices();
-        }
-
-        static T Request<T>(T controller, string query = "") where T : Controller
-        {
-            HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/HtmlPage/Page", query), new HttpResponse(new StringWriter()));
-            System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new System.Web.SessionState.HttpSessionStateContainer("s",
-                new System.Web.SessionState.SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false));
-            HttpContext.Current.User = new DecisionsPrincipal(new DecisionsIdentity(Settings.GetSettings().DefaultInstanceName, session.SessionValue, session, true));
-            controller.ControllerContext = new ControllerContext(new PortalContext(HttpContext.Current), new RouteData(), controller);
-            return controller;
-        }
-
-        /// <summary>The request as the portal's host gives it: paths map into the portal's folder (Mono maps none without a host).</summary>
-        class PortalContext : HttpContextWrapper
-        {
-            public PortalContext(HttpContext context) : base(context) { }
-            public override HttpServerUtilityBase Server { get { return new PortalServer(); } }
-        }
-
-        class PortalServer : HttpServerUtilityBase
-        {
-            public override string MapPath(string path) { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../007_ZalvoVia", path.TrimStart('~', '/')); }
-            public override string HtmlEncode(string s) { return HttpUtility.HtmlEncode(s); }
+            ServerFixture.Restore();
         }
 
         static PageController Page()
         {
-            return Request(new PageController());
+            return ServerFixture.Request(new PageController(), session, "/HtmlPage/Page");
         }
 
         static string Store(string folderId, string name, ElementType type, object definition = null, byte[] thumbnail = null)
@@ -127,7 +97,7 @@ namespace Tests.Portal
         {
             string formId; Guid boxId;
             string flowId = FormTests.StoreFlow(out formId, out boxId);
-            FormSurfaceModel shown = (FormSurfaceModel)((PartialViewResult)Request(new FormController(), "name=Ann").RunFlow(flowId, "i1")).Model;
+            FormSurfaceModel shown = (FormSurfaceModel)((PartialViewResult)ServerFixture.Request(new FormController(), session, "/HtmlPage/Page", "name=Ann").RunFlow(flowId, "i1")).Model;
             UserDataCache.FillFormCacheAndGetModel(shown.FlowTrackingId, formId);
 
             ViewResult form = (ViewResult)Page().DisplayForm(formId, shown.FlowTrackingId);

@@ -29,7 +29,7 @@ namespace Tests.Portal
 
         PageController Page(string action)
         {
-            PageController controller = PortalControllersTests.Request(new PageController(), "/HtmlPage/Page/" + action);
+            PageController controller = ServerFixture.Request(new PageController(), PortalControllersTests.session, "/HtmlPage/Page/" + action);
             controller.Session[ZalvoVia.Security.UserContextHolder.CLIENT_EVENT_SESSION_ID] = clientSession;
             return controller;
         }

@@ -1,18 +1,11 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Web;
 using System.Web.Mvc;
-using System.Web.Routing;
-using System.Web.SessionState;
 using Newtonsoft.Json.Linq;
-using RenroNix;
 using Tests.Report;
 using TorveNor.Data.ORMapper;
 using TorveNor.Design.Report;
 using TorveNor.Design.Report.Service.Comunication;
-using TorveNor.ServiceLayer;
-using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Services.ContextData;
 using TorveNor.ServiceLayer.Utilities;
 using Xunit;
@@ -20,7 +13,6 @@ using ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
 using ZalvoVia.Mvc.Host.Models;
 using ZalvoVia.Security;
-using ZalvoVia.Security.Security;
 
 namespace Tests.Portal
 {
@@ -33,22 +25,15 @@ namespace Tests.Portal
     {
         const string Part = "{\"SelectedReportViews\":[\"Data\"]}";
 
-        readonly SessionUserContext user = new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext() { UserID = Settings.GetSettings().DefaultAccountEmailAddress, Password = EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD });
+        readonly SessionUserContext user = ServerFixture.Login();
 
         /// <summary>A request of the test's portal session (the report contexts are cached for it) as MVC routes it to the action.</summary>
         PageController Page(string action)
         {
-            HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/HtmlPage/Page/" + action, ""), new HttpResponse(new StringWriter()));
-            SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer("s", new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true,
-                HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
-            HttpContext.Current.Session[ZalvoVia.Security.UserContextHolder.CLIENT_EVENT_SESSION_ID] = user.SessionValue;
-            HttpContext.Current.User = new DecisionsPrincipal(new DecisionsIdentity(Settings.GetSettings().DefaultInstanceName, user.SessionValue, user, true));
-            PageController controller = new PageController();
-            RouteData route = new RouteData();
-            route.Values["controller"] = "Page";
-            route.Values["action"] = action;
-            controller.ControllerContext = new ControllerContext(new HttpContextWrapper(HttpContext.Current), route, controller);
-            controller.Url = new UrlHelper(controller.ControllerContext.RequestContext);
+            PageController controller = ServerFixture.Request(new PageController(), user, "/HtmlPage/Page/" + action);
+            controller.Session[ZalvoVia.Security.UserContextHolder.CLIENT_EVENT_SESSION_ID] = user.SessionValue;
+            controller.RouteData.Values["controller"] = "Page";
+            controller.RouteData.Values["action"] = action;
             return controller;
         }
 

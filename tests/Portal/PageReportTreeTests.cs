@@ -4,8 +4,6 @@ using TorveNor.Data.ORMapper;
 using TorveNor.Design.Report;
 using TorveNor.Design.Report.Service;
 using TorveNor.Design.Report.Service.Comunication;
-using TorveNor.ServiceLayer;
-using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Services.Folder;
 using TorveNor.ServiceLayer.Utilities;
 using Xunit;
@@ -18,8 +16,7 @@ namespace Tests.Portal
         [Fact]
         public void TreeHoldsTheCurrentFolderReportsAndItsSubFolders()
         {
-            Tests.Report.ReportViewServiceTests.HostCoreServices();
-            SessionUserContext user = new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext() { UserID = Settings.GetSettings().DefaultAccountEmailAddress, Password = RenroNix.EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD });
+            SessionUserContext user = ServerFixture.Login();
             string folderId = Guid.NewGuid().ToString();
             FolderService.Instance.EnsureFolder(folderId, "Sales", null);
             FolderService.Instance.EnsureFolder(folderId + "/q1", "Q1", folderId);

@@ -1,9 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Web;
 using System.Web.Mvc;
-using System.Web.Routing;
 using Decisions.Model;
 using Decisions.Models;
 using Newtonsoft.Json;
@@ -14,12 +12,10 @@ using TorveNor.Design.Report.Service;
 using TorveNor.Design.Report.Service.Comunication;
 using TorveNor.Design.Report.Tiles;
 using TorveNor.ServiceLayer;
-using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Utilities;
 using Xunit;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers;
 using ZalvoVia.Mvc.Host.Models;
-using ZalvoVia.Security.Security;
 
 namespace Tests.Portal
 {
@@ -35,21 +31,13 @@ namespace Tests.Portal
 
         static PageReportViewsTests()
         {
-            // The portal's folder as the application's (System.Web reads its Web.config), as PortalControllersTests sets it.
-            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(PortalControllersTests).TypeHandle);
-            session = new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext() { UserID = Settings.GetSettings().DefaultAccountEmailAddress, Password = RenroNix.EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD });
+            ServerFixture.UsePortalFolder();
+            session = ServerFixture.Login();
         }
 
         static PageController Page(string query = "")
         {
-            HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/HtmlPage/Page", query), new HttpResponse(new StringWriter()));
-            System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new System.Web.SessionState.HttpSessionStateContainer("s",
-                new System.Web.SessionState.SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false));
-            HttpContext.Current.User = new DecisionsPrincipal(new DecisionsIdentity(Settings.GetSettings().DefaultInstanceName, session.SessionValue, session, true));
-            PageController controller = new PageController();
-            controller.ControllerContext = new ControllerContext(new HttpContextWrapper(HttpContext.Current), new RouteData(), controller);
-            controller.Url = new UrlHelper(controller.ControllerContext.RequestContext, new RouteCollection());
-            return controller;
+            return ServerFixture.Request(new PageController(), session, "/HtmlPage/Page", query);
         }
 
         string OpenView(ReportViewConfiguration configuration = null)

@@ -1,12 +1,8 @@
-using System;
-using System.Linq;
 using System.ServiceModel;
 using RenroNix;
-using TorveNor;
 using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Services.Folder;
-using TorveNor.ServiceLayer.Services.ServiceManagement;
 using TorveNor.ServiceLayer.Utilities;
 using Xunit;
 
@@ -35,7 +31,7 @@ namespace Tests.Portal
         [Fact]
         public void HomeFolderTreeOfTheUser()
         {
-            SessionUserContext session = new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext() { UserID = email, Password = EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD });
+            SessionUserContext session = ServerFixture.Login();
             FolderServiceClient folders = new FolderServiceClient();
 
             FolderForTree[] roots = folders.GetMyRootFoldersForTree(session);

@@ -72,6 +72,24 @@ namespace Tests.Portal
             Process.Start("rm", string.Format("-rf \"{0}\"", dir)).WaitForExit();
         }
 
+        /// <summary>The portal started on the configuration service opened in a domain, the default administrator logged in: the test given its port and cookies.</summary>
+        static void LoggedIn(Action<int, CookieContainer> test)
+        {
+            int port;
+            string dir;
+            Process portal = StartPortal(ConfigurationService.OpenInDomain(), out port, out dir);
+            try
+            {
+                CookieContainer cookies = new CookieContainer();
+                Body(Get(port, "/Home/Index?UserId=admin@localhost&Password=admin", cookies));
+                test(port, cookies);
+            }
+            finally
+            {
+                Stop(portal, dir);
+            }
+        }
+
         static HttpWebResponse Get(int port, string path, CookieContainer cookies)
         {
             HttpWebRequest request = WebRequest.CreateHttp(string.Format("http://127.0.0.1:{0}{1}", port, path));
@@ -149,13 +167,8 @@ namespace Tests.Portal
         [Fact]
         public void RunsAStoredFlowAndItsAssignedFormTakesTheUsersInput()
         {
-            int port;
-            string dir;
-            Process portal = StartPortal(ConfigurationService.OpenInDomain(), out port, out dir);
-            try
+            LoggedIn((port, cookies) =>
             {
-                CookieContainer cookies = new CookieContainer();
-                Body(Get(port, "/Home/Index?UserId=admin@localhost&Password=admin", cookies));
                 string formId; Guid boxId;
                 string flowId = FormTests.StoreFlow(out formId, out boxId, null, Settings.GetSettings().DefaultAccountEmailAddress);
 
@@ -171,11 +184,7 @@ namespace Tests.Portal
                 string[] hello = fields.Concat(new[] { "Hello" }).ToArray();
                 Assert.Contains("\"IsFormSumbit\":true", Post(port, "/HtmlPage/Form/ContinueFlow", cookies, hello));
                 Assert.Contains("<dt>greeting</dt><dd>Hello</dd>", Post(port, "/HtmlPage/Form/ContinueFlow", cookies, hello));
-            }
-            finally
-            {
-                Stop(portal, dir);
-            }
+            });
         }
 
         [Fact]

@@ -1,9 +1,5 @@
 using System;
 using System.Linq;
-using RenroNix;
-using TorveNor;
-using TorveNor.ServiceLayer;
-using TorveNor.ServiceLayer.Services.ServiceManagement;
 using TorveNor.Data.ORMapper;
 using TorveNor.Design.Report;
 using TorveNor.Design.Report.Matrix;
@@ -37,12 +33,6 @@ namespace Tests.Report
     [Collection("Server")]
     public class ReportViewServiceTests
     {
-        /// <summary>The core services as ServerFixture hosts them (again if a test closed them), the clients pointed there.</summary>
-        internal static void HostCoreServices()
-        {
-            ServerFixture.Restore();
-        }
-
         internal static StoredReport StoreOrdersReport(string batch)
         {
             ORM<ReportTestOrder> orders = new ORM<ReportTestOrder>();
