@@ -10,5 +10,7 @@ dotnet build 009_RenroNix/RenroNix.csproj -nologo -v q
 bash scripts/register-webhost.sh
 bin="$PWD/009_RenroNix/bin/Debug"
 mkdir -p run
-MONO_IOMAP=all mono-service -l:"$PWD/run/server.lock" -d:"$bin" "$bin/RenroNix.exe" "$@"
+# Mono's WCF holds a pool thread per hosted HTTP service (~100 in the control instance); from its default floor the
+# pool grows by ~2 threads a second, and a call to the control instance waited that long (~100 s at boot).
+MONO_IOMAP=all MONO_THREADS_PER_CPU=50 mono-service -l:"$PWD/run/server.lock" -d:"$bin" "$bin/RenroNix.exe" "$@"
 echo "server started; log: $bin/Logs/Server.log; stop: kill \$(cat run/server.lock)"

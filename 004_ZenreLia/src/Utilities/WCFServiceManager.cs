@@ -46,6 +46,10 @@ namespace ZenreLia.Utilities
                 foreach (EndPointDefinition endPoint in endPoints)
                     if (endPoint is BasicHTTPEndPointDefinition && host.Description.Behaviors.Find<ServiceMetadataBehavior>() == null)
                         host.Description.Behaviors.Add(new ServiceMetadataBehavior() { HttpGetEnabled = true, HttpGetUrl = new Uri(endPoint.GetUrl(serviceName)) });
+                // Under Mono an HTTP listener gives one channel at a time, and asking it for one more holds a pool thread
+                // until the first closes: one session per HTTP host spares that thread (the pool grows slowly at boot).
+                if (Array.TrueForAll(endPoints, e => e is BasicHTTPEndPointDefinition))
+                    host.Description.Behaviors.Add(new ServiceThrottlingBehavior() { MaxConcurrentSessions = 1 });
                 host.Open();
                 hosts.Add(serviceName, host);
                 log.LogDebug(null, "service '{0}' hosted", serviceName);
