@@ -6,5 +6,6 @@ bash scripts/setup.sh
 bash scripts/start-db.sh
 bash scripts/register-webhost.sh
 export MONO_IOMAP=all
+export MONO_THREADS_PER_CPU=50 # as scripts/start-server.sh: the tests host the core's HTTP services too
 dotnet build All.sln -nologo -v q
 dotnet test All.sln --no-build -nologo -v q

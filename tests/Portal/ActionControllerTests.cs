@@ -26,6 +26,7 @@ namespace Tests.Portal
     /// ActionController's jobs as MVC calls them: the request's user is the logged-in admin, the server's services run
     /// in-process (PortalServicesTests hosts them). Needs the local PostgreSQL.
     /// </summary>
+    [Collection("Server")]
     public class ActionControllerTests
     {
         static readonly SessionUserContext session;
