@@ -182,7 +182,10 @@ namespace Tests.Portal
                     .Concat(new[] { "_outcomePath", "Submit", boxId.ToString() }).ToArray();
                 Assert.Contains("\"IsFormSumbit\":false", Post(port, "/HtmlPage/Form/ContinueFlow", cookies, fields.Concat(new[] { "" }).ToArray()));
                 string[] hello = fields.Concat(new[] { "Hello" }).ToArray();
-                Assert.Contains("\"IsFormSumbit\":true", Post(port, "/HtmlPage/Form/ContinueFlow", cookies, hello));
+                string accepted = Post(port, "/HtmlPage/Form/ContinueFlow", cookies, hello);
+                Assert.Contains("\"IsFormSumbit\":true", accepted);
+                // the refused submit's issues (at the box and at the Submit button) are gone once the box is filled
+                Assert.Contains("\"CustomValidations\":{}", accepted);
                 Assert.Contains("<dt>greeting</dt><dd>Hello</dd>", Post(port, "/HtmlPage/Form/ContinueFlow", cookies, hello));
             });
         }

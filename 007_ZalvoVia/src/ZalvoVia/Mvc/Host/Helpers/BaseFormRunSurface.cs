@@ -1098,6 +1098,8 @@ namespace ZalvoVia.Mvc.Host.Helpers
             }
             else
             {
+                // None left: what a refused submit showed on the path's buttons is cleared.
+                this.ShowPathValidationIssues(outcomeName, componentIssuesOnOutcomePath);
                 this.SelectPath(outcomeName, formData);
             }
         }
