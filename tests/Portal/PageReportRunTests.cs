@@ -102,6 +102,19 @@ namespace Tests.Portal
         }
 
         [Fact]
+        public void GridPageKeepsTheRowsOfItsColumnFilter()
+        {
+            StoredReport report = StoreReport("Reports");
+            ReportViewCommonModel model = Load(report);
+            Page("DisplayGridPage").DisplayGridPage(report.ReportId, "Reports", null); // the grid's first page is the loaded one
+
+            JObject json = JObject.FromObject(((JsonResult)Page("DisplayGridPage").DisplayGridPage(report.ReportId, "Reports",
+                model.ReportContextInfo.ReportViewContext.ContextId, filterByData: "Region||we")).Data);
+            Assert.Equal(2, (int)json["records"]);
+            Assert.Equal(new[] { "West", "West" }, json["rows"].Select(r => (string)r["Region"]));
+        }
+
+        [Fact]
         public void RuntimeFiltersNarrowTheCachedReport()
         {
             StoredReport report = StoreReport("Reports");

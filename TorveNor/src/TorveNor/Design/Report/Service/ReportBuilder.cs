@@ -13,8 +13,8 @@ using TorveNor.Utilities;
 namespace TorveNor.Design.Report.Service
 {
     /// <summary>
-    /// Builds a report from its stored entities: selects them by the configuration's filter values and
-    /// text filter, orders them by its groups then its sorts, cuts a page into rows of its columns, and
+    /// Builds a report from its stored entities: selects them by the configuration's filter values, column
+    /// filters and text filter, orders them by its groups then its sorts, cuts a page into rows of its columns, and
     /// sums them up by headings of field values (the groups' sub-totals, the matrix).
     /// </summary>
     public static class ReportBuilder
@@ -40,6 +40,8 @@ namespace TorveNor.Design.Report.Service
                 string field = FieldOf(columns, filter.Name), wanted = Text(filter.OutputValue);
                 rows = rows.Where(r => string.Equals(Text(GetValue(r, field)), wanted, StringComparison.OrdinalIgnoreCase));
             }
+            foreach (ReportColumnInfo column in columns.Where(c => !string.IsNullOrEmpty(c.FilterText)))
+                rows = rows.Where(r => Text(GetValue(r, column.FieldName)).IndexOf(column.FilterText, StringComparison.OrdinalIgnoreCase) >= 0);
             string search = configuration.TextFilter;
             if (!string.IsNullOrEmpty(search))
                 rows = rows.Where(r => columns.Any(c => Text(GetValue(r, c.FieldName)).IndexOf(search, StringComparison.OrdinalIgnoreCase) >= 0));
