@@ -64,10 +64,15 @@ namespace PDFCreator
             };
         }
 
-        /// <summary>The matrix's column headings nested as they are, its row headings flattened to their paths.</summary>
+        /// <summary>
+        /// The matrix's column headings nested as they are, its row headings flattened to their paths, then the total row
+        /// the creator draws last (its heading only): the sub-totals' own, else one added.
+        /// </summary>
         private static Matrix ToMatrix(string title, Output output)
         {
             List<DataDimension> columns = Leaves(output.Columns).ToList(), rows = Leaves(output.Rows).ToList();
+            if (rows.LastOrDefault()?.DimensionType != DataDimensionType.Closure)
+                rows.Add(new DataDimension { Name = "Total", DimensionType = DataDimensionType.Closure });
             Dictionary<Point, string> data = new Dictionary<Point, string>();
             for (int x = 0; x < columns.Count; x++)
                 for (int y = 0; y < rows.Count; y++)

@@ -1,8 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using PDFCreator;
+using PdfSharpCore.Pdf;
+using PdfSharpCore.Pdf.Content;
+using PdfSharpCore.Pdf.Content.Objects;
+using PdfSharpCore.Pdf.IO;
 using TorveNor.Design.Page;
 using TorveNor.Design.Page.Layouts;
 using TorveNor.Design.Report;
@@ -42,6 +48,29 @@ namespace Tests.Report
             string path = Path.Combine(PrintExportService.ExportDirectory, folderId, "report.pdf");
             Assert.StartsWith("%PDF-", Encoding.ASCII.GetString(File.ReadAllBytes(path)));
             Assert.Equal(new FileInfo(path).Length, client.GetExportedFileSize(user, folderId));
+        }
+
+        /// <summary>The text a PDF's pages draw, its strings joined by spaces.</summary>
+        static string PdfText(string path)
+        {
+            Func<CObject, IEnumerable<string>> strings = null;
+            strings = o => o is CString ? new[] { ((CString)o).Value } : o is COperator ? strings(((COperator)o).Operands)
+                : o is CSequence ? Enumerable.Range(0, ((CSequence)o).Count).SelectMany(i => strings(((CSequence)o)[i])) : new string[0]; // its generic enumerator is not written
+            return string.Join(" ", PdfReader.Open(path, PdfDocumentOpenMode.Import).Pages.Cast<PdfPage>().SelectMany(p => strings(ContentReader.ReadContent(p))));
+        }
+
+        [Fact]
+        public void PdfOfAMatrixShowsEveryRowsValues()
+        {
+            AppDomain.CurrentDomain.Load(typeof(PDFExportRenderer).Assembly.GetName()); // the PDF module loaded, as the server loads its modules
+            StoredReport report = ReportViewServiceTests.StoreOrdersReport(Guid.NewGuid().ToString());
+            PrintExportServiceClient client = new PrintExportServiceClient();
+            string folderId = Wait(client, client.StartPDFExportJob(user, new ExportMatrixView { ReportId = report.ReportId, FolderId = report.FolderId }, new PDFSettings()));
+
+            string text = PdfText(Path.Combine(PrintExportService.ExportDirectory, folderId, "report.pdf"));
+            Assert.Contains("East 5 3 9", text);
+            Assert.Contains("West 2 7", text);
+            Assert.Contains("North 1", text);
         }
 
         [Fact]
