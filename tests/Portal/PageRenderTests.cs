@@ -50,7 +50,7 @@ namespace Tests.Portal
             return ServerFixture.Request(new PageController(), session, "/HtmlPage/Page");
         }
 
-        static string Store(string folderId, string name, ElementType type, object definition = null, byte[] thumbnail = null)
+        internal static string Store(string folderId, string name, ElementType type, object definition = null, byte[] thumbnail = null)
         {
             ElementRegistration registration = new ElementRegistration { ComponentRegistrationId = Guid.NewGuid().ToString(), EntityName = name, ElementType = type, EntityFolderID = folderId, Thumbnail = thumbnail };
             if (definition != null) registration.SetData(ObjectGraphSerializer.Serialize(definition));

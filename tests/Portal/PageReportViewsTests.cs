@@ -3,18 +3,25 @@ using System.IO;
 using System.Linq;
 using System.Web.Mvc;
 using Decisions.Model;
+using Decisions.Silverlight.UI.Forms;
 using Decisions.Models;
 using Newtonsoft.Json;
 using TorveNor.Data.ORMapper;
+using TorveNor.Design.ConfigurationStorage;
 using TorveNor.Design.Page;
 using TorveNor.Design.Report;
 using TorveNor.Design.Report.Service;
 using TorveNor.Design.Report.Service.Comunication;
 using TorveNor.Design.Report.Tiles;
 using TorveNor.ServiceLayer;
+using TorveNor.ServiceLayer.Services.ConfigurationStorage;
 using TorveNor.ServiceLayer.Utilities;
+using Welnotec.Components;
+using Welnotec.Components.Page.ReportViewer;
+using Welnotec.Designers.Forms.Containers;
 using Xunit;
 using ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers;
+using ZalvoVia.Mvc.Host.Areas.HtmlPage.Models;
 using ZalvoVia.Mvc.Host.Models;
 
 namespace Tests.Portal
@@ -136,6 +143,31 @@ namespace Tests.Portal
             Assert.Contains(typeof(PDFCreator.PDFExportRenderer), TorveNor.Utilities.TypeUtilities.FindAllPublicTypes(typeof(IPDFExportRenderer)));
             folderId = (string)((JsonResult)Page().PrintButtonPreview(new PrintExportModel { FolderId = report.FolderId, PageOrReportContextId = contextId, PrintExporterType = "pdf", SelectedView = "Data Grid" })).Data;
             Assert.StartsWith("%PDF-", File.ReadAllText(Path.Combine(PrintExportService.ExportDirectory, folderId, "report.pdf")));
+        }
+
+        [Fact]
+        public void PrintPreviewPrintsAStoredPageWithItsValues()
+        {
+            SilverVerticalStack stack = new SilverVerticalStack();
+            stack.Children.Add(new SilverStackChildInfo(new SilverLabel { Text = "Customer" }));
+            stack.Children.Add(new SilverStackChildInfo(new SilverTextBox { DataName = "Name" }));
+            stack.Children.Add(new SilverStackChildInfo(new ReportViewerPart { DefaultReportID = report.ReportId }));
+            SilverlightPageViewModel page = ObjectGraphSerializer.Deserialize(ObjectGraphSerializer.Serialize(new SilverlightPageViewModel { Root = stack }), new SilverlightPageViewModel());
+            string pageId = PageRenderTests.Store(report.FolderId, "Order", ElementType.Page, page);
+            // the page's current values, by component id, as the portal sends them
+            string data = "{\"" + page.Root.GetChildren<SilverTextBox>().Single().ComponentId + "\":[{\"Name\":\"Name\",\"OutputValue\":\"Ann\"}]}";
+            Func<string, string> print = type => Path.Combine(PrintExportService.ExportDirectory, (string)((JsonResult)Page().PrintButtonPreview(new PrintExportModel
+                { FolderId = report.FolderId, PageOrReportContextId = pageId, IsPage = true, PrintExporterType = type, Data = data })).Data, "report.");
+
+            string html = File.ReadAllText(print("html") + "html");
+            Assert.Contains("<td>Customer</td>", html);
+            Assert.Contains("<td>Ann</td>", html);
+            Assert.Contains("<tr><td>East</td><td>Pins</td><td>9</td></tr>", html);
+            using (var xlsx = System.IO.Compression.ZipFile.OpenRead(print("xls") + "xlsx"))
+            using (var sheet = new StreamReader(xlsx.GetEntry("xl/worksheets/sheet1.xml").Open()))
+                Assert.Contains("<t>Ann</t>", sheet.ReadToEnd());
+            Assert.Contains(typeof(PDFCreator.PDFExportRenderer), TorveNor.Utilities.TypeUtilities.FindAllPublicTypes(typeof(IPDFExportRenderer))); // loaded, as the server loads 012
+            Assert.StartsWith("%PDF-", File.ReadAllText(print("pdf") + "pdf"));
         }
 
         [Fact]

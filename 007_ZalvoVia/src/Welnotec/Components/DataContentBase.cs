@@ -1,12 +1,16 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using TorveNor;
 using TorveNor.Design.ConfigurationStorage;
 using TorveNor.Design.ConfigurationStorage.Attributes;
 using TorveNor.Design.Flow.Mapping;
+using TorveNor.Design.Page;
+using TorveNor.Design.Page.Layouts;
 using TorveNor.Design.Properties;
 using TorveNor.Design.Properties.Attributes;
+using TorveNor.ServiceLayer.Services.ContextData;
 using TorveNor.Utilities;
 using Decisions.Silverlight.UI.Core.FormDesignerModel;
 
@@ -17,7 +21,7 @@ namespace Welnotec.Components
     /// DataName and hands it back on the outcome paths listed as required or optional.
     /// </summary>
     [Writable]
-    public abstract class DataContentBase<CT, DT> : ContentBase<CT>, ISilverFormDataProducerEx, ISilverFormDataConsumer, IRuntimeValidationProvider, IRuntimeValidationRulesProvider, ISilverFormEventsProvider
+    public abstract class DataContentBase<CT, DT> : ContentBase<CT>, ISilverFormDataProducerEx, ISilverFormDataConsumer, IRuntimeValidationProvider, IRuntimeValidationRulesProvider, ISilverFormEventsProvider, IPrintExport
     {
         protected DataContentBase()
         {
@@ -274,6 +278,14 @@ namespace Welnotec.Components
         }
 
         public void FillOutcomePaths() {
+        }
+
+        /// <summary>Printed as the page shows it: the value under DataName in the page's runtime data of this component, else the default value.</summary>
+        public ExportElement Export(PrintExportContext context) {
+            DataPair[] values = null;
+            context.RuntimeData?.TryGetValue(ComponentId.ToString(), out values);
+            DataPair value = (values ?? new DataPair[0]).FirstOrDefault(v => v.Name == DataName);
+            return new ExportText { Text = Convert.ToString(value != null ? value.OutputValue : DefaultValue, CultureInfo.InvariantCulture) };
         }
 
         public override void Read(ReadStream stream) {

@@ -10,10 +10,14 @@ using System.Net;
 using System.ServiceModel;
 using System.Text;
 using System.Threading.Tasks;
+using TorveNor.Data.ORMapper;
+using TorveNor.Design.ConfigurationStorage;
+using TorveNor.Design.ConfigurationStorage.DataGraph;
 using TorveNor.Design.Page.Layouts;
 using TorveNor.Design.Report.Matrix;
 using TorveNor.Design.Report.Service;
 using TorveNor.Design.Report.Service.Comunication;
+using TorveNor.ServiceLayer.Services.ConfigurationStorage;
 using TorveNor.ServiceLayer.Utilities;
 using TorveNor.Utilities;
 
@@ -53,19 +57,31 @@ namespace TorveNor.Design.Page
             return Start(folder => WriteExcel(userContext, export, Path.Combine(folder, "report.xlsx")));
         }
 
-        /// <summary>Prints a report view, as a matrix when its SelectedView is "[Matrix]", else in the view named (a grid by default).</summary>
+        /// <summary>
+        /// Prints a page (no ReportContextId: the page's stored form tree, RegistrationId, exported with its RuntimeData),
+        /// or a report view, as a matrix when its SelectedView is "[Matrix]", else in the view named (a grid by default).
+        /// </summary>
         public string StartExportJob(AbstractUserContext userContext, PrintContext context)
         {
-            if (string.IsNullOrEmpty(context.ReportContextId))
-                throw new ArgumentException("Only report views are printed here; the page " + context.RegistrationId + " is not");
             ExportReportViewType view;
             Enum.TryParse((context.SelectedView ?? "").Trim('[', ']'), out view);
-            ExportElement export = context.SelectedView == "[Matrix]"
+            ExportElement export = string.IsNullOrEmpty(context.ReportContextId) ? PageExport(context)
+                : context.SelectedView == "[Matrix]"
                 ? new ExportMatrixView { FolderId = context.FolderId, ReportContextId = context.ReportContextId }
                 : (ExportElement)new ExportReportView { FolderId = context.FolderId, ReportContextId = context.ReportContextId, OutputType = view };
             if (context.ExportType == PrintContextType.PdfExport)
                 return StartPDFExportJob(userContext, export, null);
             return context.ExportType == PrintContextType.XlsExport ? StartExcelExportJob(userContext, export) : StartHtmlExportJob(userContext, export);
+        }
+
+        /// <summary>The print layout of a stored page: its form tree (an IPrintExport once read) exported in the folder with the page's runtime data.</summary>
+        private static ExportElement PageExport(PrintContext context)
+        {
+            ElementRegistration page = new ORM<ElementRegistration>().Fetch(context.RegistrationId);
+            IPrintExport tree = page == null ? null : ObjectGraphSerializer.Deserialize(page.GetData(false), ReferenceUpdatePolicy.NeverUpdate) as IPrintExport;
+            if (tree == null)
+                throw new ArgumentException("No printable page is stored under " + context.RegistrationId);
+            return tree.Export(new PrintExportContext { FolderId = context.FolderId, RuntimeData = context.RuntimeData });
         }
 
         /// <summary>Whether the job has ended; a job that failed throws its error here.</summary>

@@ -6,13 +6,15 @@ using Decisions.Silverlight.UI.Forms;
 using TorveNor.Utilities;
 using ZalvoVia.Mvc.Host.Models;
 using Decisions.Silverlight.UI.Core.FormDesignerModel;
+using TorveNor.Design.Page;
+using TorveNor.Design.Page.Layouts;
 
 namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Models
 {
     /// <summary>
     /// Model of data required to generate DecisionsSilverlight page.
     /// </summary>
-    public sealed class SilverlightPageViewModel : IWritable, IReadComplete
+    public sealed class SilverlightPageViewModel : IWritable, IReadComplete, IPrintExport
     {
         /// <summary>
         /// Gets or sets the <see cref="FolderView"/> of the page.
@@ -335,5 +337,10 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Models
 
         #endregion
 
+        /// <summary>The page printed (PrintExportService, a page's RegistrationId): its root's print layout.</summary>
+        public ExportElement Export(PrintExportContext context)
+        {
+            return (Root as IPrintExport)?.Export(context);
+        }
     }
 }
