@@ -4,6 +4,7 @@ set -e
 cd "$(dirname "$0")/.."
 bash scripts/setup.sh
 bash scripts/start-db.sh
+bash scripts/start-mail.sh
 bash scripts/register-webhost.sh
 export MONO_IOMAP=all
 export MONO_THREADS_PER_CPU=50 # as scripts/start-server.sh: the tests host the core's HTTP services too

@@ -44,6 +44,7 @@ namespace Tests
             AppDomain.CurrentDomain.SetData(".appVPath", "/");
             AppDomain.CurrentDomain.SetData(".hostingVirtualPath", "/");
             AppDomain.CurrentDomain.SetData(".hostingInstallDir", Path.GetDirectoryName(typeof(object).Assembly.Location));
+            AppDomain.CurrentDomain.SetData(".:!MonoAspNetHostedApp!:.", "yes"); // so Mono's configuration reads the Web.config there
         }
 
         /// <summary>A new session of the default administrator, the services hosted first (again if a test closed them).</summary>

@@ -139,6 +139,20 @@ namespace Tests.Portal
         }
 
         [Fact]
+        public void MailedExportArrivesWithItsAttachment()
+        {
+            string subject = Guid.NewGuid().ToString();
+            var window = (SendEmailModel)((ViewResult)Page().GetSendEmailWindow(new PrintExportModel { FolderId = report.FolderId, PageOrReportContextId = OpenView(), PrintExporterType = "html", SelectedView = "Matrix" })).Model;
+            Page().SendExportedFileInEmail(new SendEmailModel { To = "manager@example.com", Subject = subject, Message = "Orders", ExportedFolderId = window.ExportedFolderId });
+
+            // Received by the SMTP server of Web.config's mailSettings: scripts/start-mail.sh's, which keeps each message in run/mail.
+            var mail = Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../run/mail/new")).Select(File.ReadAllText).Single(m => m.Contains("Subject: " + subject));
+            Assert.Contains("X-RcptTo: manager@example.com", mail);
+            Assert.Contains("content-disposition: attachment; filename=report.html", mail);
+            Assert.Contains(Convert.ToBase64String(File.ReadAllBytes(Path.Combine(PrintExportService.ExportDirectory, window.ExportedFolderId, "report.html"))).Substring(0, 76), mail);
+        }
+
+        [Fact]
         public void DrillDownIntoACalendarDayLoadsItsRows()
         {
             string contextId = OpenView();
