@@ -5,10 +5,12 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.ServiceModel;
 using System.Threading;
+using System.Xml.Serialization;
 using RenroNix;
 using RenroNix.Instances;
 using TorveNor;
 using TorveNor.ServiceLayer;
+using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Services.ClientEvents;
 using TorveNor.ServiceLayer.Services.CodeBucket;
 using TorveNor.ServiceLayer.Services.ExecutionService.Context;
@@ -96,13 +98,22 @@ namespace Tests.Server
             HostInstanceCommunicationServiceHost.Open();
             try
             {
+                Directory.CreateDirectory("Modules"); // EnsureModuleDirectories makes it in the server
                 new StartControlInstance().Initialize();
                 AppDomain first = domains["Decisions.CONTROLINSTANCE"];
 
                 RestartInstanceJob.RestartInstanceOnCurrentServer(InstanceType.ControlInstance, "Decisions.CONTROLINSTANCE");
                 for (int i = 0; i < 100 && (!domains.ContainsKey("Decisions.CONTROLINSTANCE") || domains["Decisions.CONTROLINSTANCE"] == first); i++) Thread.Sleep(100);
 
-                Assert.NotSame(first, domains["Decisions.CONTROLINSTANCE"]);
+                // The restarted instance serves the core services again, at the port of the settings file its domain reads.
+                Settings file;
+                using (FileStream stream = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Settings.FileName))) file = (Settings)new XmlSerializer(typeof(Settings)).Deserialize(stream);
+                ServiceClientFactory.BaseUrl = string.Format("http://127.0.0.1:{0}/{1}/Decisions.CONTROLINSTANCE/API/", file.HttpEndpointPort, file.VirtualDirectoryName);
+                SessionUserContext session = null;
+                for (int i = 0; i < 60 && session == null; i++)
+                    try { session = new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext() { UserID = file.DefaultAccountEmailAddress, Password = EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD }); }
+                    catch (Exception) { Thread.Sleep(1000); } // still starting
+                Assert.NotNull(session);
             }
             finally
             {
