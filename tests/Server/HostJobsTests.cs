@@ -55,8 +55,8 @@ namespace Tests.Server
             try
             {
                 var factory = new ChannelFactory<IServerSocketManagerService>(new BasicHttpBinding(), string.Format("http://127.0.0.1:{0}/decisions/socketmanager", Settings.GetSettings().SocketManagerPort));
-                Assert.Equal(SocketsService.Instance.ServerPort, factory.CreateChannel().GetSocketPort());
-                factory.Close();
+                IServerSocketManagerService manager = factory.CreateChannel();
+                Assert.Equal(SocketsService.Instance.ServerPort, manager.GetSocketPort());
 
                 using (var client = new TcpClient("127.0.0.1", SocketsService.Instance.ServerPort.Value))
                 {
@@ -64,9 +64,10 @@ namespace Tests.Server
                     Assert.Equal((byte)MessageTypes.Welcome, welcome[0]);
                     byte[] id = new byte[16];
                     Array.Copy(welcome, 5, id, 0, 16);
-                    Assert.True(SocketManager.SendWakeup(SocketManager.GetSocket(new Guid(id))));
+                    manager.SendWakeup(new[] { new Guid(id).ToString() });
                     Assert.Equal((byte)MessageTypes.Wakeup, Read(client, 5)[0]);
                 }
+                factory.Close();
             }
             finally { SocketsService.Instance.Stop(); }
         }

@@ -19,8 +19,8 @@ namespace TorveNor.ServiceLayer.Services.ClientEvents
             Receive();
         }
 
-        /// <summary>The client session this socket wakes up.</summary>
-        public string ClientSessionId { get; set; }
+        /// <summary>The client session this socket wakes up: the id the client is given in its Welcome packet.</summary>
+        public string ClientSessionId => UniqueID.ToString();
 
         public bool CanSendTo(string clientSessionId)
         {
