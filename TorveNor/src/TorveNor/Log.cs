@@ -32,7 +32,7 @@ namespace TorveNor
         // A call such as LogDebug(null, "text {0}", arg) names no sender: the message then comes first in args.
         public void LogDebug(string message, params object[] args) => Write(LogLevel.Debug, null, message, args, null);
         public void LogDebug(object sender, object message, params object[] args) => Write(LogLevel.Debug, sender, message as string, args, null);
-        public void LogWarn(string message) => Write(LogLevel.Warn, null, message, null, null);
+        public void LogWarn(string message, params object[] args) => Write(LogLevel.Warn, null, message, args, null);
         public void LogWarn(object sender, object message, params object[] args) => Write(LogLevel.Warn, sender, message as string, args, null);
         public void LogError(string message) => Write(LogLevel.Error, null, message, null, null);
         public void LogError(Exception exception) => Write(LogLevel.Error, null, exception?.Message, null, exception);
