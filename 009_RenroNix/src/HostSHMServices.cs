@@ -52,9 +52,10 @@ namespace RenroNix
             RestrictServerTypeAttribute[] serviceTypes;
             switch (InstanceType)
             {
-                // Normal and Hyper need their own type listed. A null list counts as empty, so it
+                // Normal (an instance that is not hyper-reactor is a normal one, as ImportModules
+                // reads it) and Hyper need their own type listed. A null list counts as empty, so it
                 // blocks them.
-                case InstanceType.Normal:
+                default:
                 case InstanceType.Hyper:
                     serviceTypes = (RestrictServerTypeAttribute[])serviceInterface.GetCustomAttributes(typeof(RestrictServerTypeAttribute), false);
                     return serviceTypes.Length == 0 || (serviceTypes[0].AllowedInstancesTypes?? new InstanceType[]{}).Contains(InstanceType);
@@ -63,8 +64,6 @@ namespace RenroNix
                     serviceTypes = (RestrictServerTypeAttribute[])serviceInterface.GetCustomAttributes(typeof(RestrictServerTypeAttribute), false);
                     return serviceTypes.Length == 0 || ArrayUtilities.IsEmpty(serviceTypes[0].AllowedInstancesTypes);
             }
-            // Other instance types host none of these services.
-            return false;
         }
         
         /// <summary>
@@ -76,9 +75,11 @@ namespace RenroNix
         {
             get
             {
+                // The control instance: the services are hosted on the instance's endpoints, which the host has none
+                // of, and the portal gives its clients the fetcher beside the control instance's services.
                 return new InitializableHost[]
                 {
-                    InitializableHost.ServiceHost, InitializableHost.ApplicationHost, InitializableHost.ServerHost
+                    InitializableHost.ControlInstance
                 };
             }
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using TorveNor.ServiceLayer;
+using TorveNor.ServiceLayer.Services.ServiceManagement;
 using TorveNor.ServiceLayer.Utilities;
 using Xunit;
 
@@ -14,7 +15,9 @@ namespace Tests.Server
         [Fact]
         public void ControlInstanceRunsItsStepsPhaseByPhaseInOrdinalOrder()
         {
-            Settings.InstanceSettings = new InstanceParameters("Tests.CONTROLINSTANCE", ".", null, InstanceType.ControlInstance, null, null, null, -1);
+            // The control instance's endpoints (its service fetcher's), as Settings.xml gives them.
+            Settings.InstanceSettings = new InstanceParameters("Tests.CONTROLINSTANCE", ".", null, InstanceType.ControlInstance, null,
+                new EndPointDefinition[] { new BasicHTTPEndPointDefinition { Port = HostJobsTests.FreePort() } }, null, -1);
             Settings.GetSettings().ServerConfigurationPort = HostJobsTests.FreePort(); // its configuration service stays open here
             Type type = typeof(RenroNix.Program).Assembly.GetType("RenroNix.Instances.Implementations.ControlInstance");
             type.GetMethod("Start").Invoke(Activator.CreateInstance(type, true), null);

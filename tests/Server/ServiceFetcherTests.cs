@@ -20,7 +20,7 @@ namespace Tests.Server
         public void TheServiceFetcherAnswersWithItsDllListsAndUrls()
         {
             var endPoint = new BasicHTTPEndPointDefinition { Port = HostJobsTests.FreePort() };
-            Settings.InstanceSettings = new InstanceParameters("Tests.CONTROLINSTANCE", Path.GetTempPath(), Settings.GetSettings().GetDatabaseConnectionString(), InstanceType.Normal, null, new EndPointDefinition[] { endPoint }, "decisions", -1);
+            Settings.InstanceSettings = new InstanceParameters("Tests.CONTROLINSTANCE", Path.GetTempPath(), Settings.GetSettings().GetDatabaseConnectionString(), InstanceType.ControlInstance, null, new EndPointDefinition[] { endPoint }, "decisions", -1);
             string name = Guid.NewGuid().ToString("N") + ".dll";
             string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "lib", "WebHostFiles", name);
             Directory.CreateDirectory(Path.GetDirectoryName(file));
@@ -30,7 +30,10 @@ namespace Tests.Server
             var factory = new ChannelFactory<IServiceFetcher>(new BasicHttpBinding(), endPoint.GetUrl("ServiceFetcher"));
             try
             {
-                new HostSHMServices { InstanceType = InstanceType.Normal }.Initialize();
+                // The step as the control instance's boot runs it (BaseInstance gives it the instance's type).
+                HostSHMServices step = new HostSHMServices { InstanceType = InstanceType.ControlInstance };
+                Assert.Contains(InitializableHost.ControlInstance, step.Environments);
+                step.Initialize();
                 IServiceFetcher fetcher = factory.CreateChannel();
 
                 Assert.Contains(fetcher.GetDLLList(InstallType.WebLibrary), f => f.FileName == name && f.Length == 7);
