@@ -26,8 +26,8 @@ namespace RenroNix
         }
 
         /// <summary>
-        /// Runs at 800. ImportModules, at 1600, lists this directory when the instance is not
-        /// Hyper.
+        /// Runs at 800. GetModulesToImport (ImportModules, StructureImport, LoadServicesLibraries)
+        /// lists this directory when the instance is not Hyper.
         /// </summary>
         public int Ordinal => 800;
 

@@ -21,8 +21,8 @@ namespace RenroNix
         public void Initialize()
         {
             // Normal instances sync only Core, Hosting and the local module. They never delete a
-            // module.
-            if(InstanceType == InstanceType.Normal)
+            // module. An instance that is not hyper-reactor is a normal one (GetModulesToImport).
+            if(InstanceType != InstanceType.Hyper)
             {//Import Core and Hosting modules:
                 string[] criticalForHosting = new string[]
                 { "Decisions.Core", "Decisions.Hosting" };

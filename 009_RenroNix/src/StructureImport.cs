@@ -139,7 +139,7 @@ namespace RenroNix
         {
             get 
             {
-                return new[] { InitializableHost.WebInstance, InitializableHost.DesktopInstance, InitializableHost.MultiUserInstance };
+                return new[] { InitializableHost.ControlInstance, InitializableHost.DesktopInstance, InitializableHost.MultiUserInstance };
             }
         }
 

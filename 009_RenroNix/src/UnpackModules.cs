@@ -4,8 +4,9 @@ using RenroNix.Modules;
 namespace RenroNix
 {
     /// <summary>
-    /// Unpacks pending module packages at ordinal 1100, before the structure import at 1400, on web
-    /// and desktop hosts.
+    /// Unpacks pending module packages at ordinal 1100, before the structure import at 1400, in the
+    /// control instance (before its LoadServicesLibraries, 1200, and the host's ImportModules) and
+    /// desktop hosts.
     /// </summary>
     public class UnpackModules:IBootInitializable
     {
@@ -27,7 +28,7 @@ namespace RenroNix
         {
             get
             {
-                return new[] { InitializableHost.WebInstance, InitializableHost.DesktopInstance };
+                return new[] { InitializableHost.ControlInstance, InitializableHost.DesktopInstance };
             }
         }
 

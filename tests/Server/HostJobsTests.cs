@@ -40,6 +40,7 @@ namespace Tests.Server
             {
                 new LoadLicensingEngine().Initialize();
                 Assert.IsType<UnsignedLicensePolicyLoadedPolicy>(LicensePolicyRegistry.GetLicensePolicy());
+                Assert.Throws<UnauthorizedAccessException>(() => { LicensePolicyRegistry.GetLicensePolicy().OnModuleInstall("Test.Module", "ServicesDlls"); });
             }
             finally { File.Delete(licensingDll); }
         }

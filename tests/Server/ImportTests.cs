@@ -12,6 +12,7 @@ using TorveNor.ServiceLayer.Services.Modules;
 using TorveNor.ServiceLayer.Services.Ping;
 using TorveNor.ServiceLayer.Services.ServiceManagement;
 using TorveNor.ServiceLayer.Utilities;
+using TorveNor.Utilities;
 using TorveNor.Utilities.ImportExport;
 using Xunit;
 using ZenreLia.Utilities;
@@ -65,30 +66,95 @@ namespace Tests.Server
             });
         }
 
-        [Fact]
-        public void ModuleImportIsRefusedByTheDefaultLicencePolicy()
+        /// <summary>The server's own module steps in a server folder made here (Modules beside it), as the host and control instance run them.</summary>
+        static void InServerFolder(Action<string> test)
         {
             EnforceDBExistsTests.OnNewDatabase(dir =>
             {
                 new EnforceDBExists().Initialize();
-                new LoadLicensingEngine().Initialize();
                 string current = Environment.CurrentDirectory;
                 Environment.CurrentDirectory = dir;
-                try
-                {
-                    Directory.CreateDirectory(Path.Combine(dir, "Modules"));
-                    using (ZipArchive zip = ZipFile.Open(Path.Combine(dir, "Modules", "Test.Module.zip"), ZipArchiveMode.Create))
-                        using (StreamWriter writer = new StreamWriter(zip.CreateEntry("Module.xml").Open()))
-                            writer.Write("<Module><Name>Test.Module</Name><Version>1.0</Version></Module>");
-                    ModuleImporter.UnpackModules();
+                try { test(Directory.CreateDirectory(Path.Combine(dir, "Modules")).FullName); }
+                finally { Environment.CurrentDirectory = current; }
+            });
+        }
 
-                    Assert.Throws<UnauthorizedAccessException>(() => ModuleImporter.SyncModule("Test.Module"));
-                    Assert.False(ModuleInstallationService.GetModuleFolder("Test.Module").GetExtensionData<ModuleInstallation>().IsImported);
-                }
-                finally
+        static void Package(string modules, string name, string version)
+        {
+            string zip = Path.Combine(modules, name + ".zip");
+            File.Delete(zip);
+            using (ZipArchive archive = ZipFile.Open(zip, ZipArchiveMode.Create))
+                using (StreamWriter writer = new StreamWriter(archive.CreateEntry("Module.xml").Open()))
+                    writer.Write("<Module><Name>" + name + "</Name><Version>" + version + "</Version></Module>");
+        }
+
+        static string Version(string module) => ModuleInstallationService.GetModuleFolder(module).GetExtensionData<ModuleInstallation>().Version;
+
+        [Fact]
+        public void ModulesAreUnpackedAndImportedOnceAndAgainWhenTheirPackageChanges()
+        {
+            // A package's import hosts the services for its install scripts (InitializationHelper.TurnOn), as in the host
+            // instance, where none is hosted yet; the services the tests share are hosted again after.
+            WCFServiceManager.GetInstance().UnRegisterAll(false, true);
+            try
+            {
+                InServerFolder(modules =>
                 {
-                    Environment.CurrentDirectory = current;
+                    new LoadLicensingEngine().Initialize(); // no Licensing.dll: the default policy
+                    Package(modules, "Decisions.Core", "1.0");
+                    Package(modules, "Decisions.Hosting", "1.0");
+                    File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(modules, "Decisions.Local", "CLIDlls")).FullName, "Actions.dll"), "actions");
+                    Action start = () => { new UnpackModules().Initialize(); new ImportModules { InstanceType = InstanceType.Host }.Initialize(); };
+
+                    start();
+                    Assert.Equal("1.0", Version("Decisions.Core"));
+                    Assert.Equal("Decisions.Local", Assert.Single(new ORM<CliLibrary>().Fetch()).ModuleName);
+
+                    File.WriteAllText(Path.Combine(modules, "Decisions.Core", "Module.xml"), "<Module><Version>read again</Version></Module>");
+                    Package(modules, "Decisions.Hosting", "1.1");
+                    File.SetLastWriteTime(Path.Combine(modules, "Decisions.Hosting.zip"), DateTime.Now.AddMinutes(1));
+                    start();
+                    Assert.Equal("1.0", Version("Decisions.Core"));
+                    Assert.Equal("1.1", Version("Decisions.Hosting"));
+                });
+            }
+            finally { ServerFixture.Restore(); }
+        }
+
+        [Fact]
+        public void TheControlInstanceLoadsTheModulesServiceLibraries()
+        {
+            InServerFolder(modules =>
+            {
+                string code = Directory.CreateDirectory(Path.Combine(modules, "..", "code")).FullName;
+                File.WriteAllText(Path.Combine(code, "Step.cs"), "namespace TestModule { public class TestModuleStep { } }");
+                string services = Directory.CreateDirectory(Path.Combine(modules, "Test.Module", "ServicesDlls")).FullName;
+                CodeCompiler.CompileFromDirectory(code, Path.Combine(services, "TestModule.dll"), false, TargetFramework.DotNet, new[] { "System.dll" });
+
+                new LoadServicesLibraries { InstanceType = InstanceType.ControlInstance }.Initialize();
+
+                Assert.NotNull(TypeUtilities.FindTypeByFullName("TestModule.TestModuleStep"));
+            });
+        }
+
+        [Fact]
+        public void StructuresAModuleAndTheLocalModuleShipAreImportedAndARestartAsked()
+        {
+            InServerFolder(modules =>
+            {
+                foreach (string module in new[] { "Test.Module", "Decisions.Local" })
+                {
+                    string objects = Directory.CreateDirectory(Path.Combine(modules, module, "ImportedObjects")).FullName;
+                    File.WriteAllBytes(Path.Combine(objects, "folder.decobj"), EntitySerializer.Serialize(new EntityExportDescription { StructureImport = true },
+                        new[] { new Folder(module + " FOLDER", "Shipped", null) { EntityDescription = "shipped by " + module } }));
                 }
+                StructureImport step = new StructureImport { InstanceType = InstanceType.ControlInstance };
+
+                step.Initialize();
+
+                Assert.Equal("shipped by Test.Module", new ORM<Folder>().Fetch("Test.Module FOLDER").EntityDescription);
+                Assert.Equal("shipped by Decisions.Local", new ORM<Folder>().Fetch("Decisions.Local FOLDER").EntityDescription);
+                Assert.True(step.NeedsRestart);
             });
         }
     

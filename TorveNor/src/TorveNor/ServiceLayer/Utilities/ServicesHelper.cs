@@ -1,10 +1,12 @@
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using TorveNor.Data.ORMapper;
 using TorveNor.ServiceLayer.Services.ServiceManagement;
 
 namespace TorveNor.ServiceLayer.Utilities
 {
-    /// <summary>Hosts the registered services (<see cref="ServiceRegistration"/>) through the server's service loader.</summary>
+    /// <summary>Hosts the registered services (<see cref="ServiceRegistration"/>) through the server's service loader; loads the modules' service libraries.</summary>
     public static class ServicesHelper
     {
         private static readonly Log log = new Log("BootInitialization");
@@ -29,6 +31,21 @@ namespace TorveNor.ServiceLayer.Utilities
             {
                 ServicesHolder.Loader.Load(registration.ServiceName, registration.ServiceImplementationName, registration.ServiceInterfaceName, new EndPointDefinition[] { endPoint }, true);
                 log.LogDebug(null, "service {0} hosted at {1}", registration.ServiceName, endPoint.GetUrl(registration.ServiceName));
+            }
+        }
+
+        /// <summary>Loads into this domain, where the type scans find their types, the service libraries of each module named: Modules\&lt;module&gt;\ServicesDlls of the current directory, as the module import has them.</summary>
+        public static void LoadServicesLibraries(string[] moduleNames)
+        {
+            foreach (string moduleName in moduleNames)
+            {
+                DirectoryInfo directory = new DirectoryInfo(Path.Combine("Modules", moduleName, AbstractServiceResource.GetResourceDirName(typeof(ServiceLibrary))));
+                if (!directory.Exists) continue; // a module without service libraries
+                foreach (FileInfo library in directory.GetFiles("*.dll"))
+                {
+                    log.LogDebug(null, "loading service library {0} of module {1}", library.Name, moduleName);
+                    Assembly.LoadFrom(library.FullName);
+                }
             }
         }
     }
