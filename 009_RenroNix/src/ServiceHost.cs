@@ -163,6 +163,7 @@ namespace RenroNix
             try
             {
                 WCFServiceManager.GetInstance().UnRegisterAll(false, true);
+                InstancesManager.Instance.StopAll();
             }
             catch (Exception e)
             {

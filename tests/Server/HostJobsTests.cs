@@ -110,17 +110,23 @@ namespace Tests.Server
                 Settings file;
                 using (FileStream stream = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Settings.FileName))) file = (Settings)new XmlSerializer(typeof(Settings)).Deserialize(stream);
                 ServiceClientFactory.BaseUrl = string.Format("http://127.0.0.1:{0}/{1}/Decisions.CONTROLINSTANCE/API/", file.HttpEndpointPort, file.VirtualDirectoryName);
+                Func<SessionUserContext> login = () => new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext() { UserID = file.DefaultAccountEmailAddress, Password = EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD });
                 SessionUserContext session = null;
                 for (int i = 0; i < 60 && session == null; i++)
-                    try { session = new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext() { UserID = file.DefaultAccountEmailAddress, Password = EnsureDefaultAccount.DEFAULT_ACCOUNT_PASSWORD }); }
+                    try { session = login(); }
                     catch (Exception) { Thread.Sleep(1000); } // still starting
                 Assert.NotNull(session);
+
+                // Stopped with the server (mono-service runs OnStop on kill): left running, it kept the process from ending.
+                typeof(RenroNix.ServiceHost).GetMethod("OnStop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(new RenroNix.ServiceHost(), null);
+                Assert.ThrowsAny<CommunicationException>(() => login());
             }
             finally
             {
                 HostInstanceCommunicationServiceHost.Close();
                 object instance = manager.GetProperty("Instance").GetValue(null);
                 manager.GetMethod("StopAll").Invoke(instance, null);
+                typeof(SocketsService).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null); // OnStop's is stopped for good: a new one for the tests after
             }
         }
     }
