@@ -12,5 +12,9 @@ bin="$PWD/009_RenroNix/bin/Debug"
 mkdir -p run
 # Mono's WCF holds a pool thread per hosted HTTP service (~100 in the control instance); from its default floor the
 # pool grows by ~2 threads a second, and a call to the control instance waited that long (~100 s at boot).
-MONO_IOMAP=all MONO_THREADS_PER_CPU=50 mono-service -l:"$PWD/run/server.lock" -d:"$bin" "$bin/RenroNix.exe" "$@"
+# Mono 6.8 frees an unloaded domain's memory while data of the whole process still points into it (for a delegate that a
+# generic class's code, e.g. Lucene's codec factory, first made in that domain): after the control instance's restart (its
+# domain unloaded, as StructureImport asks during the boot) the next run of that code crashed the process (SIGSEGV).
+# dont-free-domains keeps that memory (mono(1): a small leak per unloaded domain).
+MONO_DEBUG=dont-free-domains MONO_IOMAP=all MONO_THREADS_PER_CPU=50 mono-service -l:"$PWD/run/server.lock" -d:"$bin" "$bin/RenroNix.exe" "$@"
 echo "server started; log: $bin/Logs/Server.log; stop: kill \$(cat run/server.lock)"
