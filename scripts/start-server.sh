@@ -10,6 +10,8 @@ dotnet build 009_RenroNix/RenroNix.csproj -nologo -v q
 bash scripts/register-webhost.sh
 bin="$PWD/009_RenroNix/bin/Debug"
 mkdir -p run
+# mono-service refuses to start (exit 1, no message) while the lock file of a server that ended without its stop is there
+[ -f run/server.lock ] && ! kill -0 "$(cat run/server.lock)" 2>/dev/null && rm run/server.lock
 # Mono's WCF holds a pool thread per hosted HTTP service (~100 in the control instance); from its default floor the
 # pool grows by ~2 threads a second, and a call to the control instance waited that long (~100 s at boot).
 # Mono 6.8 frees an unloaded domain's memory while data of the whole process still points into it (for a delegate that a
