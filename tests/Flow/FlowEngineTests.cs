@@ -22,6 +22,7 @@ namespace Tests.Flow
     /// Stored flows run by the engine, through the services' clients over WCF (hosted as the portal tests host the core's
     /// services). Needs the local PostgreSQL of scripts/start-db.sh.
     /// </summary>
+    [Collection("Server")]
     public class FlowEngineTests
     {
         private static readonly AbstractUserContext user = new SystemUserContext();

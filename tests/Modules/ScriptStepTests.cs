@@ -13,6 +13,7 @@ using Xunit;
 
 namespace Tests.Modules
 {
+    [Collection("Server")]
     public class ScriptStepTests
     {
         [Fact]

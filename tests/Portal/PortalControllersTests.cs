@@ -21,6 +21,7 @@ namespace Tests.Portal
     /// The portal's controllers as MVC calls them: a request of the logged-in default administrator, the action run,
     /// its result read. Services are the core's, hosted as the server hosts them (PostgreSQL of scripts/start-db.sh).
     /// </summary>
+    [Collection("Server")]
     public class PortalControllersTests
     {
         internal static readonly SessionUserContext session;

@@ -20,6 +20,7 @@ using ZenreLia.Utilities;
 namespace Tests.Server
 {
     /// <summary>The SQL installation, the pending objects and the module import, each on a new database. Needs the local PostgreSQL of scripts/start-db.sh.</summary>
+    [Collection("Server")]
     public class ImportTests
     {
         [Fact]
