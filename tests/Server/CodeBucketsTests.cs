@@ -14,8 +14,19 @@ namespace Tests.Server
     [Collection("Server")]
     public class CodeBucketsTests
     {
+        /// <summary>
+        /// In a domain of its own, as the server runs each instance: in the tests' domain an instance's boot run by another
+        /// test has already loaded a GeneratedCodeBuckets assembly (of no buckets), and loading the new file gives that one.
+        /// </summary>
         [Fact]
         public void CodeBucketsAreBuiltAndLoaded()
+        {
+            AppDomain domain = AppDomain.CreateDomain("Tests.CodeBuckets", null, AppDomain.CurrentDomain.SetupInformation);
+            try { domain.DoCallBack(BuildAndLoad); }
+            finally { AppDomain.Unload(domain); }
+        }
+
+        static void BuildAndLoad()
         {
             string baseDir = Path.Combine(Path.GetTempPath(), "rnx-cb-" + Guid.NewGuid().ToString("N"));
             Settings.InstanceSettings = new InstanceParameters("Tests.CONTROLINSTANCE", baseDir, Settings.GetSettings().GetDatabaseConnectionString(), InstanceType.ControlInstance, null, null, null, -1);
