@@ -80,8 +80,15 @@ namespace TorveNor.ServiceLayer.Services.Accounts.ActiveDirectory
         {
             string name = Regex.Replace(userName, @"[\\*()\x00]", m => "\\" + ((int)m.Value[0]).ToString("x2"));
             using (DirectoryEntry root = new DirectoryEntry("LDAP://" + Server + "/" + BaseDN, ElevatedUserName, ElevatedUserPassword))
-            using (DirectorySearcher searcher = new DirectorySearcher(root, "(|(sAMAccountName=" + name + ")(userPrincipalName=" + name + "))"))
-                return searcher.FindOne();
+            {
+                DirectorySearcher searcher = new DirectorySearcher(root, "(|(sAMAccountName=" + name + ")(userPrincipalName=" + name + "))");
+                SearchResult result = searcher.FindOne();
+                // Mono's LDAP client now and then throws from its disconnect: its reader thread, ended by the server's
+                // close after the unbind, clears the thread field that the disconnect checked and then aborts.
+                try { searcher.Dispose(); }
+                catch (NullReferenceException) { }
+                return result;
+            }
         }
 
         /// <summary>
