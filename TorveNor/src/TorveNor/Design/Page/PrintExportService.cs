@@ -116,7 +116,19 @@ namespace TorveNor.Design.Page
                 foreach (var file in new DirectoryInfo(Path.Combine(ExportDirectory, folderId)).GetFiles())
                     message.Attachments.Add(new System.Net.Mail.Attachment(file.FullName));
                 using (var smtp = new System.Net.Mail.SmtpClient())
+                {
+                    // Mono: in a control instance restarted in this process, System.Web's configuration system has replaced the
+                    // domain's by its first HTTP service call, and it reads no RenroNix.exe.config: the mailSettings are read there.
+                    var settings = string.IsNullOrEmpty(smtp.Host) ? (System.Net.Configuration.SmtpSection)System.Configuration.ConfigurationManager
+                        .OpenExeConfiguration(System.Configuration.ConfigurationUserLevel.None).GetSection("system.net/mailSettings/smtp") : null;
+                    if (settings != null)
+                    {
+                        smtp.Host = settings.Network.Host;
+                        smtp.Port = settings.Network.Port;
+                        if (message.From == null && !string.IsNullOrEmpty(settings.From)) message.From = new System.Net.Mail.MailAddress(settings.From);
+                    }
                     smtp.Send(message);
+                }
             }
         }
 
