@@ -13,8 +13,9 @@ bash scripts/setup.sh
 # The portal's start asks the server configuration service (ServerConfigurationAddress:ServerConfigurationPort) for its
 # configuration, and fails for good when it is not open yet: wait until the server's control instance has opened it.
 setting() { sed -n "s:.*<$1>\(.*\)</$1>.*:\1:p" 009_RenroNix/Settings.xml; }
+configuration="/dev/tcp/$(setting ServerConfigurationAddress)/$(setting ServerConfigurationPort)"
 for i in $(seq 300); do
-  (exec 3<>"/dev/tcp/$(setting ServerConfigurationAddress)/$(setting ServerConfigurationPort)") 2>/dev/null && break
+  (exec 3<>"$configuration") 2>/dev/null && break
   [ $i = 300 ] && { echo "the server did not open it: see 009_RenroNix/bin/Debug/Logs"; exit 1; }
   sleep 1
 done
