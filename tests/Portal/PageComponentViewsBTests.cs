@@ -52,7 +52,7 @@ namespace Tests.Portal
             "Welnotec.Designers.Forms.Containers: SilverSplitPanelHorizontal SilverTabContainer"
         };
 
-        static void StorePage(string folderId, string name, params object[] components)
+        static string StorePage(string folderId, string name, params object[] components)
         {
             SilverVerticalStack stack = new SilverVerticalStack();
             foreach (object component in components)
@@ -60,6 +60,7 @@ namespace Tests.Portal
             ElementRegistration page = new ElementRegistration { ComponentRegistrationId = Guid.NewGuid().ToString(), EntityName = name, ElementType = ElementType.Page, EntityFolderID = folderId };
             page.SetData(ObjectGraphSerializer.Serialize(new SilverlightPageViewModel { Root = stack }));
             new ORM<ElementRegistration>().Store(page);
+            return page.ComponentRegistrationId;
         }
 
         /// <summary>

@@ -1,5 +1,8 @@
 using System;
 using System.Net;
+using TorveNor.Data.ORMapper;
+using TorveNor.Design.Report;
+using TorveNor.ServiceLayer.Services.ConfigurationStorage;
 using TorveNor.ServiceLayer.Services.Folder;
 using Welnotec.Components;
 using Xunit;
@@ -26,6 +29,23 @@ namespace Tests.Portal
                 HttpWebResponse failed = Get(port, "/HtmlPage/Page/DisplayForm?formId=nope&flowTrackingId=nope", cookies);
                 Assert.Equal(HttpStatusCode.InternalServerError, failed.StatusCode);
                 Assert.Contains("<h1 class=\"error-message\">NO ELEMENT IS STORED AS &#39;NOPE&#39;</h1>", Body(failed));
+            });
+        }
+
+        /// <summary>Home's ShowPage shows a stored page's components, Home's RunReport the first rows of a stored report (kept as a report and registered).</summary>
+        [Fact]
+        public void HomeShowsAStoredPageAndRunsAStoredReport()
+        {
+            string pageId = StorePage(null, "Greeting", new SilverTextBox { StaticInput = true, Text = "Hello there" });
+            StoredReport report = Tests.Report.ReportViewServiceTests.StoreOrdersReport(Guid.NewGuid().ToString());
+            new ORM<ElementRegistration>().Store(new ElementRegistration { ComponentRegistrationId = report.ReportId, EntityName = "Orders", ElementType = ElementType.Report });
+
+            LoggedIn((port, cookies) =>
+            {
+                Assert.Contains("value=\"Hello there\" />", Body(Get(port, "/Home/ShowPage?pageId=" + pageId, cookies)));
+                string run = Body(Get(port, "/Home/RunReport?folderId=Reports&reportId=" + report.ReportId, cookies));
+                Assert.Contains("<h3 class=\"report-name\">Orders</h3>", run);
+                Assert.Matches("<td>(East|West|North)</td>\\s*<td>(Bolts|Nuts|Pins)</td>", run); // the first page of the (unsorted) rows
             });
         }
     }
