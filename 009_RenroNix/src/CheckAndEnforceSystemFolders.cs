@@ -29,7 +29,7 @@ namespace RenroNix
 
         public InitializableHost[] Environments
         {
-            get { return new InitializableHost[] { InitializableHost.WindowsService, InitializableHost.IIS, InitializableHost.Console }; }
+            get { return new InitializableHost[] { InitializableHost.WindowsService, InitializableHost.IIS, InitializableHost.Console, InitializableHost.ControlInstance }; }
         }
 
         public InitializablePhase Phase
