@@ -1,5 +1,7 @@
+using System.Linq;
 using RenroNix;
 using RenroNix.BootInitializers;
+using Scripting;
 using TorveNor.Data.ORMapper;
 using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Services.Folder;
@@ -30,6 +32,22 @@ namespace Tests.Server
 
             Assert.Equal("New Name/Child", FolderService.Instance.GetByID(context, child.FolderID).FullPath);
             FolderService.Instance.DeleteFolder(context, parent.FolderID, false);
+        }
+
+        [Fact]
+        public void FoldersOfTheFirstStartFollowTheirParents()
+        {
+            var context = new SystemUserContext();
+            FolderService.Instance.DeleteFolder(context, "INTEGRATIONS FOLDER", false);
+            FolderService.Instance.DeleteFolder(context, "HOSTING FOLDER", false);
+            IBootInitializable[] steps = { new CheckAndEnforceSystemFolders(), new EnsureHostingFolderExists() };
+            // as the boot runs them: the control instance's steps (Code Scripts by its initializable classes), then the host's after its Start Control Instance
+            foreach (IBootInitializable step in steps.Where(s => s.Environments.Contains(InitializableHost.ControlInstance))) step.Initialize();
+            new ScriptFolder().Initialize();
+            foreach (IBootInitializable step in steps.Where(s => s.Environments.Contains(InitializableHost.ServerHost))) step.Initialize();
+
+            Assert.Equal("System/Integrations/Code Scripts", FolderService.Instance.GetByID(context, "SCRIPTS_FOLDER_ID").FullPath);
+            Assert.Equal("System/Hosting/Servers", FolderService.Instance.GetByID(context, "SERVERS FOLDER").FullPath);
         }
 
         [Fact]

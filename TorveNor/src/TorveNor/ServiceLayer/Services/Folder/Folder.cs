@@ -49,6 +49,14 @@ namespace TorveNor.ServiceLayer.Services.Folder
         [ORMField("sub_menu_group_name")]
         [DataMember] public string SubMenuGroupName { get; set; }
 
+        /// <summary>Its full path follows its parent's, however the folder is stored.</summary>
+        public override void BeforeSave()
+        {
+            base.BeforeSave();
+            Folder parent = EntityFolderID == null ? null : new ORM<Folder>().Fetch(EntityFolderID);
+            FullPath = parent == null ? EntityName : parent.FullPath + "/" + EntityName;
+        }
+
         /// <summary>Not stored: the folder service sets it when it hands the folder out.</summary>
         [DataMember] public bool HasSubFolders { get; set; }
 

@@ -169,8 +169,6 @@ namespace TorveNor.ServiceLayer.Services.Folder
         public void Save(AbstractUserContext userContext, Folder folder)
         {
             if (string.IsNullOrEmpty(folder.FolderID)) folder.FolderID = Guid.NewGuid().ToString();
-            Folder parent = folder.EntityFolderID == null ? null : folders.Fetch(folder.EntityFolderID);
-            folder.FullPath = parent == null ? folder.EntityName : parent.FullPath + "/" + folder.EntityName;
             folders.Store(folder);
         }
 
@@ -211,8 +209,7 @@ namespace TorveNor.ServiceLayer.Services.Folder
         {
             Folder folder = folders.Fetch(folderId);
             if (folder != null) return folder;
-            Folder parent = parentFolderId == null ? null : folders.Fetch(parentFolderId);
-            folder = new Folder() { FolderID = folderId, EntityName = name, EntityFolderID = parentFolderId, FullPath = parent == null ? name : parent.FullPath + "/" + name };
+            folder = new Folder() { FolderID = folderId, EntityName = name, EntityFolderID = parentFolderId };
             folders.Store(folder);
             return folder;
         }
