@@ -38,6 +38,9 @@ namespace AspNetHost
 		public override string GetServerName() { return request.Url.Host; }
 		public override string GetRemoteAddress() { return request.RemoteEndPoint.Address.ToString(); }
 		public override int GetRemotePort() { return request.RemoteEndPoint.Port; }
+		// Mono's HttpResponse frames an unbuffered body (TransmitFile: a FilePathResult) in chunks itself unless the
+		// gateway is CGI's; HttpListener frames it again, so the body kept ASP.NET's chunk lines (a served image broken).
+		public override string GetServerVariable(string name) { return name == "GATEWAY_INTERFACE" ? "CGI/1.1" : base.GetServerVariable(name); }
 		public override string GetLocalAddress() { return request.LocalEndPoint.Address.ToString(); }
 		public override int GetLocalPort() { return request.LocalEndPoint.Port; }
 
