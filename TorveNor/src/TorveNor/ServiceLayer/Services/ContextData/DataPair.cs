@@ -45,7 +45,8 @@ namespace TorveNor.ServiceLayer.Services.ContextData
                 typeof(Approvals.HowManyApprovers), typeof(Approvals.ApproverInfo[]), // and its values
                 // the values the portal's contact editors edit
                 typeof(Organization.Address), typeof(Organization.Phone), typeof(Organization.EmailAddress), typeof(Organization.InstantMessengerAddress),
-                typeof(Organization.OtherContact)
+                typeof(Organization.OtherContact),
+                typeof(FileReference.FileReference), typeof(FileReference.FileReference[]) // a form's files, which its download components offer
             }.Concat(DataPairKnownTypes.DisableDynamicKnownTypes ? new Type[0] : DynamicKnownTypes.GetInstance().Types).ToArray();
         }
 
