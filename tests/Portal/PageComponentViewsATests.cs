@@ -56,7 +56,7 @@ namespace Tests.Portal
                 typeof(SilverMultiFileUpload), typeof(SilverNumberSpinner), typeof(SilverPreviousButton), typeof(SilverPropertyGrid), typeof(SilverRichTextBox), typeof(SilverSlider),
                 typeof(SilverStartFlowButton), typeof(SilverStartFlowImageButton), typeof(SilverTextBlock), typeof(SilverTimeline), typeof(SilverTimerExit), typeof(SilverVideo),
                 typeof(SilverWizardPreviousButton), typeof(ViewFlowButtonPart), typeof(SilverCanvas).Assembly.GetType("Welnotec.Designers.Flows.Executioner.SilverFlowRunContainer"), typeof(SilverCanvas), typeof(SilverCurvePanel), typeof(SilverScrollBox),
-                typeof(SilverSplitPanelVertical), typeof(SilverWizardPanel)
+                typeof(SilverSplitPanelVertical), typeof(SilverWizardPanel), typeof(SilverGrid), typeof(SilverFileDownload), typeof(SilverMultiFileDownload)
             };
 
             [Fact]
