@@ -1,7 +1,13 @@
+using System;
+using System.Linq;
 using System.ServiceModel;
 using RenroNix;
+using TorveNor.Data.ORMapper;
+using TorveNor.Design.Report;
 using TorveNor.ServiceLayer;
 using TorveNor.ServiceLayer.Services.Accounts;
+using TorveNor.ServiceLayer.Services.Assignments;
+using TorveNor.ServiceLayer.Services.ConfigurationStorage;
 using TorveNor.ServiceLayer.Services.Folder;
 using TorveNor.ServiceLayer.Utilities;
 using Xunit;
@@ -40,6 +46,23 @@ namespace Tests.Portal
             FolderForTree home = folders.GetFolderForTreeByPath(session, "/" + email);
             Assert.Equal(email, home.FolderName);
             Assert.Equal(home.FullPath, folders.GetFolderForTreeById(session, home.FolderID).FullPath);
+        }
+
+        [Fact]
+        public void SummariesOfAFolderBringItsPageReportAndAssignment()
+        {
+            string folderId = Guid.NewGuid().ToString();
+            ElementRegistration page = new ElementRegistration { ComponentRegistrationId = Guid.NewGuid().ToString(), EntityName = "Overview", ElementType = ElementType.Page, EntityFolderID = folderId };
+            StoredReport report = new StoredReport { ReportName = "Orders", FolderId = folderId };
+            Assignment assignment = new Assignment { EntityName = "Review", AllAssignments = email, State = "Completed", EntityFolderID = folderId };
+            new ORM<ElementRegistration>().Store(page);
+            new ORM<StoredReport>().Store(report);
+            new ORM<Assignment>().Store(assignment);
+            foreach (var e in new (string Id, object Entity)[] { (page.Id, page), (report.ReportId, report), (assignment.AssignmentId, assignment) })
+                new ORM<EntityHeaderData>().Store(new EntityHeaderData { Id = e.Id, FolderID = folderId, TypeName = e.Entity.GetType().FullName, ShortTypeName = e.Entity.GetType().Name });
+
+            FolderEntitySummaryData[] summaries = new FolderServiceClient().GetFolderEntitySummaries(ServerFixture.Login(), folderId);
+            Assert.Equal(new[] { "Overview", "Orders", "Review" }.OrderBy(n => n), summaries.Select(s => s.EntityData.OutputValue).Select(v => (v as ElementRegistration)?.EntityName ?? (v as StoredReport)?.ReportName ?? (v as Assignment)?.EntityName).OrderBy(n => n));
         }
     }
 }
