@@ -62,7 +62,8 @@ namespace Tests.Portal
                 new ORM<EntityHeaderData>().Store(new EntityHeaderData { Id = e.Id, FolderID = folderId, TypeName = e.Entity.GetType().FullName, ShortTypeName = e.Entity.GetType().Name });
 
             FolderEntitySummaryData[] summaries = new FolderServiceClient().GetFolderEntitySummaries(ServerFixture.Login(), folderId);
-            Assert.Equal(new[] { "Overview", "Orders", "Review" }.OrderBy(n => n), summaries.Select(s => s.EntityData.OutputValue).Select(v => (v as ElementRegistration)?.EntityName ?? (v as StoredReport)?.ReportName ?? (v as Assignment)?.EntityName).OrderBy(n => n));
+            Assert.Equal(new[] { page.Id, report.ReportId, assignment.AssignmentId }.OrderBy(i => i), // the page and report by their header rows, as the timeline reads them
+                summaries.Select(s => s.EntityData.OutputValue).Select(v => (v as EntityHeaderData)?.Id ?? (v as Assignment)?.AssignmentId).OrderBy(i => i));
         }
     }
 }

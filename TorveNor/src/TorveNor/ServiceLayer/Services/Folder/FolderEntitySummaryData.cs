@@ -10,8 +10,6 @@ namespace TorveNor.ServiceLayer.Services.Folder
     [KnownType(typeof(Document.Document))]
     [KnownType(typeof(FileReference.FileReferenceEntity))]
     [KnownType(typeof(TorveNor.Data.ORMapper.EntityHeaderData))]
-    [KnownType(typeof(ConfigurationStorage.ElementRegistration))] // pages, flows, rules
-    [KnownType(typeof(TorveNor.Design.Report.StoredReport))]
     public class FolderEntitySummaryData
     {
         [DataMember] public string EntityFullTypeName { get; set; }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.ServiceModel;
 using TorveNor.Data.ORMapper;
 using TorveNor.ServiceLayer.Actions;
@@ -372,7 +373,8 @@ namespace TorveNor.ServiceLayer.Services.Folder
             return folders.Fetch(new WhereCondition[] { new FieldWhereCondition("entity_name", matchType, searchString ?? "") }, false, true).OrderBy(f => f.EntityName).ToArray();
         }
 
-        /// <summary>The entities of the folder, each with the stored entity of its type; an assignment also says whom it is assigned to.</summary>
+        /// <summary>The entities of the folder, each with the stored entity of its type when the summary names that type as known (the portal
+        /// reads those), else with its header row; an assignment also says whom it is assigned to.</summary>
         [RegisterUser]
         public FolderEntitySummaryData[] GetFolderEntitySummaries(AbstractUserContext userContext, string folderId)
         {
@@ -380,7 +382,8 @@ namespace TorveNor.ServiceLayer.Services.Folder
             return new ORM<EntityHeaderData>().Fetch(new WhereCondition[] { new FieldWhereCondition("entity_folder_id", QueryMatchType.Equals, folderId) }, false, true).Select(e =>
             {
                 Type type = TypeUtilities.FindTypeByFullName(e.TypeName);
-                object entity = type == null ? null : new DynamicORM().Fetch(type, e.Id, false, true);
+                bool known = typeof(FolderEntitySummaryData).GetCustomAttributes(typeof(KnownTypeAttribute), false).Any(k => ((KnownTypeAttribute)k).Type == type);
+                object entity = type != null && known ? new DynamicORM().Fetch(type, e.Id, false, true) : e;
                 return new FolderEntitySummaryData() { EntityFullTypeName = e.TypeName, EntityShortTypeName = e.ShortTypeName, EntityData = new DataPair(e.EntityName, entity), AssignedTo = (entity as Assignments.Assignment)?.AllAssignments };
             }).ToArray();
         }
