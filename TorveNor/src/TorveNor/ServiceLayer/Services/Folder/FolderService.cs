@@ -25,6 +25,9 @@ namespace TorveNor.ServiceLayer.Services.Folder
 
         private readonly ORM<Folder> folders = new ORM<Folder>();
 
+        /// <summary>The entity types a folder's summary carries as themselves.</summary>
+        private static readonly Type[] summaryKnownTypes = typeof(FolderEntitySummaryData).GetCustomAttributes(typeof(KnownTypeAttribute), false).Select(k => ((KnownTypeAttribute)k).Type).ToArray();
+
         private Folder[] GetChildren(string folderId)
         {
             return folders.Fetch(new WhereCondition[] {
@@ -382,8 +385,7 @@ namespace TorveNor.ServiceLayer.Services.Folder
             return new ORM<EntityHeaderData>().Fetch(new WhereCondition[] { new FieldWhereCondition("entity_folder_id", QueryMatchType.Equals, folderId) }, false, true).Select(e =>
             {
                 Type type = TypeUtilities.FindTypeByFullName(e.TypeName);
-                bool known = typeof(FolderEntitySummaryData).GetCustomAttributes(typeof(KnownTypeAttribute), false).Any(k => ((KnownTypeAttribute)k).Type == type);
-                object entity = type != null && known ? new DynamicORM().Fetch(type, e.Id, false, true) : e;
+                object entity = type != null && summaryKnownTypes.Contains(type) ? new DynamicORM().Fetch(type, e.Id, false, true) : e;
                 return new FolderEntitySummaryData() { EntityFullTypeName = e.TypeName, EntityShortTypeName = e.ShortTypeName, EntityData = new DataPair(e.EntityName, entity), AssignedTo = (entity as Assignments.Assignment)?.AllAssignments };
             }).ToArray();
         }
