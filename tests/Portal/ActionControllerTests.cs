@@ -260,7 +260,6 @@ namespace Tests.Portal
             string folderId = Guid.NewGuid().ToString();
             var comment = new TorveNor.ServiceLayer.Services.Comment.Comment { EntityName = "Looks good", EntityFolderID = folderId, CreatedOnDate = DateTime.Now };
             new ORM<TorveNor.ServiceLayer.Services.Comment.Comment>().Store(comment);
-            new ORM<EntityHeaderData>().Store(new EntityHeaderData { Id = comment.CommentId, EntityName = comment.EntityName, FolderID = folderId, TypeName = typeof(TorveNor.ServiceLayer.Services.Comment.Comment).FullName, ShortTypeName = "Comment" });
             PartialViewResult result = (PartialViewResult)Controller().RefreshFolderTimeLineList("false", "false", "Comment", folderId, "no cached timeline");
             Assert.Equal(comment.CommentId, Assert.Single(((FolderTimeLineDataModel)result.Model).items).EntityId);
         }

@@ -2,12 +2,16 @@ using System;
 using System.Linq;
 using System.ServiceModel;
 using RenroNix;
+using TorveNor.Data.DataTypes;
 using TorveNor.Data.ORMapper;
 using TorveNor.Design.Report;
 using TorveNor.ServiceLayer;
+using TorveNor.ServiceLayer.Actions.Common;
 using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Services.Assignments;
+using TorveNor.ServiceLayer.Services.Comment;
 using TorveNor.ServiceLayer.Services.ConfigurationStorage;
+using TorveNor.ServiceLayer.Services.Document;
 using TorveNor.ServiceLayer.Services.Folder;
 using TorveNor.ServiceLayer.Utilities;
 using Xunit;
@@ -58,12 +62,25 @@ namespace Tests.Portal
             new ORM<ElementRegistration>().Store(page);
             new ORM<StoredReport>().Store(report);
             new ORM<Assignment>().Store(assignment);
-            foreach (var e in new (string Id, object Entity)[] { (page.Id, page), (report.ReportId, report), (assignment.AssignmentId, assignment) })
-                new ORM<EntityHeaderData>().Store(new EntityHeaderData { Id = e.Id, FolderID = folderId, TypeName = e.Entity.GetType().FullName, ShortTypeName = e.Entity.GetType().Name });
+            new ORM<EntityHeaderData>().Store(new EntityHeaderData { Id = report.ReportId, FolderID = folderId, TypeName = typeof(StoredReport).FullName, ShortTypeName = nameof(StoredReport) });
 
             FolderEntitySummaryData[] summaries = new FolderServiceClient().GetFolderEntitySummaries(ServerFixture.Login(), folderId);
             Assert.Equal(new[] { page.Id, report.ReportId, assignment.AssignmentId }.OrderBy(i => i), // the page and report by their header rows, as the timeline reads them
                 summaries.Select(s => s.EntityData.OutputValue).Select(v => (v as EntityHeaderData)?.Id ?? (v as Assignment)?.AssignmentId).OrderBy(i => i));
+        }
+
+        [Fact]
+        public void SummariesOfAFolderBringTheStoredDocumentAndCommentUntilTheDocumentIsDeleted()
+        {
+            SessionUserContext session = ServerFixture.Login();
+            string folderId = Guid.NewGuid().ToString();
+            string documentId = new DocumentServiceClient().AddDocument(session, folderId, new TitleDescriptionAndFile { Title = "Notes", File = new FileData("notes.txt", new byte[] { 1 }) });
+            new CommentServiceClient().AddQuickComment(session, folderId, "Looks good");
+            FolderServiceClient folders = new FolderServiceClient();
+            Assert.Equal(new[] { "Comment", "Document" }, folders.GetFolderEntitySummaries(session, folderId).Select(s => s.EntityShortTypeName).OrderBy(n => n));
+
+            new CommonActionServiceClient().DeleteMultiEntityAction(session, new[] { new EntityAction { EntityId = documentId, EntityTypeName = typeof(Document).FullName } });
+            Assert.Equal("Comment", Assert.Single(folders.GetFolderEntitySummaries(session, folderId)).EntityShortTypeName);
         }
     }
 }

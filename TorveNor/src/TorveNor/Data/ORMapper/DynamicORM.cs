@@ -9,6 +9,8 @@ using System.Runtime.Serialization;
 using System.Threading;
 using TorveNor.Data.ORMapper.DatabaseDrivers;
 using TorveNor.ServiceLayer;
+using TorveNor.ServiceLayer.Services.Accounts;
+using TorveNor.ServiceLayer.Utilities;
 
 namespace TorveNor.Data.ORMapper
 {
@@ -97,6 +99,7 @@ namespace TorveNor.Data.ORMapper
                 return sql + " ON CONFLICT (" + QuoteName(info.Key.Name) + ") DO " + (others.Length == 0 ? "NOTHING"
                     : "UPDATE SET " + string.Join(", ", others.Select(c => QuoteName(c.Name) + " = EXCLUDED." + QuoteName(c.Name))));
             });
+            if (KeepsHeader(info)) StoreHeader(entity, info);
         }
 
         public void Delete(Type type, object id)
@@ -104,6 +107,42 @@ namespace TorveNor.Data.ORMapper
             ORMTypeInfo info = Prepare(type);
             Execute(false, cmd => "DELETE FROM " + QuoteName(info.TableName) + " WHERE "
                 + new FieldWhereCondition(info.Key.Name, QueryMatchType.Equals, id) { FieldConverter = info.Key.Converter }.ToSql(cmd));
+            if (KeepsHeader(info)) Delete(typeof(EntityHeaderData), Convert.ToString(id));
+        }
+
+        /// <summary>Whether the type's entities keep a header row: those that name themselves (an EntityName member, as the entities
+        /// filed in folders have), but for the header row itself.</summary>
+        private static bool KeepsHeader(ORMTypeInfo info)
+        {
+            return info.Key != null && info.Type != typeof(EntityHeaderData) && info.Type.GetProperty("EntityName") != null;
+        }
+
+        /// <summary>Stores the entity's header row from its members (EntityName, EntityDescription, EntityFolderID, Hidden, State); it was
+        /// created by and on what the row held, else the entity's CreatedBy and CreatedOnDate, else now by the current user, who changed it now.</summary>
+        private void StoreHeader(object entity, ORMTypeInfo info)
+        {
+            string id = Convert.ToString(info.Key.GetValue(entity)), user = CurrentAccountId();
+            EntityHeaderData row = (EntityHeaderData)Fetch(typeof(EntityHeaderData), id, false, true);
+            DateTime now = DateTime.Now, createdOn = Member(entity, "CreatedOnDate") as DateTime? ?? default(DateTime);
+            Store(new EntityHeaderData() { Id = id, EntityName = Member(entity, "EntityName") as string, EntityDescription = Member(entity, "EntityDescription") as string,
+                FolderID = Member(entity, "EntityFolderID") as string, TypeName = info.Type.FullName, ShortTypeName = info.Type.Name,
+                Hidden = Member(entity, "Hidden") as bool? ?? false, State = Member(entity, "State")?.ToString(),
+                CreatedBy = row?.CreatedBy ?? Member(entity, "CreatedBy") as string ?? user, CreatedOnDate = row?.CreatedOnDate ?? (createdOn == default(DateTime) ? now : createdOn),
+                ModifiedBy = user, ModifiedDate = now, ExtensionTypeName = row?.ExtensionTypeName });
+        }
+
+        /// <summary>The value of the entity's public property of that name, or null.</summary>
+        private static object Member(object entity, string name)
+        {
+            return entity.GetType().GetProperty(name)?.GetValue(entity, null);
+        }
+
+        /// <summary>The account id of the user the thread works as (a session's account), or null.</summary>
+        private string CurrentAccountId()
+        {
+            AbstractUserContext user = UserContextHolder.GetCurrent();
+            string session = (user as SessionUserContext)?.SessionValue ?? (user as SecuredUserContext)?.SecuredKey;
+            return session == null ? user?.UserName : ((AccountSession)Fetch(typeof(AccountSession), session, false, true))?.AccountId;
         }
 
         /// <summary>Runs the statement in a transaction of its own.</summary>

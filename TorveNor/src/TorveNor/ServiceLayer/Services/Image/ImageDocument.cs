@@ -14,6 +14,10 @@ namespace TorveNor.ServiceLayer.Services.Image
 		[DataMember] public string Name { get; set; }
 		[ORMField("folder_id")]
 		[DataMember] public string FolderId { get; set; }
+		/// <summary>Its name, as the stored entities name themselves (its header row reads it).</summary>
+		public string EntityName { get { return Name; } }
+		/// <summary>Its folder, as the stored entities file themselves (its header row reads it).</summary>
+		public string EntityFolderID { get { return FolderId; } }
 		[ORMField("contents")]
 		public byte[] Contents { get; set; }
 	}
