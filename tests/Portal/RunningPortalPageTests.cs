@@ -1,8 +1,6 @@
 using System;
 using System.Net;
-using TorveNor.Data.ORMapper;
 using TorveNor.Design.Report;
-using TorveNor.ServiceLayer.Services.ConfigurationStorage;
 using TorveNor.ServiceLayer.Services.Folder;
 using Welnotec.Components;
 using Xunit;
@@ -32,13 +30,12 @@ namespace Tests.Portal
             });
         }
 
-        /// <summary>Home's ShowPage shows a stored page's components, Home's RunReport the first rows of a stored report (kept as a report and registered).</summary>
+        /// <summary>Home's ShowPage shows a stored page's components, Home's RunReport the first rows of a stored report (a stored report is its element).</summary>
         [Fact]
         public void HomeShowsAStoredPageAndRunsAStoredReport()
         {
             string pageId = StorePage(null, "Greeting", new SilverTextBox { StaticInput = true, Text = "Hello there" });
             StoredReport report = Tests.Report.ReportViewServiceTests.StoreOrdersReport(Guid.NewGuid().ToString());
-            new ORM<ElementRegistration>().Store(new ElementRegistration { ComponentRegistrationId = report.ReportId, EntityName = "Orders", ElementType = ElementType.Report });
 
             LoggedIn((port, cookies) =>
             {

@@ -1,6 +1,7 @@
 using TorveNor.Data.ORMapper;
 using TorveNor.Design.ConfigurationStorage;
 using TorveNor.Design.ConfigurationStorage.DataGraph;
+using TorveNor.ServiceLayer.Services.ConfigurationStorage;
 
 namespace TorveNor.Design.Report
 {
@@ -27,6 +28,18 @@ namespace TorveNor.Design.Report
         {
             get { return (ReportDefinition)ObjectGraphSerializer.Deserialize(Data, ReferenceUpdatePolicy.NeverUpdate); }
             set { Data = ObjectGraphSerializer.Serialize(value); }
+        }
+
+        /// <summary>Gives a new report its id and stores the report as its element (a Report element under its id, with its name and folder).</summary>
+        public override void BeforeSave()
+        {
+            base.BeforeSave();
+            if (string.IsNullOrEmpty(ReportId)) ReportId = System.Guid.NewGuid().ToString();
+            ORM<ElementRegistration> elements = new ORM<ElementRegistration>();
+            ElementRegistration element = elements.Fetch(ReportId) ?? new ElementRegistration { ComponentRegistrationId = ReportId, ElementType = ElementType.Report, ElementAttribute = new[] { ElementType.Report } };
+            element.EntityName = ReportName;
+            element.EntityFolderID = FolderId;
+            elements.Store(element);
         }
     }
 }
