@@ -124,23 +124,28 @@ namespace Tests.Flow
         }
 
         [Fact]
-        public void AnAssignedFormIsTakenByItsAccountAndClosedWhenSubmitted()
+        public void AnAssignedFormIsListedInItsFolderTakenByItsAccountAndClosedWhenSubmitted()
         {
             string email = Settings.GetSettings().DefaultAccountEmailAddress;
             SessionUserContext session = ServerFixture.Login();
-            FormStep form = new FormStep { FormId = "approval", AssignedTo = email, OutcomeScenarios = new[] { new OutcomeScenarioData("Approve") } };
+            ElementRegistration approval = new ElementRegistration { EntityName = "Approval form" };
+            new ORM<ElementRegistration>().Store(approval);
+            FormStep form = new FormStep { FormId = approval.ComponentRegistrationId, AssignedTo = email, OutcomeScenarios = new[] { new OutcomeScenarioData("Approve") } };
             string flowId = Store(new TorveNor.Design.Flow.Flow
             {
                 Name = "Approve",
                 StartStepId = "approve",
                 Steps = new[] { new FlowStep { StepId = "approve", Step = form } }
             });
-            FlowExecutionStateInstruction started = flows.StartFlow(session, flowId);
-            Assignment assignment = Assert.Single(new ORM<Assignment>().Fetch(new WhereCondition[] {
-                new FieldWhereCondition("flow_tracking_id", QueryMatchType.Equals, started.FlowTrackingId) }, false, true));
-
+            // started from a folder, as the portal starts it: the assignment is listed in that folder, by the form's name
+            string folderId = System.Guid.NewGuid().ToString();
+            FlowExecutionStateInstruction started = flows.StartFlowWithData(session, flowId, new[] { new DataPair("FolderId", folderId) });
             AssignmentServiceClient assignments = new AssignmentServiceClient();
-            var action = Assert.IsType<RunFlowWithFormAction>(assignments.GetAssignmentAction(session, assignment.AssignmentId, "approval"));
+            Assignment assignment = Assert.Single(assignments.GetAssignmentsInFolderByAssignmentState(session, folderId, Assignment.ASSIGNED));
+            Assert.Equal((started.FlowTrackingId, "Approval form", email), (assignment.FlowTrackingId, assignment.EntityName, assignment.CreatedBy));
+            Assert.InRange(assignment.CreatedOnDate, System.DateTime.Now.AddMinutes(-5), System.DateTime.Now);
+
+            var action = Assert.IsType<RunFlowWithFormAction>(assignments.GetAssignmentAction(session, assignment.AssignmentId, "Approval form"));
             forms.LockAssignedForm(session, action.Intruction.FormForAssignmentId);
             Assert.IsType<FlowCompletedInstruction>(forms.ProcessForm(session, action.Intruction.FlowTrackingId, action.Intruction.StepTrackingId, "Approve", new DataPair[0]));
             Assert.Empty(assignments.GetPrimaryAssignmentActions(session, assignment.AssignmentId));

@@ -22,7 +22,7 @@ namespace TorveNor.Design.Form
 
         public FlowExecutionStateInstruction ProcessForm(AbstractUserContext userContext, string flowTrackingId, string stepTrackingId, string outcomePath, DataPair[] data)
         {
-            FlowExecutionStateInstruction next = FlowEngine.ProcessForm(flowTrackingId, stepTrackingId, outcomePath, data);
+            FlowExecutionStateInstruction next = FlowEngine.ProcessForm(userContext, flowTrackingId, stepTrackingId, outcomePath, data);
             AssignmentService.Instance.Complete(stepTrackingId);
             return next;
         }

@@ -6,6 +6,7 @@ using TorveNor.Design.Flow.CoreSteps.Form;
 using TorveNor.Design.Flow.Service.Execution;
 using TorveNor.ServiceLayer.Actions;
 using TorveNor.ServiceLayer.Services.Accounts;
+using TorveNor.ServiceLayer.Services.ConfigurationStorage;
 using TorveNor.ServiceLayer.Utilities;
 
 namespace TorveNor.ServiceLayer.Services.Assignments
@@ -22,10 +23,16 @@ namespace TorveNor.ServiceLayer.Services.Assignments
 
         private readonly ORM<Assignment> assignments = new ORM<Assignment>();
 
-        /// <summary>The form step the flow waits at becomes an assignment of the accounts it names.</summary>
-        public void Assign(string flowTrackingId, string stepTrackingId, FormStep form)
+        /// <summary>
+        /// The form step the flow waits at becomes an assignment of the accounts it names, made now by the user running the flow:
+        /// filed in the folder the flow runs for (else the flow's own folder), named as the form (else as the flow).
+        /// </summary>
+        public void Assign(AbstractUserContext userContext, FlowTrackingState state, FormStep form)
         {
-            assignments.Store(new Assignment { EntityName = form.FormId, AllAssignments = form.AssignedTo, State = Assignment.ASSIGNED, FlowTrackingId = flowTrackingId, StepTrackingId = stepTrackingId, FormId = form.FormId });
+            ElementRegistration flow = new ORM<ElementRegistration>().Fetch(state.FlowId), formRegistration = new ORM<ElementRegistration>().Fetch(form.FormId);
+            assignments.Store(new Assignment { EntityName = formRegistration?.EntityName ?? flow.EntityName, EntityFolderID = state.FolderId ?? flow.EntityFolderID,
+                CreatedBy = AccountService.Instance.GetCurrentAccount(userContext).EmailAddress, CreatedOnDate = DateTime.Now,
+                AllAssignments = form.AssignedTo, State = Assignment.ASSIGNED, FlowTrackingId = state.FlowTrackingId, StepTrackingId = state.StepTrackingId, FormId = form.FormId });
         }
 
         /// <summary>The assignments of the submitted form step are done.</summary>

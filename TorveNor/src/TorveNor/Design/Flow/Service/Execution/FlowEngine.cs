@@ -8,6 +8,7 @@ using TorveNor.Design.Flow.CoreSteps.Form;
 using TorveNor.ServiceLayer.Services.Assignments;
 using TorveNor.ServiceLayer.Services.ConfigurationStorage;
 using TorveNor.ServiceLayer.Services.ContextData;
+using TorveNor.ServiceLayer.Utilities;
 
 namespace TorveNor.Design.Flow.Service.Execution
 {
@@ -20,6 +21,9 @@ namespace TorveNor.Design.Flow.Service.Execution
     {
         private static readonly Log log = new Log("Flow Engine");
 
+        /// <summary>The name (in any case) of the value the portal starts a flow from a folder with: the folder's id.</summary>
+        public const string FOLDER_ID = "FolderId";
+
         public static Flow GetFlow(string flowId)
         {
             ElementRegistration registration = new ORM<ElementRegistration>().Fetch(flowId);
@@ -28,16 +32,17 @@ namespace TorveNor.Design.Flow.Service.Execution
             return (Flow)ObjectGraphSerializer.Deserialize(registration.GetData(false), ReferenceUpdatePolicy.NeverUpdate);
         }
 
-        public static FlowExecutionStateInstruction Start(string flowId, Dictionary<string, object> data, string flowTrackingId)
+        public static FlowExecutionStateInstruction Start(AbstractUserContext userContext, string flowId, Dictionary<string, object> data, string flowTrackingId)
         {
             Flow flow = GetFlow(flowId);
-            FlowTrackingState state = new FlowTrackingState { FlowTrackingId = flowTrackingId ?? Guid.NewGuid().ToString(), FlowId = flowId };
+            FlowTrackingState state = new FlowTrackingState { FlowTrackingId = flowTrackingId ?? Guid.NewGuid().ToString(), FlowId = flowId,
+                FolderId = data.Where(p => string.Equals(p.Key, FOLDER_ID, StringComparison.OrdinalIgnoreCase)).Select(p => p.Value as string).FirstOrDefault() };
             log.LogDebug("starting flow '{0}' ({1})", flow.Name, state.FlowTrackingId);
-            return Run(flow, state, data, new Dictionary<string, string>(), flow.StartStepId);
+            return Run(userContext, flow, state, data, new Dictionary<string, string>(), flow.StartStepId);
         }
 
         /// <summary>The form at the step tracking id is submitted by the outcome path with its data; the flow goes on along that path.</summary>
-        public static FlowExecutionStateInstruction ProcessForm(string flowTrackingId, string stepTrackingId, string outcomePath, DataPair[] formData)
+        public static FlowExecutionStateInstruction ProcessForm(AbstractUserContext userContext, string flowTrackingId, string stepTrackingId, string outcomePath, DataPair[] formData)
         {
             FlowTrackingState state = GetState(flowTrackingId);
             if (state.IsDone || state.StepTrackingId != stepTrackingId)
@@ -47,17 +52,17 @@ namespace TorveNor.Design.Flow.Service.Execution
             Dictionary<string, object> output = ToDictionary(formData);
             foreach (KeyValuePair<string, object> pair in output)
                 data[pair.Key] = pair.Value;
-            return Continue(flow, state, data, Read<Dictionary<string, string>>(state.TrackedSteps), flow.GetStep(state.CurrentStepId), outcomePath, output);
+            return Continue(userContext, flow, state, data, Read<Dictionary<string, string>>(state.TrackedSteps), flow.GetStep(state.CurrentStepId), outcomePath, output);
         }
 
         /// <summary>Runs the flow again from the form step of the step tracking id (the current step when empty), with its data as it is now.</summary>
-        public static FlowExecutionStateInstruction RestartAtStep(string flowTrackingId, string stepTrackingId)
+        public static FlowExecutionStateInstruction RestartAtStep(AbstractUserContext userContext, string flowTrackingId, string stepTrackingId)
         {
             FlowTrackingState state = GetState(flowTrackingId);
             Dictionary<string, string> steps = Read<Dictionary<string, string>>(state.TrackedSteps);
             string stepId = string.IsNullOrEmpty(stepTrackingId) ? state.CurrentStepId : steps[stepTrackingId];
             state.IsDone = false;
-            return Run(GetFlow(state.FlowId), state, Read<Dictionary<string, object>>(state.FlowData), steps, stepId);
+            return Run(userContext, GetFlow(state.FlowId), state, Read<Dictionary<string, object>>(state.FlowData), steps, stepId);
         }
 
         /// <summary>The form the flow waits at, or its end when it is done.</summary>
@@ -93,7 +98,7 @@ namespace TorveNor.Design.Flow.Service.Execution
             return data.Select(p => new DataPair(p.Key, p.Value)).ToArray();
         }
 
-        private static FlowExecutionStateInstruction Run(Flow flow, FlowTrackingState state, Dictionary<string, object> data, Dictionary<string, string> steps, string stepId)
+        private static FlowExecutionStateInstruction Run(AbstractUserContext userContext, Flow flow, FlowTrackingState state, Dictionary<string, object> data, Dictionary<string, string> steps, string stepId)
         {
             FlowStep step = flow.GetStep(stepId);
             Dictionary<string, object> inputs = step.GetInputs(data);
@@ -105,21 +110,21 @@ namespace TorveNor.Design.Flow.Service.Execution
                 steps[state.StepTrackingId] = stepId;
                 Save(state, data, steps, null);
                 if (!string.IsNullOrEmpty(form.AssignedTo))
-                    AssignmentService.Instance.Assign(state.FlowTrackingId, state.StepTrackingId, form);
+                    AssignmentService.Instance.Assign(userContext, state, form);
                 log.LogDebug("flow {0} waits at form '{1}' (step {2})", state.FlowTrackingId, form.FormId, stepId);
                 return FormInstruction(state, form, inputs);
             }
             ResultData result = ((ISyncStep)step.Step).Run(new StepStartData(inputs));
             foreach (KeyValuePair<string, object> pair in result.Data)
                 data[pair.Key] = pair.Value;
-            return Continue(flow, state, data, steps, step, result.ExitPointName, result.Data);
+            return Continue(userContext, flow, state, data, steps, step, result.ExitPointName, result.Data);
         }
 
-        private static FlowExecutionStateInstruction Continue(Flow flow, FlowTrackingState state, Dictionary<string, object> data, Dictionary<string, string> steps, FlowStep step, string outcome, Dictionary<string, object> output)
+        private static FlowExecutionStateInstruction Continue(AbstractUserContext userContext, Flow flow, FlowTrackingState state, Dictionary<string, object> data, Dictionary<string, string> steps, FlowStep step, string outcome, Dictionary<string, object> output)
         {
             string nextStepId = step.GetNextStepId(outcome);
             if (nextStepId != null)
-                return Run(flow, state, data, steps, nextStepId);
+                return Run(userContext, flow, state, data, steps, nextStepId);
             state.IsDone = true;
             state.CurrentStepId = step.StepId;
             state.StepTrackingId = null;

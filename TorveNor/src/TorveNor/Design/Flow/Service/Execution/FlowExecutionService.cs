@@ -26,32 +26,34 @@ namespace TorveNor.Design.Flow.Service.Execution
 
         public FlowExecutionStateInstruction StartFlow(AbstractUserContext userContext, string flowId)
         {
-            return FlowEngine.Start(flowId, new Dictionary<string, object>(), null);
+            return FlowEngine.Start(userContext, flowId, new Dictionary<string, object>(), null);
         }
 
         public FlowExecutionStateInstruction StartFlowWithTrackingId(AbstractUserContext userContext, string flowId, string flowTrackingId)
         {
-            return FlowEngine.Start(flowId, new Dictionary<string, object>(), flowTrackingId);
+            return FlowEngine.Start(userContext, flowId, new Dictionary<string, object>(), flowTrackingId);
         }
 
         public FlowExecutionStateInstruction StartFlowWithData(AbstractUserContext userContext, string flowId, DataPair[] data)
         {
-            return FlowEngine.Start(flowId, FlowEngine.ToDictionary(data), null);
+            return FlowEngine.Start(userContext, flowId, FlowEngine.ToDictionary(data), null);
         }
 
         public FlowExecutionStateInstruction StartFlowWithDataAndTrackingId(AbstractUserContext userContext, string flowId, DataPair[] data, string flowTrackingId)
         {
-            return FlowEngine.Start(flowId, FlowEngine.ToDictionary(data), flowTrackingId);
+            return FlowEngine.Start(userContext, flowId, FlowEngine.ToDictionary(data), flowTrackingId);
         }
 
-        /// <summary>The values are the flow's inputs in their order, whatever their names.</summary>
+        /// <summary>The values are the flow's inputs in their order, whatever their names; a FolderId value is kept as the folder the flow runs for.</summary>
         public FlowExecutionStateInstruction StartFlowWithPositionalData(AbstractUserContext userContext, string flowId, DataPair[] data)
         {
             DataDescription[] inputs = GetFlowInputs(userContext, flowId);
             Dictionary<string, object> values = new Dictionary<string, object>();
             for (int i = 0; i < inputs.Length && i < (data ?? new DataPair[0]).Length; i++)
                 values[inputs[i].Name] = data[i].OutputValue;
-            return FlowEngine.Start(flowId, values, null);
+            foreach (DataPair folder in (data ?? new DataPair[0]).Where(p => string.Equals(p.Name, FlowEngine.FOLDER_ID, StringComparison.OrdinalIgnoreCase)))
+                values[folder.Name] = folder.OutputValue;
+            return FlowEngine.Start(userContext, flowId, values, null);
         }
 
         /// <summary>Runs the flow to its end; a flow that stops at a form is an error here.</summary>
@@ -65,7 +67,7 @@ namespace TorveNor.Design.Flow.Service.Execution
 
         public FlowExecutionStateInstruction RestartAtStep(AbstractUserContext userContext, string flowTrackingId, string stepTrackingId)
         {
-            return FlowEngine.RestartAtStep(flowTrackingId, stepTrackingId);
+            return FlowEngine.RestartAtStep(userContext, flowTrackingId, stepTrackingId);
         }
 
         /// <summary>Opens the flow's inputs (one value per input, none set) for editing; the id is what StartFlowWithEditingData takes.</summary>
@@ -84,7 +86,7 @@ namespace TorveNor.Design.Flow.Service.Execution
         public FlowExecutionStateInstruction StartFlowWithEditingDataAndTrackingId(AbstractUserContext userContext, string flowId, string contextId, string flowTrackingId)
         {
             DynamicObject inputs = (DynamicObject)FormEditService.Instance.GetEditedObject(userContext, contextId).OutputValue;
-            return FlowEngine.Start(flowId, FlowEngine.ToDictionary(inputs.Data), flowTrackingId);
+            return FlowEngine.Start(userContext, flowId, FlowEngine.ToDictionary(inputs.Data), flowTrackingId);
         }
 
         /// <summary>Starts the flow a stored flow-input registration names, with its saved inputs.</summary>
@@ -94,7 +96,7 @@ namespace TorveNor.Design.Flow.Service.Execution
             if (registration == null || !registration.HasConfiguratonData)
                 throw new ArgumentException(string.Format("no flow inputs are stored as '{0}'", flowInputId));
             StoredFlowData stored = ObjectGraphSerializer.Deserialize(registration.GetData(false), new StoredFlowData());
-            return FlowEngine.Start(stored.FlowId, FlowEngine.ToDictionary(stored.Data), null);
+            return FlowEngine.Start(userContext, stored.FlowId, FlowEngine.ToDictionary(stored.Data), null);
         }
     }
 }

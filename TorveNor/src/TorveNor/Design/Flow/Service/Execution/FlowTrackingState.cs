@@ -16,6 +16,10 @@ namespace TorveNor.Design.Flow.Service.Execution
         [ORMField]
         public string FlowId { get; set; }
 
+        /// <summary>The folder the flow runs for: the FolderId it was started with.</summary>
+        [ORMField]
+        public string FolderId { get; set; }
+
         [ORMField]
         public string CurrentStepId { get; set; }
 
