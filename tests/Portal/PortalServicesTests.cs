@@ -62,7 +62,6 @@ namespace Tests.Portal
             new ORM<ElementRegistration>().Store(page);
             new ORM<StoredReport>().Store(report);
             new ORM<Assignment>().Store(assignment);
-            new ORM<EntityHeaderData>().Store(new EntityHeaderData { Id = report.ReportId, FolderID = folderId, TypeName = typeof(StoredReport).FullName, ShortTypeName = nameof(StoredReport) });
 
             FolderEntitySummaryData[] summaries = new FolderServiceClient().GetFolderEntitySummaries(ServerFixture.Login(), folderId);
             Assert.Equal(new[] { page.Id, report.ReportId, assignment.AssignmentId }.OrderBy(i => i), // the page and report by their header rows, as the timeline reads them
