@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Web;
 using System.Web.Mvc;
@@ -25,16 +27,34 @@ namespace Tests
     /// collection it is put back as it was, since tests change the instance settings or close the hosted services.
     /// Needs the local PostgreSQL of scripts/start-db.sh.
     /// </summary>
-    public class ServerFixture
+    public class ServerFixture : IDisposable
     {
         static readonly int port = HostJobsTests.FreePort();
         static readonly int activationPort = HostJobsTests.FreePort();
         static readonly InstanceParameters control = new InstanceParameters(Settings.GetSettings().DefaultInstanceName, ".", Settings.GetSettings().GetDatabaseConnectionString(),
             InstanceType.ControlInstance, null, new EndPointDefinition[0], Settings.GetSettings().VirtualDirectoryName, -1);
 
+        /// <summary>The portal's ThemeData folder, where the tests' portal and the theme service write stylesheets.</summary>
+        static readonly string themes = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../007_ZalvoVia/ThemeData"));
+
+        /// <summary>ThemeData's stylesheets as the tests found them (null: no folder).</summary>
+        readonly Dictionary<string, byte[]> themeFiles = Directory.Exists(themes) ? Directory.GetFiles(themes).ToDictionary(f => f, File.ReadAllBytes) : null;
+
         public ServerFixture()
         {
             Restore();
+        }
+
+        /// <summary>The portal's ThemeData put back as the tests found it: the stylesheets they wrote removed, those they changed written again.</summary>
+        public void Dispose()
+        {
+            if (themeFiles == null)
+            {
+                if (Directory.Exists(themes)) Directory.Delete(themes, true);
+                return;
+            }
+            foreach (string file in Directory.GetFiles(themes).Where(f => !themeFiles.ContainsKey(f))) File.Delete(file);
+            foreach (KeyValuePair<string, byte[]> file in themeFiles) File.WriteAllBytes(file.Key, file.Value);
         }
 
         /// <summary>The portal's folder as the application's (what ASP.NET's host sets): System.Web reads its Web.config and views there.</summary>
