@@ -7,11 +7,15 @@ set -e
 cd "$(dirname "$0")/.."
 mkdir -p run/HUI/Bin 009_RenroNix/bin/Debug/Modules
 ln -sfn ../007_ZalvoVia run/H
-csharp -e "
+# Mono's csharp now and then ends with a fatal error after its work, at its exit (its timer thread aborted while it
+# sorted: "Failed to compare two elements"), which stopped start-server.sh before the server started: tried again.
+for try in 1 2 3; do csharp -e "
 var web = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(\"SOFTWARE\\\\Decisions\\\\Web Host\");
 web.SetValue(\"WebHostLocalPath\", \"$PWD/run/HUI\");
 var shm = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(\"SOFTWARE\\\\Decisions\\\\Service Host Manager\");
 shm.SetValue(\"RENRONIX_DIRECTORY\", \"$PWD/009_RenroNix/bin/Debug\");
 var cli = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(\"SOFTWARE\\\\Decisions\\\\CLI Host\");
 cli.SetValue(\"DECISIONS_CLI_HOST_APP\", \"$PWD/002_DecisionsCLIHostActionsNative/bin/Debug/CLIHost.exe\");
-" >/dev/null
+" >/dev/null 2>&1 && break
+  [ $try = 3 ] && exit 1
+done
