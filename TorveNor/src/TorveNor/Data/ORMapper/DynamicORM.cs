@@ -131,8 +131,8 @@ namespace TorveNor.Data.ORMapper
                 ModifiedBy = user, ModifiedDate = now, ExtensionTypeName = row?.ExtensionTypeName });
         }
 
-        /// <summary>The value of the entity's public property of that name, or null.</summary>
-        private static object Member(object entity, string name)
+        /// <summary>The value of the entity's public property of that name, or null (the entities name, describe and file themselves alike).</summary>
+        internal static object Member(object entity, string name)
         {
             return entity.GetType().GetProperty(name)?.GetValue(entity, null);
         }

@@ -421,14 +421,8 @@ namespace TorveNor.ServiceLayer.Services.Folder
             Type type = header != null || string.IsNullOrEmpty(typeName) ? null : TypeUtilities.FindTypeByFullName(typeName);
             object entity = type == null ? null : new DynamicORM().Fetch(type, entityId, false, true);
             if (entity == null) return header;
-            return new EntityHeaderData() { Id = entityId, TypeName = type.FullName, ShortTypeName = type.Name, EntityName = Member(entity, "EntityName"),
-                EntityDescription = Member(entity, "EntityDescription"), FolderID = Member(entity, "EntityFolderID") };
-        }
-
-        /// <summary>A stored entity's text property by name (the entities name, describe and file themselves alike), or null.</summary>
-        private static string Member(object entity, string name)
-        {
-            return entity.GetType().GetProperty(name)?.GetValue(entity, null) as string;
+            return new EntityHeaderData() { Id = entityId, TypeName = type.FullName, ShortTypeName = type.Name, EntityName = DynamicORM.Member(entity, "EntityName") as string,
+                EntityDescription = DynamicORM.Member(entity, "EntityDescription") as string, FolderID = DynamicORM.Member(entity, "EntityFolderID") as string };
         }
 
         /// <summary>The entities tagged with the tag.</summary>
@@ -453,7 +447,7 @@ namespace TorveNor.ServiceLayer.Services.Folder
                 ORMTypeInfo info = type == null ? null : ORMTypeInfo.Get(type, false);
                 if (info == null || info.Key == null || !info.Columns.Any(c => c.Name == "entity_folder_id")) continue;
                 found.AddRange(new DynamicORM().Fetch(type, new WhereCondition[] { new FieldWhereCondition("entity_folder_id", QueryMatchType.Equals, folderId) }, false, true)
-                    .Select(e => new EntityIdentifier() { Id = Convert.ToString(info.Key.GetValue(e)), Name = Member(e, "EntityName") }));
+                    .Select(e => new EntityIdentifier() { Id = Convert.ToString(info.Key.GetValue(e)), Name = DynamicORM.Member(e, "EntityName") as string }));
             }
             return new EntitySearchReturn() { EntityIdentifiers = found.Take(count).ToArray() };
         }
