@@ -81,5 +81,18 @@ namespace Tests.Portal
             new CommonActionServiceClient().DeleteMultiEntityAction(session, new[] { new EntityAction { EntityId = documentId, EntityTypeName = typeof(Document).FullName } });
             Assert.Equal("Comment", Assert.Single(folders.GetFolderEntitySummaries(session, folderId)).EntityShortTypeName);
         }
+
+        [Fact]
+        public void AReportDeletedByTheTypeItsFolderGivesItLeavesTheReportTree()
+        {
+            SessionUserContext session = ServerFixture.Login();
+            string folderId = Guid.NewGuid().ToString();
+            StoredReport report = new StoredReport { ReportName = "Orders", FolderId = folderId, Definition = new ReportDefinition() };
+            new ORM<StoredReport>().Store(report);
+            EntityHeaderData header = (EntityHeaderData)Assert.Single(new FolderServiceClient().GetFolderEntitySummaries(session, folderId)).EntityData.OutputValue;
+
+            new CommonActionServiceClient().DeleteMultiEntityAction(session, new[] { new EntityAction { EntityId = header.Id, EntityTypeName = header.TypeName, EntityFolderId = folderId } });
+            Assert.DoesNotContain(new TorveNor.Design.Report.Service.ReportViewServiceClient().GetFolderReportsForTree(session, folderId), n => n.ReportId == report.ReportId);
+        }
     }
 }

@@ -57,15 +57,20 @@ namespace TorveNor.ServiceLayer.Actions.Common
         [RegisterUser]
         public void ProcessMultiIntAction(AbstractUserContext userContext, EntityAction[] entities, int answer) { RunOnEntities(userContext, entities, answer); }
 
-        /// <summary>Deletes each entity from its type's table, and its header row.</summary>
+        /// <summary>Deletes each entity from its type's table, and its header row; a Report element also its stored report.</summary>
         [RegisterUser]
         public void DeleteMultiEntityAction(AbstractUserContext userContext, EntityAction[] entities)
         {
             AccountService.Instance.CheckUserContext(userContext);
             foreach (EntityAction entity in entities ?? new EntityAction[0])
             {
-                new DynamicORM().Delete(TypeUtilities.FindTypeByFullName(entity.EntityTypeName), entity.EntityId);
+                Type type = TypeUtilities.FindTypeByFullName(entity.EntityTypeName);
+                TorveNor.ServiceLayer.Services.ConfigurationStorage.ElementRegistration element = type == typeof(TorveNor.ServiceLayer.Services.ConfigurationStorage.ElementRegistration)
+                    ? new ORM<TorveNor.ServiceLayer.Services.ConfigurationStorage.ElementRegistration>().Fetch(entity.EntityId) : null;
+                new DynamicORM().Delete(type, entity.EntityId);
                 new DynamicORM().Delete(typeof(EntityHeaderData), entity.EntityId);
+                if (element != null && element.ElementType == TorveNor.ServiceLayer.Services.ConfigurationStorage.ElementType.Report)
+                    new DynamicORM().Delete(typeof(TorveNor.Design.Report.StoredReport), entity.EntityId);
             }
         }
 
