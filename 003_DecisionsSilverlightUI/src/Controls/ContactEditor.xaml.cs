@@ -752,17 +752,17 @@ namespace Decisions.Silverlight.UI.Controls
         /// </summary>
         private void InitializePhoneDetails()
         {
-            phoneDetailsList.Clear();
             string referenceID = ReferenceID;
             SilverDispatcher.StartThread(
                 () =>
                 {
-                    // This runs on a worker thread and fills the same list the UI thread cleared.
-                    // The ListBox only sees the new items after the refresh is dispatched back
-                    // below.
-                    phoneDetailsList.AddRange(phoneServiceClient.GetAllPhonesForAccountForContactEditor(SilverServices.Context, referenceID));
+                    // This runs on a worker thread; the list is refilled and the ListBox refreshed
+                    // on the UI thread below.
+                    var phones = phoneServiceClient.GetAllPhonesForAccountForContactEditor(SilverServices.Context, referenceID);
                     SilverDispatcher.Send(() => 
                     {
+                        phoneDetailsList.Clear();
+                        phoneDetailsList.AddRange(phones);
                         RefreshPhoneDetailsList();
                     });
                 });
@@ -784,15 +784,16 @@ namespace Decisions.Silverlight.UI.Controls
         /// </summary>
         private void InitializeEmailDetails()
         {
-            emailDetailsList.Clear();
             string referenceID = ReferenceID;
             SilverDispatcher.StartThread
                 (
                 () => 
                 {
-                    emailDetailsList.AddRange(emailServiceClient.GetAllEmailsForAccountForContactEditor(SilverServices.Context, referenceID));
+                    var emails = emailServiceClient.GetAllEmailsForAccountForContactEditor(SilverServices.Context, referenceID);
                     SilverDispatcher.Send (() =>
                         {
+                            emailDetailsList.Clear();
+                            emailDetailsList.AddRange(emails);
                             RefreshEmailDetailsList();
                         });
                 });
@@ -815,14 +816,15 @@ namespace Decisions.Silverlight.UI.Controls
 
         private void InitializeIMDetails()
         {
-            imDetailsList.Clear();
             string referenceID = ReferenceID;
             SilverDispatcher.StartThread(
                () =>
                {
-                   imDetailsList.AddRange(imServiceClient.GetAllIMsForAccountForContactEditor(SilverServices.Context, referenceID));
+                   var ims = imServiceClient.GetAllIMsForAccountForContactEditor(SilverServices.Context, referenceID);
                    SilverDispatcher.Send(() =>
                    {
+                       imDetailsList.Clear();
+                       imDetailsList.AddRange(ims);
                        RefreshIMDetailsList();
                    });
                });
@@ -844,14 +846,15 @@ namespace Decisions.Silverlight.UI.Controls
         /// </summary>
         private void InitializeAddressesListBox()
         {
-            addressesList.Clear();
             string referenceID = ReferenceID;
             SilverDispatcher.StartThread(
                 () => 
                 {
-                    addressesList.AddRange(addressServiceClient.GetAllAddressesForAccountForContactEditor(SilverServices.Context, referenceID));
+                    var addresses = addressServiceClient.GetAllAddressesForAccountForContactEditor(SilverServices.Context, referenceID);
                     SilverDispatcher.Send( () =>
                         {
+                            addressesList.Clear();
+                            addressesList.AddRange(addresses);
                             RefreshAddressesList();
 
                             // The form folds away only when the account already has addresses.
@@ -885,9 +888,6 @@ namespace Decisions.Silverlight.UI.Controls
         /// </summary>
         private void InitializeContactDetailsListBox()
         {
-            phoneDetailsList.Clear();
-            emailDetailsList.Clear();
-            imDetailsList.Clear();
             string referenceID = ReferenceID;
             // The three lookups run one after another on a single worker thread. None of the lists
             // is rebound until all three have returned, so one slow service delays every contact
@@ -895,11 +895,17 @@ namespace Decisions.Silverlight.UI.Controls
             SilverDispatcher.StartThread(
                 () => 
                 {
-                    phoneDetailsList.AddRange(phoneServiceClient.GetAllPhonesForAccountForContactEditor(SilverServices.Context, referenceID));
-                    emailDetailsList.AddRange(emailServiceClient.GetAllEmailsForAccountForContactEditor(SilverServices.Context, referenceID));
-                    imDetailsList.AddRange(imServiceClient.GetAllIMsForAccountForContactEditor(SilverServices.Context, referenceID));
+                    var phones = phoneServiceClient.GetAllPhonesForAccountForContactEditor(SilverServices.Context, referenceID);
+                    var emails = emailServiceClient.GetAllEmailsForAccountForContactEditor(SilverServices.Context, referenceID);
+                    var ims = imServiceClient.GetAllIMsForAccountForContactEditor(SilverServices.Context, referenceID);
                     SilverDispatcher.Send( () =>
                         {
+                            phoneDetailsList.Clear();
+                            phoneDetailsList.AddRange(phones);
+                            emailDetailsList.Clear();
+                            emailDetailsList.AddRange(emails);
+                            imDetailsList.Clear();
+                            imDetailsList.AddRange(ims);
                             RefreshPhoneDetailsList();
                             RefreshEmailDetailsList();
                             RefreshIMDetailsList();
