@@ -1334,6 +1334,15 @@ namespace Decisions.Silverlight.UI.Controls
                 holder.Child = null;
             }
 
+            // A submenu's own popup is taken out of the panel it was added to, since the view
+            // cannot be shown again.
+            if (holder == selfPopup)
+            {
+                var holderPanel = VisualTreeHelper.GetParent(holder) as Panel;
+                if (holderPanel != null)
+                    holderPanel.Children.Remove(holder);
+            }
+
             OnPropertyChanged("IsShown");
             OnPropertyChanged("IsHidden");
             if (null != MenuHidden)
