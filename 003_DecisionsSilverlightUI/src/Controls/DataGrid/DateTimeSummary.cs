@@ -8,16 +8,18 @@ namespace Decisions.Silverlight.UI.Controls.DataGrid
         public long? Sum { get; private set; }
         public DateTime? Min { get; private set; }
         public DateTime? Max { get; private set; }
+        // The number of dates in Sum; Avg divides by it.
+        private int dateCount;
 
         public DateTime? Avg
         {
             get
             {
-                if (Count != 0)
+                if (dateCount != 0)
                 {
                     // Sum holds ticks divided by 1000, so the result is scaled back up. Example:
                     // ticks 2000 and 4000 give Sum 6, 6 / 2 * 1000 = 3000.
-                    long avg = Sum.Value / Count * 1000L;
+                    long avg = Sum.Value / dateCount * 1000L;
                     // Returns null instead of letting a negative average make DateTime throw.
                     return avg < DateTime.MinValue.Ticks
                         ? (DateTime?)null
@@ -32,14 +34,15 @@ namespace Decisions.Silverlight.UI.Controls.DataGrid
 
         private void AggregateValue(object fieldValue)
         {
-            // Count goes up before conversion, so values that fail to convert still count and pull
-            // Avg toward the minimum date.
+            // Count goes up before conversion, so values that fail to convert still count; they
+            // are left out of Sum and of Avg's divisor.
             Count++;
 
             DateTime? v = null;
             try
             {
-                v = Convert.ToDateTime(fieldValue);
+                if (fieldValue != null)
+                    v = Convert.ToDateTime(fieldValue);
             }
             catch (FormatException)
             { }
@@ -56,6 +59,7 @@ namespace Decisions.Silverlight.UI.Controls.DataGrid
             Sum = Sum == null
                 ? (long?)(dt.Ticks / 1000L)
                 : Sum + dt.Ticks / 1000L;
+            dateCount++;
 
             Min = Min == null ? dt : new DateTime(Math.Min(Min.Value.Ticks, dt.Ticks));
             Max = Max == null ? dt : new DateTime(Math.Max(Max.Value.Ticks, dt.Ticks));
