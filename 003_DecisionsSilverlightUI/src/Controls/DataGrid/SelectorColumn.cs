@@ -62,9 +62,8 @@ namespace Decisions.Silverlight.UI.Controls.DataGrid
             // mirrors the bound IsChecked value.
             cb.IsHitTestVisible = false;
 
-            // The binding is applied whenever a Binding exists, and also outside the design tool
-            // even when Binding is null.
-            if (Binding != null || !DesignerProperties.IsInDesignTool)
+            // The binding is applied whenever a Binding exists.
+            if (Binding != null)
             {
                 cb.SetBinding(CheckBox.IsCheckedProperty, Binding);
             }
