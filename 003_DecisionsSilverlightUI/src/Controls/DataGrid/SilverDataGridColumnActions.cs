@@ -240,6 +240,7 @@ namespace Decisions.Silverlight.UI.Controls.DataGrid
         void OnSort()
         {
             if (Grid == null || Column == null) return;
+            if (Grid.ProvidesRowSelection(Column) || !Grid.CanSort(Column)) return;
             // When another column already sorts the grid, the user chooses between adding a
             // sub-sort and replacing the sort. Clicking a column already in the sort toggles it
             // without asking.
