@@ -966,7 +966,7 @@ namespace Decisions.Silverlight.UI.Controls.DataGrid
                     {
                         // The sort direction comes from the saved column info, not from the sort
                         // list. A sort path with no saved column info is skipped.
-                        DataGridColumnInfo colSettings = columns.FirstOrDefault(item => item.BindingPath == sort);
+                        DataGridColumnInfo colSettings = (columns ?? new DataGridColumnInfo[] { }).FirstOrDefault(item => item.BindingPath == sort);
                         if (colSettings != null)
                         {
                             DataGridColumn col = Columns.OfType<DataGridBoundColumn>().Where(i => GridExtensions.GetPathFromBinding(i) == colSettings.BindingPath).FirstOrDefault();
@@ -1099,7 +1099,7 @@ namespace Decisions.Silverlight.UI.Controls.DataGrid
 
                 // The selector column is expected at index 0, where InitializeGrid inserts it. Its
                 // checkboxes are shown only in Extended mode.
-                SelectorColumn sc = Grid.Columns.Count > 0 ? (SelectorColumn)Grid.Columns[0] : null;
+                SelectorColumn sc = Grid.Columns.Count > 0 ? Grid.Columns[0] as SelectorColumn : null;
                 if (sc != null)
                 {
                     sc.Visibility = Grid.SelectionMode == DataGridSelectionMode.Extended ? Visibility.Visible : Visibility.Collapsed;
