@@ -167,10 +167,10 @@ namespace Decisions.Silverlight.UI.Controls.Matrix
             }
 
             // Writes the derived size back, so the NaN "auto" state only lasts until the first
-            // measure.
-            if (Double.IsNaN(ItemWidth))
+            // measure that has visible items.
+            if (Double.IsNaN(ItemWidth) && minWidth != double.MaxValue)
                 ItemWidth = ItemSizeMode == MatrixCellSizeMode.UseMinimum ? minWidth : maxWidth;
-            if (Double.IsNaN(ItemHeight))
+            if (Double.IsNaN(ItemHeight) && minHeight != double.MaxValue)
                 ItemHeight = ItemSizeMode == MatrixCellSizeMode.UseMinimum ? minHeight : maxHeight;
             // Empty or all-hidden children give a zero size.
             return new Size(maxRight, maxBottom);
