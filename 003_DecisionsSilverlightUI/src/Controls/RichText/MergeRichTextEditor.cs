@@ -42,6 +42,7 @@ namespace Decisions.Silverlight.UI.Controls.RichText
                     if (e.Parent is C1Span)
                     {
                         e.Parent.Children.Add(dataField);
+                        e.Handled = true;
                     }
                     else
                     {
