@@ -416,6 +416,7 @@ namespace Decisions.Silverlight.UI.Controls
         {
             if (textBox != null && selectedSuggestion != null)
             {
+                object oldItem = SelectedItem;
                 string oldText = GetSelectedItemText();
                 string newText = GetItemText(selectedSuggestion.Tag);
                 // Picking the entry that is already selected only refreshes the text, and no
@@ -427,10 +428,10 @@ namespace Decisions.Silverlight.UI.Controls
                 else
                 {
                     // Stored without the property callback, so the text is refreshed and the event
-                    // is raised once, with the old and new display texts as values.
+                    // is raised once, with the old and new items as values.
                     this.SetValueNoCallback(SelectedItemProperty, selectedSuggestion.Tag);
                     UpdateDisplayedText();
-                    RaiseSelectedItemsChanged(oldText, newText);
+                    RaiseSelectedItemsChanged(oldItem, selectedSuggestion.Tag);
                 }
                 selectedSuggestion = null;
                 textBox.Focus();
