@@ -92,8 +92,8 @@ namespace Decisions.Silverlight.UI.Controls
             if (listBox == null) return;
             listBox.ItemsSource = Owner.ItemsSource;
             listBox.DisplayMemberPath = Owner.DisplayMemberPath;
-            // Count() needs a non-null ItemsSource on the owner.
-            Debug.WriteLine("ComboBoxDialog: Updated items. {0} items are available.", listBox.ItemsSource.Count());
+            // Count() is only taken when the owner has an ItemsSource.
+            Debug.WriteLine("ComboBoxDialog: Updated items. {0} items are available.", listBox.ItemsSource == null ? 0 : listBox.ItemsSource.Count());
             RefreshSelection();
         }
 
