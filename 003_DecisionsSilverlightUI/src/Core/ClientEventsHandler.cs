@@ -247,11 +247,17 @@ namespace Decisions.Silverlight.UI.Core
             // This runs even if polling is disabled, so GetNow can fetch events without starting
             // the timer.
             timer.Change(-1, -1);
-            HandleEvents();
-            lock (lockObject)
+            try
             {
-                if (poolingEnabled)
-                    timer.Change(POOLING_INTERVAL, -1);
+                HandleEvents();
+            }
+            finally
+            {
+                lock (lockObject)
+                {
+                    if (poolingEnabled)
+                        timer.Change(POOLING_INTERVAL, -1);
+                }
             }
         }
 
@@ -300,9 +306,8 @@ namespace Decisions.Silverlight.UI.Core
                 log.LogDebug(null, "getting events for session {0}", clientEventsSessionID);
                 DataPair[] events = SilverServices.ClientEventsService
                     .GetEventsForSession(SilverServices.Context, clientEventsSessionID);
-                // Throws if the service returns null, before SendNotificationsForEvents can check
-                // for it; the finally block still clears accessCount.
-                log.LogDebug(null, "{0} events were received. Processing events now.", events.Length);
+                // A null result is logged as zero events; SendNotificationsForEvents checks for it.
+                log.LogDebug(null, "{0} events were received. Processing events now.", events == null ? 0 : events.Length);
                 SendNotificationsForEvents(events);
 
                 SilverUtils.IsSHMAvailable = true;
