@@ -74,12 +74,14 @@ namespace Decisions.Silverlight.UI.Export
         {
             if (this.ShouldPrint != null)
             {
-                // Html is used whenever neither PDF nor XLS is checked.
+                // Html is used whenever neither PDF, XLS nor CSV is checked.
                 PrintExporterType type = PrintExporterType.Html;
                 if (this.rbPDF.IsChecked.GetValueOrDefault())
                     type = PrintExporterType.PDF;
                 else if (this.rbXLS.IsChecked.GetValueOrDefault())
                     type = PrintExporterType.XLS;
+                else if (this.rbCSV.IsChecked.GetValueOrDefault())
+                    type = PrintExporterType.CSV;
 
                 string view = string.Empty;
                 var tuple = this.cmbView.SelectedItem as Tuple<string, string>;
@@ -100,6 +102,8 @@ namespace Decisions.Silverlight.UI.Export
                     type = PrintExporterType.PDF;
                 else if (this.rbXLS.IsChecked.GetValueOrDefault())
                     type = PrintExporterType.XLS;
+                else if (this.rbCSV.IsChecked.GetValueOrDefault())
+                    type = PrintExporterType.CSV;
 
                 string view = string.Empty;
                 var tuple = this.cmbView.SelectedItem as Tuple<string, string>;
