@@ -238,14 +238,14 @@ namespace Decisions.Silverlight.UI
                 scrollViewer.VerticalScrollBarVisibility == ScrollBarVisibility.Auto)
             {
                 // Past the bottom, the target end is aligned to the bottom edge; well above the
-                // top, the offset moves down by one viewport; otherwise the offset stays as it is.
+                // top, it is likewise aligned to the bottom edge; otherwise the offset stays as it is.
                 if ((scrollViewer.VerticalOffset + scrollViewer.ViewportHeight) < curHeight)
                 {
                     curHeight = curHeight - scrollViewer.ViewportHeight;
                 }
                 else if ((scrollViewer.VerticalOffset - scrollViewer.ViewportHeight) > curHeight)
                 {
-                    curHeight = curHeight + scrollViewer.ViewportHeight;
+                    curHeight = curHeight - scrollViewer.ViewportHeight;
                 }
                 else
                 {
