@@ -77,7 +77,7 @@ namespace Decisions.Silverlight.UI.Forms
 				// Inputs whose name still matches a declared input keep their existing mapping;
 				// new names get a fresh unmapped entry, and inputs the rule no longer declares are
 				// dropped. An unknown rule id gives an empty array.
-				this.Inputs = (outputData ?? new DataDescription[0]).Select((DataDescription dd) =>
+				FormCustomRuleInput[] newInputs = (outputData ?? new DataDescription[0]).Select((DataDescription dd) =>
 				{
 
 					FormCustomRuleInput existing = oldInputs.FirstOrDefault(oi => oi.InputName == dd.Name);
@@ -86,6 +86,7 @@ namespace Decisions.Silverlight.UI.Forms
 						InputDescription = dd
 					};
 				}).ToArray();
+				Deployment.Current.Dispatcher.BeginInvoke(() => { this.Inputs = newInputs; });
 			}
 		}
 
@@ -101,9 +102,9 @@ namespace Decisions.Silverlight.UI.Forms
 				// contain the old rule name. Only then are they rewritten for the new name, so
 				// user-edited text survives a rename.
 				bool wasDefaultMessage = false;
-				// This checks only the missing-inputs message, but both messages are rewritten
-				// together. An edited exception message is therefore overwritten whenever the
-				// missing-inputs message still looks like a default.
+				// Each message is checked on its own, so an edited exception message is kept even
+				// when the missing-inputs message still looks like a default.
+				bool wasDefaultExceptionMessage = ruleExceptionMessage == null || (ruleName != null && ruleExceptionMessage.Contains(ruleName));
 				if (ruleName != null && missingRuleInputsMessage != null && missingRuleInputsMessage.Contains(ruleName))
 					wasDefaultMessage = true;
 				if (missingRuleInputsMessage == null)
@@ -112,6 +113,9 @@ namespace Decisions.Silverlight.UI.Forms
 				if (wasDefaultMessage && value != null)
 				{
 					missingRuleInputsMessage = "Missing rule inputs for: " + value;
+				}
+				if (wasDefaultExceptionMessage && value != null)
+				{
 					ruleExceptionMessage = "Error running rule: " + value;
 				}
 				OnPropertyChanged("RuleName");

@@ -80,12 +80,13 @@ namespace Decisions.Silverlight.UI.Forms
             var oldInputs = this.RuleInputs ?? new FormCustomRuleInput[0];
             // Inputs keep their saved settings when an input of the same name still exists; new
             // names get a fresh entry and names the rule no longer has are dropped. E.g. old {a,
-            // b}, rule inputs {b, c} gives {old b, new c}.
-            this.RuleInputs = (data ?? new DataDescription[0])
+            // b}, rule inputs {b, c} gives {old b, new c}. They are set on the UI thread, where
+            // their change notice is bound.
+            SilverDispatcher.Send(() => this.RuleInputs = (data ?? new DataDescription[0])
                 .Select(dd => oldInputs.FirstOrDefault(oi => oi.InputName == dd.Name) ?? new FormCustomRuleInput()
                 {
                     InputDescription = dd,
-                }).ToArray();
+                }).ToArray());
         }
 
 

@@ -37,14 +37,15 @@ namespace Decisions.Silverlight.UI.Forms
             set
             {
                 bool updateMessages = false;
-                // Messages are regenerated only while they still carry the old rule name or were
+                // Each message is regenerated only while it still carries the old rule name or was
                 // never set, so a message the designer typed by hand survives a rename. Example:
-                // renaming "A" to "B" with the message "Missing rule inputs for: A" rewrites both
-                // messages for "B".
+                // renaming "A" to "B" with the message "Missing rule inputs for: A" rewrites it for
+                // "B".
+                bool updateExceptionMessage = this.ruleExceptionMessage == null || (this.ruleName != null && this.ruleExceptionMessage.Contains(this.ruleName));
                 if(this.ruleName != null && this.missingRuleInputsMessage != null && this.missingRuleInputsMessage.Contains(this.ruleName))
                     updateMessages = true;
                 // A null message means no default has been generated yet, so the first name
-                // assigned always seeds both messages.
+                // assigned seeds it.
                 if(this.missingRuleInputsMessage == null)
                     updateMessages = true;
                 this.ruleName = value;
@@ -53,6 +54,9 @@ namespace Decisions.Silverlight.UI.Forms
                 if(updateMessages && value != null)
                 {
                     this.missingRuleInputsMessage = "Missing rule inputs for: " + value;
+                }
+                if(updateExceptionMessage && value != null)
+                {
                     this.ruleExceptionMessage = "Error running rule: " + value;
                 }
 
