@@ -34,21 +34,14 @@ namespace Decisions.Silverlight.UI
             //read in all the keys
             string[] helpMessageKeys = null;
 
-            // On the UI thread the fetch runs on another thread and is not awaited, so the keys
-            // may not have arrived by the next line and seeding is then skipped.
+            // On the UI thread the fetch runs on another thread, which seeds the keys itself
+            // once they have arrived.
             if (SilverDispatcher.IsOnUIThread)
-                SilverDispatcher.StartSafeThread(() => helpMessageKeys = SilverServices.TranslationService.GetAllHelpMessages(SilverServices.Context));
+                SilverDispatcher.StartSafeThread(() => SeedHelpMessageKeys(SilverServices.TranslationService.GetAllHelpMessages(SilverServices.Context)));
             else
                 helpMessageKeys = SilverServices.TranslationService.GetAllHelpMessages(SilverServices.Context);
 
-            if (helpMessageKeys != null)
-            {
-                foreach (string messageKey in helpMessageKeys)
-                {
-                    if (!helpMessages.ContainsKey(messageKey))
-                        helpMessages.Add(messageKey, null);
-                }
-            }
+            SeedHelpMessageKeys(helpMessageKeys);
 
             if (string.IsNullOrEmpty(listenerId)) {
                 listenerId = NotificationBusRepository.GetBus(HELP_NOTIFICATION_BUS).AddListener<HelpEvent>(
@@ -62,6 +55,17 @@ namespace Decisions.Silverlight.UI
 				}
             }
         }
+
+		private static void SeedHelpMessageKeys(string[] keys) {
+			if( keys == null )
+				return;
+			lock( lockObject ) {
+				foreach( string messageKey in keys ) {
+					if( !helpMessages.ContainsKey( messageKey ) )
+						helpMessages.Add( messageKey, null );
+				}
+			}
+		}
 
 		private static void ServerMessageListener(HelpEvent message) {
 			switch( message.EventType ) {
@@ -155,7 +159,13 @@ namespace Decisions.Silverlight.UI
 			log.LogDebug( typeof( HelpSystemHelper ).GetType(), "getting help message by key: {0}", key );
 
 			if (SilverDispatcher.IsOnUIThread)
-				SilverDispatcher.StartSafeThread(() => { helpMessages[key] = SilverServices.TranslationService.GetHelpMessage(SilverServices.Context, key); });
+				SilverDispatcher.StartSafeThread(() => {
+					string text = SilverServices.TranslationService.GetHelpMessage(SilverServices.Context, key);
+					lock( lockObject ) {
+						if( helpMessages.ContainsKey( key ) )
+							helpMessages[key] = text;
+					}
+				});
 			else 
 				helpMessages[key] = SilverServices.TranslationService.GetHelpMessage(SilverServices.Context, key);
 		}
