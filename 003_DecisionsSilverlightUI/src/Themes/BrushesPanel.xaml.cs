@@ -71,8 +71,8 @@ namespace Decisions.Silverlight.UI.Themes
                 string controlName = path[path.Length - 2];
                 string propertyName = path[path.Length - 1];
 
-                // Nodes are matched by label alone, and the first node with that label is taken.
-                SilverNode node = this.brushesTree.FindNode(n => n.Label == controlName);
+                // Control nodes are matched by label, and the first control node with that label is taken.
+                SilverNode node = this.brushesTree.FindNode(n => n.Label == controlName && n is ControlTreeNodeModel);
                 if (node != null)
                 {
                     // While this flag is set, OnBrushTreeSelectedNodeChanged returns early, so the
