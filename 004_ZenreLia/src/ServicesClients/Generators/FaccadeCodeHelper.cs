@@ -150,6 +150,11 @@ namespace ZenreLia.ServicesClients.Generators
                 @"} finally {" + Environment.NewLine +
                 string.Format(@"    log.LogDebug(null, ""[CLIENT] [{0}] [END] : ""+Math.Round((DateTime.Now-start).TotalSeconds, 2)+""s"");", method.Name) + Environment.NewLine +
                 @"ClientsProfiler.Done(callid);"+Environment.NewLine+
+                @"    System.ServiceModel.ICommunicationObject commObj = client as System.ServiceModel.ICommunicationObject;" + Environment.NewLine +
+                @"    if (commObj != null) {" + Environment.NewLine +
+                @"        if (commObj.State == System.ServiceModel.CommunicationState.Faulted) commObj.Abort();" + Environment.NewLine +
+                @"        else { try { commObj.Close(); } catch { commObj.Abort(); } }" + Environment.NewLine +
+                @"    }" + Environment.NewLine +
                 @"}" + Environment.NewLine
                 ;
 
