@@ -45,7 +45,9 @@ namespace ZenreLia.ServicesClients
 				if (!contractArchives.ContainsKey(serviceType.Assembly))
 					contractArchives.Add(serviceType.Assembly, new List<ContractType>());
 
-				contractArchives[serviceType.Assembly].Add(new ContractType(serviceType, serviceInfo.ServiceName));
+				// An interface is generated once, under the first service name given for it.
+				if (!contractArchives[serviceType.Assembly].Any(c => c.InterfaceType == serviceType))
+					contractArchives[serviceType.Assembly].Add(new ContractType(serviceType, serviceInfo.ServiceName));
 			}
 
 

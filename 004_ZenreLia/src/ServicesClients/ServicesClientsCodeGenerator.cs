@@ -119,7 +119,7 @@ namespace ZenreLia.ServicesClients
 
         private static Dictionary<ContractType, ContractDescription> GetContracts(IEnumerable<ContractType> contractsTypes, int? maxDegreeOfParallelism)
         {
-            var contractsTypesDict = contractsTypes.ToDictionary(x => x.InterfaceType);
+            var contractsTypesDict = contractsTypes.GroupBy(x => x.InterfaceType).ToDictionary(g => g.Key, g => g.First());
 
             var result = new Dictionary<ContractType, ContractDescription>();
             

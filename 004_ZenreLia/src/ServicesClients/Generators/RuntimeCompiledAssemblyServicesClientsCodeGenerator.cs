@@ -167,12 +167,12 @@ namespace ZenreLia.ServicesClients.Generators
         }
 
         /// <summary>
-        /// Maps each contract type to its description. ToDictionary throws if two contract types
-        /// share an interface, so a service registered twice under the same interface fails here.
+        /// Maps each contract type to its description. Contract types that share an interface are
+        /// generated once, under the first one.
         /// </summary>
         private static Dictionary<ContractType, ContractDescription> GetContracts(IEnumerable<ContractType> contractsTypes, int? maxDegreeOfParallelism)
         {
-            var contractsTypesDict = contractsTypes.ToDictionary(x => x.InterfaceType);
+            var contractsTypesDict = contractsTypes.GroupBy(x => x.InterfaceType).ToDictionary(g => g.Key, g => g.First());
 
             var result = new Dictionary<ContractType, ContractDescription>();
             
