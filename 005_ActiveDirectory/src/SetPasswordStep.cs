@@ -43,9 +43,18 @@ namespace ActiveDirectory
                 }
 
                 log.LogDebug("Resetting password for user: {0}", reloginName);
-                // Reports "Done" only when this call returns; an exception it throws leaves Run
-                // without any outcome.
-                serverObj.SetUserPassword(reloginName, password);
+                // Reports "Done" only when this call returns; an exception it throws is reported
+                // as the Failed outcome.
+                try
+                {
+                    serverObj.SetUserPassword(reloginName, password);
+                }
+                catch (Exception ex)
+                {
+                    log.LogWarn("AD password reset failed for user: {0}", reloginName);
+                    errorMessage = ex.Message;
+                    return new ResultData("Failed", new Dictionary<string, object>() { { "Error Message", errorMessage } });
+                }
             }
             else
             {
