@@ -60,7 +60,7 @@ namespace Decisions.Model
 
         public int PreviousMonthDays()
         {
-            return PreviousMonthDays(CurrentDay);
+            return PreviousMonthDays(FirstDateOfMonth(CurrentDay));
         }
 
         private DateTime? PrevMonth(DateTime dateTime)
