@@ -209,7 +209,9 @@ public class IntersectionDataHelper
                 switch (intersectionDataHolderGetter.IntersectionDataParentType)
                 {
                     case IntersectionDataParentType.Matrix:
-                        Store(intersectionDataHolderGetter.ReportContextId, RecomputeIntersectionDataForMatrix(intersectionDataHolderGetter.ReportContextId));
+                        List<IntersectionDataHolder> matrixHolders = RecomputeIntersectionDataForMatrix(intersectionDataHolderGetter.ReportContextId);
+                        if (matrixHolders != null)
+                            Store(intersectionDataHolderGetter.ReportContextId, matrixHolders);
                         break;
                     case IntersectionDataParentType.Chart:
                         // The as cast yields null when the getter is not a
