@@ -8,7 +8,7 @@ using ZalvoVia.Mvc.Host.Helpers;
 using ZalvoVia.Security;
 
 /// <summary>
-/// The tree list is an instance field that every call appends to and returns.
+/// The tree list is an instance field that every call rebuilds and returns.
 /// </summary>
 public class ModelForKnowledgeBasePart
 {
@@ -20,6 +20,7 @@ public class ModelForKnowledgeBasePart
         // The top-level knowledge base folders are always loaded, whatever folderId is.
         Folder[] rootSubFolders = folderServiceClient.GetSubFolders(userContext, systemRootFolderId);
 
+        treeModel = new List<FolderForTreeViewModel>();
         foreach (var subFolder in rootSubFolders)
             treeModel.Add(new FolderForTreeViewModel { FolderForTree = new FolderForTree { FolderID = subFolder.FolderID, FolderName = subFolder.EntityName, HasSubFolders = subFolder.HasSubFolders } });
 
