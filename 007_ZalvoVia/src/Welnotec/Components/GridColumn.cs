@@ -137,9 +137,10 @@ namespace Welnotec.Components
                 }
 
                 OnPropertyChanged("EditedField");
-                // IsNumeric is not raised here, although the numeric format row also depends on
+                // IsNumeric is raised too, since the numeric format row also depends on
                 // FullTypeName.
                 OnPropertyChanged("IsDateTime");
+                OnPropertyChanged("IsNumeric");
             }
 
         }
