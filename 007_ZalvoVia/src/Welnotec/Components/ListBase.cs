@@ -625,7 +625,7 @@ namespace Welnotec.Components
             else
             {
                var selectedItems = (items ?? new Tuple<string, object>[0])
-                  .Where(s => s != null).Select(s => s.Item2).ToArray();
+                  .Where(s => s != null && s.Item2 != null).Select(s => s.Item2).ToArray();
 
                // With no selection in multi-select mode, no entry is added for the data name,
                // while single select adds null.
