@@ -141,13 +141,11 @@ namespace Welnotec.Components.OpenURLComponents
                 this.URL = string.Empty;
                 this.RelativeToBaseURL = false;
                 // The value is taken through ToString, so any type in the data becomes a URL
-                // string. A null value leaves the previous return value in place, while a missing
-                // key sets it to an empty string.
+                // string. A null value or a missing key sets it to an empty string.
                 if (data.ContainsKey(this.DataName))
                 {
                     object obj = data[this.DataName];
-                    if (obj != null)
-                        this.ConsumeDataReturnValue = (object) obj.ToString();
+                    this.ConsumeDataReturnValue = obj != null ? (object) obj.ToString() : (object) string.Empty;
                 }
                 else
                 {

@@ -144,12 +144,14 @@ namespace Welnotec.Components.OpenURLComponents
         public void ConsumeData(IDictionary<string, object> data)
         {
             // Runs even when DataNameRequired is false; a matching key still replaces URL. A null
-            // value leaves URL as it was.
+            // value clears URL when it comes from data, and otherwise leaves it as it was.
             if (data.ContainsKey(DataName))
             {
                 object val = data[DataName];
                 if (val != null)
                     URL = val.ToString();
+                else if (dataNameRequired)
+                    URL = String.Empty;
             }
         }
 
