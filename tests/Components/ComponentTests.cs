@@ -61,6 +61,17 @@ namespace Tests.Components
         }
 
         [Fact]
+        public void MaskedEmailBoxLeavesAnOptionalEmptyFieldAndFlagsAWrongAddress()
+        {
+            var box = new SilverAdvancedMaskedTextBox { DataName = "Email", TextType = TextType.EmailAddress };
+            box.ConsumeData(new Dictionary<string, object>());
+            Assert.Empty(box.GetRuntimeValidationIssues());
+
+            box.ConsumeData(new Dictionary<string, object> { { "Email", "ann@example.com, bob" } });
+            Assert.Equal("Please enter valid EmailAddress", Assert.Single(box.GetRuntimeValidationIssues()).Reason);
+        }
+
+        [Fact]
         public void PagePartExportsItsPrintElement()
         {
             var image = new ImagePart { Image = new ImageInfo { ImageType = ImageInfoType.Stored, ImageId = "img-1" }, RequestedWidth = 120.7, RequestedHeight = 80 };

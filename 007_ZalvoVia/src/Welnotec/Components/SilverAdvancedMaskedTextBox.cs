@@ -202,12 +202,12 @@ namespace Welnotec.Components
             if (textType == TextType.Custom)
             {
                 // A missing custom mask is fatal and is tied to the CustomRegex property. An
-                // invalid pattern would throw from Regex.IsMatch instead.
+                // invalid pattern is treated as a non-matching value; an empty value is not checked.
                 if (String.IsNullOrEmpty(this.CustomRegex))
                 {
                     issues.Add(new ValidationIssue(this, "Please Provide the valid custom mask", null, BreakLevel.Fatal, "CustomRegex"));
                 }
-                else if (!Regex.IsMatch(this.GetValue(), this.CustomRegex))
+                else if (!String.IsNullOrEmpty(this.GetValue()) && !IsCustomMatch(this.GetValue(), this.CustomRegex))
 
                     issues.Add(new ValidationIssue(this, string.Format("Please enter valid text"), null, BreakLevel.Fatal, "Text"));
             }
@@ -218,11 +218,11 @@ namespace Welnotec.Components
                 {
                     result = true;
                 }
-                else if (this.TextType == TextType.EmailAddress && Regex.IsMatch(this.GetValue(), @"\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*"))
+                else if (this.TextType == TextType.EmailAddress && Regex.IsMatch(this.GetValue(), @"^\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*$"))
                 {
                     result = true;
                 }
-                else if (this.TextType == TextType.Decimal && Regex.IsMatch(this.GetValue(), "^\\d*[0-9](|.\\d*[0-9]|,\\d*[0-9])?$"))
+                else if (this.TextType == TextType.Decimal && Regex.IsMatch(this.GetValue(), "^\\d*[0-9](|\\.\\d*[0-9]|,\\d*[0-9])?$"))
                 {
                     result = true;
                 }
@@ -241,10 +241,22 @@ namespace Welnotec.Components
 
                 // Also catches any TextType without a branch above; the message shows the enum
                 // name, e.g. "Please enter valid SSN".
-                if (!result)
+                if (!result && !String.IsNullOrEmpty(this.GetValue()))
                     issues.Add(new ValidationIssue(this, string.Format("Please enter valid {0}", (this.TextType).ToString()), null, BreakLevel.Fatal, "Text"));
             }
             return issues.ToArray();
+        }
+
+        private static bool IsCustomMatch(string input, string pattern)
+        {
+            try
+            {
+                return Regex.IsMatch(input, pattern);
+            }
+            catch (ArgumentException)
+            {
+                return false;
+            }
         }
     }
 }

@@ -83,8 +83,8 @@ namespace ZalvoVia.Mvc.Host.Helpers
                     regex = @"^\$?\d+(\.(\d{2}))?$";
                     break;
                 case TextType.EmailAddress:
-                    // Not anchored, so text that merely contains an address matches as well.
-                    regex = @"\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*";
+                    // Anchored, so the whole text must be one address.
+                    regex = @"^\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*$";
                     break;
                 case TextType.SSN:
                     regex = @"^\d{3}-\d{2}-\d{4}$";
@@ -100,8 +100,15 @@ namespace ZalvoVia.Mvc.Host.Helpers
             }
 
             // A custom pattern is used as given, so without its own anchors it matches any
-            // substring.
-            return System.Text.RegularExpressions.Regex.IsMatch(valueToTest, regex);
+            // substring; an invalid pattern matches nothing.
+            try
+            {
+                return System.Text.RegularExpressions.Regex.IsMatch(valueToTest, regex);
+            }
+            catch (ArgumentException)
+            {
+                return false;
+            }
         }
     }
 }

@@ -162,15 +162,14 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers{
                     regexExpression = @"^\d*[0-9]?$";
                     break;
                 case TextType.Decimal:
-                    regexExpression = @"^\d*[0-9](|.\d*[0-9]|,\d*[0-9])?$";
+                    regexExpression = @"^\d*[0-9](|\.\d*[0-9]|,\d*[0-9])?$";
                     break;
                 case TextType.Currency:
                     regexExpression = @"^\$?\d+(\.(\d{2}))?$";
                     break;
                 case TextType.EmailAddress:
-                    // This pattern has no anchors, so it matches when any part of the value looks
-                    // like an address.
-                    regexExpression = @"\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*";
+                    // This pattern is anchored, so the whole value must be one address.
+                    regexExpression = @"^\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*$";
                     break;
                 case TextType.SSN:
                     regexExpression = @"^\d{3}-\d{2}-\d{4}$";
@@ -185,7 +184,9 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers{
                     // A text type not listed above throws rather than being treated as valid.
                     throw new ArgumentOutOfRangeException("textType");
             }
-            return System.Text.RegularExpressions.Regex.IsMatch(valueToTest, regexExpression);
+            // An invalid custom pattern matches nothing.
+            try { return System.Text.RegularExpressions.Regex.IsMatch(valueToTest, regexExpression); }
+            catch (ArgumentException) { return false; }
         }
 
         /// <summary>
