@@ -461,9 +461,9 @@ namespace Welnotec.Components
         {
             List<ValidationIssue> issues = new List<ValidationIssue>();
 
-            // Any non-null required list counts, even an empty one; without it, missing tags are
+            // Only a required list with at least one scenario counts; without it, missing tags are
             // never reported.
-            if (requiredOnOutputs != null)
+            if (requiredOnOutputs != null && requiredOnOutputs.Length > 0)
             {
                 // check for data existance
                 string[] tagsVal;
