@@ -123,13 +123,13 @@ namespace Welnotec.Components
             get
             {
                 // DataName never returns null, so only an explicitly empty name suppresses the
-                // input. The description below uses the raw field, which is null while the
-                // getter's default is in effect.
+                // input. The description below uses the getter, so the default name applies
+                // while no name is set.
                 if (DataNameRequired && !string.IsNullOrEmpty(DataName))
                 {
                     return new DataDescription[] 
                     { 
-                     new DataDescription(new DecisionsNativeType(typeof(string)), dataName, false, false, true) 
+                     new DataDescription(new DecisionsNativeType(typeof(string)), DataName, false, false, true) 
                      };
                 }
                 else return null;
