@@ -21,13 +21,13 @@ namespace Welnotec.Components
 		{
 			get
 			{
-				// Both the getter and the setter replace MinValue. The getter covers a value that
-				// was never set, and the setter covers MinValue assigned directly.
+				// The getter replaces MinValue, whether never set or assigned directly, on each
+				// read.
 				return (base.DefaultValue == DateTime.MinValue ? DateTime.Now : base.DefaultValue);
 			}
 			set
 			{
-				base.DefaultValue = (value == DateTime.MinValue ? DateTime.Now : value);
+				base.DefaultValue = value;
 			}
 		}
 	}

@@ -15,10 +15,10 @@ namespace Welnotec.Components
         [PropertyHiddenByValue(nameof(StaticInput), true, false)]
         public override DateTime DefaultValue
         {
-            // DateTime.MinValue means "unset" and is shown as today's date in both directions, so
-            // an unset default is never shown as year 1.
+            // DateTime.MinValue means "unset" and is shown as today's date when read, so an unset
+            // default is never shown as year 1.
             get => base.DefaultValue == DateTime.MinValue ? DateTime.Today : base.DefaultValue;
-            set => base.DefaultValue = value == DateTime.MinValue ? DateTime.Today : value;
+            set => base.DefaultValue = value;
         }
 
         private LabelAlignment alignment;

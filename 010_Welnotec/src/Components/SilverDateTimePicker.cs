@@ -17,9 +17,9 @@ namespace Welnotec.Components
         public override DateTime DefaultValue
         {
             // DateTime.MinValue means "unset" and becomes DateTime.Now, including the time of day,
-            // when read or set.
+            // when read.
             get => base.DefaultValue == DateTime.MinValue ? DateTime.Now : base.DefaultValue;
-            set => base.DefaultValue = value == DateTime.MinValue ? DateTime.Now : value;
+            set => base.DefaultValue = value;
         }
 
         private LabelAlignment alignment;

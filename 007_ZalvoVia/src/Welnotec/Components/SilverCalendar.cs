@@ -24,7 +24,7 @@ namespace Welnotec.Components
             }
             set
             {
-                base.DefaultValue = value == DateTime.MinValue ? DateTime.Now : value;
+                base.DefaultValue = value;
             }
         }
 

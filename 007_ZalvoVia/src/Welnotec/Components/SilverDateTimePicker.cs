@@ -27,9 +27,9 @@ namespace Welnotec.Components
             }
             set
             {
-                // Storing MinValue would mean no default, so the current time at the moment of
-                // setting is saved instead.
-                base.DefaultValue = value == DateTime.MinValue ? DateTime.Now : value;
+                // Storing MinValue means no default, so the getter supplies the current time
+                // whenever it is read.
+                base.DefaultValue = value;
             }
         }
 

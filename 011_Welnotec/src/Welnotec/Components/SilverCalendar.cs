@@ -26,10 +26,10 @@ namespace Welnotec.Components
         [WritableValue]
         public override DateTime DefaultValue
         {
-            // MinValue means unset and is read and stored as the current local time, so an unset
-            // date takes the time of reading or assignment.
+            // MinValue means unset and is read as the current local time, so an unset date takes
+            // the time of reading.
             get { return base.DefaultValue == DateTime.MinValue ? DateTime.Now : base.DefaultValue; }
-            set { base.DefaultValue = value== DateTime.MinValue ? DateTime.Now : value; }
+            set { base.DefaultValue = value; }
         }
     }
 }

@@ -66,9 +66,9 @@ namespace Welnotec.Components
             }
             set
             {
-                // Setting MinValue stores the time of the call, so the saved value is fixed then,
-                // not when the form is run.
-                base.DefaultValue = (value == System.DateTime.MinValue ? System.DateTime.Now : value);
+                // Setting MinValue stores no default, so the getter supplies the current time
+                // whenever it is read.
+                base.DefaultValue = value;
             }
         }
     }
