@@ -595,9 +595,8 @@ namespace Welnotec.Components{
 			if (props != null)
 			{
 				// Only properties chosen as grid columns are formatted. They keep the order of the
-				// type's descriptions, not the column order. columns must not be null here once
-				// props is non-null.
-				dds.AddRange(props.Where(prop => columns.Any(s => s.FieldName == prop.Name)));
+				// type's descriptions, not the column order. Without columns nothing is formatted.
+				dds.AddRange(props.Where(prop => columns != null && columns.Any(s => s.FieldName == prop.Name)));
 			}
 			List<GridColumn> sortedColumns = new List<GridColumn>();
 			List<DataPair> datePair = new List<DataPair>();
@@ -656,9 +655,9 @@ namespace Welnotec.Components{
                 }
             }
 
-            // The grid keeps the sorted list, including any null entries, and ProduceData resolves
+            // The grid keeps the sorted list without null entries, and ProduceData resolves
             // selected indexes against it.
-            SetUpDataGrid(ComponentId.ToString(), sorted);
+            SetUpDataGrid(ComponentId.ToString(), sorted.Where(r => r != null).ToList());
 
             ConsumeDataReturnValue = formattedData;
         }
@@ -1017,6 +1016,7 @@ namespace Welnotec.Components{
                             // thenProp from inside the loop, so each column sorts by its own
                             // property.
                             var thenProp = DataUtilities.GetNativeType(type).GetProperty(col.FieldName);
+                            if (thenProp == null) continue;
                             if (col.OrderBy == SortOrder.Ascending)
                                 sortedCol = sortedCol.ThenBy(item => thenProp.GetValue(item, null));
                             else
