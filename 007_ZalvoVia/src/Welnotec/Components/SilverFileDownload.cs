@@ -182,9 +182,9 @@ namespace Welnotec.Components
         public void ConsumeData(IDictionary<string, object> data)
         {
             object obj = null;
-            // An empty dictionary yields no value, but a non-empty one that lacks DataName throws
-            // KeyNotFoundException from the indexer.
-            if (data.Count > 0)
+            // An empty dictionary, an unset DataName or a dictionary that lacks DataName yields
+            // no value.
+            if (data.Count > 0 && this.DataName != null && data.ContainsKey(this.DataName))
             {
                 obj = data[this.DataName];
             }
