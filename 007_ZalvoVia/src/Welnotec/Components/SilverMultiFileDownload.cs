@@ -130,7 +130,7 @@ namespace Welnotec.Components {
 			List<DownloadFileInfo> temp = new List<DownloadFileInfo>();
 			// Nothing is produced when StaticInput is set, when the key is absent or when the
 			// value is null. In those cases the previous return value is left as it was.
-			if (!StaticInput && data.ContainsKey(DataName)) {
+			if (!StaticInput && DataName != null && data.ContainsKey(DataName)) {
 				object obj = data[DataName];
 				if (obj != null) {
 					//If Input is FileReference

@@ -36,8 +36,8 @@ namespace Welnotec.Components
             // With static input the design-time FileDatas are kept and flow data is ignored.
             if (!this.StaticInput)
             {
-                // A missing key or a null value leaves the previous files unchanged.
-                if (data.ContainsKey(this.DataName))
+                // An unset name, a missing key or a null value leaves the previous files unchanged.
+                if (this.DataName != null && data.ContainsKey(this.DataName))
                 {
                     object consumedData = data[this.DataName];
                     if (consumedData != null)
