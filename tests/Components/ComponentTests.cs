@@ -144,5 +144,17 @@ namespace Tests.Components
             Assert.Equal(new[] { "a.txt", "b.txt" }, infos.Select(i => i.FileName));
             Assert.Equal(new byte[] { 2 }, FollowDownloadUrl(infos[1].FileUrl));
         }
+
+        [Fact]
+        public void MultiFileUploadStoresEachFileWhole()
+        {
+            Tests.Portal.ActionControllerTests.Controller(); // the request the component runs in
+            byte[] contents = Enumerable.Range(0, 70000).Select(i => (byte)i).ToArray();
+            var upload = new SilverMultiFileUpload { DataName = "Files", MultiOutputType = SilverMultiFileUpload.MultiFileOutputType.FileReference };
+            upload.ValueObject = ZalvoVia.Mvc.Host.Models.PropertyGrid.FileHolder.StorInSession(new TorveNor.Data.DataTypes.FileData("big.bin", contents));
+
+            var stored = Assert.Single((TorveNor.ServiceLayer.Services.FileReference.FileReference[])upload.ProduceAsyncData("Done")["Files"]);
+            Assert.Equal(contents, new TorveNor.Data.ORMapper.ORM<TorveNor.ServiceLayer.Services.FileReference.FileReference>().Fetch(stored.Id).Contents);
+        }
     }
 }

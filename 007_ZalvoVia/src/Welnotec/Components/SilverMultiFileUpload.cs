@@ -521,6 +521,7 @@ namespace Welnotec.Components
                             if (totalFileSize <= currentBlockSize)
                             {
                                 currentBlockSize = totalFileSize;
+                                blockArray = new byte[currentBlockSize];
                                 atEnd = true;
                             }
                             // Copies the current block from offset i into the reused buffer.
