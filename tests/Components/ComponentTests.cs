@@ -72,6 +72,15 @@ namespace Tests.Components
         }
 
         [Fact]
+        public void NumberBoxWithoutARangeAcceptsAndHandsOnItsNumber()
+        {
+            var box = new SilverNumberBox { DataName = "Qty", RequiredOnOutputs = new[] { "Done" }, ValueObject = 5.0 }; // as ConsumeData stores it
+
+            Assert.Empty(box.GetRuntimeValidationIssues());
+            Assert.Equal(5m, box.ProduceData("Done")["Qty"]);
+        }
+
+        [Fact]
         public void PagePartExportsItsPrintElement()
         {
             var image = new ImagePart { Image = new ImageInfo { ImageType = ImageInfoType.Stored, ImageId = "img-1" }, RequestedWidth = 120.7, RequestedHeight = 80 };

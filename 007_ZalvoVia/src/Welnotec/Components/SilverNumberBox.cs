@@ -462,7 +462,7 @@ namespace Welnotec.Components
             {
                 double val;
                 // Text that does not parse, or parses to NaN, is handed on as 0.
-                if (!double.TryParse((string)this.ValueObject, out val) || double.IsNaN(val))
+                if (!double.TryParse(Convert.ToString(this.ValueObject), out val) || double.IsNaN(val))
                 {
                     val = 0;
                 }
@@ -586,9 +586,8 @@ namespace Welnotec.Components
         {
             List<TorveNor.ValidationIssue> issues = new List<TorveNor.ValidationIssue>();
 
-            // The bounds are checked even when UseMinMax is off; with both left at 0, any non-zero
-            // value is reported.
-            if (Convert.ToDouble((string)this.ValueObject) > this.Maximum || Convert.ToDouble((string)this.ValueObject) < this.Minimum)
+            // The bounds are checked only when UseMinMax is on.
+            if (this.UseMinMax && (Convert.ToDouble(this.ValueObject) > this.Maximum || Convert.ToDouble(this.ValueObject) < this.Minimum))
                 issues.Add(new ValidationIssue(this, $"Number should between {this.Minimum} and {this.Maximum}", null, BreakLevel.Fatal));
 
             return issues.ToArray();
