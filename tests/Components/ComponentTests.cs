@@ -81,6 +81,15 @@ namespace Tests.Components
         }
 
         [Fact]
+        public void PasswordBoxWithoutAMaximumAcceptsAPassword()
+        {
+            var box = new SilverPasswordBox { DataName = "Secret" };
+            box.ConsumeData(new Dictionary<string, object> { { "Secret", "s3cret" } });
+
+            Assert.Empty(box.GetRuntimeValidationIssues());
+        }
+
+        [Fact]
         public void PagePartExportsItsPrintElement()
         {
             var image = new ImagePart { Image = new ImageInfo { ImageType = ImageInfoType.Stored, ImageId = "img-1" }, RequestedWidth = 120.7, RequestedHeight = 80 };

@@ -135,9 +135,9 @@ namespace Welnotec.Components
             if ((this.GetValue() ?? string.Empty).Length < this.MinimumLength)
                 result.Add(new ValidationIssue(this, string.Format("Password length cannot be less than {0}", this.MinimumLength)));
 
-            // The default MaximumLength is 0, so any non-empty password is rejected until a
-            // maximum is configured; for example, "abc" gives 3 > 0.
-            if ((this.GetValue() ?? string.Empty).Length > this.MaximumLength)
+            // A MaximumLength of 0, the default, sets no maximum; for example,
+            // "abc" gives 3 > 2 with a maximum of 2.
+            if (this.MaximumLength > 0 && (this.GetValue() ?? string.Empty).Length > this.MaximumLength)
                 result.Add(new ValidationIssue(this, string.Format("Password length cannot be greater than {0}", this.MaximumLength)));
 
             return result.ToArray();
