@@ -361,7 +361,7 @@ namespace Welnotec.Components
             {
                 // A missing ContextProviderIdDataName key throws, and a non-string value throws
                 // InvalidCastException.
-                string providerId = (string)data[ContextProviderIdDataName];
+                string providerId = ContextProviderIdDataName == null ? null : (string)data[ContextProviderIdDataName];
                 
                 if (!string.IsNullOrEmpty(providerId))
                 {
