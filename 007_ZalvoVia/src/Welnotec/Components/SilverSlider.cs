@@ -115,7 +115,8 @@ namespace Welnotec.Components
         /// <param name="value">The value to set.</param>
         protected override void SetValue(double value)
         {
-            // Setting writes only the returned output value, not ValueObject.
+            // Setting writes both ValueObject and the returned output value.
+            this.ValueObject = value;
             this.ConsumeDataReturnValue = value;
         }
     }
