@@ -41,7 +41,7 @@ namespace Welnotec.Components
 			string valueString = (string) this.ValueObject;
 			string[] splitVal = valueString.Split(':');
             int hour = int.Parse(splitVal[0]);
-            int min = int.Parse(splitVal[1]);
+            int min = int.Parse(splitVal[1].Split(' ')[0]);
             int sec = 0;
 
 			if (splitVal.Length > 2)
