@@ -22,12 +22,12 @@ namespace Welnotec.Designers.Forms.Containers
             base.Save(stream);
             // An empty type name records that there is no child, and Read turns that back into a
             // null child.
-            if (this.child == null || this.child.Child == null)
+            if (this.Child == null || this.Child.Child == null)
                 stream.Add("child_type", string.Empty);
             else
             {
-                stream.Add("child_type", this.child.ChildType.AssemblyQualifiedName);
-                stream.Add("child_body", this.child.Child);
+                stream.Add("child_type", this.Child.ChildType.AssemblyQualifiedName);
+                stream.Add("child_body", this.Child.Child);
             }
         }
 
