@@ -41,6 +41,20 @@ namespace Tests.Components
         }
 
         [Fact]
+        public void SplitPanelKeepsItsPanesWhenSaved()
+        {
+            var split = new SilverSplitPanelVertical();
+            split.Children.Add(new SilverSplitPanelChildInfo(2, NameBox()));
+            var surface = new FormSurface { FormTitle = "Order", RootContainer = split };
+
+            var back = Assert.IsType<SilverSplitPanelVertical>(surface.WriteSurface().ReadSurface().RootContainer);
+
+            SilverSplitPanelChildInfo pane = Assert.Single(back.Children);
+            Assert.Equal(2, pane.PanelIndex);
+            Assert.Equal("CustomerName", Assert.IsType<SilverTextBox>(pane.Child).DataName);
+        }
+
+        [Fact]
         public void ComponentConsumesFlowDataAndProducesItsOutcomeData()
         {
             SilverTextBox box = NameBox();

@@ -59,8 +59,8 @@ namespace Welnotec.Designers.Forms.Containers
         public override void Save(WriteStream stream)
         {
             base.Save(stream);
-            SavePanelContent(stream, this.child1, 1);
-            SavePanelContent(stream, this.child2, 2);
+            SavePanelContent(stream, this.child1 ?? this.Children.FirstOrDefault(x => x.PanelIndex == 1), 1);
+            SavePanelContent(stream, this.child2 ?? this.Children.FirstOrDefault(x => x.PanelIndex == 2), 2);
         }
 
         void SavePanelContent(WriteStream stream, SilverContainerChildInfo child, int panelIndex)

@@ -84,10 +84,10 @@ namespace Welnotec.Designers.Forms.Containers
         {
             base.Save(stream);
 
-            // Saves from child1 and child2, which nothing shown assigns from Children, so they
-            // stay null unless set elsewhere.
-            SavePanelContent(stream, child1, 1);
-            SavePanelContent(stream, child2, 2);
+            // child1 and child2 stay null unless set elsewhere, so each pane falls back to its
+            // entry in Children.
+            SavePanelContent(stream, child1 ?? Children.FirstOrDefault(x => x.PanelIndex == 1), 1);
+            SavePanelContent(stream, child2 ?? Children.FirstOrDefault(x => x.PanelIndex == 2), 2);
         }
 
         private void SavePanelContent(WriteStream stream, SilverContainerChildInfo child, int panelIndex)
