@@ -115,7 +115,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
                         }
                         else
                         {
-                            convValue = Convert.ChangeType(newValue, p.PropertyType);
+                            convValue = Convert.ChangeType(newValue, Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType);
                         }
                         p.SetValue(formDataTempObject, convValue, null);
                         formDataObject[colIndexOnPage] = formDataTempObject;
@@ -123,7 +123,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
                     DynamicObjectContextProvider.UnRegisterDynamicObjectContext(contextIDForFormData.Replace("DynamicContextID_", ""));
                     DynamicObjectContextProvider.RegisterDynamicObjectContext(formDataObject, contextIDForFormData.Replace("DynamicContextID_", ""));
                     DynamicObjectContextProvider.UnRegisterDynamicObjectContext(contextIDForProcessedData.Replace("DynamicContextID_", ""));
-                    DynamicObjectContextProvider.RegisterDynamicObjectContext(formDataObject, contextIDForProcessedData.Replace("DynamicContextID_", ""));
+                    DynamicObjectContextProvider.RegisterDynamicObjectContext(processedData, contextIDForProcessedData.Replace("DynamicContextID_", ""));
                 }
             }
 

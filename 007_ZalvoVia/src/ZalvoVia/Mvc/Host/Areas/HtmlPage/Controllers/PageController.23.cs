@@ -336,9 +336,10 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
                             }
                             else
                             {
-                                // ChangeType converts to the declared property type with the
-                                // current culture. Input that cannot be converted throws.
-                                value = Convert.ChangeType(dynamicGridEditorModel.EditingColumnValue, propertyInfo.PropertyType);
+                                // ChangeType converts to the declared property type (the type
+                                // under a nullable one) with the current culture. Input that
+                                // cannot be converted throws.
+                                value = Convert.ChangeType(dynamicGridEditorModel.EditingColumnValue, Nullable.GetUnderlyingType(propertyInfo.PropertyType) ?? propertyInfo.PropertyType);
                                 formattedVal = value.ToString();
                             }
 
