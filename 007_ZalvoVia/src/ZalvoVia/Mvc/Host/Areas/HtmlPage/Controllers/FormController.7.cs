@@ -86,16 +86,16 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
                             // The data name is reset from DataName because the list branches above
                             // may have set it from a selected-item name.
                             dataname = contentControl.DataName;
-                            var passwords = formdata.Where(f => f.Name == dataname).Select(s => s.OutputValue.ToString());
+                            var passwords = formdata.Where(f => f.Name == dataname && f.OutputValue != null).Select(s => s.OutputValue.ToString());
 
-                            // This assumes a value for the field was submitted; with no matching
-                            // pair FirstOrDefault yields null and Count() throws.
-                            if (pwMinlength > passwords.FirstOrDefault().Count())
+                            // Length is checked only when a value was submitted; a missing or null
+                            // value is left to the required test below.
+                            if (passwords.FirstOrDefault() != null && pwMinlength > passwords.FirstOrDefault().Count())
                                 return new ValidationIssue[] { 
                                     new ValidationIssue(contentControl, 
                                         String.Format("Password length cannot be less than {0}", pwMinlength)) };
 
-                            if (pwMaxlength < passwords.FirstOrDefault().Count())
+                            if (pwMaxlength > 0 && passwords.FirstOrDefault() != null && pwMaxlength < passwords.FirstOrDefault().Count())
                                 return new ValidationIssue[] { 
                                     new ValidationIssue(contentControl, 
                                         String.Format("Password length cannot be greater than {0}", pwMaxlength)) };
@@ -113,7 +113,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
                                 var value = fdataarray.First().OutputValue;
                                 if (value != null)
                                 {
-                                    if (Convert.ToDouble(value) > max || Convert.ToDouble(value) < min)
+                                    if (contentControl.UseMinMax && (Convert.ToDouble(value) > max || Convert.ToDouble(value) < min))
                                         return new ValidationIssue[] { 
                                             new ValidationIssue(contentControl, 
                                                 String.Format("Number should between {0} and {1}", min, max)) };
