@@ -42,7 +42,7 @@ namespace Tests.Portal
         }
 
         /// <summary>A stored form (a text box giving "greeting" on "Submit", a Submit button) and a flow with input "name" that shows it.</summary>
-        internal static string StoreFlow(out string formId, out Guid boxId, FormCustomRule rule = null, string assignedTo = null, FormDataFlow dataFlow = null)
+        internal static string StoreFlow(out string formId, out Guid boxId, FormCustomRule rule = null, string assignedTo = null, FormDataFlow dataFlow = null, DataDescription[] inputs = null)
         {
             SilverVerticalStack stack = new SilverVerticalStack();
             stack.Children.Add(new SilverStackChildInfo(new SilverTextBox { ComponentName = "Greeting", DataName = "greeting", RequiredOnOutputs = new[] { "Submit" } }));
@@ -57,7 +57,7 @@ namespace Tests.Portal
             new ORM<ElementRegistration>().Store(formRegistration);
             formId = formRegistration.ComponentRegistrationId;
 
-            TorveNor.Design.Flow.Flow flow = new TorveNor.Design.Flow.Flow { Name = "Greet", InputData = new[] { new DataDescription(typeof(string), "name") }, StartStepId = "ask", Steps = new[] {
+            TorveNor.Design.Flow.Flow flow = new TorveNor.Design.Flow.Flow { Name = "Greet", InputData = inputs ?? new[] { new DataDescription(typeof(string), "name") }, StartStepId = "ask", Steps = new[] {
                 new FlowStep { StepId = "ask", Step = new FormStep { FormId = formId, AssignedTo = assignedTo, InputData = new[] { new DataDescription(typeof(string), "name") } },
                     OutcomePaths = new[] { new FlowStepOutcomePath { OutcomeName = "Submit" } } } } };
             ElementRegistration flowRegistration = new ElementRegistration { ComponentRegistrationId = Guid.NewGuid().ToString(), EntityName = flow.Name };
@@ -106,6 +106,15 @@ namespace Tests.Portal
             Assert.Equal("Hello", Assert.IsType<FlowCompletedInstruction>(done.Instruction).ResultData.Single(p => p.Name == "greeting").OutputValue);
         }
     
+        [Fact]
+        public void StartsAFlowFromALinkThatLeavesAnOptionalNumberEmpty()
+        {
+            string formId; Guid boxId;
+            string flowId = StoreFlow(out formId, out boxId, inputs: new[] { new DataDescription(typeof(string), "name"), new DataDescription(typeof(int), "count", canBeNull: true) });
+            FormSurfaceModel shown = (FormSurfaceModel)((PartialViewResult)Request("name=Ann&count=").RunFlow(flowId, "i1")).Model;
+            Assert.Equal("Ann", Assert.IsType<NextFormInSessionInstruction>(shown.Instruction).FormData.Single(p => p.Name == "name").OutputValue);
+        }
+
         static NextFormInSessionInstruction Run(string flowId)
         {
             return (NextFormInSessionInstruction)((FormSurfaceModel)((PartialViewResult)Request("name=Ann").RunFlow(flowId, "i1")).Model).Instruction;

@@ -59,10 +59,10 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
 
                 string inputValue = Request[input.Name];
 
-                // A nullable input that was not sent stays null. An empty string is passed to
-                // ChangeType, which can throw for numeric or date types. Conversion uses the
+                // A nullable input that was not sent stays null, and an empty value for a
+                // non-string type also becomes null. Conversion uses the
                 // current culture, so "1,5" parses differently by locale.
-                object inputObj = inputValue == null ? null : Convert.ChangeType(inputValue, nativeType);
+                object inputObj = (inputValue == null || (inputValue.Length == 0 && nativeType != typeof(string))) ? null : Convert.ChangeType(inputValue, nativeType);
 
                 inputs.Add(new DataPair()
                 {
@@ -120,10 +120,10 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
         {
             if (obj == null)
                 return 0;
-            // Hashes FormDataName alone, even for non-Form inputs that Equals compares by
-            // FormInputName. Equal items still hash alike because the same type and input name
-            // give the same result, but such inputs may all share one bucket.
-            return (obj.FormDataName ?? string.Empty).GetHashCode();
+            // Hashes the same name that Equals compares, so equal items hash alike.
+            if (obj.InputType == FormCustomRuleInputType.Form)
+                return (obj.FormDataName ?? string.Empty).GetHashCode();
+            return (obj.FormInputName ?? string.Empty).GetHashCode();
         }
     }
 

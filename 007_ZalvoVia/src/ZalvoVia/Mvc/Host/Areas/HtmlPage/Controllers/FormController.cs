@@ -222,10 +222,10 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
 				if (nativeType == null) throw new Exception(String.Format("input from parameters must be a simple type input. Input Type = '{0}'", input.Type.Name));
 				Type t = nativeType.ToNativeType();
 				// The cast throws if a parameter value is not a string. For example "42" for an
-				// Int32 input becomes 42 through Convert.ChangeType, and text that cannot be
-				// converted throws.
+				// Int32 input becomes 42 through Convert.ChangeType, an empty value for an optional
+				// non-string input becomes null, and text that cannot be converted throws.
 				string s = parameters.ContainsKey(input.Name) ? (string)parameters[input.Name] : null; //currently, all parameters are strings
-				object value = s == null ? null : Convert.ChangeType(s, t);
+				object value = (s == null || (s.Length == 0 && t != typeof(string) && input.CanBeNull)) ? null : Convert.ChangeType(s, t);
 				pairs.Add(new DataPair() { Name = input.Name, OutputValue = value });
 			}
 			return pairs.ToArray();
