@@ -120,7 +120,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
                     var registeredContext = service.RegisterContextProviderForInputs(context, flowid);
 					ElementRegistration er = ServiceHolder.ConfigurationStorageService.GetByID(context, flowid);
 					// Thrown after the context provider is already registered; the outer catch
-					// turns this into a null result.
+					// rethrows it to the caller.
 					if (er == null) throw new Exception(String.Format("flowId = '{0}' does not exist", flowid));
 					EditFlowInputModel model = new EditFlowInputModel();
 					var runVerb = "Run";
@@ -198,13 +198,13 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
 					return OnReceiveResult(instruction, instanceID);
 				}
 				// Every failure in this method, including this one and any exception from the
-				// services or casts above, is swallowed by the catch below, so callers get a null
-				// result rather than an error.
+				// services or casts above, is rethrown by the catch below, so callers get an
+				// error rather than a null result.
 				throw new InvalidOperationException("Unknown parameters sent to host.");
 			}
 			catch(Exception)
 			{
-				return null;
+				throw;
 			}
 		}
 
