@@ -170,6 +170,10 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
             {
                 viewContext = reportService.UpdateReportViewInfo(context, textModel.reportViewContext, config, textModel.pageIndex, outputType);
             }
+            if (viewContext == null)
+            {
+                return new EmptyResult();
+            }
             ReportViewResult reportView = viewContext.ReportViewResult;
             var items = reportView.TextOutput;
             // Results are narrowed by searchString before they are rendered.
@@ -290,7 +294,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
                 }
                 else
                 {
-                    return Json(string.Empty);
+                    return Json(string.Empty, JsonRequestBehavior.AllowGet);
                 }  
             }
         }
