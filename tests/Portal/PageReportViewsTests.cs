@@ -198,6 +198,14 @@ namespace Tests.Portal
         }
 
         [Fact]
+        public void GridLoadsTheAskedPage()
+        {
+            var drill = new ReportDrillDownModel { ReportId = report.ReportId, FolderId = report.FolderId, InstanceId = "i1" };
+            JsonResult rows = Page().ReportLoad(JsonConvert.SerializeObject(drill), OpenView(), 2, 2);
+            Assert.Equal(2, (int)rows.Data.GetType().GetProperty("page").GetValue(rows.Data));
+        }
+
+        [Fact]
         public void ApprovalListFindsTheAdministrator()
         {
             JsonResult result = Page().GetApprovalList("admin@");

@@ -142,7 +142,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
                     {
                         model.ReportContextInfo.ReportViewContext = reportViewService.BuildReportViewInfo(
                                         userContext, drillModel.ReportId, drillModel.FolderId, null, null,
-                                        reportContextInfo.ReportViewContext.Configuration, 0, textOutputType);
+                                        reportContextInfo != null ? reportContextInfo.ReportViewContext.Configuration : new ReportViewConfiguration(), 0, textOutputType);
                     }
                     break;
                 case "Calendar":
@@ -190,7 +190,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
             }
             else
             {
-                viewContext = RefreshReportAsync(reportContextId, Math.Max(0, pageIndex - 1), ReportTextOutputType.Html, newConfiguration);
+                viewContext = RefreshReportAsync(reportContextId, pageIndex, ReportTextOutputType.Html, newConfiguration);
             }
 
             var groupColumns = new List<string>();
