@@ -76,6 +76,13 @@ namespace Tests.Portal
         }
 
         [Fact]
+        public void LoadedReportGroupedWithoutASortShowsItsFirstPage()
+        {
+            StoredReport report = StoreReport("Reports");
+            Assert.Equal(new object[] { "East", "East" }, Column(Load(report, "[\"Region\"]").ReportContextInfo.ReportViewResult, "Region"));
+        }
+
+        [Fact]
         public void UpdatedReportTakesTheGridsColumnsAndSorts()
         {
             StoredReport report = StoreReport("Reports");

@@ -73,12 +73,12 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
                     // Same ordering as BuildReportConfiguration: sorts whose text contains a group
                     // name come first, then the remaining sorts. No '@' splitting happens on this
                     // path.
-                    var sorts = from s in groupBy.SelectMany(a => sortBy, (a2, a1) => new { a2, a1 }) where s.a1.Contains(s.a2) select s.a1;
+                    var sorts = from s in groupBy.SelectMany(a => sortBy ?? new string[0], (a2, a1) => new { a2, a1 }) where s.a1.Contains(s.a2) select s.a1;
 
                     // With an empty group list, the browser's sort list is used as is.
                     model.ReportContextInfo.Configuration.Sorts = groupBy.Length == 0
                         ? sortBy
-                        : sorts.Union(sortBy).ToArray();
+                        : sorts.Union(sortBy ?? new string[0]).ToArray();
                     model.ReportContextInfo.Configuration.Groups = groupBy.ToArray();
                 }
                 else
@@ -179,11 +179,11 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
                 {
                     if (groupBy != null)
                     {
-                        var sorts = from s in groupBy.SelectMany(a => sortBy, (a2, a1) => new { a2, a1 }) where s.a1.Contains(s.a2) select s.a1;
+                        var sorts = from s in groupBy.SelectMany(a => sortBy ?? new string[0], (a2, a1) => new { a2, a1 }) where s.a1.Contains(s.a2) select s.a1;
 
                         model.ReportContextInfo.Configuration.Sorts = groupBy.Length == 0
                             ? sortBy
-                            : sorts.Union(sortBy).ToArray();
+                            : sorts.Union(sortBy ?? new string[0]).ToArray();
                         model.ReportContextInfo.Configuration.Groups = groupBy.ToArray();
                     }
                     else
