@@ -192,9 +192,9 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
         public ActionResult OnSaveReport(ReportViewModel model, string ReportName, string saveReportMode, string ReportContextId)
         {
             // The report id falls back to DefaultReportID when ReportID is blank or whitespace.
-            // The folder id prefers DefaultFolderID over FolderId.
+            // The folder id falls back to DefaultFolderID the same way when ReportID is blank.
             string defaultReportID = !String.IsNullOrWhiteSpace(model.ReportID) ? model.ReportID : model.DefaultReportID;
-            string defaultFolderID = !String.IsNullOrWhiteSpace(model.DefaultFolderID) ? model.DefaultFolderID : model.FolderId;
+            string defaultFolderID = !String.IsNullOrWhiteSpace(model.ReportID) ? model.FolderId : model.DefaultFolderID;
 
             AbstractUserContext userContext = ContextHolder.GetCurrentUserContext();
             // Enum.Parse is case-sensitive. It throws ArgumentNullException on a null mode and
