@@ -136,6 +136,13 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
                     }
                 }
 
+                if (filterbytag != null && filterbytag.Length >= 1 &&
+                    (designerFolderItem.Tags == null ||
+                     !designerFolderItem.Tags.Any(tag => filterbytag.Any(f => string.Equals(f, tag, StringComparison.OrdinalIgnoreCase)))))
+                {
+                    continue;
+                }
+
                 if (filterbytype != null && filterbytype.Length >= 1)
                 {
                     // With a type filter, items without a thumbnail and outside the forced types
@@ -255,7 +262,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
             // The type counts are rebuilt with keys ordered without regard to case, for display in
             // the filter list.
             filterItem.itemFilterType =
-                filterItem.itemFilterType.Keys.OrderBy((a) => a, new CaseInsensitiveComparer())
+                filterItem.itemFilterType.Keys.OrderBy((a) => a, StringComparer.CurrentCultureIgnoreCase)
                           .ToDictionary((p) => p, (p) => filterItem.itemFilterType[p]);
 
             return filterItem;
@@ -379,7 +386,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
 
         public void ClearDesignerItemCache(string componentId, string folderId)
         {
-            ControlDataCache.Remove(folderId);
+            ControlDataCache.Remove(Designer_Folder_Prefix + folderId);
         }
 
         [OutputCache(Duration = 180, VaryByParam = "entityId" ,Location = System.Web.UI.OutputCacheLocation.ServerAndClient)]
