@@ -61,9 +61,9 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers {
 
             if (folderViewData.Pages != null && folderViewData.Pages.Length > 0) {
 
-                // Pages with no device type suit every device; any other page must match the
-                // current device type, compared without regard to case.
-                pages = folderViewData.Pages.OfType<SilverlightPortalPage>().Where(p => String.IsNullOrEmpty(p.DeviceType) || String.Equals(p.DeviceType, Utilities.CurrentDeviceType, StringComparison.CurrentCultureIgnoreCase)).ToList();
+                // Pages with no device type or marked "Any" suit every device; any other page must
+                // match the current device type, compared without regard to case.
+                pages = folderViewData.Pages.OfType<SilverlightPortalPage>().Where(p => String.IsNullOrEmpty(p.DeviceType) || String.Equals(p.DeviceType, "Any", StringComparison.CurrentCultureIgnoreCase) || String.Equals(p.DeviceType, Utilities.CurrentDeviceType, StringComparison.CurrentCultureIgnoreCase)).ToList();
                 // A page marked "Any" or one that matches the device exactly is preferred;
                 // otherwise the page with the lowest Order is used.
                 page = pages.FirstOrDefault(p => String.Equals(p.DeviceType, "Any", StringComparison.CurrentCultureIgnoreCase) || String.Equals(p.DeviceType, Utilities.CurrentDeviceType, StringComparison.CurrentCultureIgnoreCase)) ?? pages.OrderBy(p => p.Order).FirstOrDefault();
@@ -236,6 +236,8 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers {
             // "X.Y.Button.mobile", because they can resolve to different view names.
             if (IsMobileRequest)
                 viewType += ".mobile";
+            if (model is SilverFormComponentBase)
+                viewType += "|" + ((SilverFormComponentBase)model).MVCViewName;
 
             if (availableViews.ContainsKey(viewType))
                 return availableViews[viewType];
@@ -303,7 +305,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers {
                 try {
                     // GetTypes throws on some assemblies, such as dynamic ones; those are skipped
                     // so one bad assembly does not stop the scan.
-                    var interfaceTypes = assembly.GetTypes().Where(t => typeof(IViewRegistration).IsAssignableFrom(t) && !t.IsInterface);
+                    var interfaceTypes = assembly.GetTypes().Where(t => typeof(IViewRegistration).IsAssignableFrom(t) && !t.IsInterface && !t.IsAbstract);
                     types.AddRange(interfaceTypes);
                 } catch (Exception) { /* will occur on dynamic assembly */ }
             }
