@@ -332,9 +332,8 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
             var log = new Log("Ajax Error");
             log.LogException(null, exception);
             Response.StatusCode = 500;
-            // Exception.ToString includes the type, message and stack trace, and this text becomes
-            // the response body.
-            return Content(Convert.ToString(exception));
+            // The details stay in the log; the response body carries only a general message.
+            return Content("An unexpected error has occured. Please review logs for more details");
         }
 
         public void ScriptErrorHandling(String exception)
