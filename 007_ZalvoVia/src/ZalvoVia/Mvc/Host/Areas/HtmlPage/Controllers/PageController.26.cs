@@ -237,7 +237,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
                     var fieldDataY = (y as Dictionary<string, object>)[compareOn.Key];
                     if ((fieldDataX == null) && (fieldDataY == null))
                     {
-                        return 0;
+                        continue;
                     }
 
                     // Null values sort after non-null ones in both directions, because this check
