@@ -280,11 +280,11 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
                     foreach (var pair in row.Data)
                     {
                         #region Filterin Columns
-                        // Each data pair is expected to have a column with the same name. col is
-                        // dereferenced just below without a null check.
+                        // A data pair may have no column with the same name, in which case col is
+                        // null and the value is shown without column formatting.
                         var col = report.Configuration.Columns.FirstOrDefault(c => c.ColumnName == pair.Name);
 
-                        Type type = TypeUtilities.FindTypeByFullName(col.FullTypeName, true); // get column type
+                        Type type = col != null ? TypeUtilities.FindTypeByFullName(col.FullTypeName, true) : null; // get column type
                         if (type != null && TorveNor.Utilities.Data.FormatUtilities.IsNumber(type))
                         {
                             // The culture is cloned so that changing digits and separators here
@@ -347,7 +347,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
                             {
                                 // StringFormat is taken to be wrapped as "{0:...}". Example:
                                 // "{0:dd/MM}" (9 chars) gives Substring(3, 5) = "dd/MM".
-                                rowData[pair.Name] = (col.DateTimeFormat == DateTimeFormat.DotNetCustom) ? dateTimeValue.ToString(col.StringFormat != null ? col.StringFormat.Substring(3, col.StringFormat.Length - 4) : "MM-dd-yyyy tt h:mm:ss") : DateTimeUtilities.DateTimeFormatting(dateTimeValue, col == null ? DateTimeFormat.DateTime : col.DateTimeFormat);
+                                rowData[pair.Name] = (col != null && col.DateTimeFormat == DateTimeFormat.DotNetCustom) ? dateTimeValue.ToString(col.StringFormat != null ? col.StringFormat.Substring(3, col.StringFormat.Length - 4) : "MM-dd-yyyy tt h:mm:ss") : DateTimeUtilities.DateTimeFormatting(dateTimeValue, col == null ? DateTimeFormat.DateTime : col.DateTimeFormat);
                             }
                             catch (Exception)  // in case of wrong string format it throws exception.
                             {
