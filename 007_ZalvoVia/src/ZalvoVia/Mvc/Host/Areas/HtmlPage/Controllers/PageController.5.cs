@@ -30,7 +30,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
 
              if (!string.IsNullOrWhiteSpace(reportViewerTree.SelectedReportId))
              { 
-                if (!allFoldersExists)
+                if (allFoldersExists)
                 {  
                     var element = ServiceHolder.FolderService.GetEntityByID(userContextSelfProvided, reportViewerTree.SelectedReportId);
 
@@ -93,7 +93,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
             ViewBag.ComponentID = reportViewerTree.ComponentId;
             // The view receives these ids to open the path to the selected report. The list stays
             // empty when nothing is selected, when the report has no folder, or when the "All
-            // Folders" node is present.
+            // Folders" node is absent.
             ViewBag.parentFolderIds = parentFolderIds;
             ViewBag.selectedReportID = reportViewerTree.SelectedReportId;
             ViewBag.showHeaderRightSide = reportViewerTree.ShowHeaderRightSide;
