@@ -59,7 +59,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
             Response.ClearContent();
             if (filenameObject != null)
             {
-                Response.AddHeader("content-disposition", "attachment; filename=" + filenameObject + extension);
+                Response.AddHeader("content-disposition", ((string)filenameObject).IndexOfAny(new[] { ' ', ',', ';' }) >= 0 ? "attachment; filename=\"" + filenameObject + extension + "\"" : "attachment; filename=" + filenameObject + extension);
             }
             else
             {

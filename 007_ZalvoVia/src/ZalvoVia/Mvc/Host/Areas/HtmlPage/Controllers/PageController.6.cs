@@ -234,7 +234,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
                 {
                     throw new ArgumentNullException(folderId, "FolderID is has not been provided");
                 }
-                if (commentType != "QuickComment")
+                if (commentType != "QuickComment" && commentType != "QuickCommentFromFolderActivityPart")
                 {
                     if (string.IsNullOrWhiteSpace(title))
                     {
@@ -282,6 +282,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
             }
             catch(Exception e)
             {
+                Response.StatusCode = (int)System.Net.HttpStatusCode.InternalServerError;
                 Response.StatusDescription = e.InnerException != null ? e.InnerException.ToString() : e.Message;
             }
             return null;
@@ -494,7 +495,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
             byte[] fileContents = file.Contents;
             Response.ContentType = file.FileType;
             Response.AppendHeader("Content-Length", file.Length.ToString());
-            Response.AppendHeader("Content-Disposition", string.Format("attachment; filename={0}", file.FileName));
+            Response.AppendHeader("Content-Disposition", string.Format(file.FileName != null && file.FileName.IndexOfAny(new[] { ' ', ',', ';' }) >= 0 ? "attachment; filename=\"{0}\"" : "attachment; filename={0}", file.FileName));
             Response.OutputStream.Write(fileContents, 0, fileContents.Length);
             Response.Flush();
         }
