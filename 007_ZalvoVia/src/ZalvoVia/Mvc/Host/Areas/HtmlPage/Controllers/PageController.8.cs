@@ -165,16 +165,15 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
                             switch (textModel.outputMode)
                             {
                                 case "Blurb":
-                                    // Here the already 0-based index is lowered again and clamped
-                                    // at zero, so index 2 loads page 1 and index 0 still loads
-                                    // page 0.
-                                    viewContext = viewService.BuildReportViewInfo(userContext, textModel.reportId, textModel.folderId, null, null, viewConfig, Math.Max(0, textModel.pageIndex - 1), ReportTextOutputType.Blurb);
+                                    // Here the already 0-based index is passed on as is, so index
+                                    // 2 loads page 2 and index 0 loads page 0.
+                                    viewContext = viewService.BuildReportViewInfo(userContext, textModel.reportId, textModel.folderId, null, null, viewConfig, textModel.pageIndex, ReportTextOutputType.Blurb);
                                     break;
                                 case "Text":
-                                    viewContext = viewService.BuildReportViewInfo(userContext, textModel.reportId, textModel.folderId, null, null, viewConfig, Math.Max(0, textModel.pageIndex - 1), ReportTextOutputType.Text);
+                                    viewContext = viewService.BuildReportViewInfo(userContext, textModel.reportId, textModel.folderId, null, null, viewConfig, textModel.pageIndex, ReportTextOutputType.Text);
                                     break;
                                 default:
-                                    viewContext = viewService.BuildReportViewInfo(userContext, textModel.reportId, textModel.folderId, null, null, viewConfig, Math.Max(0, textModel.pageIndex - 1), ReportTextOutputType.Html);
+                                    viewContext = viewService.BuildReportViewInfo(userContext, textModel.reportId, textModel.folderId, null, null, viewConfig, textModel.pageIndex, ReportTextOutputType.Html);
                                     break;
                             }
                         }
@@ -329,13 +328,13 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
                 else
                 {
                     ReportViewConfiguration viewConfig = null;
-                    // Only whether UsePaging has a value is checked, not its value, so a stored
-                    // false still turns paging on with 50 rows.
+                    // When UsePaging has a value, that value decides paging, with 50 rows per
+                    // page.
                     if (textOutputMobile.ReportViewerPart != null && textOutputMobile.ReportViewerPart.UsePaging.HasValue)
                     {
                         viewConfig = new ReportViewConfiguration()
                         {
-                            UsePaging = true,
+                            UsePaging = textOutputMobile.ReportViewerPart.UsePaging.Value,
                             RowsPerPage = 50 // default number of rows per page
                         };
                     }
