@@ -79,6 +79,22 @@ namespace Tests.Portal
             Assert.IsType<HttpNotFoundResult>(Page().Index(Guid.NewGuid().ToString(), null, false));
         }
 
+        [Fact]
+        public void MobileFolderDataLeavesTheSessionsFolderWhole()
+        {
+            string folderId = Guid.NewGuid().ToString();
+            FolderService.Instance.EnsureFolder(folderId, "Team", null);
+            foreach (string name in new[] { "First", "Second" })
+            {
+                SilverVerticalStack stack = new SilverVerticalStack();
+                stack.Children.Add(new SilverStackChildInfo(new SilverLabel { Text = name }));
+                Store(folderId, name, ElementType.Page, new SilverlightPageViewModel { Root = stack });
+            }
+            Page().GetFilteredFolderViewDataForMobile(folderId);
+            // the folder the session caches keeps its pages for the next request
+            Assert.Equal(new[] { "First", "Second" }, SessionSpecificCache.GetFolderViewData(folderId).Pages.Select(p => p.ViewPageName));
+        }
+
         /// <summary>A component no view is written for.</summary>
         class Unviewed : SilverLabel { }
 
