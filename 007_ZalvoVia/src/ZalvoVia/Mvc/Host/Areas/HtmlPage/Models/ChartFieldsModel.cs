@@ -169,7 +169,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Models
             int fieldIndex = IndexOf(field);
 
             // The last item stays put.
-            if (fieldIndex < items.Count - 1)
+            if (fieldIndex > -1 && fieldIndex < items.Count - 1)
             {
                 int nextFieldIndex = fieldIndex + 1;
                 SwitchFields(fieldIndex, nextFieldIndex);
