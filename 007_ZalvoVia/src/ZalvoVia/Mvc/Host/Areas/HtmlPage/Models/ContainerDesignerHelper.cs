@@ -42,7 +42,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Models
                 if (cornerRadius.BottomLeft > 0)
                 { BorderRadiusBottomLeft = cornerRadius.BottomLeft + (borderWidth / 2); }
 
-                return string.Format("border-radius:{0}px {1}px {2}px {3}px;",
+                return string.Format(System.Globalization.CultureInfo.InvariantCulture, "border-radius:{0}px {1}px {2}px {3}px;",
                     BorderRadiusTopLeft < 0 ? 0 : BorderRadiusTopLeft,
                     BorderRadiusTopRight < 0 ? 0 : BorderRadiusTopRight,
                     BorderRadiusBottomRight < 0 ? 0 : BorderRadiusBottomRight,
