@@ -104,8 +104,8 @@ namespace ZalvoVia.Mvc.Host.Models
 
         public void Initialize()
         {
-            // Runs once per instance even if loading failed, because a failure leaves the value
-            // false.
+            // Runs once per instance unless loading failed, because a failure resets the value
+            // to null.
             if (initialized.HasValue)
                 return;
 
@@ -174,6 +174,7 @@ namespace ZalvoVia.Mvc.Host.Models
             }
             catch (Exception)
             {
+                initialized = null;
             }
         }
 

@@ -40,8 +40,8 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Models
 
         public void Initialize()
         {
-            // Null means never started. Once set to false or true, later calls do nothing, so the
-            // load runs at most once from here; Refresh is the way to reload.
+            // Null means never started or failed. Once set to false or true, later calls do nothing, so the
+            // load runs again from here only after a failed load; Refresh is the way to reload.
             if (initialized != null) return;
             initialized = false;
 
@@ -87,8 +87,8 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Models
 
         /// <summary>
         /// Loads nodes synchronously despite the name. Clears the list first, so a refresh replaces
-        /// nodes rather than appending. Any exception leaves initialized at false and the list
-        /// partly filled, with nothing reported.
+        /// nodes rather than appending. Any exception clears the list and resets initialized to
+        /// null so Initialize can load again, with nothing reported.
         /// </summary>
         private void InitializeAsync(bool invokeNodeAdded)
         {
@@ -114,6 +114,8 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Models
             }
             catch (Exception)
             {
+                nodes.Clear();
+                this.initialized = null;
             }
         }
 
