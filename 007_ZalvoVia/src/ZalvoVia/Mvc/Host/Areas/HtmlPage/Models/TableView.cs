@@ -186,9 +186,9 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Models
             object cellDataElement = null;
 
             object val = GetValue(dataSource ?? new DataPair[0], template.FieldName);
-            // The formatted text is passed through string.Format a second time, so braces left in
-            // the result are read as format items.
-            string txt = val == null ? template.NullString : string.Format(GetFormatedText(template.StringFormat, val));
+            // The value is formatted once with the template's StringFormat, so braces in the
+            // result are kept as text.
+            string txt = val == null ? template.NullString : GetFormatedText(template.StringFormat, val);
             if (txt != null)
             {
                 TableCellTextElement cellData = BuildCellTextElement(template);
@@ -457,8 +457,8 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Models
                 {
                     // Span runs up to the next cell to the right that has items, or to the last
                     // column if none.
-                    TableCellLayoutInfo nextItem = layoutElements.FirstOrDefault(item => item.Row == layoutInfo.Row
-                        && (item.Column > layoutInfo.Column && item.CellDataTemplateList.Count > 0));
+                    TableCellLayoutInfo nextItem = layoutElements.Where(item => item.Row == layoutInfo.Row
+                        && (item.Column > layoutInfo.Column && item.CellDataTemplateList.Count > 0)).OrderBy(item => item.Column).FirstOrDefault();
                     if (nextItem == null)
                         layoutInfo.ColumnSpan = maxColumn - layoutInfo.Column + 1;
                     else
@@ -481,8 +481,8 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Models
                 }
                 else if (layoutInfo.RowSpanBehavior == SpanBehavior.Span)
                 {
-                    TableCellLayoutInfo nextItem = layoutElements.FirstOrDefault(item => item.Column == layoutInfo.Column
-                        && (item.Row > layoutInfo.Row && item.CellDataTemplateList.Count > 0));
+                    TableCellLayoutInfo nextItem = layoutElements.Where(item => item.Column == layoutInfo.Column
+                        && (item.Row > layoutInfo.Row && item.CellDataTemplateList.Count > 0)).OrderBy(item => item.Row).FirstOrDefault();
                     if (nextItem == null)
                         layoutInfo.RowSpan = maxRow - layoutInfo.Row + 1;
                     else
