@@ -614,7 +614,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
                     {
                         if (model.SelectedSizeType == "Specify" && model.Location != DisplayLocation.Maximized)
                         {
-                            style = string.Format("height:{0}px; width:{1}px;", model.Height, model.Width);
+                            style = string.Format(System.Globalization.CultureInfo.InvariantCulture, "height:{0}px; width:{1}px;", model.Height, model.Width);
                             if (model.Location != default(DisplayLocation) && model.Location != DisplayLocation.TopLeft)
                             {
                                 style += this.GetStyleForLocation(model.Location);

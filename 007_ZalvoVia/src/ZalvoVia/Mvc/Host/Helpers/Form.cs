@@ -41,7 +41,7 @@ namespace ZalvoVia.Mvc.Host.Helpers
             }
             string controlStyle = string.Empty;
 
-            controlStyle += string.Format("width:100%;height:100%;border: 0px;overflow:hidden;font-family:{0};font-weight:{1};font-style:{2};color:{3};text-decoration:{4};font-size:{5}px;text-align:{6};", fontFamily, fontWeight, fontStyle, labelBackGroundColor, textDecoration, fontSize, textAlign);
+            controlStyle += string.Format(System.Globalization.CultureInfo.InvariantCulture, "width:100%;height:100%;border: 0px;overflow:hidden;font-family:{0};font-weight:{1};font-style:{2};color:{3};text-decoration:{4};font-size:{5}px;text-align:{6};", fontFamily, fontWeight, fontStyle, labelBackGroundColor, textDecoration, fontSize, textAlign);
 
             string linearGradientStyle = string.Empty;
             if (Attributes.LabelColor.GradientDefinition != null)

@@ -16,7 +16,7 @@ namespace ZalvoVia.Mvc.Host.Models.Theme
         {
             FontName = font.FontName;
             // Size is emitted as a pixel value. For example, 12 becomes "12px".
-            FontSize = string.Format("{0}px", font.Size);
+            FontSize = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}px", font.Size);
             FontWeight = font.Bold ? "Bold" : "Normal";
             FontStyle = font.Italic ? "Italic" : "Normal";
         }

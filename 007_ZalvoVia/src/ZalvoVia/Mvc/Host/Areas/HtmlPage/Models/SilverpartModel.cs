@@ -335,13 +335,13 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Models
             }
             
             // CSS margin order is top, right, bottom, left.
-            style += string.Format("margin:{0}px {1}px {2}px {3}px;", margin.Top, margin.Right, margin.Bottom, margin.Left);
+            style += string.Format(System.Globalization.CultureInfo.InvariantCulture, "margin:{0}px {1}px {2}px {3}px;", margin.Top, margin.Right, margin.Bottom, margin.Left);
             if (SilverPart.SetMinSize){
-                style += String.Format("min-height:{0}px;min-width:{1}px;", SilverPart.RequestedMinHeight, SilverPart.RequestedMinWidth);
+                style += String.Format(System.Globalization.CultureInfo.InvariantCulture, "min-height:{0}px;min-width:{1}px;", SilverPart.RequestedMinHeight, SilverPart.RequestedMinWidth);
             }
 
             if (SilverPart.SetMaxSize){
-                style += String.Format("max-height:{0}px;max-width:{1}px;", SilverPart.RequestedMaxHeight, SilverPart.RequestedMaxWidth);
+                style += String.Format(System.Globalization.CultureInfo.InvariantCulture, "max-height:{0}px;max-width:{1}px;", SilverPart.RequestedMaxHeight, SilverPart.RequestedMaxWidth);
             }
             
         }

@@ -202,7 +202,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Utilities
         }
         /// <summary>
         /// Output is rgba with alpha scaled to 0..1, for example "#80FF0000" gives
-        /// "rgba(255,0,0,0.50196...)". The alpha uses the current culture's number format.
+        /// "rgba(255,0,0,0.50196...)". The alpha uses the invariant number format.
         /// </summary>
         public static string GetRGBAColorForGradient(string colorName)
         {
@@ -212,7 +212,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Utilities
                 Color color = ColorTranslator.FromHtml(colorName);
                 const double div = 1.0 / 255.0;
                 var alpha = div * color.A;
-                colorName = string.Format("rgba({0},{1},{2},{3})", color.R, color.G, color.B, alpha);
+                colorName = string.Format(CultureInfo.InvariantCulture, "rgba({0},{1},{2},{3})", color.R, color.G, color.B, alpha);
             }
             else
             {
@@ -261,13 +261,13 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Utilities
                 // expects a 0..100 percentage, hence the multiplication by 100.
                 if (Math.Abs(opacity - 1) > epsilon)
                 {
-                    filterString = string.Format("filter: alpha(opacity={0})", opacity * 100);
+                    filterString = string.Format(CultureInfo.InvariantCulture, "filter: alpha(opacity={0})", opacity * 100);
                 }
-                return String.Format("{0}; opacity:{1}; {2};", colorName, opacity, filterString);
+                return String.Format(CultureInfo.InvariantCulture, "{0}; opacity:{1}; {2};", colorName, opacity, filterString);
             }
             else
             {
-                return String.Format("{0}; opacity:{1};", colorName, opacity);
+                return String.Format(CultureInfo.InvariantCulture, "{0}; opacity:{1};", colorName, opacity);
             }
 
         }
@@ -308,11 +308,11 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Utilities
                     var blue = Convert.ToInt32(colorName.Substring(7, 2), 16);
                     // The same scaled opacity goes both into the rgba alpha and into stop-opacity,
                     // so the two combine.
-                    svgString += string.Format("<stop offset=\"100%\" style=\"stop-color:{0};stop-opacity:{1}\"/>", string.Format("rgba({0},{1},{2},{3})", red, green, blue, newOpacity.ToString("0.00")), newOpacity.ToString("0.00"));
+                    svgString += string.Format("<stop offset=\"100%\" style=\"stop-color:{0};stop-opacity:{1}\"/>", string.Format("rgba({0},{1},{2},{3})", red, green, blue, newOpacity.ToString("0.00", CultureInfo.InvariantCulture)), newOpacity.ToString("0.00", CultureInfo.InvariantCulture));
                 }
                 else
                 {
-                    svgString += string.Format("<stop offset=\"100%\" style=\"stop-color:{0};stop-opacity:{1}\"/>", colorName, newOpacity.ToString("0.00"));
+                    svgString += string.Format("<stop offset=\"100%\" style=\"stop-color:{0};stop-opacity:{1}\"/>", colorName, newOpacity.ToString("0.00", CultureInfo.InvariantCulture));
                 }
                 svgString += "</linearGradient>";
                 return svgString;
@@ -628,9 +628,10 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Utilities
         {
             if (rawImage != null && rawImage.Length > 0)
             {
-                var ms = new MemoryStream(rawImage);
+                using (var ms = new MemoryStream(rawImage))
                 // Bytes that are not a decodable image throw here.
-                var imageData = Image.FromStream(ms);
+                using (var imageData = Image.FromStream(ms))
+                {
                 var originalImageWidth = (double)imageData.Width;
                 var originalImageHeight = (double)imageData.Height;
                 var ratioX = requestedWidth / originalImageWidth;
@@ -643,6 +644,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Utilities
                 var width = Convert.ToInt32(originalImageWidth * ratio);
 
                 return new Size(width, height);
+                }
             }
             else
             {
@@ -786,7 +788,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Utilities
                 }
 
                 // A null FontFamily leaves the value empty, and FontSize is written in px.
-                style = string.Format("font-family:{0};font-size:{1}px;{2};font-style:{3};font-weight:{4};text-decoration:{5};",
+                style = string.Format(CultureInfo.InvariantCulture, "font-family:{0};font-size:{1}px;{2};font-style:{3};font-weight:{4};text-decoration:{5};",
                     labelAttributes.FontFamily,
                     labelAttributes.FontSize,
 
