@@ -56,9 +56,9 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Utilities
                     // A selection of 0 is treated as 1, so the first row is used; for example 0
                     // and 1 both pick records[0].
                     columnID = columnID == 0 ? 1 : columnID; //for propertyGrid check
-                    // Guards only the upper bound; the selected value is parsed with
+                    // Guards both bounds; the selected value is parsed with
                     // Convert.ToInt32, so a non-numeric value throws.
-                    if (records.Length >= columnID)
+                    if (columnID > 0 && records.Length >= columnID)
                     {
                         if (strArr[2].Equals("PropertyGridEdit"))
                         {
