@@ -89,6 +89,17 @@ namespace Tests.Portal
         }
 
         [Fact]
+        public void ProfilerPageOfASessionWithoutSamples()
+        {
+            string id = Guid.NewGuid().ToString();
+            ProfileSessionService.Instance.SaveProfileSession(new ProfileSession() { Id = id, Name = "Idle" });
+
+            ViewResult view = (ViewResult)ServerFixture.Request(new ProfileController(), session, "/Profiler/Profile/Index", "profileSessionID=" + id).Index();
+            Assert.Equal("Idle", view.ViewBag.Title);
+            Assert.Equal(view.ViewBag.start, view.ViewBag.end);
+        }
+
+        [Fact]
         public void IntegrationShowsAStoredFlowsFormStep()
         {
             string flowId = FormTests.StoreFlow(out string formId, out Guid boxId);

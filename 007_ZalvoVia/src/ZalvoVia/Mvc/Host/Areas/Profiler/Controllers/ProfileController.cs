@@ -18,9 +18,10 @@ namespace ZalvoVia.Mvc.Host.Areas.Profiler.Controllers
             ProfileSessionServiceClient client = new ProfileSessionServiceClient();
             ProfileSession profileSession = client.GetProfileSessionData(ContextHolder.GetCurrentUserContext(),
                  profileSessionId);
-            // Max and Min throw when the session has no processor samples.
-            DateTime endTimeMax = profileSession.Processor.Max(a => a.When);
-            DateTime endTimeMin = profileSession.Processor.Min(a => a.When);
+            // A session with no processor samples falls back to the current time.
+            bool hasSamples = profileSession.Processor != null && profileSession.Processor.Any();
+            DateTime endTimeMax = hasSamples ? profileSession.Processor.Max(a => a.When) : DateTime.Now;
+            DateTime endTimeMin = hasSamples ? profileSession.Processor.Min(a => a.When) : endTimeMax;
 
             // The round trip through ToString and Parse depends on the server culture reading its
             // own format, and drops sub-second precision.
