@@ -100,6 +100,19 @@ namespace Tests.Portal
         }
 
         [Fact]
+        public void ProfilerGridListsAProfileNamedWithQuotesAndABackslash()
+        {
+            string id = Guid.NewGuid().ToString();
+            string name = "Run \"Intake\" in Flows\\Orders";
+            ProfileSessionService.Instance.SaveProfileSession(new ProfileSession() { Id = id, Name = "Flows",
+                Results = new[] { new ProfileResult() { Id = "r1", ProfileName = name, Times = new[] { new ProfileTime() { When = new DateTime(2026, 3, 1, 9, 1, 0), Milliseconds = 5 } } } } });
+
+            ProfileController controller = ServerFixture.Request(new ProfileController(), session, "/Profiler/Profile/GetData");
+            CpuChartGUI.Models.ProcessorModel model = (CpuChartGUI.Models.ProcessorModel)controller.GetData("2026-03-01T09:00:00", "2026-03-01T09:05:00", id).Data;
+            Assert.Equal(name, ((System.Collections.IList)((System.Collections.IList)model.GridData)[0])[1]);
+        }
+
+        [Fact]
         public void IntegrationShowsAStoredFlowsFormStep()
         {
             string flowId = FormTests.StoreFlow(out string formId, out Guid boxId);

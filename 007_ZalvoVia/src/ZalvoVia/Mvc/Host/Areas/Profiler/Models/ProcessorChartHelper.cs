@@ -111,7 +111,7 @@ namespace ZalvoVia.Mvc.Host.Areas.Profiler.Models {
                     json.Append("'");
                     json.Append(id);
                     json.Append("',\"");
-                    json.Append(name);
+                    json.Append(EscapeQuotedText(name));
                     json.Append("\",'");
                     json.Append(profilerType);
                     json.Append("',");
@@ -184,7 +184,7 @@ namespace ZalvoVia.Mvc.Host.Areas.Profiler.Models {
                 json.Append("['");
                 json.Append(id);
                 json.Append("',\"");
-                json.Append(name);
+                json.Append(EscapeQuotedText(name));
                 json.Append("\",'");
                 json.Append(profilerType);
                 json.Append("','");
@@ -230,6 +230,10 @@ namespace ZalvoVia.Mvc.Host.Areas.Profiler.Models {
             }
 
             return text;
+        }
+
+        private static string EscapeQuotedText(string text) {
+            return text == null ? text : text.Replace("\\", "\\\\").Replace("\"", "\\\"");
         }
 
         /// <summary>
