@@ -88,9 +88,8 @@ namespace ZalvoVia.Mvc.Host.Controllers
                         outcomeSenari.Append('{');
                         outcomeSenari.Append("<span class = 'pad'>");
                         outcomeSenari.Append('"');
-                        // Unlike the XML branch, the path name is written here without HTML
-                        // encoding.
-                        outcomeSenari.Append(typeDescription.PathName);
+                        // As in the XML branch, the path name is HTML-encoded.
+                        outcomeSenari.Append(System.Web.HttpUtility.HtmlEncode(typeDescription.PathName));
                         outcomeSenari.Append('"');
                         outcomeSenari.Append(":");
                     }
@@ -141,8 +140,8 @@ namespace ZalvoVia.Mvc.Host.Controllers
                     rawString.Append(startOfStartTag);
                     rawString.Append("userid");
                     rawString.Append(endOfStartOrEndTag);
-                    // Credential values are inserted as they are, without HTML encoding.
-                    rawString.Append(model.UserID);
+                    // Credential values are HTML-encoded before insertion.
+                    rawString.Append(System.Web.HttpUtility.HtmlEncode(model.UserID));
                     rawString.Append(endOfStartTag);
                     rawString.Append("userid");
                     rawString.Append(endOfStartOrEndTag);
@@ -151,7 +150,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
                     rawString.Append(startOfStartTag);
                     rawString.Append("password");
                     rawString.Append(endOfStartOrEndTag);
-                    rawString.Append(model.Password);
+                    rawString.Append(System.Web.HttpUtility.HtmlEncode(model.Password));
                     rawString.Append(endOfStartTag);
                     rawString.Append("password");
                     rawString.Append(endOfStartOrEndTag);
@@ -162,7 +161,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
                     rawString.Append(startOfStartTag);
                     rawString.Append("sessionid");
                     rawString.Append(endOfStartOrEndTag);
-                    rawString.Append(model.SessionValue);
+                    rawString.Append(System.Web.HttpUtility.HtmlEncode(model.SessionValue));
                     rawString.Append(endOfStartTag);
                     rawString.Append("sessionid");
                     rawString.Append(endOfStartOrEndTag);
@@ -184,7 +183,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
                     rawString.Append(startOfStartTag);
                     rawString.Append("authid");
                     rawString.Append(endOfStartOrEndTag);
-                    rawString.Append(model.AuthId);
+                    rawString.Append(System.Web.HttpUtility.HtmlEncode(model.AuthId));
                     rawString.Append(endOfStartTag);
                     rawString.Append("authid");
                     rawString.Append(endOfStartOrEndTag);
@@ -239,7 +238,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
                     rawString.Append('"');
                     rawString.Append(":");
                     rawString.Append('"');
-                    rawString.Append(model.UserID);
+                    rawString.Append(System.Web.HttpUtility.HtmlEncode(model.UserID));
                     rawString.Append('"');
                     rawString.Append(",");
                     rawString.Append("</span>");
@@ -249,7 +248,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
                     rawString.Append('"');
                     rawString.Append(":");
                     rawString.Append('"');
-                    rawString.Append(model.Password);
+                    rawString.Append(System.Web.HttpUtility.HtmlEncode(model.Password));
                     rawString.Append('"');
                     rawString.Append(",");
                     rawString.Append("</span>");
@@ -261,7 +260,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
                     rawString.Append('"');
                     rawString.Append(":");
                     rawString.Append('"');
-                    rawString.Append(model.SessionValue);
+                    rawString.Append(System.Web.HttpUtility.HtmlEncode(model.SessionValue));
                     rawString.Append('"');
                     rawString.Append(",");
                     rawString.Append("</span>");
@@ -285,7 +284,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
                     rawString.Append('"');
                     rawString.Append(":");
                     rawString.Append('"');
-                    rawString.Append(model.AuthId);
+                    rawString.Append(System.Web.HttpUtility.HtmlEncode(model.AuthId));
                     rawString.Append('"');
                     rawString.Append(",");
                     rawString.Append("</span>");
