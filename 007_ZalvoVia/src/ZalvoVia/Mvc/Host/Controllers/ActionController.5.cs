@@ -205,7 +205,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
             if (description == null)
                 description = "";
 
-            HttpUtility.HtmlDecode(description);
+            description = HttpUtility.HtmlDecode(description);
             description = string.Format("<html><head></head><body style=\"font-family: 'Arial'; font-size: 12px\">{0}</body></html>", description);
 
             TitleDescriptionAndFile obj = new TitleDescriptionAndFile()
