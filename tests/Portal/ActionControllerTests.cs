@@ -117,6 +117,15 @@ namespace Tests.Portal
             Assert.Equal("", ((ContentResult)Controller().RefreshPropertyGridNode("no such editor", "RowsPerPage")).Content);
         }
 
+        [Fact]
+        public void CalendarEditorStoresTheEditedDate()
+        {
+            var usage = new TorveNor.Utilities.Profiler.ProcessorUsage { When = new DateTime(2026, 1, 1) };
+            string editorId = ContextProviderService.Instance.RegisterEditor(session, TorveNor.Design.Form.FormEditService.Instance.GetEditObjectContext(session, new TorveNor.ServiceLayer.Services.ContextData.DataPair("Input", usage)));
+            Controller().SubmitCalendarEditorValue(editorId, "When", "true", "false", "2026-03-01", "2026-01-01");
+            Assert.Equal(new DateTime(2026, 3, 1), usage.When);
+        }
+
         public class Approve : IServerActionHandler
         {
             public static string Notes;

@@ -114,7 +114,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
 			if (isDateVal)
 			{
 				// Nullable fields store a Date, or null when value is empty. Non-nullable fields
-				// store lastDate instead of the parsed value.
+				// store the parsed value.
 				if (isNullableVal)
 				{
 					SetValue(editingContextId, path, !string.IsNullOrEmpty(value) ? new Date(date) : null);
@@ -124,7 +124,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
 					// For a non-nullable date, an empty value leaves the field unchanged.
 					if (!string.IsNullOrEmpty(value))
 					{
-						SetValue(editingContextId, path, lastDate);
+						SetValue(editingContextId, path, date);
 					}
 				}
 			}
