@@ -136,6 +136,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
             // element builds the model, so an empty array throws before any view is chosen.
             var entityActionInfo = serializer.Deserialize<EntityAction[]>(entityId);
             MvcExecuteActionModel executeModel = new MvcExecuteActionModel(actionUniqueId, entityActionInfo[0].EntityId);
+            executeModel.FolderId = folderId;
 
             // Handler lookup follows the same rules as in RunAction, but is based only on the
             // first entity in the group.
