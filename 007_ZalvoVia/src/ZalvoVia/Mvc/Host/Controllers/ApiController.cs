@@ -18,12 +18,14 @@ namespace ZalvoVia.Mvc.Host.Controllers
 		public ActionResult Script(string serviceName)
 		{
 			var scriptPath = Path.Combine(JsApiSerivceScriptFolder, string.Format("{0}.js", serviceName));
+			if (!IsUnder(JsApiSerivceScriptFolder, scriptPath))
+				return new HttpNotFoundResult();
 
 			if (!Directory.Exists(JsApiSerivceScriptFolder)) {
-				string vendorScints = Server.MapPath("~/../scripts");
+				string vendorScints = Path.GetFullPath(Path.Combine(Server.MapPath("~"), "..", "scripts"));
 				if (Directory.Exists(vendorScints)) {
 					string file = Path.Combine(vendorScints, string.Format("{0}.js", serviceName));
-					if (System.IO.File.Exists(file)) {
+					if (IsUnder(vendorScints, file) && System.IO.File.Exists(file)) {
 						scriptPath = file;
 					}
 				}
@@ -32,6 +34,12 @@ namespace ZalvoVia.Mvc.Host.Controllers
 				return new HttpNotFoundResult();
 
 			return File(scriptPath, JsMimeType);
+		}
+
+		private static bool IsUnder(string folder, string path)
+		{
+			var root = Path.GetFullPath(folder).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+			return Path.GetFullPath(path).StartsWith(root, StringComparison.OrdinalIgnoreCase);
 		}
 	}
 }
