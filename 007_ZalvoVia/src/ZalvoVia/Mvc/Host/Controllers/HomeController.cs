@@ -92,7 +92,7 @@ namespace ZalvoVia.MVC.Host.Controllers
 
             SetCurrentFolder(account, folder, nav, folders, model);
 
-            model.CurrentFolderView = SessionSpecificCache.GetFolderViewData(model.CurrentFolder.FolderID);
+            model.CurrentFolderView = model.CurrentFolder != null ? SessionSpecificCache.GetFolderViewData(model.CurrentFolder.FolderID) : null;
             
             if (IsMobileRequest)
             {
@@ -101,7 +101,7 @@ namespace ZalvoVia.MVC.Host.Controllers
                 model.PortalSetup =
                     GeneratePortalSetUpInformationForUser(
                         account,
-                        parameter.RunActionsInNewWindow
+                        parameter != null && parameter.RunActionsInNewWindow
                     );
                 model.Folders = GetFilterFolder(folders);
                 model.ThemeFilePath = GenerateThemeData();
@@ -158,7 +158,7 @@ namespace ZalvoVia.MVC.Host.Controllers
                         var endPos = !string.IsNullOrWhiteSpace(htmlpPortalSetting.SilverlightPageNameSuffix) ? pageName.IndexOf(htmlpPortalSetting.SilverlightPageNameSuffix, StringComparison.OrdinalIgnoreCase) : -1;
                         if (endPos > 0 && endPos  < pageName.Length)
                         {
-                            pageName = pageName.Substring(0,  pageName.Length - (!string.IsNullOrWhiteSpace(htmlpPortalSetting.SilverlightPageNamePrefix) ? htmlpPortalSetting.SilverlightPageNamePrefix.Length : 0));
+                            pageName = pageName.Substring(0,  pageName.Length - (!string.IsNullOrWhiteSpace(htmlpPortalSetting.SilverlightPageNameSuffix) ? htmlpPortalSetting.SilverlightPageNameSuffix.Length : 0));
                         }
                         if (startPos == 0 || endPos == pageName.Length - (!string.IsNullOrWhiteSpace(htmlpPortalSetting.SilverlightPageNameSuffix) ? htmlpPortalSetting.SilverlightPageNameSuffix.Length : 0))
                         {
@@ -185,7 +185,7 @@ namespace ZalvoVia.MVC.Host.Controllers
                             ? pageForDefault.ViewPageName
                             : model.CurrentFolderView.DefaultPageName;
 
-                        model.CurrentPageId = pageForDefault != null
+                        model.CurrentPageId = pageForDefault is SilverlightPortalPage
                             ? ((SilverlightPortalPage) pageForDefault).ConfigurationStorageID
                             : "undefined";
                         model.IsSLPage = false;
@@ -202,8 +202,8 @@ namespace ZalvoVia.MVC.Host.Controllers
                             : model.CurrentFolderView.DefaultPageName;
 
                     model.CurrentPageId = pageForRun != null
-                        ? ((SilverlightPortalPage) pageForRun).ConfigurationStorageID
-                        : pageForDefault != null ? ((SilverlightPortalPage) pageForDefault).ConfigurationStorageID : "undefined";
+                        ? (pageForRun is SilverlightPortalPage ? ((SilverlightPortalPage) pageForRun).ConfigurationStorageID : "undefined")
+                        : pageForDefault is SilverlightPortalPage ? ((SilverlightPortalPage) pageForDefault).ConfigurationStorageID : "undefined";
 
                     model.IsSLPage = false;
                 }
@@ -214,7 +214,7 @@ namespace ZalvoVia.MVC.Host.Controllers
             model.PortalSetup =
                 GeneratePortalSetUpInformationForUser(
                     account,
-                    parameter.RunActionsInNewWindow
+                    parameter != null && parameter.RunActionsInNewWindow
                 );
             model.Folders = GetFilterFolder(folders);
             ViewBag.NavigationItems = items.Select(folderNavigationItem => folderNavigationItem.Value).ToArray();
