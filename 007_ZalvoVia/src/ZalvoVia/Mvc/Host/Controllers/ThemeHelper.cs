@@ -11,7 +11,7 @@ using TorveNor.ServiceLayer.Services.Theme;
 namespace ZalvoVia.MVC.Host.Controllers
 {
     /// <summary>
-    /// Holds per-instance theme state; the two static lockers serialize fragment loading and
+    /// Holds per-instance theme state; the static ThemeLocker serializes fragment loading and
     /// re-initialization across every instance.
     /// </summary>
     public class ThemeHelper
@@ -65,7 +65,7 @@ namespace ZalvoVia.MVC.Host.Controllers
         /// </summary>
         public void Initlize(ThemeData themeData, string themeName)
         {
-            lock (IntLocker)
+            lock (ThemeLocker)
             {
                 if (_themeName != themeName)
                 {
@@ -73,8 +73,9 @@ namespace ZalvoVia.MVC.Host.Controllers
                     // For "Default", brushes and colours are marked as already loaded so they are
                     // never diffed against themselves; fonts are still loaded.
                     LoadedFragments = themeName == "Default" ? new List<FragmentType>() { FragmentType.Brushes, FragmentType.Colors } : null;
-                    // FontsInTheme is not reset here, so fonts collected for an earlier theme
-                    // remain in the list.
+                    // FontsInTheme is reset with the other lists, so fonts are collected afresh
+                    // for the new theme.
+                    FontsInTheme = null;
                     BrushesNotInTheme = null;
                     ColorsNotInTheme = null;
                 }
