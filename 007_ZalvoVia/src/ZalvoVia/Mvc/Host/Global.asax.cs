@@ -224,7 +224,8 @@ namespace ZalvoVia.MVC.Host
                         if ( RunSetupClientFactory() ) ServiceClientsAspNetHelper.Setup(pingApp);
                     }
                     bool isGuest = HttpContext.Current.Request.QueryString.AllKeys.Contains("Guest");
-                    if(isGuest) {
+                    var guestConfig = ServerConfigurationClient.GetServerConfiguration(false, false);
+                    if(isGuest && guestConfig != null && guestConfig.EnableGuestAccount) {
 
                         string session = AccountUtilities.GetSessionValueForUserContext(new GuestUserContext()).SessionValue;
                         userContext = string.Format("SUC\t{0}\t{1}", session, ServiceClientsAspNetHelper.GetCurrentInstanceName());
