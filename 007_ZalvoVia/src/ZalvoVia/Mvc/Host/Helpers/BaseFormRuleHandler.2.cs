@@ -66,6 +66,11 @@ namespace ZalvoVia.Mvc.Host.Helpers
             // Results come back as JSON and are parsed into pairs; a missing result becomes an
             // empty array.
             result = e.Result != null ? JSONHelper.ConvertArrayFromJSON<DataPair>(e.Result.Data) : new DataPair[0];
+            if (e.Result == null)
+            {
+                State = FormRuleHandlerState.Failed;
+                return;
+            }
             switch (e.Result.Status)
             {
                 case SynchronousFlowStatus.Success:
