@@ -1109,7 +1109,8 @@ namespace ZalvoVia.Mvc.Host.Helpers
         public void SelectPath(string outcomePath, Dictionary<string, object> data)
         {
             // On success the returned instruction is stored and the surface counts as submitted;
-            // if the call throws, no instruction is stored and it stays unsubmitted.
+            // if the call throws, no instruction is stored, it stays unsubmitted and the error
+            // goes to the caller.
             try
             {
                 FormServiceClient client = new FormServiceClient();
@@ -1120,6 +1121,7 @@ namespace ZalvoVia.Mvc.Host.Helpers
             }
             catch (Exception )
             {
+                throw;
             }
         }
         /// <summary>
@@ -1209,7 +1211,7 @@ namespace ZalvoVia.Mvc.Host.Helpers
                 }
             }
 
-            foreach (var dataDesc in scenario.OutputData)
+            foreach (var dataDesc in scenario.OutputData ?? new DataDescription[0])
             {
                 // A non-nullable output that is missing or null adds one issue, e.g. "'Amount'
                 // must be specified".
