@@ -90,9 +90,9 @@ public static class DesignerColorUtilities
     private static string HtmlColorToRgba(string color, double opacity)
     {
         var rgbColor = ColorTranslator.FromHtml(color);
-        // Opacity is written with the current culture's number format, so in a culture with a
-        // decimal comma 0.5 comes out as "0,5".
-        return $"rgba({rgbColor.R}, {rgbColor.G}, {rgbColor.B}, {opacity})";
+        // Opacity is written with the invariant culture's number format, so 0.5 always comes
+        // out as "0.5".
+        return $"rgba({rgbColor.R}, {rgbColor.G}, {rgbColor.B}, {opacity.ToString(CultureInfo.InvariantCulture)})";
     }
 
     public static DesignerColor GenerateColor(ref int? currentIndex)
