@@ -153,8 +153,8 @@ namespace ZalvoVia.Mvc.Host.Helpers
             get
             {
                 // Unlike the recent items, a null reply is not cached, so the service is asked
-                // again on the next read.
-                return favoritesData ?? (favoritesData = FolderService.GetMyFavoriteEntities(ContextHolder.GetCurrentUserContext(), types, filters));
+                // again on the next read; meanwhile it reads as no favourites.
+                return favoritesData ?? (favoritesData = FolderService.GetMyFavoriteEntities(ContextHolder.GetCurrentUserContext(), types, filters)) ?? new FavoriteReturn[] { };
             }
         }
 
