@@ -10,7 +10,7 @@ namespace ZalvoVia.Mvc.Host.Helpers
         public static TD GetDataFromModel<T, TD>(this TypedSilverlightComponentModel<T> model, Func<bool> shouldReturnDefaultIf = null) where T : DataContentBase<object, TD>
         {
             // A null predicate means "always read from the form".
-            if ((shouldReturnDefaultIf != null && shouldReturnDefaultIf()) || 
+            if ((shouldReturnDefaultIf != null && !shouldReturnDefaultIf()) || 
                 shouldReturnDefaultIf == null)
             {
                 if (model.IsForm && 
