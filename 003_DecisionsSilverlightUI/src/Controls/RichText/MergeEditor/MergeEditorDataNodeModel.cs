@@ -47,7 +47,7 @@ namespace Decisions.Silverlight.UI.Controls.RichText.MergeEditor
             // Expanded is true only for a field with no child fields; the root, with an empty
             // path, stays false.
             if (!string.IsNullOrEmpty(this.DataField))
-                expandNode = DataLoader.LoadData(this.DataField).Count() <= 0;
+                expandNode = (DataLoader.LoadData(this.DataField) ?? new string[0]).Count() <= 0;
 
             // The node is a UI element, so the flag is set back on the UI thread.
             SilverDispatcher.Send(() => node.Expanded = expandNode);

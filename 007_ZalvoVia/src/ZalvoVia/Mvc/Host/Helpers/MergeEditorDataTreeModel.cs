@@ -46,8 +46,8 @@ namespace ZalvoVia.Mvc.Host.Helpers
         
         public void Initialize()
         {
-            // Runs at most once: any value, even false for a load in progress or a failed one,
-            // blocks a second attempt.
+            // Runs at most once unless loading failed: false for a load in progress blocks a
+            // second attempt, and a failure resets the value to null.
             if (initialized.HasValue) return;
             initialized = false;            
             // Both branches take the same synchronous path, so the load has finished (or failed)
@@ -84,13 +84,14 @@ namespace ZalvoVia.Mvc.Host.Helpers
                 else if (currentNodeType == MergeEditorNodeType.Data || currentNodeType == MergeEditorNodeType.DynamicData)
                     LoadData(currentPath);
 
-                // Reached only when loading succeeded; on an exception the flag stays false and
+                // Reached only when loading succeeded; on an exception the flag is reset and
                 // the event never fires, so listeners must tolerate silence.
                 initialized = true;
                 if(Initialized != null) Initialized(this, EventArgs.Empty);
             }
             catch (Exception)
             {
+                initialized = null;
             }
         }
 
@@ -132,7 +133,7 @@ namespace ZalvoVia.Mvc.Host.Helpers
                 // Counts plain, dynamic-category, factory-category and factory-data entries, the
                 // same sources LoadData shows at the root, so the Data node appears only if
                 // expanding it yields something.
-                List<String> nodeList = new List<string>(loader.LoadData(currentPath));
+                List<String> nodeList = new List<string>(loader.LoadData(currentPath) ?? new string[0]);
 
                 IMergeDynamicDataLoader dynLoader = loader as IMergeDynamicDataLoader;
                 if (dynLoader != null)
