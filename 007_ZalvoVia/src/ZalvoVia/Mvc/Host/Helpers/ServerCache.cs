@@ -30,6 +30,7 @@ namespace ZalvoVia.Mvc.Host.Helpers
         /// with it.
         /// </summary>
         public static Dictionary<string, dynamic> DataCache = new Dictionary<string, dynamic>();
+        private static readonly object cacheLock = new object();
         private const string THEME_KEY = "DecisionsThemes";
         private const string PORTAL_SETUP_KEY = "PortalSetup";
         public const string PORTAL_SETTING_KEY = "PortalSettings";
@@ -41,12 +42,16 @@ namespace ZalvoVia.Mvc.Host.Helpers
         private static Log log = new Log("Server Cache");
         public static void UpdateData(string key, object value)
         {
-            DataCache[key] = value;
+            lock (cacheLock)
+                DataCache[key] = value;
         }
         public static void Remove(string key)
         {
-            if (DataCache.ContainsKey(key))
-                DataCache.Remove(key);
+            lock (cacheLock)
+            {
+                if (DataCache.ContainsKey(key))
+                    DataCache.Remove(key);
+            }
         }
 
         /// <summary>
@@ -59,6 +64,8 @@ namespace ZalvoVia.Mvc.Host.Helpers
         }
         public static ThemeData GetUserThemeData(ref string themeName, bool loadThemeIfNotPresent = false, ThemeHelper themeHelper = null)
         {
+            lock (cacheLock)
+            {
             Dictionary<string, ThemeData> theme;
             AbstractUserContext uContext = ContextHolder.GetCurrentUserContext();
 
@@ -125,6 +132,7 @@ namespace ZalvoVia.Mvc.Host.Helpers
             // This lookup is keyed by themeName exactly as resolved above. GetThemeDataFromCache
             // also stores entries under that exact string, so the two keys always match.
             return theme[themeName];
+            }
         }
 
         /// <summary>
@@ -167,57 +175,81 @@ namespace ZalvoVia.Mvc.Host.Helpers
         {
             // The theme-name list is fetched once. Themes added later are treated as unknown by
             // GetThemeDataFromCache until the "AllThemes" entry is removed.
-            if (DataCache.ContainsKey("AllThemes")) return (string[])DataCache["AllThemes"];
-            return (string[])(DataCache["AllThemes"] = ServiceHolder.ThemeService.GetThemeNames(ContextHolder.GetCurrentUserContext()));
+            lock (cacheLock)
+            {
+                if (DataCache.ContainsKey("AllThemes")) return (string[])DataCache["AllThemes"];
+                return (string[])(DataCache["AllThemes"] = ServiceHolder.ThemeService.GetThemeNames(ContextHolder.GetCurrentUserContext()));
+            }
         }
 
         public static UserPortalSetupInfo GetUserPortalSetupInfo()
         {
-            if (DataCache.ContainsKey(PORTAL_SETUP_KEY)) return (UserPortalSetupInfo)DataCache[PORTAL_SETUP_KEY];
-            UserPortalSetupInfo info = ServiceHolder.PortalSettingsService.GetPortalSetupInfo(ContextHolder.GetCurrentUserContext());
-            return (UserPortalSetupInfo)(DataCache[PORTAL_SETUP_KEY] = info);
+            lock (cacheLock)
+            {
+                if (DataCache.ContainsKey(PORTAL_SETUP_KEY)) return (UserPortalSetupInfo)DataCache[PORTAL_SETUP_KEY];
+                UserPortalSetupInfo info = ServiceHolder.PortalSettingsService.GetPortalSetupInfo(ContextHolder.GetCurrentUserContext());
+                return (UserPortalSetupInfo)(DataCache[PORTAL_SETUP_KEY] = info);
+            }
         }
 
         public static PortalSettings GetPortalSettings()
         {
-            if (DataCache.ContainsKey(PORTAL_SETTING_KEY)) return (PortalSettings)DataCache[PORTAL_SETTING_KEY];
-            PortalSettings settings = ServiceHolder.PortalSettingsService.GetPortalSettings();
-            return (PortalSettings)(DataCache[PORTAL_SETTING_KEY] = settings);
+            lock (cacheLock)
+            {
+                if (DataCache.ContainsKey(PORTAL_SETTING_KEY)) return (PortalSettings)DataCache[PORTAL_SETTING_KEY];
+                PortalSettings settings = ServiceHolder.PortalSettingsService.GetPortalSettings();
+                return (PortalSettings)(DataCache[PORTAL_SETTING_KEY] = settings);
+            }
         }
 
         public static HTMLPortalSettings GetHTMLPortalSettings()
         {
-            if (DataCache.ContainsKey(HTML_PORTAL_SETTING_KEY)) return (HTMLPortalSettings)DataCache[HTML_PORTAL_SETTING_KEY];
-            HTMLPortalSettings settings = ServiceHolder.PortalSettingsService.GetHtmlPortalSettings();
-            return (HTMLPortalSettings)(DataCache[HTML_PORTAL_SETTING_KEY] = settings);
+            lock (cacheLock)
+            {
+                if (DataCache.ContainsKey(HTML_PORTAL_SETTING_KEY)) return (HTMLPortalSettings)DataCache[HTML_PORTAL_SETTING_KEY];
+                HTMLPortalSettings settings = ServiceHolder.PortalSettingsService.GetHtmlPortalSettings();
+                return (HTMLPortalSettings)(DataCache[HTML_PORTAL_SETTING_KEY] = settings);
+            }
         }
 
         public static DesignerSettings GetDesignerSettings()
         {
-            if (DataCache.ContainsKey(DESIGNER_SETTING_KEY)) return (DesignerSettings)DataCache[DESIGNER_SETTING_KEY];
-            DesignerSettings settings = ServiceHolder.PortalSettingsService.GetDesignerSettings(ContextHolder.GetCurrentUserContext());
-            return (DesignerSettings)(DataCache[DESIGNER_SETTING_KEY] = settings);
+            lock (cacheLock)
+            {
+                if (DataCache.ContainsKey(DESIGNER_SETTING_KEY)) return (DesignerSettings)DataCache[DESIGNER_SETTING_KEY];
+                DesignerSettings settings = ServiceHolder.PortalSettingsService.GetDesignerSettings(ContextHolder.GetCurrentUserContext());
+                return (DesignerSettings)(DataCache[DESIGNER_SETTING_KEY] = settings);
+            }
         }
 
         public static DecisionsSettingInfo GetDecisionsSettings()
         {
-            if (DataCache.ContainsKey(DECISIONS_SETTINGS)) return (DecisionsSettingInfo)DataCache[DECISIONS_SETTINGS];
-            DecisionsSettingInfo settings = ServiceHolder.PortalSettingsService.GetDecisionsSettingInfo(ContextHolder.GetCurrentUserContext());
-            return (DecisionsSettingInfo)(DataCache[DECISIONS_SETTINGS] = settings);
+            lock (cacheLock)
+            {
+                if (DataCache.ContainsKey(DECISIONS_SETTINGS)) return (DecisionsSettingInfo)DataCache[DECISIONS_SETTINGS];
+                DecisionsSettingInfo settings = ServiceHolder.PortalSettingsService.GetDecisionsSettingInfo(ContextHolder.GetCurrentUserContext());
+                return (DecisionsSettingInfo)(DataCache[DECISIONS_SETTINGS] = settings);
+            }
         }
 
 
         public static string GetDefaultTheme()
         {
-            if (DataCache.ContainsKey(DEFAULT_PORTALSETTING_THEME)) return (string)DataCache[DEFAULT_PORTALSETTING_THEME];
-            string theme = ServiceHolder.PortalSettingsService.GetDefaultTheme();
-            return (string)(DataCache[DEFAULT_PORTALSETTING_THEME] = theme);
+            lock (cacheLock)
+            {
+                if (DataCache.ContainsKey(DEFAULT_PORTALSETTING_THEME)) return (string)DataCache[DEFAULT_PORTALSETTING_THEME];
+                string theme = ServiceHolder.PortalSettingsService.GetDefaultTheme();
+                return (string)(DataCache[DEFAULT_PORTALSETTING_THEME] = theme);
+            }
         }
         public static string[] GetUserTimeZoneList()
         {
-            if (DataCache.ContainsKey(TIMEZONE_LIST)) return (string[])DataCache[TIMEZONE_LIST];
-            string[] timezones = ServiceHolder.PortalSettingsService.GetTimeZoneList();
-            return (string[])(DataCache[TIMEZONE_LIST] = timezones);
+            lock (cacheLock)
+            {
+                if (DataCache.ContainsKey(TIMEZONE_LIST)) return (string[])DataCache[TIMEZONE_LIST];
+                string[] timezones = ServiceHolder.PortalSettingsService.GetTimeZoneList();
+                return (string[])(DataCache[TIMEZONE_LIST] = timezones);
+            }
         }
 
         /// <summary>
@@ -227,11 +259,14 @@ namespace ZalvoVia.Mvc.Host.Helpers
         {
             // The configurationId itself is used as the cache key. RemoveConfigurationStorage
             // evicts an entry by that same id.
-            if (DataCache.ContainsKey(configurationId))
-                return (byte[])DataCache[configurationId];
+            lock (cacheLock)
+            {
+                if (DataCache.ContainsKey(configurationId))
+                    return (byte[])DataCache[configurationId];
 
-            byte[] configData = ServiceHolder.ConfigurationStorageService.GetAnyConfigurationData(ContextHolder.GetCurrentUserContext(), configurationId);
-            return (byte[])(DataCache[configurationId] = configData);
+                byte[] configData = ServiceHolder.ConfigurationStorageService.GetAnyConfigurationData(ContextHolder.GetCurrentUserContext(), configurationId);
+                return (byte[])(DataCache[configurationId] = configData);
+            }
         }
         
         /// <summary>
@@ -249,13 +284,16 @@ namespace ZalvoVia.Mvc.Host.Helpers
             // For example, a type with the full name A.B.Grid is cached under the key
             // "SilverControl_A.B.Grid".
             string typeName = "SilverControl_" + type.FullName;
-            if (DataCache.ContainsKey(typeName))
-                return (string[])DataCache[typeName];
+            lock (cacheLock)
+            {
+                if (DataCache.ContainsKey(typeName))
+                    return (string[])DataCache[typeName];
 
-            // Only short interface names are kept, without namespaces. Two interfaces with the
-            // same name in different namespaces both appear under that one name.
-            string[] interfaceArray = type.GetInterfaces().Select(t => t.Name).ToArray();
-            return (string[])(DataCache[typeName] = interfaceArray);
+                // Only short interface names are kept, without namespaces. Two interfaces with the
+                // same name in different namespaces both appear under that one name.
+                string[] interfaceArray = type.GetInterfaces().Select(t => t.Name).ToArray();
+                return (string[])(DataCache[typeName] = interfaceArray);
+            }
         }
     }
 }
