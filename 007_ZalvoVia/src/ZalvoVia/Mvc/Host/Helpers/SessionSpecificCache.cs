@@ -20,19 +20,23 @@ namespace ZalvoVia.Mvc.Host.Helpers
 		public const string FOLDER_VIEW_DATA_KEY = "Users-Folders";
 
 		private static readonly TimeBoundCache<string, Dictionary<string, object>> sessionCache = new TimeBoundCache<string, Dictionary<string, object>>(TimeSpan.FromMinutes(15), TimeSpan.FromMinutes(15));
+		private static readonly object syncRoot = new object();
 
 		public static T GetValue<T>(string key) where T : class
 		{
 			var userContext = Security.ContextHolder.GetCurrentUserContext();
-			// For an unknown session, an empty dictionary is created and null is returned, so a
-			// later Store reuses it. A stored value of another type also yields null.
-			Dictionary<string, object> clientValues = sessionCache[userContext.ClientEventSessionId];
-			if (clientValues == null)
+			lock (syncRoot)
 			{
-				sessionCache[userContext.ClientEventSessionId] = new Dictionary<string, object>();
-				return null;
+				// For an unknown session, an empty dictionary is created and null is returned, so a
+				// later Store reuses it. A stored value of another type also yields null.
+				Dictionary<string, object> clientValues = sessionCache[userContext.ClientEventSessionId];
+				if (clientValues == null)
+				{
+					sessionCache[userContext.ClientEventSessionId] = new Dictionary<string, object>();
+					return null;
+				}
+				return (clientValues.ContainsKey(key)) ? clientValues[key] as T : null;
 			}
-			return (clientValues.ContainsKey(key)) ? clientValues[key] as T : null;
 		}
 
 		public static void Store(string key, object value)
@@ -40,27 +44,35 @@ namespace ZalvoVia.Mvc.Host.Helpers
 			var userContext = Security.ContextHolder.GetCurrentUserContext();
 			// Without a user context, the value is dropped silently.
 			if (userContext == null) return;
-			Dictionary<string, object> clientValues = sessionCache[userContext.ClientEventSessionId];
-			if (clientValues == null)
+			lock (syncRoot)
 			{
-				clientValues = new Dictionary<string, object>();
-				sessionCache[userContext.ClientEventSessionId] = clientValues;
+				Dictionary<string, object> clientValues = sessionCache[userContext.ClientEventSessionId];
+				if (clientValues == null)
+				{
+					clientValues = new Dictionary<string, object>();
+					sessionCache[userContext.ClientEventSessionId] = clientValues;
+				}
+				clientValues[key] = value;
 			}
-			clientValues[key] = value;
 		}
 
 		public static FolderViewData GetFolderViewData(string folderId)
 		{
-			List<FolderViewData> folderDataAll = GetValue<List<FolderViewData>>(FOLDER_VIEW_DATA_KEY);
-			if (folderDataAll == null)
+			List<FolderViewData> folderDataAll;
+			FolderViewData folderData;
+			lock (syncRoot)
 			{
-				folderDataAll = new List<FolderViewData>();
-				// The cached list is mutated in place from here on, so inserts and removals reach
-				// the cache without calling Store again.
-				Store(FOLDER_VIEW_DATA_KEY, folderDataAll);
-			}
+				folderDataAll = GetValue<List<FolderViewData>>(FOLDER_VIEW_DATA_KEY);
+				if (folderDataAll == null)
+				{
+					folderDataAll = new List<FolderViewData>();
+					// The cached list is mutated in place from here on, so inserts and removals reach
+					// the cache without calling Store again.
+					Store(FOLDER_VIEW_DATA_KEY, folderDataAll);
+				}
 
-			FolderViewData folderData = folderDataAll.FirstOrDefault(f => f.FolderID == folderId);
+				folderData = folderDataAll.FirstOrDefault(f => f.FolderID == folderId);
+			}
 			if (folderData != null) return folderData;
 
 			//couldn't find it, get new one from server
@@ -73,11 +85,14 @@ namespace ZalvoVia.Mvc.Host.Helpers
 
 			// The list is ordered newest first and holds at most 5 entries. With A..E cached,
 			// where A is newest, fetching F removes E at index 4 and gives F, A, B, C, D.
-			if (folderDataAll.Count >= MaxUsersFoldersInListCount)
+			lock (syncRoot)
 			{
-				folderDataAll.RemoveAt(MaxUsersFoldersInListCount - 1);
+				if (folderDataAll.Count >= MaxUsersFoldersInListCount)
+				{
+					folderDataAll.RemoveAt(MaxUsersFoldersInListCount - 1);
+				}
+				folderDataAll.Insert(0, folderData);
 			}
-			folderDataAll.Insert(0, folderData);
 			return folderData;
 		}
 
@@ -105,10 +120,13 @@ namespace ZalvoVia.Mvc.Host.Helpers
 		{
 			List<FolderViewData> folderDataAll = GetValue<List<FolderViewData>>(FOLDER_VIEW_DATA_KEY);
 			if (folderDataAll == null) return;
-			FolderViewData folderViewData = folderDataAll.FirstOrDefault(f => f.FolderID == folderId);
-			if (folderViewData != null)
+			lock (syncRoot)
 			{
-				folderDataAll.Remove(folderViewData);
+				FolderViewData folderViewData = folderDataAll.FirstOrDefault(f => f.FolderID == folderId);
+				if (folderViewData != null)
+				{
+					folderDataAll.Remove(folderViewData);
+				}
 			}
 		}
 
@@ -116,17 +134,20 @@ namespace ZalvoVia.Mvc.Host.Helpers
 		{
 			// Only removes cached entries in every session. Each session fetches the folder again
 			// on its next request.
-			foreach (var clientKey in sessionCache.AllKeys)
+			lock (syncRoot)
 			{
-				var clientValues = sessionCache[clientKey];
-				if (clientValues == null || !clientValues.ContainsKey(FOLDER_VIEW_DATA_KEY)) continue;
-				var folderDataAll = clientValues[FOLDER_VIEW_DATA_KEY] as List<FolderViewData>;
-				if (folderDataAll != null)
+				foreach (var clientKey in sessionCache.AllKeys)
 				{
-					FolderViewData folderViewData = folderDataAll.FirstOrDefault(f => f.FolderID == folderId);
-					if (folderViewData != null)
+					var clientValues = sessionCache[clientKey];
+					if (clientValues == null || !clientValues.ContainsKey(FOLDER_VIEW_DATA_KEY)) continue;
+					var folderDataAll = clientValues[FOLDER_VIEW_DATA_KEY] as List<FolderViewData>;
+					if (folderDataAll != null)
 					{
-						folderDataAll.Remove(folderViewData);
+						FolderViewData folderViewData = folderDataAll.FirstOrDefault(f => f.FolderID == folderId);
+						if (folderViewData != null)
+						{
+							folderDataAll.Remove(folderViewData);
+						}
 					}
 				}
 			}
@@ -135,7 +156,10 @@ namespace ZalvoVia.Mvc.Host.Helpers
 		public static void ClearSessionDataForMe()
 		{
 			var userContext = Security.ContextHolder.GetCurrentUserContext();
-			sessionCache.Remove(userContext.ClientEventSessionId);
+			lock (syncRoot)
+			{
+				sessionCache.Remove(userContext.ClientEventSessionId);
+			}
 		}
 	}
 }

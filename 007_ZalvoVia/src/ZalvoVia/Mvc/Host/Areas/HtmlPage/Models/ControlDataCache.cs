@@ -12,9 +12,11 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Models
         /// user's controls never mix with another session's; entries are held for a day.
         /// </summary>
         static TimeBoundCache<string, Dictionary<string, ControlDataModel>> ControlDataHolderDictionary = new TimeBoundCache<string, Dictionary<string, ControlDataModel>>(TimeSpan.FromDays(1), TimeSpan.FromDays(1));
+        static readonly object syncRoot = new object();
 
         public static bool Store(string componentId, ControlDataModel controlDataModel)
         {
+            lock (syncRoot)
             try
             {                
                 var dictionary = ControlDataHolderDictionary[GetSessionKey()];
@@ -36,6 +38,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Models
 
         public static bool Remove(string componentId)
         {
+            lock (syncRoot)
             try
             {
                 var dictionary = ControlDataHolderDictionary[GetSessionKey()];
@@ -55,6 +58,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Models
         public static ControlDataModel GetControlData(string componentId)
         {
 
+            lock (syncRoot)
             try
             {
                 var dictionary = ControlDataHolderDictionary[GetSessionKey()];
