@@ -21,7 +21,10 @@ namespace ZalvoVia.Mvc.Host.Helpers
                 string result = description.Substring(start, System.Math.Min(3, description.Length - start));
                 if (!int.TryParse(result, out value) && result.Length >= 2)
                 {
-                    int.TryParse(result.Substring(0, 2), out value);
+                    if (!int.TryParse(result.Substring(0, 2), out value))
+                    {
+                        int.TryParse(result.Substring(0, 1), out value);
+                    }
                 }
             }
             return value;
