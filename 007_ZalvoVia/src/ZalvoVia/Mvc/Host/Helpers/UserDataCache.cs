@@ -15,6 +15,8 @@ namespace ZalvoVia.Mvc.Host.Helpers
         /// </summary>
         private static readonly TimeBoundCache<string, Dictionary<string , Dictionary< string , object >>> DesignerObjectDictionary = new TimeBoundCache<string , Dictionary<string , Dictionary< string , object>>>( TimeSpan.FromHours( 1 ) , TimeSpan.FromHours( 1 ) );
 
+        private static readonly object SyncRoot = new object();
+
         public static T GetValue<T>( string flowTrackingId , string formId , string key )
         {
             if( string.IsNullOrWhiteSpace( flowTrackingId ) )
@@ -28,18 +30,21 @@ namespace ZalvoVia.Mvc.Host.Helpers
             // hit storage and replace the entry.
             var outerDictionary = DesignerObjectDictionary[flowTrackingId] ?? FillFormCacheAndGetDictonary(flowTrackingId, formId);
 
-            if( !outerDictionary.ContainsKey( formId ) )
+            lock( SyncRoot )
             {
-                // Asking for a form other than the one just loaded returns default(T) rather than
-                // loading it.
-                return default( T );
+                if( !outerDictionary.ContainsKey( formId ) )
+                {
+                    // Asking for a form other than the one just loaded returns default(T) rather than
+                    // loading it.
+                    return default( T );
+                }
+
+                Dictionary<string , object> innerDictionary = outerDictionary[ formId ];
+
+                // The stored value is cast directly, so asking for the wrong T throws
+                // InvalidCastException.
+                return innerDictionary != null && innerDictionary.ContainsKey( key ) ? ( T )innerDictionary[ key ] : default( T );
             }
-
-            Dictionary<string , object> innerDictionary = outerDictionary[ formId ];
-
-            // The stored value is cast directly, so asking for the wrong T throws
-            // InvalidCastException.
-            return innerDictionary != null && innerDictionary.ContainsKey( key ) ? ( T )innerDictionary[ key ] : default( T );
 
         }
 
@@ -90,29 +95,32 @@ namespace ZalvoVia.Mvc.Host.Helpers
             // The outer dictionary is changed in place, so other readers of the same tracking id
             // see the change at once; it is written back afterwards so a new or expired entry is
             // stored.
-            var outerDictionary = DesignerObjectDictionary[flowTrackingId];
+            lock( SyncRoot )
+            {
+                var outerDictionary = DesignerObjectDictionary[flowTrackingId];
 
-            if( outerDictionary == null )
-            {
-                //Create Dictionary
-                outerDictionary = new Dictionary<string , Dictionary<string , object>>{{ formId , new Dictionary<string , object>{{ key , value }}}};
-            }
-            else //Exists
-            {
-                if( outerDictionary.ContainsKey( formId ) )
+                if( outerDictionary == null )
                 {
-                    Dictionary<string , object> innerDictionary = outerDictionary[ formId ];
-                    if( innerDictionary.ContainsKey( key ) )
-                        innerDictionary[ key ] = value;
+                    //Create Dictionary
+                    outerDictionary = new Dictionary<string , Dictionary<string , object>>{{ formId , new Dictionary<string , object>{{ key , value }}}};
+                }
+                else //Exists
+                {
+                    if( outerDictionary.ContainsKey( formId ) )
+                    {
+                        Dictionary<string , object> innerDictionary = outerDictionary[ formId ];
+                        if( innerDictionary.ContainsKey( key ) )
+                            innerDictionary[ key ] = value;
+                        else
+                            innerDictionary.Add( key , value );
+                    }
                     else
-                        innerDictionary.Add( key , value );
+                    {
+                        outerDictionary.Add( formId , new Dictionary<string , object>{{ key , value }} );
+                    }
                 }
-                else
-                {
-                    outerDictionary.Add( formId , new Dictionary<string , object>{{ key , value }} );
-                }
+                DesignerObjectDictionary[ flowTrackingId ] = outerDictionary;
             }
-            DesignerObjectDictionary[ flowTrackingId ] = outerDictionary;
         }
 
         public static bool ContainsKey( string flowTrackingId , string formId , string key )
@@ -127,12 +135,15 @@ namespace ZalvoVia.Mvc.Host.Helpers
             // Like GetValue, this can reload the form when the tracking id has expired.
             var outerDictionary = DesignerObjectDictionary[flowTrackingId] ?? FillFormCacheAndGetDictonary(flowTrackingId, formId);
 
-            if( outerDictionary != null && outerDictionary.ContainsKey( formId ) )
+            lock( SyncRoot )
             {
-                var innerDictionary = outerDictionary[ formId ];
-                return innerDictionary.ContainsKey( key );
+                if( outerDictionary != null && outerDictionary.ContainsKey( formId ) )
+                {
+                    var innerDictionary = outerDictionary[ formId ];
+                    return innerDictionary.ContainsKey( key );
+                }
+                return false;
             }
-            return false;
         }
 
         public static void Clear( string flowTrackingId , string formId )
@@ -145,12 +156,15 @@ namespace ZalvoVia.Mvc.Host.Helpers
 
             var outerDictionary = DesignerObjectDictionary[flowTrackingId];
             // Only empties the inner dictionary; the form id key and the tracking entry stay.
-            if( outerDictionary == null || !outerDictionary.ContainsKey( formId ) )
-                return;
+            lock( SyncRoot )
+            {
+                if( outerDictionary == null || !outerDictionary.ContainsKey( formId ) )
+                    return;
 
-            var innerDictionary = outerDictionary[ formId ];
-            if( innerDictionary != null )
-                innerDictionary.Clear();
+                var innerDictionary = outerDictionary[ formId ];
+                if( innerDictionary != null )
+                    innerDictionary.Clear();
+            }
         }
     }
 }
