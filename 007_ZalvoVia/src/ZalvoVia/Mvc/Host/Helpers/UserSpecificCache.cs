@@ -39,6 +39,10 @@ namespace ZalvoVia.Mvc.Host.Helpers
         /// Client event session id → account id, built with one-day time spans.
         /// </summary>
         private static TimeBoundCache<string, string> accountIdLookUpCache = new TimeBoundCache<string, string>(TimeSpan.FromDays(1), TimeSpan.FromDays(1));
+        /// <summary>
+        /// Guards creation and use of the per-account dictionaries.
+        /// </summary>
+        private static readonly object userCacheLock = new object();
 
 
         /// <summary>
@@ -88,22 +92,28 @@ namespace ZalvoVia.Mvc.Host.Helpers
         /// </summary>
         public static object GetValueByAccountIDAndKey(string accountId, string key)
         {
-            if (userCache[accountId] == null)
-                userCache[accountId] = new Dictionary<string, object>();
-            Dictionary<string, object> data = userCache[accountId];
-            if (data.ContainsKey(key))
-                return userCache[accountId][key];
-            return null;
+            lock (userCacheLock)
+            {
+                if (userCache[accountId] == null)
+                    userCache[accountId] = new Dictionary<string, object>();
+                Dictionary<string, object> data = userCache[accountId];
+                if (data.ContainsKey(key))
+                    return data[key];
+                return null;
+            }
         }
 
         public static void Store(string key, object value)
         {
             string userIdentifier = GetAccountId();
-            if (userCache[userIdentifier] == null)
-                userCache[userIdentifier] = new Dictionary<string, object>();
+            lock (userCacheLock)
+            {
+                if (userCache[userIdentifier] == null)
+                    userCache[userIdentifier] = new Dictionary<string, object>();
 
-            Dictionary<string, object> data = userCache[userIdentifier];
-            data[key] = value;
+                Dictionary<string, object> data = userCache[userIdentifier];
+                data[key] = value;
+            }
         }
 
         public static void Remove(string key)
@@ -113,12 +123,15 @@ namespace ZalvoVia.Mvc.Host.Helpers
 
         public static void Remove(string clientEventSessionId, string key)
         {
-            if (userCache[clientEventSessionId] == null)
-                userCache[clientEventSessionId] = new Dictionary<string, object>();
+            lock (userCacheLock)
+            {
+                if (userCache[clientEventSessionId] == null)
+                    userCache[clientEventSessionId] = new Dictionary<string, object>();
 
-            var data = userCache[clientEventSessionId];
-            if (data.ContainsKey(key) == true)
-                        data.Remove(key);
+                var data = userCache[clientEventSessionId];
+                if (data.ContainsKey(key) == true)
+                            data.Remove(key);
+            }
         }
         
 
@@ -129,6 +142,7 @@ namespace ZalvoVia.Mvc.Host.Helpers
         /// </summary>
         public static void RemoveAccountFromAll(string accountID)
         {
+            lock (userCacheLock)
             foreach (var accountId in userCache.AllKeys)
             {
                 var data = userCache[accountId];
@@ -196,6 +210,7 @@ namespace ZalvoVia.Mvc.Host.Helpers
         /// </summary>
         public static void RemoveUsersStartupAssignments(string assgmentId)
         {
+            lock (userCacheLock)
             foreach (var accountId in userCache.AllKeys)
             {
                 var data = userCache[accountId];
@@ -236,8 +251,9 @@ namespace ZalvoVia.Mvc.Host.Helpers
 
         public static void RemoveAllUserDataByKey(string key)
         {
-            foreach (var acctId in userCache.AllKeys)
-                userCache[acctId].Remove(key);
+            lock (userCacheLock)
+                foreach (var acctId in userCache.AllKeys)
+                    userCache[acctId].Remove(key);
         }
 
         public static void RemoveAllUserPortalThemeName()
@@ -320,8 +336,11 @@ namespace ZalvoVia.Mvc.Host.Helpers
             {
                 if (HttpContext.Current.Request.UserLanguages != null)
                 {
-                    cultureName = HttpContext.Current.Request.UserLanguages.FirstOrDefault();
-                    ServiceHolder.AccountService.SetCurrentAccountCulture(ContextHolder.GetCurrentUserContext(), cultureName);
+                    cultureName = (HttpContext.Current.Request.UserLanguages.FirstOrDefault() ?? string.Empty).Split(';')[0].Trim();
+                    try { new CultureInfo(cultureName); }
+                    catch (CultureNotFoundException) { cultureName = string.Empty; }
+                    if (cultureName.Length > 0)
+                        ServiceHolder.AccountService.SetCurrentAccountCulture(ContextHolder.GetCurrentUserContext(), cultureName);
                 }
             }
             else
@@ -365,8 +384,9 @@ namespace ZalvoVia.Mvc.Host.Helpers
             Dictionary<string, object> dictionary = userCache[accountId];
             if (dictionary == null)
                 return;
-            foreach (string key in keys)
-                dictionary.Remove(key);
+            lock (userCacheLock)
+                foreach (string key in keys)
+                    dictionary.Remove(key);
         }
     }
 }
