@@ -50,9 +50,9 @@ public class AggregationData {
 					this.Value = count == 1 ? $"{count:F0} item" : $"{count:F0} items";
 			}
 			else {
-				// This path reads subTotal.Format even when subTotal is null, although the label
+				// This path falls back to "{0:G}" when subTotal is null, as the label
 				// guard above allows a null subTotal.
-				this.Value = string.Format( subTotal.Format ?? "{0:G}", adi.Value );
+				this.Value = string.Format( subTotal?.Format ?? "{0:G}", adi.Value );
 			}
 		}
 	}
