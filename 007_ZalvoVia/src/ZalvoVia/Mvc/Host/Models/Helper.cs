@@ -15,7 +15,7 @@ namespace ZalvoVia.Mvc.Host.Models
         {
             HttpRequest request = HttpContext.Current.Request;
             if (request.ApplicationPath != null)
-                return string.Format("{0}://{1}/{2}", request.Url.Scheme, request.Url.Authority, request.ApplicationPath.Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries)[0]);
+                return string.Format("{0}://{1}/{2}", request.Url.Scheme, request.Url.Authority, request.ApplicationPath.Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries).FirstOrDefault());
             else
                 return string.Empty;
         }
