@@ -42,5 +42,19 @@ namespace Tests.Portal
             Assert.Contains(file.EditorConfigurationValues, p => p.Name == "FileType");
             Assert.Throws<System.ArgumentException>(() => ContextProviderService.Instance.GetPartialSnapshot(session, editor, new[] { "Video Data", "VideoURL" }));
         }
+
+        public class Boxed
+        {
+            [PropertyClassification(1, "No Border", "View", "Border")]
+            public bool NoBorder { get; set; }
+        }
+
+        [Fact]
+        public void DynamicObjectNodesReachANestedCategorysProperties()
+        {
+            ContextProviderNode view = ZalvoVia.Mvc.Host.Models.Helpers.GetDynamicObjectNodes(new ReflectionContextProvider(new Boxed() { NoBorder = true }), new string[0]).Children.Single(c => c.Node.Name == "View");
+            ContextProviderNode border = view.Children.Single(c => c.Node.Name == "Border");
+            Assert.True((bool)border.Children.Single(c => c.Node.Name == "NoBorder").Value.OutputValue);
+        }
     }
 }

@@ -38,9 +38,9 @@ namespace ZalvoVia.Mvc.Host.Models
                     {
                         continue;
                     }
-                    // The child path always starts from an empty array, so a nested category is
-                    // looked up by its own name alone and never by the parent path.
-                    var complexName = new string[0].Concat(new[] { childNode.Name }).ToArray();
+                    // The child path is the parent path plus this child's name, so a nested
+                    // category is looked up by its full path.
+                    var complexName = (path ?? new string[0]).Concat(new[] { childNode.Name }).ToArray();
 
                     ContextProviderNode node;
 
