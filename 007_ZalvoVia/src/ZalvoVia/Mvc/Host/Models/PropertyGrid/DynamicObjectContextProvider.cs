@@ -20,7 +20,7 @@ namespace ZalvoVia.Mvc.Host.Models.PropertyGrid {
     /// </summary>
     private static TimeBoundCache<string, IContextProvider> providerHolderDictionary = new TimeBoundCache<string, IContextProvider>(TimeSpan.FromHours(2), TimeSpan.FromHours(2));
 
-    private static readonly object dynamicObjLocker = new object();
+    internal static readonly object dynamicObjLocker = new object();
 
     public const string DYNAMIC_CONTEXT_ID = "DynamicContextID_";
     public static string RegisterDynamicObjectContext(object obj, string editingContextId) {
@@ -47,11 +47,15 @@ namespace ZalvoVia.Mvc.Host.Models.PropertyGrid {
     public static void UnRegisterDynamicObjectContext(string editingContextId) {
       // Takes the unprefixed id and adds the prefix itself, unlike GetRegisteredObject, which
       // expects the full key.
-      DynamicObjectHolderDictionary.Remove(string.Format("{0}{1}", DYNAMIC_CONTEXT_ID, editingContextId));
+      lock (dynamicObjLocker) {
+        DynamicObjectHolderDictionary.Remove(string.Format("{0}{1}", DYNAMIC_CONTEXT_ID, editingContextId));
+      }
     }
     public static object GetRegisteredObject(string dynamicEditingContextID) {
-      if (DynamicObjectHolderDictionary.ContainsKey(dynamicEditingContextID)) {
-        return DynamicObjectHolderDictionary[dynamicEditingContextID];
+      lock (dynamicObjLocker) {
+        if (DynamicObjectHolderDictionary.ContainsKey(dynamicEditingContextID)) {
+          return DynamicObjectHolderDictionary[dynamicEditingContextID];
+        }
       }
       return null;
     }

@@ -199,8 +199,10 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers{
             var tagDataValues = serializer.Deserialize<List<TagData>>(compactTagDataObjects);
             // Remove followed by Add replaces any earlier entry for this context id, since Add
             // alone would throw on a duplicate key.
-            DynamicObjectContextProvider.DynamicObjectHolderDictionary.Remove(dataContextId);
-            DynamicObjectContextProvider.DynamicObjectHolderDictionary.Add(dataContextId, tagDataValues.ToArray());
+            lock (DynamicObjectContextProvider.dynamicObjLocker){
+                DynamicObjectContextProvider.DynamicObjectHolderDictionary.Remove(dataContextId);
+                DynamicObjectContextProvider.DynamicObjectHolderDictionary.Add(dataContextId, tagDataValues.ToArray());
+            }
         }
 
         /// <summary>
