@@ -194,10 +194,9 @@ namespace ZalvoVia.Mvc.Host.Models
                                                                  null,
                                                                  config, 0, ReportTextOutputType.NoViews);
 
-                                    // This branch builds from DefaultReportID but keys the cache
-                                    // entry with ReportID + FolderId, the same expression as the
-                                    // branch above.
-                                    Areas.HtmlPage.Models.ControlDataCache.Store(ReportID + FolderId,
+                                    // This branch builds from DefaultReportID and keys the cache
+                                    // entry with DefaultReportID + FolderId.
+                                    Areas.HtmlPage.Models.ControlDataCache.Store(DefaultReportID + FolderId,
                                      new Areas.HtmlPage.Models.ControlDataModel
                                      {
                                          Model = retVal,
