@@ -60,6 +60,21 @@ namespace Tests.Portal
         }
 
         [Fact]
+        public void ThemeRgbaWritesAlphaWithAPointUnderAGermanCulture()
+        {
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.StartsWith("rgba(255, 0, 0, 0.50196", ZalvoVia.Mvc.Host.Models.Theme.AbstractThemeColorModel.GetRgbaFromColor("#80FF0000", null));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void SearchSuggestsFoldersByPath()
         {
             JsonResult result = (JsonResult)ServerFixture.Request(new SearchController(), session, "/Search/GetSuggestions").GetSuggestions("/pub");
