@@ -29,14 +29,17 @@ namespace ZalvoVia.Mvc.Host.Models.Theme
                     var colors = GetDynamicMember(parent, "ColorOrGardient");
                     // With three parts, such as "Cat.Ctrl.Brush", the category is "Cat". With four
                     // or more parts, the first two form the category, and any parts after the
-                    // fourth are ignored.
-                    var catName = parts.Length > 3 ? parts[0] + "." + parts[1] : parts[0];
-                    var controlName = parts.Length > 3 ? parts[2] : parts[1];
-                    var brushName = parts.Length > 3 ? parts[3] : parts[2];
+                    // fourth are ignored. With fewer than three, no foreground colour is set.
+                    if (parts.Length >= 3)
+                    {
+                        var catName = parts.Length > 3 ? parts[0] + "." + parts[1] : parts[0];
+                        var controlName = parts.Length > 3 ? parts[2] : parts[1];
+                        var brushName = parts.Length > 3 ? parts[3] : parts[2];
 
-                    var cat = GetDynamicMember(colors, catName);
-                    var control = GetDynamicMember(cat, controlName);
-                    ForeGroundColor = GetDynamicMember(control, brushName);
+                        var cat = GetDynamicMember(colors, catName);
+                        var control = GetDynamicMember(cat, controlName);
+                        ForeGroundColor = GetDynamicMember(control, brushName);
+                    }
 
                 }
                 TextDecoration = label.Underlined ? "Underline" : "none";
