@@ -28,7 +28,7 @@ namespace ZalvoVia.Mvc.Host.Models.Theme
         {
             // Make sure the font is in the theme
             var fontInTheme = _themeData.Fonts.FirstOrDefault(b => string.Equals(b.Name, binder.Name));
-            if (fontInTheme == null)
+            if (fontInTheme == null && themeHelper != null)
             {
                 // The fonts fragment is loaded only when it is not already recorded as loaded.
                 // This lookup uses themeHelper, which is set only by the three-argument

@@ -139,7 +139,7 @@ namespace ZalvoVia.Mvc.Host.Models.Theme
         {
             // Deferred query; re-evaluated by Any and again by the caller.
             var ccB = _categoryBrushes.Where(b => string.Equals(b.Control, name));
-            if (!ccB.Any())
+            if (!ccB.Any() && this.themeHelper != null)
             {
                 // Brushes are loaded at most once per helper, tracked through LoadedFragments.
                 if (this.themeHelper.LoadedFragments == null ||
@@ -166,6 +166,7 @@ namespace ZalvoVia.Mvc.Host.Models.Theme
         /// </summary>
         private ThemeBrush GetBrushFromLoader(string name)
         {
+            if (this.themeHelper == null) return null;
             if (this.themeHelper.LoadedFragments == null || 
                 !this.themeHelper.LoadedFragments.Contains(FragmentType.Brushes))
             {                

@@ -81,12 +81,12 @@ namespace ZalvoVia.Mvc.Host.Models.Theme
             {
                 // The brushes fragment is loaded at most once. Later calls reuse
                 // BrushesNotInTheme.
-                if (themeHelper.LoadedFragments == null || !themeHelper.LoadedFragments.Contains(FragmentType.Brushes))
+                if (themeHelper != null && (themeHelper.LoadedFragments == null || !themeHelper.LoadedFragments.Contains(FragmentType.Brushes)))
                 {
                     themeHelper.LoadFragemtInThemeData(FragmentType.Brushes, _themeData);
                 }
                 var subCategoryName = string.Format("{0}.{1}", _categoryName, name);
-                bool _isBrushesNotInTheme = themeHelper.BrushesNotInTheme != null && themeHelper.BrushesNotInTheme.Any();
+                bool _isBrushesNotInTheme = themeHelper != null && themeHelper.BrushesNotInTheme != null && themeHelper.BrushesNotInTheme.Any();
                 if (_isBrushesNotInTheme)
                 {
                     // Fragment brushes must match both this category and the control name. This
