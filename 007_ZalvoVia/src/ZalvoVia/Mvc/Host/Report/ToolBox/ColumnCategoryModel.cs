@@ -64,14 +64,14 @@ namespace ZalvoVia.Mvc.Host.Report.ToolBox
 			var data = reportService.GetColumnsForReport(ContextHolder.GetCurrentUserContext(), reportContextId);
 			var sorted = new List<ReportFieldInfo>(data.OrderBy(c => c.DisplayName));
 
-			List<IHtmlTreeModel> removed = new List<IHtmlTreeModel>();
-			foreach (IHtmlTreeModel node in nodes)
+			List<IHtmlNodeModel> removed = new List<IHtmlNodeModel>();
+			foreach (IHtmlNodeModel node in nodes)
 			{
 				// found a node which is no longer contained in the collection
 				if (sorted.AsQueryable().Count(col => col.FieldName == ((ReportColumnToolboxNode)node).NodeData) == 0)
 					removed.Add(node);
 			}
-			removed.ForEach(node => { });
+			removed.ForEach(node => nodes.Remove(node));
 
 			foreach (var column in sorted)
 			{
