@@ -48,9 +48,9 @@ namespace RenroNix
         #region Public Interface
 
 		/// <summary>
-		/// Returns the *.cli scripts whose file name parses as an integer and that are either
-		/// unknown to the store or changed on disk. A missing directory gives an empty array, but a
-		/// null setting throws.
+		/// Returns the *.cli scripts whose file name is an integer written plainly ("7", not "007")
+		/// and that are either unknown to the store or changed on disk. A missing directory gives an
+		/// empty array, but a null setting throws.
 		/// </summary>
 		public static InstallScript[] GetNewScripts()
 		{
@@ -284,8 +284,8 @@ namespace RenroNix
             }
 
             log.LogDebug(null, "scripts directory = '{0}'", dir);
-			// Names such as "007.cli" pass IsNewScript but map back here to "7.cli", which may not
-			// exist.
+			// IsNewScript accepts only names written exactly as the number, so the path rebuilt
+			// here matches the scanned file.
 			string name = script.Order.ToString() + ".cli";
 			string path = Path.Combine(dir, name);
 			ExecuteScriptFile(path, sessionId);
@@ -382,13 +382,18 @@ namespace RenroNix
             log.LogDebug(null, "maximum scripts execution timeout in minutes = {0}", Settings.GetSettings().InstallScriptsMaxTimeOutInMinutes);
 
             string output = null;
+            System.Text.StringBuilder outputBuilder = new System.Text.StringBuilder();
             try
             {
-                // Output is read to the end before the wait. This drains the redirected pipe so
-                // the child cannot block on a full buffer, but the read itself only returns once
-                // the child closes its output, so a hung child blocks here before the timeout
-                // applies.
-                output = process.StandardOutput.ReadToEnd();
+                // Output is drained asynchronously while waiting, so the child cannot block on a
+                // full buffer and the timeout still applies to a hung child.
+                process.OutputDataReceived += delegate(object sender, DataReceivedEventArgs e)
+                {
+                    if (e.Data != null)
+                        lock (outputBuilder)
+                            outputBuilder.AppendLine(e.Data);
+                };
+                process.BeginOutputReadLine();
             }
             catch (Exception ex)
             {
@@ -401,12 +406,17 @@ namespace RenroNix
                 // The int product overflows above 35,791 minutes.
                 if (!process.WaitForExit(Settings.GetSettings().InstallScriptsMaxTimeOutInMinutes*1000*60))
                     throw new Exception("script execution toke longer than maximum timeout");
+                // The timed wait can return before the last output lines are handled; this wait
+                // does not return until they are.
+                process.WaitForExit();
             }
             catch (Exception ex)
             {
                 log.LogError(null, ex, "error running cli host with arguments " + arguments);
                 throw new Exception("error running cli host with arguments " + arguments, ex);
             }
+            lock (outputBuilder)
+                output = outputBuilder.ToString();
             // ExitCode is read only after a successful wait; after a timeout the process is left
             // running.
             if (process.ExitCode != 0)
@@ -470,8 +480,9 @@ namespace RenroNix
         }
 
 		/// <summary>
-		/// A file counts as new when its name, without extension, is an integer and either no
-		/// stored record exists under that number or the stored timestamp differs from the file's.
+		/// A file counts as new when its name, without extension, is an integer written plainly and
+		/// either no stored record exists under that number or the stored timestamp differs from the
+		/// file's.
 		/// </summary>
 		private static bool IsNewScript(FileInfo fileInfo)
 		{
@@ -479,7 +490,8 @@ namespace RenroNix
 				throw new ArgumentNullException("fileInfo");
 				
 			int order;
-			if (!Int32.TryParse(Path.GetFileNameWithoutExtension(fileInfo.Name), out order))
+			string baseName = Path.GetFileNameWithoutExtension(fileInfo.Name);
+			if (!Int32.TryParse(baseName, out order) || order.ToString() != baseName)
 			{
 			    log.LogDebug(null, String.Format("invalid script file name '{0}'", fileInfo.Name));
 				return false;
