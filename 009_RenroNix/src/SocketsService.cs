@@ -258,9 +258,16 @@ namespace RenroNix{
 			}
 			// The next accept is queued before this client is served, so a slow client does not
 			// hold up other policy requests.
-			policyRequestListener.BeginAcceptTcpClient(new AsyncCallback(OnPolicyRequest), null);
-			TcpClient tcpClient = policyRequestListener.EndAcceptTcpClient(ar);
-			SendPolicyFile(tcpClient);
+			try
+			{
+				policyRequestListener.BeginAcceptTcpClient(new AsyncCallback(OnPolicyRequest), null);
+				TcpClient tcpClient = policyRequestListener.EndAcceptTcpClient(ar);
+				SendPolicyFile(tcpClient);
+			}
+			catch (System.Exception ex)
+			{
+				log.LogException(this, ex);
+			}
 		}
 
 		private void SendPolicyFile(TcpClient client)

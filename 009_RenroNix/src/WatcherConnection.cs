@@ -97,7 +97,9 @@ namespace RenroNix
 			catch (Exception e)
 			{
 				log.LogError(e);
-				throw;
+				// A throw here would end the process; the watcher is awaited again instead.
+				StartListening();
+				return;
 			}
 
 			if (log.IsDebugEnabled)
