@@ -280,8 +280,10 @@ namespace RenroNix {
 				// Key and GenerateTextBlock configure the style itself and are not TextBlock
 				// properties. Every other attribute becomes a setter with its literal value.
 				if (attribute.Name.LocalName == KEY_ATTRIBUTE || attribute.Name.LocalName == GENERATE_TEXT_BLOCK_ATTRIBUTE) continue;
+				// TextBlock has no Underlined property; the font element's Underlined is its
+				// TextDecorations.
 				yield return new XElement(RootNamespace + "Setter",
-											new XAttribute("Property", attribute.Name.LocalName),
+											new XAttribute("Property", attribute.Name.LocalName == "Underlined" ? "TextDecorations" : attribute.Name.LocalName),
 											new XAttribute(VALUE_ATTRIBUTE,
 												attribute.Value));
 			}
@@ -631,7 +633,7 @@ namespace RenroNix {
 							if ( key.StartsWith("C") ) key = "S" + key.Substring(1);
 							pairToAdd = brushes.FirstOrDefault( p => ( p.First as XAttribute ).Value.Equals( key ) );
 
-							if( pairToAdd != null ) {
+							if( pairToAdd != null && pairToAdd.Second != null ) {
 								XAttribute aliasKey = GetAttributeForKey( keyValuePair.Key );
 
 								// The source brush is copied so that re-keying the copy leaves the
@@ -668,7 +670,7 @@ namespace RenroNix {
 							pairToAdd = brushes.FirstOrDefault( p => ( p.First as XAttribute ).Value.Equals( brush.Gradient ) );
 						}
 
-						if( pairToAdd != null ) {
+						if( pairToAdd != null && pairToAdd.Second != null ) {
 							XAttribute mappedKey = new XAttribute( KEY_ATTRIBUTE, mappingKeyString );
 
 							XElement value = new XElement( ( XElement ) pairToAdd.Second );
