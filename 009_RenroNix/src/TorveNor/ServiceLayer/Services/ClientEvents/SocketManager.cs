@@ -29,6 +29,7 @@ namespace TorveNor.ServiceLayer.Services.ClientEvents
         private static int isSendingHeartbeat = 0;
 
         private static Timer heartBeatTimer;
+        private static volatile bool isTimerArmed = false;
 
         /// <summary>
         /// While set, adding, removing and sending are skipped so that TerminateAll can tear
@@ -125,12 +126,12 @@ namespace TorveNor.ServiceLayer.Services.ClientEvents
             {
                 // While a heartbeat pass is running, the timer is left alone; Process re-arms it
                 // itself when it finishes.
-                if (isSendingHeartbeat == 0)
+                if (isSendingHeartbeat == 0 && !isTimerArmed)
                     SetTimerOn();
             }
             else
             {
-                heartBeatTimer.Change(Timeout.Infinite, Timeout.Infinite);
+                SetTimerOff();
             }
         }
 
@@ -138,11 +139,13 @@ namespace TorveNor.ServiceLayer.Services.ClientEvents
         {
             // One-shot timer: it fires once after 20000 ms and is re-armed after each pass, so
             // passes never overlap.
+            isTimerArmed = true;
             heartBeatTimer.Change(20000, Timeout.Infinite);
         }
 
         private static void SetTimerOff()
         {
+            isTimerArmed = false;
             heartBeatTimer.Change(Timeout.Infinite, Timeout.Infinite);
         }
 
