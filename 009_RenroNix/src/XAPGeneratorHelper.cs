@@ -121,7 +121,7 @@ namespace RenroNix
                 log.LogException(null, ex);
             }
 
-            if (moduleDirectory != null)
+            if (moduleDirectory != null && moduleDirectory.Exists)
             {
                 foreach (DirectoryInfo module in moduleDirectory.GetDirectories())
                 {
