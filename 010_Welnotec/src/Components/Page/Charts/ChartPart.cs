@@ -130,7 +130,7 @@ namespace Welnotec.Components.Page.Charts
                         this.AvailableSeries = chartSource.Series;
                         // if there are available series and no series are selected,
                         // immediately choose the overridden default series (or just the first)
-                        if (AvailableSeries.Length > 0 && this.Series.Length == 0)
+                        if (AvailableSeries.Length > 0 && (this.Series == null || this.Series.Length == 0))
                         {
                             var defaultSeries = AvailableSeries.FirstOrDefault(s => s != null && s.OutputName == chartSource.DefaultSeries);
                             this.Series = new SubCalcFieldDefinition[] { defaultSeries == null ? this.AvailableSeries[0] : defaultSeries };
@@ -216,6 +216,7 @@ namespace Welnotec.Components.Page.Charts
         }
 
         [PropertyClassification(20, "Show loading indicator", ChartSettingsCategory)]
+        [WritableValue]
         public bool ShowBusyIndicator
         {
             get { return showBusyIndicator; }

@@ -90,7 +90,7 @@ namespace Welnotec.Components.Page.Charts
                         // A default is chosen only when nothing is selected yet. For example, with
                         // available series A, B, C and DefaultSeries "B", B is selected; if no
                         // OutputName matches, A is selected.
-                        if (this.AvailableSeries.Length > 0 && this.Series.Length == 0)
+                        if (this.AvailableSeries.Length > 0 && (this.Series == null || this.Series.Length == 0))
                         {
                             var first = this.AvailableSeries.FirstOrDefault(s => s != null && s.OutputName == this.chartSource.DefaultSeries);
                             this.Series = new SubCalcFieldDefinition[] { first == null ? this.AvailableSeries[0] : first };
