@@ -17,7 +17,7 @@ namespace Welnotec.Components.Page
         /// Gets or sets the name of the bus.
         /// </summary>
         /// <value>The name of the bus.</value>
-        [PropertyHiddenByValue("UseBusToUpdate", true)]
+        [PropertyHiddenByValue("UseBusToUpdate", false)]
         [WritableValue]
         [PropertyClassification(20, "Notification group", new[] { "Data Grid" })]
         public string BusName

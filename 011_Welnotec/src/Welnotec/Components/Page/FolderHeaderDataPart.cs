@@ -38,7 +38,7 @@ namespace Welnotec.Components.Page
         }
 
         [PropertyClassification(20, "Notification group", new string[] { "Data Grid" })]
-        [PropertyHiddenByValue("UseBusToUpdate", true)]
+        [PropertyHiddenByValue("UseBusToUpdate", false)]
         [WritableValue]
         public string BusName
         {
