@@ -32,7 +32,8 @@ namespace Welnotec.Components
             this.type = stream.GetValue<DecisionsType>("Type");
             // Reads the next caption from a stored SilverWizardNextButton object, not from a plain
             // string, so the key must hold that type.
-            this.wizardNextButtonName = stream.GetValue<SilverWizardNextButton>("WizardNextButton").NextCaption;
+            SilverWizardNextButton storedNextButton = stream.GetValue<SilverWizardNextButton>("WizardNextButton");
+            this.wizardNextButtonName = storedNextButton != null ? storedNextButton.NextCaption : null;
             // The previous button name is stored under the key "PreviousButton", not under the
             // property name.
             this.wizardPreviousButtonName = stream.GetValue<string>("PreviousButton");
