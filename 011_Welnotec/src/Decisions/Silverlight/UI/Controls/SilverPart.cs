@@ -193,10 +193,8 @@ namespace Decisions.Silverlight.UI.Controls
             set
             {
                 designerRequestedHeight = value;
-                // Any comparison with NaN using != is true, so this branch runs for every value,
-                // NaN included; NaN then reaches the base setter, which clamps it through
-                // Math.Max.
-                if(designerRequestedHeight != double.NaN)
+                // NaN means unset, so it is not passed on and the base RequestedHeight is kept.
+                if(!Double.IsNaN(designerRequestedHeight))
                     this.RequestedHeight = designerRequestedHeight;
 			}
         }
@@ -219,9 +217,9 @@ namespace Decisions.Silverlight.UI.Controls
             set
             {
                 designerRequestedMaxHeight = value;
-                // Same NaN comparison as in the height setter: every value, NaN included, is
-                // passed on to RequestedMaxHeight.
-                if(designerRequestedMaxHeight != double.NaN)
+                // Same NaN check as in the height setter: only set values are passed on to
+                // RequestedMaxHeight.
+                if(!Double.IsNaN(designerRequestedMaxHeight))
                     this.RequestedMaxHeight = designerRequestedMaxHeight;
 			}
         }
@@ -244,9 +242,9 @@ namespace Decisions.Silverlight.UI.Controls
             set
             {
                 designerRequestedMinHeight = value;
-                // Every value, NaN included, is passed on to RequestedMinHeight, for the same
-                // reason as above.
-                if(designerRequestedMinHeight != double.NaN)
+                // Only set values are passed on to RequestedMinHeight, for the same reason as
+                // above.
+                if(!Double.IsNaN(designerRequestedMinHeight))
                     this.RequestedMinHeight = designerRequestedMinHeight;
 			}
         }
