@@ -560,12 +560,14 @@ namespace Welnotec.Components
                     data.Add(SelectedItemDataName, nameValues != null && nameValues.Length > 0 ? nameValues[0].Item2 : null);
                 else
                 {
-                    // Null tuples are skipped. The array's element type is taken from the first
-                    // value, so later values of another type make Array.Copy throw.
+                    // Null tuples are skipped. The array's element type is the most derived type
+                    // shared by all non-null values, or object when none fits.
                     var values = (nameValues ?? new Tuple<string, object>[] { }).Where(s => s != null).Select(s => s.Item2).ToArray();
                     if (values != null && values.Length > 0)
                     {
-                        Type realType = values[0].GetType();
+                        Type realType = values.Where(v => v != null).Select(v => v.GetType()).FirstOrDefault() ?? typeof(object);
+                        while (values.Any(v => v != null && !realType.IsInstanceOfType(v))) realType = realType.BaseType ?? typeof(object);
+                        if (realType.IsValueType && values.Contains(null)) realType = typeof(object);
                         Array newArr = System.Array.CreateInstance(realType, values.Length);
                         Array.Copy(values, newArr, values.Length);
                         data.Add(SelectedItemDataName, newArr);
