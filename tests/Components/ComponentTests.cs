@@ -120,6 +120,31 @@ namespace Tests.Components
         }
 
         [Fact]
+        public void CsvEditorKeepsItsColumnValidatorsThroughSaveAndRead()
+        {
+            var validator = new CSVModifier.HelperClass.ColumnValidator { Column = 2, TypeExpected = CSVModifier.HelperClass.ValidationType.Integer };
+            var stack = new SilverVerticalStack();
+            stack.Children.Add(new SilverStackChildInfo(new SilverCSVEditor { ColValidators = new List<CSVModifier.HelperClass.ColumnValidator> { validator } }));
+
+            FormSurface back = new FormSurface { RootContainer = stack }.WriteSurface().ReadSurface();
+
+            var editor = Assert.IsType<SilverCSVEditor>(Assert.Single(((IFormContainer)back.RootContainer).Children));
+            CSVModifier.HelperClass.ColumnValidator read = Assert.Single(editor.ColValidators);
+            Assert.Equal(2, read.Column);
+            Assert.Equal(CSVModifier.HelperClass.ValidationType.Integer, read.TypeExpected);
+        }
+
+        [Fact]
+        public void NavigationTreeOffersItsPickersWhenTheirOptionsAreOn()
+        {
+            var tree = new Welnotec.Components.Navigation.NavigationTreeFormControl { StaticInput = true, SpecifyRootFolder = true };
+            var grid = new TorveNor.Design.Properties.ReflectionContextProvider(tree);
+
+            Assert.Contains(grid.GetChildrenNodes(new[] { "Navigation Data" }), n => n.Name == "DefaultValue");
+            Assert.Contains(grid.GetChildrenNodes(new[] { "Navigation Tree" }), n => n.Name == "RootFolderId");
+        }
+
+        [Fact]
         public void ApprovalChainEditorProducesOnlyLevelsWithApprovers()
         {
             var editor = new ApprovalChainEditor { DataName = "Chain", RequiredOnOutputs = new[] { "Done" } };

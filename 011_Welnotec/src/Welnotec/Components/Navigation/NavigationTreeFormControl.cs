@@ -53,7 +53,7 @@ namespace Welnotec.Components.Navigation
         [WritableValue]
         [PropertyClassification(3, "Selected Node", new string[] { "Navigation Data" })]
         [FolderPickerEditor()]
-        [PropertyHiddenByValue("StaticInput", true)]
+        [PropertyHiddenByValue("StaticInput", false)]
         public override string DefaultValue
         {
             get
@@ -93,7 +93,7 @@ namespace Welnotec.Components.Navigation
         [FolderPickerEditor()]
         [PropertyClassification(20, "Root folder", new String[] { "Navigation Tree" })]
         [WritableValue]
-        [PropertyHiddenByValue("SpecifyRootFolder", true)]
+        [PropertyHiddenByValue("SpecifyRootFolder", false)]
         public string RootFolderId
         {
             get
