@@ -145,6 +145,18 @@ namespace Tests.Components
         }
 
         [Fact]
+        public void ReportViewerPrintsTheChartItShows()
+        {
+            var viewer = new Welnotec.Components.Page.ReportViewer.ReportViewerPart { DefaultReportID = "r-1" };
+            var context = new PrintExportContext { FolderId = "f-1", RuntimeData = new Dictionary<string, TorveNor.ServiceLayer.Services.ContextData.DataPair[]> {
+                { viewer.ComponentId.ToString(), new[] { new TorveNor.ServiceLayer.Services.ContextData.DataPair("SelectedView", "Sales|CHART|c-1") } } } };
+
+            var chart = Assert.IsType<ExportChart>(viewer.Export(context));
+            Assert.Equal("c-1", chart.ChartKey);
+            Assert.Equal("r-1", chart.ReportId);
+        }
+
+        [Fact]
         public void ApprovalChainEditorProducesOnlyLevelsWithApprovers()
         {
             var editor = new ApprovalChainEditor { DataName = "Chain", RequiredOnOutputs = new[] { "Done" } };

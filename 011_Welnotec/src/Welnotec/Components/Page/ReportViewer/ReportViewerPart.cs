@@ -544,11 +544,11 @@ namespace Welnotec.Components.Page.ReportViewer
             OnPropertyChanged("IsCalendarViewEnabled");
             OnPropertyChanged("IsCellsViewEnabled");
 
-            // This fallback indexes SelectedReportViews, so at least one view must be selected
-            // whenever the current default is no longer available.
+            // This fallback uses the first selected view, or the designer setting when no view
+            // is selected, whenever the current default is no longer available.
             if (!AvailableViewNames.Contains(defaultView))
             {
-                defaultView = SelectedReportViews[0];
+                defaultView = SelectedReportViews.Length > 0 ? SelectedReportViews[0] : AvailableViewNames[0];
             }
 
             // Index 0 is always "Current View", so this fallback cannot run past the list.
@@ -2017,9 +2017,9 @@ namespace Welnotec.Components.Page.ReportViewer
                     element = new ExportMatrixView() { FolderId = context.FolderId, ReportId = selected, ReportContextId = reportContextId };
                 }
                 else
-                if (selectedView != null && viewToPrint.Contains("|CHART|"))
+                if (selectedView != null && selectedView.Contains("|CHART|"))
                 {
-                    string chartKey = viewToPrint.Substring(viewToPrint.IndexOf("|CHART|") + "|CHART|".Length);
+                    string chartKey = selectedView.Substring(selectedView.IndexOf("|CHART|") + "|CHART|".Length);
                     element = new ExportChart()
                     {
                         ReportId = selected,
