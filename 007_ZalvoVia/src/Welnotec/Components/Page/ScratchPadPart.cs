@@ -55,7 +55,7 @@ namespace Welnotec.Components.Page
 		/// <summary>
 		/// Duration until the contents are auto saved.
 		/// </summary>
-		[WritableValue, PropertyClassification(1, "Auto Save Duration", "Behaviour"),PropertyHiddenByValue(nameof(CanAutoSave), true)]
+		[WritableValue, PropertyClassification(1, "Auto Save Duration", "Behaviour"),PropertyHiddenByValue(nameof(CanAutoSave), false)]
 		public TimeSpan AutoSaveDuration
 		{
 			get { return autoSaveDuration; }

@@ -38,11 +38,11 @@ namespace Welnotec.Components.Page
 		/// </summary>
 		private TimeSpan autoSaveDuration = new TimeSpan(0,0,0,10);
 		/// <summary>
-		/// Hidden along with the save button while CanAutoSave is true.
+		/// Hidden while CanAutoSave is false, so it only shows when auto-save is on.
 		/// </summary>
 		[WritableValue]
 		[PropertyClassification(1, "Auto Save Duration", "Behaviour")]
-		[PropertyHiddenByValue("CanAutoSave", true)]
+		[PropertyHiddenByValue("CanAutoSave", false)]
 		public TimeSpan AutoSaveDuration { get { return autoSaveDuration; } set { autoSaveDuration = value; OnPropertyChanged("AutoSaveDuration"); } }
 
 		[WritableValue]
