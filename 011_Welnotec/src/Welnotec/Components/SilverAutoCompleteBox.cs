@@ -40,7 +40,7 @@ namespace Welnotec.Components
 
             // always check if the current Value matches the current list - and always return that
             // that way the GetValue and SetValue will always be inline
-            List<string> d = (List<string>)ControlData;
+            IEnumerable<string> d = (IEnumerable<string>)ControlData;
             
             // Case-sensitive ordinal match; returning the list entry keeps GetValue and SetValue
             // in line with the current list.
