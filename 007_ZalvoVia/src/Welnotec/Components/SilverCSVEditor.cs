@@ -109,6 +109,12 @@ namespace Welnotec.Components
             ColValidators = stream.GetValue<List<ColumnValidator>>("ColumnsValidators", new List<ColumnValidator>());
         }
 
+        public override void Save(WriteStream stream)
+        {
+            base.Save(stream);
+            stream.Add("ColumnsValidators", ColValidators);
+        }
+
         /// <summary>
         /// ValueObject is expected as three '#'-separated keys: file name binding, output type and
         /// grid rows, in that order; fewer than three parts throws.

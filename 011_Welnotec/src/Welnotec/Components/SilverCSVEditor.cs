@@ -81,5 +81,10 @@ namespace Welnotec.Components
             // list instead of null.
             this.ColValidators = stream.GetValue<List<ColumnValidator>>("ColumnsValidators", new List<ColumnValidator>());
         }
+        public override void Save(WriteStream stream)
+        {
+            base.Save(stream);
+            stream.Add("ColumnsValidators", this.ColValidators);
+        }
     }
 }
