@@ -161,8 +161,8 @@ namespace Welnotec.Components
 
         /// <summary>
         /// Returns typed text, form control data or form input data depending on SourceType.
-        /// Returns null when the needed dictionary or name is missing, or when a form control name
-        /// is not in FormData.
+        /// Returns null when the needed dictionary or name is missing, or when a form control or
+        /// form input name is not in its dictionary.
         /// </summary>
         public object GetValue(Dictionary<string, object> CurrentFormData, Dictionary<string, object> FormData, string currentTypedInText)
         {
@@ -171,10 +171,8 @@ namespace Welnotec.Components
             {
                 return FormData[formDataName];
             }
-            else if (sourceType == SilverComboInputDataType.FormInput && CurrentFormData != null && !string.IsNullOrWhiteSpace(formInputName))
+            else if (sourceType == SilverComboInputDataType.FormInput && CurrentFormData != null && !string.IsNullOrWhiteSpace(formInputName) && CurrentFormData.ContainsKey(formInputName))
             {
-                // Unlike the form control branch, there is no key check here, so an absent form
-                // input name throws KeyNotFoundException.
                 return CurrentFormData[formInputName];
             }
 

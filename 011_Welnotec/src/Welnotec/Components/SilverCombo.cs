@@ -304,10 +304,10 @@ namespace Welnotec.Components
 			}
 			else if (sourceType == SilverComboInputDataType.FormInput &&
 				CurrentFormData != null &&
-				!String.IsNullOrWhiteSpace(formInputName))
+				!String.IsNullOrWhiteSpace(formInputName) &&
+				CurrentFormData.ContainsKey(formInputName))
 			{
-				// No ContainsKey check here, so a form input name missing from CurrentFormData
-				// throws KeyNotFoundException.
+				// Returns null when the form input name is blank or missing from CurrentFormData.
 				return CurrentFormData[formInputName];
 			}
 			return null;
