@@ -31,7 +31,7 @@ namespace Welnotec.Components
         #region ListBaseMembers
 
         /// <summary>
-        /// Parse failure of the value gives an empty result, not an exception.
+        /// In single-select mode, parse failure of the value gives an empty result, not an exception.
         /// </summary>
         public override Tuple<string, object>[] GetValue()
         {
@@ -46,7 +46,8 @@ namespace Welnotec.Components
             }
             catch ( Exception )
             {
-                return new Tuple<string, object>[0];
+                if ( isSingleSelect )
+                    return new Tuple<string, object>[0];
             }
 
             if ( isSingleSelect )
