@@ -51,9 +51,8 @@ namespace Welnotec.Components
         /// <returns></returns>
         protected override string GetValue()
         {
-           // Decodes on read, while SetValue stores the value as given. For example, a stored
-           // "a%20b" reads back as "a b".
-           return HttpUtility.UrlDecode((string)ValueObject);
+           // Returns the value exactly as SetValue stored it.
+           return (string)ValueObject;
         }
 
         /// <summary>
