@@ -124,9 +124,10 @@ namespace Welnotec.Components
             this.optionalOnOutputs = stream.GetValue<string[]>("OptionalOnOutputs");
             this.type = stream.GetValue<DecisionsType>("Type");
 
-            // Dereferences the stored WizardNextButton object, so loading throws if that value is
-            // absent or null.
-            this.wizardNextButtonName = stream.GetValue<SilverWizardNextButton>("WizardNextButton").NextCaption;
+            // Reads the caption from the stored WizardNextButton object; an absent or null value
+            // leaves the caption null.
+            SilverWizardNextButton storedNextButton = stream.GetValue<SilverWizardNextButton>("WizardNextButton");
+            this.wizardNextButtonName = storedNextButton == null ? null : storedNextButton.NextCaption;
             // Reads a key that Save never writes, so the previous button caption comes back only
             // if something else stores it.
             this.wizardPreviousButtonName = stream.GetValue<string>("PreviousButton");
