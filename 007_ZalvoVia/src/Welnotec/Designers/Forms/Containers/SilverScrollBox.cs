@@ -57,7 +57,7 @@ namespace Welnotec.Designers.Forms.Containers
             // A null child list is treated as empty; if the first child does not implement
             // IPrintExport, nothing is exported.
             var child = (ChildrenInfo ?? new SilverContainerChildInfo[0])
-                .FirstOrDefault() as IPrintExport;
+                .FirstOrDefault()?.Child as IPrintExport;
             return child == null ? null : child.Export(context);
         }
     }

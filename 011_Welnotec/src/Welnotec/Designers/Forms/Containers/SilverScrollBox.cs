@@ -21,8 +21,8 @@ namespace Welnotec.Designers.Forms.Containers
 		{
 			var childInfo = ChildrenInfo != null ? ChildrenInfo.FirstOrDefault() : null;
 
-			if (childInfo is IPrintExport)
-				return ((IPrintExport)childInfo).Export(context);
+			if (childInfo != null && childInfo.Child is IPrintExport)
+				return ((IPrintExport)childInfo.Child).Export(context);
 			else
 				return null;
 		}
