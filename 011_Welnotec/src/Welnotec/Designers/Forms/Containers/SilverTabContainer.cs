@@ -100,9 +100,9 @@ namespace Welnotec.Designers.Forms.Containers
             // tab, and returns null when there are no headers.
             get
             {
-                // Pages is never initialised in the constructor, so this assumes it has been set
-                // before the getter runs.
-                var headers = Pages.Select(p => p.Header).Where(h => !string.IsNullOrWhiteSpace(h)).ToArray();
+                // Pages is never initialised in the constructor, so an unset Pages counts as no
+                // tabs.
+                var headers = (Pages ?? new TabPageInformation[0]).Select(p => p.Header).Where(h => !string.IsNullOrWhiteSpace(h)).ToArray();
                 if (headers.Contains(defaultTab))
                     return defaultTab;
                 return headers.FirstOrDefault();
