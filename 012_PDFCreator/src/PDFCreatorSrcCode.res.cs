@@ -166,8 +166,7 @@ namespace PDFCreator
     {
         public string Name;
         /// <summary>
-        /// Null means a single leaf column; when any top header has sub-categories, every top
-        /// header must have a non-null array or drawing throws.
+        /// Null means a single leaf column, also beside top headers that have sub-categories.
         /// </summary>
         public AxisHeader[] SubCategories;
 

@@ -433,6 +433,11 @@ namespace PDFCreator
 
                 foreach (AxisHeader header in matrix.TopAxis)
                 {
+                    if (header.SubCategories == null)
+                    {
+                        colCount++;
+                        continue;
+                    }
                     foreach (AxisHeader subHeader in header.SubCategories)
                     {
                         tableRow.Cells[colCount].AddParagraph().AddText(subHeader.Name);
@@ -462,7 +467,7 @@ namespace PDFCreator
                 foreach (AxisHeader header in matrix.TopAxis)
                 {
                     // Check for subcategory
-                    if (hasSubcats)
+                    if (header.SubCategories != null)
                     {
                         foreach (AxisHeader subCat in header.SubCategories)
                         {

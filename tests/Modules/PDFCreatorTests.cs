@@ -29,5 +29,19 @@ namespace Tests.Modules
             Assert.Contains("/Type /Page", text);
             Assert.EndsWith("%%EOF", text.TrimEnd());
         }
+
+        [Fact]
+        public void RendersAMatrixWhoseTopHeadersMixSubcategoriesAndLeaves()
+        {
+            var layout = new PDFLayout(new[] { new PDFLayoutColumn { Size = 100 } }, 1);
+            var creator = new PDFDocumentCreator(layout);
+            creator.AddPDFElement(new Matrix { title = "Sales", TopAxis = new[] { new AxisHeader("Q1") { SubCategories = new[] { new AxisHeader("Jan"), new AxisHeader("Feb") } }, new AxisHeader("Q2") },
+                SideAxis = new[] { new AxisHeader("East"), new AxisHeader("Total") },
+                matrixData = new Dictionary<Point, string> { { new Point(0, 0), "1" }, { new Point(1, 0), "2" }, { new Point(2, 0), "3" } } }, 0, 0, 1, 1);
+            string path = Path.Combine(Path.GetTempPath(), "pdfcreator-mixed-test.pdf");
+            creator.Render(path);
+
+            Assert.StartsWith("%PDF-", Encoding.ASCII.GetString(File.ReadAllBytes(path)));
+        }
     }
 }
