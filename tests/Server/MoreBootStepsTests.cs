@@ -17,7 +17,7 @@ namespace Tests.Server
         public string Title { get; set; }
     }
 
-    /// <summary>Boot steps brought in for issue 9 (second pass). Needs the local PostgreSQL.</summary>
+    /// <summary>The boot step CheckStructureGeneratedTables. Needs the local PostgreSQL.</summary>
     [Collection("Server")]
     public class MoreBootStepsTests
     {
