@@ -33,7 +33,7 @@ namespace C1.Silverlight.RichTextBox
 			base.OnClick();
 			if (RichTextBox == null) return;
 			using (new DocumentHistoryGroup(RichTextBox.DocumentHistory))
-				RichTextBox.Selection.ListMarkerStyle = IsChecked == true ? MarkerStyle : (TextMarkerStyle?)null;
+				RichTextBox.Selection.ListMarkerStyle = IsChecked == true ? MarkerStyle : null;
 			RichTextBox.Focus();
 		}
 	}

@@ -147,7 +147,7 @@ namespace Tests.Portal
             Page().RemoveReportFromFavorites(reportId, folderId);
             Assert.DoesNotContain(favorites(), r => r.ReportId == reportId);
 
-            ReportForTree[] suggested = (ReportForTree[])((JsonResult)Page().GetReportsForSuggestion(null, null, folderId, "[\"Current\"]")).Data;
+            ReportForTree[] suggested = (ReportForTree[])Page().GetReportsForSuggestion(null, null, folderId, "[\"Current\"]").Data;
             Assert.Equal("Orders", suggested.Single().Name);
         }
 
@@ -190,7 +190,7 @@ namespace Tests.Portal
             string owner = Guid.NewGuid().ToString();
             Page().AddAddress(new Address { City = "Oslo" }, owner);
             string editing = FormEditService.Instance.GetEditObjectContext(session, new DataPair("Input", new Phone { Number = "555" }));
-            Assert.Equal(PhoneType.Fax, ((Phone)((JsonResult)Page().AddPhoneFromEditorContext(editing, owner, "Fax")).Data).PhoneType);
+            Assert.Equal(PhoneType.Fax, ((Phone)Page().AddPhoneFromEditorContext(editing, owner, "Fax").Data).PhoneType);
             Page().AddOtherContact(new OtherContact { Name = "Web", Value = "example.org" }, owner);
 
             Assert.Equal("Oslo", ((Address[])Page().GetAddressList(owner, "true").Data).Single().City);
@@ -277,7 +277,7 @@ namespace Tests.Portal
             Assert.Equal(new[] { "a", "c" }, grid.TypedContent.gridDataSource.Cast<GridRow>().Select(r => r.Name));
             Assert.Equal(7, ((GridRow)grid.TypedContent.gridDataSource[0]).Count);
 
-            var left = (List<Dictionary<string, object>>)((JsonResult)Page().RemoveSelectedRowsFromDataGrid(model(null, new[] { 0 }))).Data;
+            var left = (List<Dictionary<string, object>>)Page().RemoveSelectedRowsFromDataGrid(model(null, new[] { 0 })).Data;
             Assert.Equal("c", left.Single()["Name"]);
             Assert.Equal(0, left.Single()["_RowIndex"]);
         }

@@ -187,7 +187,7 @@ namespace Tests.Portal
         public void GridPageOfAStoredReport()
         {
             StoredReport report = Tests.Report.ReportViewServiceTests.StoreOrdersReport(Guid.NewGuid().ToString());
-            object grid = ((JsonResult)Page().DisplayGridPage(report.ReportId, "Reports", null, 4, 2)).Data;
+            object grid = Page().DisplayGridPage(report.ReportId, "Reports", null, 4, 2).Data;
             Func<string, object> field = name => grid.GetType().GetProperty(name).GetValue(grid);
             // six orders, four a page: the second (one-based) page holds two
             Assert.Equal(2, field("total"));

@@ -91,7 +91,7 @@ namespace Tests.Portal
                 new ORM<EntityTypeAction>().Store(new EntityTypeAction { ActionUniqueName = id + "|" + a.Item1, EntityTypeName = typeof(Folder).FullName, Name = a.Item1 + " " + id,
                     ActionType = EntityActionType.Navigation, MvcHandlerName = "FolderView", IsFolder = a.Item2, Navigatable = a.Item3 });
 
-            JsonResult json = (JsonResult)Page("BuildActions").BuildActions("f1", "folder-" + id, true);
+            JsonResult json = Page("BuildActions").BuildActions("f1", "folder-" + id, true);
             IEnumerable<string> names = ((ZalvoVia.MVC.Host.Controllers.ActionsWrapper[])json.Data).Single().ActionsHeader.Select(a => a.Name).Where(n => n.EndsWith(id));
             Assert.Equal(new[] { "Rename " + id, "Sub " + id }, names.OrderBy(n => n));
         }
@@ -167,7 +167,7 @@ namespace Tests.Portal
             StoredReport report = StoreReport();
             ChartArrayModel chart = new ChartArrayModel { ReportId = report.ReportId, FoldeId = "Reports", ChartType = ChartType.Clustered_Column, GroupingField = new List<string> { "r" } };
 
-            DataPair response = (DataPair)((JsonResult)Page("GetChartArray").GetChartArray(chart)).Data;
+            DataPair response = (DataPair)Page("GetChartArray").GetChartArray(chart).Data;
             List<ChartAggregatedItem> sums = ((KeyValuePair<string, List<ChartAggregatedItem>>[])response.OutputValue).Single(s => s.Key == "Total quantity").Value;
             Assert.Equal(17m, sums.Single(i => i.Label == "East").Value);
             Assert.Equal(chart.ReportContextId, response.Name);

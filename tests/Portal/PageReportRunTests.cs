@@ -102,7 +102,7 @@ namespace Tests.Portal
             string contextId = Load(report).ReportContextInfo.ReportViewContext.ContextId;
             string drill = "{\"ReportId\":\"" + report.ReportId + "\",\"FolderId\":\"Reports\",\"InstanceId\":\"drill1\",\"IsDrillDownComplete\":true}";
 
-            JObject json = JObject.FromObject(((JsonResult)Page("JsonResultForGridInDrill").JsonResultForGridInDrill(drill, contextId, sidx: "Quantity@asc", searchString: "bolts")).Data);
+            JObject json = JObject.FromObject(Page("JsonResultForGridInDrill").JsonResultForGridInDrill(drill, contextId, sidx: "Quantity@asc", searchString: "bolts").Data);
             Assert.Equal(new[] { "North", "West", "East" }, json["rows"].Select(r => (string)r["Region"]));
             Assert.StartsWith("drill1_", (string)json["rows"][0]["id"]);
             Assert.Equal(3, (int)json["records"]);
@@ -115,8 +115,8 @@ namespace Tests.Portal
             ReportViewCommonModel model = Load(report);
             Page("DisplayGridPage").DisplayGridPage(report.ReportId, "Reports", null); // the grid's first page is the loaded one
 
-            JObject json = JObject.FromObject(((JsonResult)Page("DisplayGridPage").DisplayGridPage(report.ReportId, "Reports",
-                model.ReportContextInfo.ReportViewContext.ContextId, filterByData: "Region||we")).Data);
+            JObject json = JObject.FromObject(Page("DisplayGridPage").DisplayGridPage(report.ReportId, "Reports",
+                model.ReportContextInfo.ReportViewContext.ContextId, filterByData: "Region||we").Data);
             Assert.Equal(2, (int)json["records"]);
             Assert.Equal(new[] { "West", "West" }, json["rows"].Select(r => (string)r["Region"]));
         }

@@ -63,7 +63,7 @@ namespace Decisions.Silverlight.UI.Controls.PropertyGrid
         void OnNodeChanged(IContextProvider sender, ContextProviderEventArgs args)
         {
             if (args.Path != null && Information != null && string.Join("/", args.Path) == string.Join("/", Information.NodePath))
-                Dispatcher.BeginInvoke((Action)ReadValue);
+                Dispatcher.BeginInvoke(ReadValue);
         }
 
         void UpdateInvalidReasons()

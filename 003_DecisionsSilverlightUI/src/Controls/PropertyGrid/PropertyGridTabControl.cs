@@ -27,7 +27,7 @@ namespace Decisions.Silverlight.UI.Controls.PropertyGrid
             var path = new[] { node.Name };
             var tree = new SilverTree();
             tree.RootModelNode = node is ContextCategoryNode
-                ? (Tree.ISilverNodeModel)new CategoryNode(provider, path, (ContextCategoryNode)node)
+                ? new CategoryNode(provider, path, (ContextCategoryNode)node)
                 : new PropertyNode(provider, path, (ContextPropertyNode)node);
             tree.ExpandAll();
             return tree;

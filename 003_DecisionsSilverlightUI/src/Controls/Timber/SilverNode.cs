@@ -58,7 +58,7 @@ namespace Decisions.Silverlight.UI.Controls.Timber
             var asyncModel = children as ISilverTreeAsyncModel;
             if (asyncModel != null && !asyncModel.IsInitialized)
             {
-                asyncModel.Initialized += (s, e) => Dispatcher.BeginInvoke((System.Action)LoadChildren);
+                asyncModel.Initialized += (s, e) => Dispatcher.BeginInvoke(LoadChildren);
                 asyncModel.Initialize();
                 return;
             }

@@ -68,7 +68,7 @@ namespace TorveNor.Design.Page
             ExportElement export = string.IsNullOrEmpty(context.ReportContextId) ? PageExport(context)
                 : context.SelectedView == "[Matrix]"
                 ? new ExportMatrixView { FolderId = context.FolderId, ReportContextId = context.ReportContextId }
-                : (ExportElement)new ExportReportView { FolderId = context.FolderId, ReportContextId = context.ReportContextId, OutputType = view };
+                : new ExportReportView { FolderId = context.FolderId, ReportContextId = context.ReportContextId, OutputType = view };
             if (context.ExportType == PrintContextType.PdfExport)
                 return StartPDFExportJob(userContext, export, null);
             return context.ExportType == PrintContextType.XlsExport ? StartExcelExportJob(userContext, export) : StartHtmlExportJob(userContext, export);

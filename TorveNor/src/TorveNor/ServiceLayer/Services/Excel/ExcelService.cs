@@ -22,7 +22,7 @@ namespace TorveNor.ServiceLayer.Services.Excel
         public byte[] CSVToExcel(AbstractUserContext userContext, string csv, ExcelFileType type)
         {
             AccountService.Instance.CheckUserContext(userContext);
-            IWorkbook workbook = type == ExcelFileType.Excel_XLS ? (IWorkbook)new HSSFWorkbook() : new XSSFWorkbook();
+            IWorkbook workbook = type == ExcelFileType.Excel_XLS ? new HSSFWorkbook() : new XSSFWorkbook();
             ISheet sheet = workbook.CreateSheet();
             string[] lines = (csv ?? string.Empty).Split(new[] { "\r\n", "\n" }, StringSplitOptions.None);
             for (int r = 0; r < lines.Length; r++)
@@ -43,7 +43,7 @@ namespace TorveNor.ServiceLayer.Services.Excel
         public string ExcelToCsv(AbstractUserContext userContext, byte[] contents, ExcelFileType type)
         {
             AccountService.Instance.CheckUserContext(userContext);
-            IWorkbook workbook = type == ExcelFileType.Excel_XLS ? (IWorkbook)new HSSFWorkbook(new MemoryStream(contents)) : new XSSFWorkbook(new MemoryStream(contents));
+            IWorkbook workbook = type == ExcelFileType.Excel_XLS ? new HSSFWorkbook(new MemoryStream(contents)) : new XSSFWorkbook(new MemoryStream(contents));
             ISheet sheet = workbook.GetSheetAt(0);
             DataFormatter formatter = new DataFormatter();
             return string.Join(Environment.NewLine, Enumerable.Range(0, sheet.LastRowNum + 1).Select(r => sheet.GetRow(r))
