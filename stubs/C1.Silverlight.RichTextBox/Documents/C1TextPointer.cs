@@ -34,8 +34,7 @@ namespace C1.Silverlight.RichTextBox.Documents
 					return new C1TextPointer(paragraph, 0);
 				}
 				var child = Element.Children[Math.Min(Offset, Element.Children.Count - 1)];
-				var inner = new C1TextPointer(child, Offset < Element.Children.Count ? 0 : child.ContentLength).ClosestCaret;
-				return inner;
+				return new C1TextPointer(child, Offset < Element.Children.Count ? 0 : child.ContentLength).ClosestCaret;
 			}
 		}
 
