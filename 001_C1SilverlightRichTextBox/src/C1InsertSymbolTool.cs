@@ -46,7 +46,7 @@ namespace C1.Silverlight.RichTextBox
 			}
 
 			static readonly DependencyProperty ItemsProperty = DependencyProperty.Register("Items", typeof(char[]), typeof(Proxy),
-		new PropertyMetadata((PropertyChangedCallback)null));
+		new PropertyMetadata(null));
 
 			static readonly DependencyProperty SelectionProperty = DependencyProperty.Register("Selection", typeof(char), typeof(Proxy),
 				new PropertyMetadata('\0', OnSelectionChanged));

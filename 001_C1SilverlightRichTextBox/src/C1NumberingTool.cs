@@ -14,7 +14,7 @@ namespace C1.Silverlight.RichTextBox
     public C1NumberingTool()
     {
       base.DefaultStyleKey = typeof (C1NumberingTool);
-      ToolTipService.SetToolTip((DependencyObject) this, (object) C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.Paragraph_Numbering);
+      ToolTipService.SetToolTip(this, C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.Paragraph_Numbering);
       this.MarkerStyle = TextMarkerStyle.Decimal;
     }
   }

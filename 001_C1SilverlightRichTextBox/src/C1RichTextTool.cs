@@ -15,10 +15,10 @@ namespace C1.Silverlight.RichTextBox
     /// The handlers subscribed to the current editor are stored per control, so the same delegate
     /// instances can be unsubscribed when the editor is swapped.
     /// </summary>
-    private static DependencyProperty TextChangedHandlerProperty = DependencyProperty.RegisterAttached("TextChangedHandler", typeof (EventHandler<C1TextChangedEventArgs>), typeof (C1RichTextTool), new PropertyMetadata((PropertyChangedCallback) null));
-    private static DependencyProperty SelectionChangedHandlerProperty = DependencyProperty.RegisterAttached("SelectionChangedHandler", typeof (EventHandler), typeof (C1RichTextTool), new PropertyMetadata((PropertyChangedCallback) null));
-    private static DependencyProperty DocumentChangedHandlerProperty = DependencyProperty.RegisterAttached("DocumentChangedHandler", typeof (EventHandler), typeof (C1RichTextTool), new PropertyMetadata((PropertyChangedCallback) null));
-    private static DependencyProperty ViewModeChangedHandlerProperty = DependencyProperty.RegisterAttached("ViewModeHandler", typeof (EventHandler<C1.Silverlight.PropertyChangedEventArgs<TextViewMode>>), typeof (C1RichTextTool), new PropertyMetadata((PropertyChangedCallback) null));
+    private static DependencyProperty TextChangedHandlerProperty = DependencyProperty.RegisterAttached("TextChangedHandler", typeof (EventHandler<C1TextChangedEventArgs>), typeof (C1RichTextTool), new PropertyMetadata(null));
+    private static DependencyProperty SelectionChangedHandlerProperty = DependencyProperty.RegisterAttached("SelectionChangedHandler", typeof (EventHandler), typeof (C1RichTextTool), new PropertyMetadata(null));
+    private static DependencyProperty DocumentChangedHandlerProperty = DependencyProperty.RegisterAttached("DocumentChangedHandler", typeof (EventHandler), typeof (C1RichTextTool), new PropertyMetadata(null));
+    private static DependencyProperty ViewModeChangedHandlerProperty = DependencyProperty.RegisterAttached("ViewModeHandler", typeof (EventHandler<C1.Silverlight.PropertyChangedEventArgs<TextViewMode>>), typeof (C1RichTextTool), new PropertyMetadata(null));
 
     public static void Initialize(FrameworkElement element, DependencyProperty property)
     {
@@ -87,16 +87,16 @@ namespace C1.Silverlight.RichTextBox
       // refreshes it.
       EventHandler<C1TextChangedEventArgs> eventHandler5 = new EventHandler<C1TextChangedEventArgs>((object s, C1TextChangedEventArgs e) => current.Update());
       element.TextChanged += new EventHandler<C1TextChangedEventArgs>(eventHandler5.Invoke);
-      d.SetValue(C1RichTextTool.TextChangedHandlerProperty, (object) eventHandler5);
-      EventHandler eventHandler6 = (EventHandler) ((s, e) => current.Update());
+      d.SetValue(C1RichTextTool.TextChangedHandlerProperty, eventHandler5);
+      EventHandler eventHandler6 = (s, e) => current.Update();
       element.SelectionChanged += new EventHandler(eventHandler6.Invoke);
-      d.SetValue(C1RichTextTool.SelectionChangedHandlerProperty, (object) eventHandler6);
-      EventHandler eventHandler7 = (EventHandler) ((s, e) => current.Update());
+      d.SetValue(C1RichTextTool.SelectionChangedHandlerProperty, eventHandler6);
+      EventHandler eventHandler7 = (s, e) => current.Update();
       element.DocumentChanged += new EventHandler(eventHandler7.Invoke);
-      d.SetValue(C1RichTextTool.DocumentChangedHandlerProperty, (object) eventHandler7);
-      EventHandler<C1.Silverlight.PropertyChangedEventArgs<TextViewMode>> eventHandler8 = (EventHandler<C1.Silverlight.PropertyChangedEventArgs<TextViewMode>>) ((s, e) => current.Update());
+      d.SetValue(C1RichTextTool.DocumentChangedHandlerProperty, eventHandler7);
+      EventHandler<C1.Silverlight.PropertyChangedEventArgs<TextViewMode>> eventHandler8 = (s, e) => current.Update();
       element.ViewModeChanged += new EventHandler<C1.Silverlight.PropertyChangedEventArgs<TextViewMode>>(eventHandler8.Invoke);
-      d.SetValue(C1RichTextTool.ViewModeChangedHandlerProperty, (object) eventHandler8);
+      d.SetValue(C1RichTextTool.ViewModeChangedHandlerProperty, eventHandler8);
     }
   }
 }

@@ -13,7 +13,7 @@ namespace C1.Silverlight.RichTextBox
     public C1RightAlignTool()
     {
       base.DefaultStyleKey = typeof (C1RightAlignTool);
-      ToolTipService.SetToolTip((DependencyObject) this, (object) C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.Paragraph_AlignTextRight);
+      ToolTipService.SetToolTip(this, C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.Paragraph_AlignTextRight);
     }
 
     /// <summary>

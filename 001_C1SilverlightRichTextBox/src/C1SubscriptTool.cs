@@ -12,7 +12,7 @@ namespace C1.Silverlight.RichTextBox
     public C1SubscriptTool()
     {
       base.DefaultStyleKey = (typeof (C1SubscriptTool));
-      ToolTipService.SetToolTip((DependencyObject) this, (object) C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.Font_Subscript);
+      ToolTipService.SetToolTip(this, C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.Font_Subscript);
     }
 
     protected override void SetValue(C1TextRange range, C1VerticalAlignment? value)

@@ -14,7 +14,7 @@ namespace C1.Silverlight.RichTextBox
     public C1TextHighlightTool()
     {
       base.DefaultStyleKey = (typeof (C1TextHighlightTool));
-      ToolTipService.SetToolTip((DependencyObject) this, (object) C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.Font_TextHighlightColor);
+      ToolTipService.SetToolTip(this, C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.Font_TextHighlightColor);
     }
 
     protected override void SetValue(C1TextRange range, Brush brush)

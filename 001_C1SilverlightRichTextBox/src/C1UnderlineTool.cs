@@ -12,7 +12,7 @@ namespace C1.Silverlight.RichTextBox
     public C1UnderlineTool()
     {
       base.DefaultStyleKey = (typeof (C1UnderlineTool));
-      ToolTipService.SetToolTip((DependencyObject) this, (object) C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.Font_Underline);
+      ToolTipService.SetToolTip(this, C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.Font_Underline);
     }
 
     protected override void SetValue(C1TextRange range, C1TextDecorationCollection value)
@@ -38,7 +38,7 @@ namespace C1.Silverlight.RichTextBox
       get
       {
         // Null clears every decoration on the range, not just the underline.
-        return (C1TextDecorationCollection) null;
+        return null;
       }
     }
   }

@@ -16,7 +16,7 @@ namespace C1.Silverlight.RichTextBox
     public C1UndoTool()
     {
       base.DefaultStyleKey = (typeof (C1UndoTool));
-      ToolTipService.SetToolTip((DependencyObject) this, (object) C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.Tools_Undo);
+      ToolTipService.SetToolTip(this, C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.Tools_Undo);
       // Leaves runs untrimmed, so the button does not alter the text before the undo step.
       this.TrimRuns = false;
     }

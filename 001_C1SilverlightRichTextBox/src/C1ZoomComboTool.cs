@@ -22,23 +22,23 @@ namespace C1.Silverlight.RichTextBox
       }
       set
       {
-        this.SetValue(C1ZoomComboTool.RichTextBoxProperty, (object) value);
+        this.SetValue(C1ZoomComboTool.RichTextBoxProperty, value);
       }
     }
 
     public C1ZoomComboTool()
     {
-      C1RichTextTool.Initialize((FrameworkElement) this, C1ZoomComboTool.RichTextBoxProperty);
+      C1RichTextTool.Initialize(this, C1ZoomComboTool.RichTextBoxProperty);
       this.DefaultStyleKey = typeof (C1ZoomComboTool);
-      ToolTipService.SetToolTip((DependencyObject) this, (object) C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.View_Zoom);
+      ToolTipService.SetToolTip(this, C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.View_Zoom);
       // Two-way binding through the converter, so picking 150 sets Zoom to 1.5 and a Zoom of 0.5
       // shows as 50.
       this.SetBinding(C1ComboBox.SelectedItemProperty, new Binding()
       {
         Mode = BindingMode.TwoWay,
-        Converter = ((IValueConverter) new C1ZoomComboTool.ZoomScaleConverter())
-      }.From<C1ZoomComboTool>(this, (System.Linq.Expressions.Expression<Func<C1ZoomComboTool, object>>) (x => x.RichTextBox.Zoom)));
-      this.ItemsSource = (System.Collections.IEnumerable) new double[7]
+        Converter = new C1ZoomComboTool.ZoomScaleConverter()
+      }.From<C1ZoomComboTool>(this, x => x.RichTextBox.Zoom));
+      this.ItemsSource = new double[7]
       {
         25.0,
         50.0,
@@ -58,10 +58,10 @@ namespace C1.Silverlight.RichTextBox
         {
           double num = (double) value;
           // Rounds to a whole percent, so 1.234 becomes 123.
-          return (object) Math.Round(num * 100.0);
+          return Math.Round(num * 100.0);
         }
         else
-          return (object) 100.0;
+          return 100.0;
       }
 
       /// <summary>
@@ -85,7 +85,7 @@ namespace C1.Silverlight.RichTextBox
         }
 
         // Clamped to 10–999 percent before scaling, so 5 gives 0.1 and 2000 gives 9.99.
-        return (object) (Math.Min(Math.Max(result, 10.0), 999.0) / 100.0);
+        return Math.Min(Math.Max(result, 10.0), 999.0) / 100.0;
       }
     }
   }

@@ -22,14 +22,14 @@ namespace C1.Silverlight.RichTextBox
       }
       set
       {
-        this.SetValue(C1ZoomSliderTool.RichTextBoxProperty, (object) value);
+        this.SetValue(C1ZoomSliderTool.RichTextBoxProperty, value);
       }
     }
 
     public C1ZoomSliderTool()
     {
-      C1RichTextTool.Initialize((FrameworkElement) this, C1ZoomSliderTool.RichTextBoxProperty);
-      ToolTipService.SetToolTip((DependencyObject) this, (object) C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.View_Zoom);
+      C1RichTextTool.Initialize(this, C1ZoomSliderTool.RichTextBoxProperty);
+      ToolTipService.SetToolTip(this, C1.Silverlight.RichTextBox.Resources.C1_Silverlight_RichTextBox_Toolbar.View_Zoom);
       // The 0.25–1.75 range matches the drop-down's 25–175 percent items. Zoom values outside it
       // are still set on the editor.
       this.Minimum = 0.25;
@@ -41,7 +41,7 @@ namespace C1.Silverlight.RichTextBox
       this.SetBinding(RangeBase.ValueProperty, new Binding()
       {
         Mode = BindingMode.TwoWay
-      }.From<C1ZoomSliderTool>(this, (System.Linq.Expressions.Expression<Func<C1ZoomSliderTool, object>>) (x => x.RichTextBox.Zoom)));
+      }.From<C1ZoomSliderTool>(this, x => x.RichTextBox.Zoom));
     }
   }
 }

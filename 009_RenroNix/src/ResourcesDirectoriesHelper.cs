@@ -378,7 +378,7 @@ namespace RenroNix
         /// </summary>
         private static void AddChildFolders(Folder parentFolder, List<IORMEntity> sortedList, IORMEntity[] allFolders)
         {
-            IORMEntity[] childFromDir = allFolders.Where(f => ((AbstractFolderEntity)(Folder)f).EntityFolderID == parentFolder.FolderID).ToArray();
+            IORMEntity[] childFromDir = allFolders.Where(f => ((Folder)f).EntityFolderID == parentFolder.FolderID).ToArray();
             int index = sortedList.IndexOf(parentFolder);
             sortedList.InsertRange(index + 1, childFromDir);
             foreach (var childDir in childFromDir)

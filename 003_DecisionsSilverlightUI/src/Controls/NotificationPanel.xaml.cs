@@ -23,7 +23,7 @@ namespace Decisions.Silverlight.UI.Controls
             if (Item.CloseTimeout == 0)
                 Item.CloseTimeout = this.NotificationCloseTimeout;
             Item.HorizontalAlignment = System.Windows.HorizontalAlignment.Stretch;
-            this.LayoutRoot.Children.Add((UIElement) Item);
+            this.LayoutRoot.Children.Add(Item);
             // Started only after it is in the panel, so the countdown runs while the item is
             // shown.
             Item.start();
@@ -34,7 +34,7 @@ namespace Decisions.Silverlight.UI.Controls
             NotificationEventArgs notificationEventArgs = new NotificationEventArgs();
             notificationEventArgs.Item = (NotificationItem) sender;
             if (this.NotificationItemClose != null)
-                this.NotificationItemClose((object) this, notificationEventArgs);
+                this.NotificationItemClose(this, notificationEventArgs);
             // A handler that sets Handled keeps the item in the panel.
             if (notificationEventArgs.Handled)
                 return;

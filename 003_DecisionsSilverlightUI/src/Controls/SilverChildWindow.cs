@@ -182,7 +182,7 @@ namespace Decisions.Silverlight.UI.Controls
         {
             get
             {
-                return window == null ? (bool?)null : window.DialogResult;
+                return window == null ? null : window.DialogResult;
             }
             set
             {
@@ -381,7 +381,7 @@ namespace Decisions.Silverlight.UI.Controls
                 if (Content is ISilverWindowContent)
                     return ((ISilverWindowContent)Content).DefaultWindowSize;
                 else
-                    return double.IsNaN(defaultSize.Width) || double.IsNaN(defaultSize.Height) ? (Size?)null : new Size?(defaultSize);
+                    return double.IsNaN(defaultSize.Width) || double.IsNaN(defaultSize.Height) ? null : new Size?(defaultSize);
             }
             protected set
             {

@@ -162,7 +162,7 @@ namespace Decisions.Silverlight.UI.Controls
             if (!IsAValidNodeSelected(tree))
                 return;
 
-            var node = (ISilverNodeModel)tree.SelectedNode.NodeData;
+            var node = tree.SelectedNode.NodeData;
             if (node == null)
                 return;
 
@@ -197,7 +197,7 @@ namespace Decisions.Silverlight.UI.Controls
 
             if (tree.SelectedNode.NodeData == null)
                 return false;
-            var node = (ISilverNodeModel)tree.SelectedNode.NodeData;
+            var node = tree.SelectedNode.NodeData;
             if (node == null)
                 return false;
 

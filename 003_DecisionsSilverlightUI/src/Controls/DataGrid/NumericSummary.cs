@@ -9,7 +9,7 @@ namespace Decisions.Silverlight.UI.Controls.DataGrid
         public Double? Min { get; private set; }
         public Double? Max { get; private set; }
 
-        public Double? Avg { get { return Count == 0 ? (Double?)null : Sum / ((Double)Count); } }
+        public Double? Avg { get { return Count == 0 ? null : Sum / Count; } }
 
         private void AggregateValue(object fieldValue)
         {

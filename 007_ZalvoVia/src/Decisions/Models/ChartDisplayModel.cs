@@ -87,7 +87,7 @@ namespace Decisions.Models
                 Series = chartPart.TypedComponent.Series,
                 DesignerRequestedHeight = chartPart.TypedComponent.DesignerRequestedHeight,
                 RequestedWidth = chartPart.TypedComponent.RequestedWidth,
-                RequestedHeight = ((SilverFormComponentBase)chartPart.TypedComponent).RequestedHeight,
+                RequestedHeight = chartPart.TypedComponent.RequestedHeight,
                 AvailableSeries = chartPart.TypedComponent.AvailableSeries,
                 IsTransparent = chartPart.TypedComponent.IsTransparent.GetValueOrDefault(),
                 ShowShadow = chartPart.TypedComponent.ShowShadow.GetValueOrDefault(),

@@ -81,13 +81,13 @@ namespace Welnotec.Components
             set {
                 // The early exit on equal arrays stops endless recursion with OptionalOnOutputs,
                 // whose setter calls back into this one.
-                if (ArrayUtilities.AreEqual<string>((IEnumerable<string>)this.requiredOnOutputs, (IEnumerable<string>)value)) 
+                if (ArrayUtilities.AreEqual<string>(this.requiredOnOutputs, value)) 
                     return;
                 this.requiredOnOutputs = value;
                 this.OnPropertyChanged("RequiredOnOutputs");
                 // A path may sit in only one of required and optional: any path just made required
                 // is taken out of the optional list.
-                List<string> list = new List<string>((IEnumerable<string>)(this.optionalOnOutputs ?? new string[0]));
+                List<string> list = new List<string>(this.optionalOnOutputs ?? new string[0]);
                 foreach (string str in this.requiredOnOutputs ?? new string[0])
                 {
                     if (list.Contains(str))
@@ -112,14 +112,14 @@ namespace Welnotec.Components
             set {
                 // Mirror of RequiredOnOutputs: the equality check ends the mutual recursion
                 // between the two setters.
-                if (ArrayUtilities.AreEqual<string>((IEnumerable<string>)this.optionalOnOutputs, (IEnumerable<string>)value))
+                if (ArrayUtilities.AreEqual<string>(this.optionalOnOutputs, value))
                     return;
                 this.optionalOnOutputs = value;
                 this.OnPropertyChanged("OptionalOnOutputs");
                 this.OnPropertyChanged("UseAdditionalOutputProperties");
                 // Removes newly optional paths from the required list, e.g. required {A,B} with
                 // optional set to {B} leaves required {A}.
-                List<string> list = new List<string>((IEnumerable<string>)(this.requiredOnOutputs ?? new string[0]));
+                List<string> list = new List<string>(this.requiredOnOutputs ?? new string[0]);
                 foreach (string str in this.optionalOnOutputs ?? new string[0])
                 {
                     if (list.Contains(str))
@@ -139,12 +139,12 @@ namespace Welnotec.Components
             get {
                 // Derived: every outcome path that is in neither the required nor the optional
                 // list, so it has no backing field.
-                string[] usedPaths = (this.optionalOnOutputs ?? new string[0]).Concat<string>((IEnumerable<string>)(this.requiredOnOutputs ?? new string[0])).ToArray<string>();
-                return ((this.OutcomePaths ?? new string[0])).Where(p => !((IEnumerable<string>)usedPaths).Contains(p)).ToArray();
+                string[] usedPaths = (this.optionalOnOutputs ?? new string[0]).Concat<string>(this.requiredOnOutputs ?? new string[0]).ToArray<string>();
+                return ((this.OutcomePaths ?? new string[0])).Where(p => !usedPaths.Contains(p)).ToArray();
             }
             set {
-                List<string> list1 = new List<string>((IEnumerable<string>)(this.requiredOnOutputs ?? new string[0]));
-                List<string> list2 = new List<string>((IEnumerable<string>)(this.optionalOnOutputs ?? new string[0]));
+                List<string> list1 = new List<string>(this.requiredOnOutputs ?? new string[0]);
+                List<string> list2 = new List<string>(this.optionalOnOutputs ?? new string[0]);
                 // Setting paths as not used takes each one out of both required and optional;
                 // values not in either list are ignored.
                 foreach (string str in value ?? new string[0])
@@ -234,7 +234,7 @@ namespace Welnotec.Components
                 this.FillOutcomePaths();
                 // Returned sorted, so the order in which paths were collected does not matter to
                 // callers.
-                return (this.outcomePaths ?? new string[0]).OrderBy<string, string>((Func<string, string>)(k => k)).ToArray<string>();
+                return (this.outcomePaths ?? new string[0]).OrderBy<string, string>(k => k).ToArray<string>();
             }
             set {
             }
@@ -310,9 +310,9 @@ namespace Welnotec.Components
             if (!string.IsNullOrWhiteSpace(this.DataName) && (this.RequiredOnOutputs != null && Array.IndexOf<string>(this.RequiredOnOutputs, outcomePath) != -1 || this.OptionalOnOutputs != null && Array.IndexOf<string>(this.OptionalOnOutputs, outcomePath) != -1))
             {
                 DT obj = GetValue();
-                if ((object)obj != null)
+                if (obj != null)
                 {
-                    dictionary.Add(this.DataName, (object)obj);
+                    dictionary.Add(this.DataName, obj);
                 }
             }
             return dictionary;
@@ -326,10 +326,10 @@ namespace Welnotec.Components
                 // Reads the value once and shares it across all matching paths; unlike the
                 // single-path overload, a null value is still added.
                 var obj = GetValue();
-                foreach (string outcomePath in ((IEnumerable<string>)(outcomePaths ?? new string[0])).Where<string>((Func<string, bool>)(p => ((IEnumerable<string>)(this.RequiredOnOutputs ?? new string[0])).Contains<string>(p) || ((IEnumerable<string>)(this.OptionalOnOutputs ?? new string[0])).Contains<string>(p))).ToArray<string>())
+                foreach (string outcomePath in (outcomePaths ?? new string[0]).Where<string>(p => (this.RequiredOnOutputs ?? new string[0]).Contains<string>(p) || (this.OptionalOnOutputs ?? new string[0]).Contains<string>(p)).ToArray<string>())
                 {
                     dictionary[outcomePath] = new Dictionary<string, object>();
-                    dictionary[outcomePath][this.DataName] = (object)obj;
+                    dictionary[outcomePath][this.DataName] = obj;
                 }
             }
             return dictionary;
@@ -342,9 +342,9 @@ namespace Welnotec.Components
                 string dataName = this.DataName;
                 List<string> source = new List<string>();
                 if (this.RequiredOnOutputs != null && requiredOnOutputs.Length > 0)
-                    source.AddRange((IEnumerable<string>)this.RequiredOnOutputs);
+                    source.AddRange(this.RequiredOnOutputs);
                 if (this.OptionalOnOutputs != null && OptionalOnOutputs.Length > 0)
-                    source.AddRange((IEnumerable<string>)this.OptionalOnOutputs);
+                    source.AddRange(this.OptionalOnOutputs);
                 string[] array1 = source.ToArray();
                 // No name or no selected paths means no scenarios at all.
                 if (string.IsNullOrEmpty(dataName) || array1.Length == 0) return new OutcomeScenarioData[0];
@@ -377,7 +377,7 @@ namespace Welnotec.Components
             // each time.
             if (this.UseAdditionalOutputProperties && (this.GetRequiredFromInputData))
             {
-                this.requiredOnOutputs = ((this.requiredOnOutputs ?? new string[0]).Concat<string>((IEnumerable<string>)(this.optionalOnOutputs ?? new string[0]))).ToArray<string>();
+                this.requiredOnOutputs = ((this.requiredOnOutputs ?? new string[0]).Concat<string>(this.optionalOnOutputs ?? new string[0])).ToArray<string>();
                 return;
             }
             if (!string.IsNullOrEmpty(this.DataName))
@@ -397,18 +397,18 @@ namespace Welnotec.Components
                         if (TypeExtensions.IsNullable(typeof (DT)))
                         {
                             Type innerType = TypeExtensions.GetInnerType(typeof (DT));
-                            convertedObj = obj is IConvertible ? Convert.ChangeType(obj, innerType, (IFormatProvider) null) : convertedObj;
+                            convertedObj = obj is IConvertible ? Convert.ChangeType(obj, innerType, null) : convertedObj;
                         }
                         else
                         {
-                            convertedObj = obj is IConvertible ? System.Convert.ChangeType(obj, typeof (DT), (IFormatProvider) null) : obj;
+                            convertedObj = obj is IConvertible ? System.Convert.ChangeType(obj, typeof (DT), null) : obj;
                         }
                     }
                     catch (FormatException ex)
                     {
                         // A value that cannot be parsed is logged and the field keeps its current
                         // value.
-                        DataContentBase<CT, DT>.log.LogError((object) this, (Exception) ex);
+                        DataContentBase<CT, DT>.log.LogError(this, ex);
                         return;
                     }
                     // A null incoming value sets lastSetValue, which has just been reset to
@@ -436,7 +436,7 @@ namespace Welnotec.Components
             // Reached when DataName is empty or the key is absent: the default value applies only
             // when it is not null.
             this.isFirstConsume = false;
-            if ((object) this.DefaultValue != null)
+            if (this.DefaultValue != null)
             {
                 lastSetValue = DefaultValue;
                 this.SetValue(this.lastSetValue);
@@ -466,7 +466,7 @@ namespace Welnotec.Components
                     };
                     }
                 }
-                return (DataDescription[]) null;
+                return null;
             }
         }
 
@@ -482,7 +482,7 @@ namespace Welnotec.Components
             if (this.UseAdditionalOutputProperties && this.GetRequiredFromInputData)
                 return this.VariableName;
             else
-                return string.Format("'{0}' must be specified", (object) (this.DataName ?? ""));
+                return string.Format("'{0}' must be specified", this.DataName ?? "");
         }
 
         public DT LastSetValue {

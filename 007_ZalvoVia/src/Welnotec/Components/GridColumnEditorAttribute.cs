@@ -35,10 +35,10 @@ namespace Welnotec.Components
             // Manual order keeps columns in the order the designer arranges them, which matches
             // the move up/down buttons enabled above.
             dictionary["SortOrder"] = ArraySortOrder.Manual;
-            dictionary["fields"] = (object)DataUtilities.GetValue(target, fieldsPropertyName, false, true);
+            dictionary["fields"] = DataUtilities.GetValue(target, fieldsPropertyName, false, true);
             // Field names and types go out as two separate lists that the editor pairs by index,
             // so the two properties must line up.
-            dictionary["types"] = (object)DataUtilities.GetValue(target, fieldTypesPropertyName, false, true);
+            dictionary["types"] = DataUtilities.GetValue(target, fieldTypesPropertyName, false, true);
             return dictionary;
         }
     }

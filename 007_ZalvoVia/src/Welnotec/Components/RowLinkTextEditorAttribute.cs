@@ -29,7 +29,7 @@ namespace Welnotec.Components
             Dictionary<string, object> dictionary = new Dictionary<string, object>();
             // The field list is read by property name from the target object at edit time, so the
             // name must match a property on the host.
-            dictionary["fields"] = (object)DataUtilities.GetValue(target, fieldsPropertyName, false, true);
+            dictionary["fields"] = DataUtilities.GetValue(target, fieldsPropertyName, false, true);
             dictionary["allowFormatting"] = allowFormatting;
             return dictionary;
         }

@@ -87,14 +87,14 @@ namespace Welnotec.Components
             var cultureInfoTimeFormat = ZalvoVia.Mvc.Host.Helpers.UserSpecificCache.GetUserCulture().DateTimeFormat;
             // Empty input returns MinValue, not null, and SetValue maps that to the default date.
             // Parsing uses the current user's culture date format.
-            return string.IsNullOrEmpty(ValueObject as string) ? DateTime.MinValue : Convert.ToDateTime(ValueObject, (System.IFormatProvider)cultureInfoTimeFormat);
+            return string.IsNullOrEmpty(ValueObject as string) ? DateTime.MinValue : Convert.ToDateTime(ValueObject, cultureInfoTimeFormat);
 
         }
 
 		protected override void SetValue(DateTime? value)
 		{
             // MinValue stands for "no date entered", and DefaultValue is used in its place.
-            ConsumeDataReturnValue = ControlData = value == DateTime.MinValue ? (object)DefaultValue : value;
+            ConsumeDataReturnValue = ControlData = value == DateTime.MinValue ? DefaultValue : value;
 		}
 	}
 }

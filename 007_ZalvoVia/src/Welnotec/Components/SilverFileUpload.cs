@@ -246,8 +246,8 @@ namespace Welnotec.Components
             // back empty.
             get
             {
-                string[] usedPaths = ((IEnumerable<string>)(this.optionalOnOutputs ?? new string[0])).Concat<string>((IEnumerable<string>)(this.requiredOnOutputs ?? new string[0])).ToArray<string>();
-                return ((IEnumerable<string>)(this.OutcomePaths ?? new string[0])).Where<string>((Func<string, bool>)(p => !((IEnumerable<string>)usedPaths).Contains<string>(p))).ToArray<string>();
+                string[] usedPaths = (this.optionalOnOutputs ?? new string[0]).Concat<string>(this.requiredOnOutputs ?? new string[0]).ToArray<string>();
+                return (this.OutcomePaths ?? new string[0]).Where<string>(p => !usedPaths.Contains<string>(p)).ToArray<string>();
             }
             // Assigning here only removes the given names from both lists; it never adds names
             // anywhere.
@@ -408,7 +408,7 @@ namespace Welnotec.Components
                                         new DataDescription(decisionType, DataName, isList, false, false)
                             }));
                         }
-                        foreach (string str in ((IEnumerable<string>)(this.OptionalOnOutputs ?? new string[0])).Except<string>((IEnumerable<string>)(this.RequiredOnOutputs ?? new string[0])))
+                        foreach (string str in (this.OptionalOnOutputs ?? new string[0]).Except<string>(this.RequiredOnOutputs ?? new string[0]))
                         {
                             string outcomePath = str;
                             outcomeScenarios.Add(new OutcomeScenarioData(outcomePath, new DataDescription[1]
@@ -576,7 +576,7 @@ namespace Welnotec.Designers.Flows.Executioner
             {
                 // Done is always added after the configured buttons; a null button list leaves
                 // only Done.
-                return ((IEnumerable<string>)(this.buttons ?? new string[0])).Concat<string>((IEnumerable<string>)new string[1]
+                return (this.buttons ?? new string[0]).Concat<string>(new string[1]
                 {
               "Done"
                 }).ToArray<string>();
@@ -601,7 +601,7 @@ namespace Welnotec.Designers.Flows.Executioner
                 List<DataDescription> dataDescriptionList = new List<DataDescription>();
                 // A blank data name declares no inputs and returns an empty array, not null.
                 if (!string.IsNullOrWhiteSpace(this.DataName))
-                    dataDescriptionList.Add(new DataDescription((DecisionsType)new DecisionsNativeType(typeof(string)), this.DataName, false, false, true));
+                    dataDescriptionList.Add(new DataDescription(new DecisionsNativeType(typeof(string)), this.DataName, false, false, true));
                 return dataDescriptionList.ToArray();
             }
         }

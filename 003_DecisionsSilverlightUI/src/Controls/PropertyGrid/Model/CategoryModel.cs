@@ -104,7 +104,7 @@ namespace Decisions.Silverlight.UI.Controls.PropertyGrid.Model
                     continue;
 
                 List<ISilverNodeModel> laNodes = new List<ISilverNodeModel>(nodes);
-                int removeAt = laNodes.IndexOf((ISilverNodeModel)node);
+                int removeAt = laNodes.IndexOf(node);
                 if (removeAt == -1)
                     continue;
 
@@ -112,9 +112,9 @@ namespace Decisions.Silverlight.UI.Controls.PropertyGrid.Model
                 nodes = laNodes.ToArray();
 
                 if (NodeRemoved != null)
-                    NodeRemoved(this, new SilverTreeModelEventArgs((ISilverNodeModel)node, removeAt));
+                    NodeRemoved(this, new SilverTreeModelEventArgs(node, removeAt));
 
-                CleanUpNode((ISilverNodeModel)node);
+                CleanUpNode(node);
             }
         }
 

@@ -47,7 +47,7 @@ namespace Welnotec.Designers.Forms.Containers
                 // MinSize once, and setting NaN on an unset size raises nothing.
                 if (minSize.HasValue && minSize == value || !minSize.HasValue && double.IsNaN(value))
                     return;
-                minSize = double.IsNaN(value) ? (double?) null : value;
+                minSize = double.IsNaN(value) ? null : value;
                 OnPropertyChanged("MinSize");
             }
         }
@@ -62,7 +62,7 @@ namespace Welnotec.Designers.Forms.Containers
                 // value or of NaN on an unset size raises no event.
                 if (maxSize.HasValue && maxSize == value || !maxSize.HasValue && double.IsNaN(value))
                     return;
-                maxSize = double.IsNaN(value) ? (double?)null : value;
+                maxSize = double.IsNaN(value) ? null : value;
                 OnPropertyChanged("MaxSize");
             }
         }
@@ -77,7 +77,7 @@ namespace Welnotec.Designers.Forms.Containers
                 // until NaN is set to clear it.
                 if (requestedSize.HasValue && requestedSize == value || !requestedSize.HasValue && double.IsNaN(value))
                     return;
-                requestedSize = double.IsNaN(value) ? (double?)null : value;
+                requestedSize = double.IsNaN(value) ? null : value;
                 OnPropertyChanged("RequestedSize");
             }
         }

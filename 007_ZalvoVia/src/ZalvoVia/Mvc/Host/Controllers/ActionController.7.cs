@@ -39,7 +39,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
             FolderInfoData[] folders = new FolderInfoData[] { };
             // Folders are only fetched when some type, filter or setting narrows the tree;
             // otherwise the view gets an empty list.
-            if (Model.EntityTypeInfos != null || Model.Filters != null || (Object)Model.Settings != null)
+            if (Model.EntityTypeInfos != null || Model.Filters != null || Model.Settings != null)
             {
                 folders = ElementRegistrationHelper.GetFolders("", CurrentFolderId, Model.EntityTypeInfos, Model.Filters, Model.Settings);
             }

@@ -249,7 +249,7 @@ namespace ZalvoVia.Mvc.Host.Models
             {
                 // The "All" menu lists every action header after filtering, without overrides,
                 // even the ones that per-action filtering hid.
-                SecondaryGroupInfo = SecondaryGroupInfo.Union(new[] { new ActionButtonGroupInfo("All", (actionHeaders ?? new ActionHeader[] { }).Select(a => new ActionButtonInfo(a, (ActionButtonOverride)null)).ToArray(), ActionDisplayType.Secondary) }).ToList();
+                SecondaryGroupInfo = SecondaryGroupInfo.Union(new[] { new ActionButtonGroupInfo("All", (actionHeaders ?? new ActionHeader[] { }).Select(a => new ActionButtonInfo(a, null)).ToArray(), ActionDisplayType.Secondary) }).ToList();
             }
 
             // Built before the primary list is sorted, so the primary buttons here keep their

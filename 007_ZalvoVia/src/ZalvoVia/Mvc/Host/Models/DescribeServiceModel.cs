@@ -93,7 +93,7 @@ namespace ZalvoVia.Mvc.Host.Models
             if(Info != null) //There may not be service information for older services
             {
                 var service = ServiceHolder.ExternalServiceReferenceService;
-                var importedEndpoints = service.GetAllEndpointsForWsdlUrl(ContextHolder.GetCurrentUserContext(), Info.WsdlUrl, (BasicHttpServiceBindingDefinition)null, (string)null);
+                var importedEndpoints = service.GetAllEndpointsForWsdlUrl(ContextHolder.GetCurrentUserContext(), Info.WsdlUrl, null, null);
                 if (!ArrayUtilities.IsEmpty(importedEndpoints))
                     endpoints = importedEndpoints.Select(ed => ed.Name).ToArray();
             }

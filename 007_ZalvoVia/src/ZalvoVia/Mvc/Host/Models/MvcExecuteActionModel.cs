@@ -68,7 +68,7 @@ namespace ZalvoVia.Mvc.Host.Models
             {
                 // Throws if the action is null or is not an ActionHeader; the parameterless
                 // constructor leaves it null.
-                return ((ActionHeader)BaseActionType).ActionUniqueName;
+                return BaseActionType.ActionUniqueName;
             }
         }
         /// <summary>

@@ -361,9 +361,9 @@ namespace Decisions.Silverlight.UI.Forms
                     // rule's Inputs property so it shows at the rule level.
                     if(!ValidationEngine.IsValid(input))
                     {
-                        issues.Add((ValidationIssue)new ValidationIssue((IValidationSource)this
+                        issues.Add(new ValidationIssue(this
                             ,"Input Not Valid: " + input.InputName
-                            ,(string)null
+                            ,null
                             ,BreakLevel.Error
                             ,"Inputs"));
                     }
@@ -384,9 +384,9 @@ namespace Decisions.Silverlight.UI.Forms
                                      proposedType.CanBeNull != existingType.CanBeNull
                                )
                             {
-                                issues.Add((ValidationIssue)new ValidationIssue((IValidationSource)this
+                                issues.Add(new ValidationIssue(this
                                     ,"Input has declared data that is of different type but same name as other inputs: " + input.InputName
-                                    ,(string)null
+                                    ,null
                                     ,BreakLevel.Error
                                     ,"Inputs"));
                             }

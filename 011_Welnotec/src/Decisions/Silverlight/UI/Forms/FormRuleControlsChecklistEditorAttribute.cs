@@ -23,7 +23,7 @@ namespace Decisions.Silverlight.UI.Forms
         {
             Dictionary<string, object> dictionary = new Dictionary<string, object>();
             // Key name must match what the client-side editor reads.
-            dictionary["showOnlyDataProviders"] = (object)this.ShowOnlyDataProviders;
+            dictionary["showOnlyDataProviders"] = this.ShowOnlyDataProviders;
             return dictionary;
         }
     }

@@ -144,11 +144,11 @@ namespace ZalvoVia.Mvc.Host.Models.PropertyGrid {
         } else {
           DataDefinitionTreeModel source = this;
           // Children are shown in SortIndex order rather than the order the service returns them.
-          DataDescription[] array = ((IEnumerable<DataDescription>)dataDescriptions).OrderBy<DataDescription, int>((Func<DataDescription, int>)(a => a.SortIndex)).ToArray<DataDescription>();
+          DataDescription[] array = dataDescriptions.OrderBy<DataDescription, int>(a => a.SortIndex).ToArray<DataDescription>();
           Func<DataDescription, IHtmlNodeModel> selector = (d => {
             // Paths join with dots, so child "B" under "A" becomes "A.B"; top-level items use the
             // bare name.
-            string dataPath = string.IsNullOrEmpty(this.dataPath) ? d.Name : string.Format("{0}.{1}", this.dataPath, (object)d.Name);
+            string dataPath = string.IsNullOrEmpty(this.dataPath) ? d.Name : string.Format("{0}.{1}", this.dataPath, d.Name);
             // Only descriptions with sub-elements of the requested kind become expandable nodes;
             // the rest become leaves with no child tree.
             bool hasSubElements = (descriptionType == DataDescriptionType.readable && d.HasReadableSubElements)
@@ -156,7 +156,7 @@ namespace ZalvoVia.Mvc.Host.Models.PropertyGrid {
             if (hasSubElements) return new DataDefinitionNodeModel(d, sessionId, dataPath, descriptionType);
             return new DataDefinitionLeafNodeModel(d, dataPath);
           });
-          source.nodes = ((IEnumerable<DataDescription>)array).Select<DataDescription, IHtmlNodeModel>(selector).ToArray<IHtmlNodeModel>();
+          source.nodes = array.Select<DataDescription, IHtmlNodeModel>(selector).ToArray<IHtmlNodeModel>();
         }
       } catch (Exception) {
       }

@@ -303,7 +303,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers{
                 ViewBag.Width = widthValue;
                 // The component's control data must be a PropertyGridDynamicObject, or this cast
                 // throws.
-                var dynmicObj = (PropertyGridDynamicObject)((SilverFormComponentBase)silverFormComponentBase).ControlData;
+                var dynmicObj = (PropertyGridDynamicObject)silverFormComponentBase.ControlData;
                 return PartialView("~/Areas/HtmlPage/Views/Page/DynamicObjectPropertiesView.cshtml", dynmicObj);
             }
             return null;

@@ -124,7 +124,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
                     string dimensionType = dimension.DimensionTypeName;
                     // The attribute carries the runtime type's full name, while the visible text
                     // is the display name.
-                    string type = ((object)dimension).GetType().FullName;
+                    string type = dimension.GetType().FullName;
                     // Dimensions without a type name are skipped, so the result can be an empty
                     // string.
                     if(dimensionType != null)

@@ -62,8 +62,8 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
                 DateTimeFormatInfo culture = Helpers.UserSpecificCache.GetUserCulture().DateTimeFormat;
                 // Dates are parsed with the current user's culture, so the client must send them
                 // in that culture's format; an empty value means no bound on that side.
-                DateTime? from = string.IsNullOrEmpty(postedAfter) ? (DateTime?)null : Convert.ToDateTime(postedAfter, culture);
-                DateTime? to = string.IsNullOrEmpty(postedBefore) ? (DateTime?)null : Convert.ToDateTime(postedBefore, culture);
+                DateTime? from = string.IsNullOrEmpty(postedAfter) ? null : Convert.ToDateTime(postedAfter, culture);
+                DateTime? to = string.IsNullOrEmpty(postedBefore) ? null : Convert.ToDateTime(postedBefore, culture);
                 if (!string.IsNullOrEmpty(kbType))
                 {
                     // kbType is a comma-separated list of types; empty or null leaves the filter

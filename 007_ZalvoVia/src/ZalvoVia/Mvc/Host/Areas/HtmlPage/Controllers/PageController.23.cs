@@ -210,10 +210,10 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
                         }
                     }
 
-                    System.Collections.IEnumerable gridDtaSource = arrayData as System.Collections.IEnumerable;
+                    System.Collections.IEnumerable gridDtaSource = arrayData;
                     // If the source is not a List<object>, the formatted rows are used as the
                     // grid's source instead.
-                    List<object> tableDataSrc = gridDtaSource as List<object> ?? ((IEnumerable<object>)data).Cast<object>().ToList();
+                    List<object> tableDataSrc = gridDtaSource as List<object> ?? data.Cast<object>().ToList();
 
                     dataGridControl.SetUpDataGrid(dataGridControl.ComponentId.ToString(), tableDataSrc);
                     returnValue = data;
@@ -228,14 +228,14 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
             Object obj = GetObjectFromFilteredContext(dynamicGridEditorModel.EditingContextId);
             // Adds the object from the editing context as a new row.
             var data = UpdateDynamicDataGridData(dynamicGridEditorModel.ComponentId, dynamicGridEditorModel.FormId, dynamicGridEditorModel.FlowTrackingId, obj);
-            return new DecisionsJsonResult { Data = (object)data };
+            return new DecisionsJsonResult { Data = data };
         }
 
         public JsonResult RemoveSelectedRowsFromDataGrid(DynamicGridEditorModel dynamicGridEditorModel)
         {
             // A null row selects the removal path for the selected indexes.
             var data = UpdateDynamicDataGridData(dynamicGridEditorModel.ComponentId, dynamicGridEditorModel.FormId, dynamicGridEditorModel.FlowTrackingId, null, dynamicGridEditorModel.SelectedRowIndexs);
-            return new DecisionsJsonResult { Data = (object)data };
+            return new DecisionsJsonResult { Data = data };
         }
 
         /// <summary>

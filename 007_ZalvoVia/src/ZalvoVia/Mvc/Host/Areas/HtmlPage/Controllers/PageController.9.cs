@@ -97,7 +97,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers {
 
             int numberOfpage = reportViewContext.PageCount;
 
-            var reportRowDataInDictionary = (dataRows as List<Dictionary<string, object>>).ToArray();
+            var reportRowDataInDictionary = dataRows.ToArray();
 
             // The page index is turned back to 1-based for the client, so service index 2 is
             // reported as page 3.

@@ -42,7 +42,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Models
         public override DataDescription[] LoadDataDescriptions(String path){
             // The user context is read from the current call, so results depend on who is calling,
             // yet the base cache keys only on path.
-            return Helpers.ServiceHolder.ReportService.GetDataDescriptions(ContextHolder.GetCurrentUserContext(), ((BaseReportContext)this.context).ReportContextID, path).ToArray();
+            return Helpers.ServiceHolder.ReportService.GetDataDescriptions(ContextHolder.GetCurrentUserContext(), this.context.ReportContextID, path).ToArray();
         }
 
         internal virtual bool HasField(String fieldName){
