@@ -51,28 +51,28 @@ namespace C1.Silverlight.RichTextBox
       // alone.
       if (a.OldValue is C1RichTextBox)
       {
-        EventHandler<C1TextChangedEventArgs> eventHandler1 = d.GetValue(C1RichTextTool.TextChangedHandlerProperty) as EventHandler<C1TextChangedEventArgs>;
-        if (eventHandler1 != null)
+        EventHandler<C1TextChangedEventArgs> oldTextChangedHandler = d.GetValue(C1RichTextTool.TextChangedHandlerProperty) as EventHandler<C1TextChangedEventArgs>;
+        if (oldTextChangedHandler != null)
         {
-          ((C1RichTextBox) a.OldValue).TextChanged -= new EventHandler<C1TextChangedEventArgs>(eventHandler1.Invoke);
+          ((C1RichTextBox) a.OldValue).TextChanged -= new EventHandler<C1TextChangedEventArgs>(oldTextChangedHandler.Invoke);
           d.ClearValue(C1RichTextTool.TextChangedHandlerProperty);
         }
-        EventHandler eventHandler2 = d.GetValue(C1RichTextTool.SelectionChangedHandlerProperty) as EventHandler;
-        if (eventHandler2 != null)
+        EventHandler oldSelectionChangedHandler = d.GetValue(C1RichTextTool.SelectionChangedHandlerProperty) as EventHandler;
+        if (oldSelectionChangedHandler != null)
         {
-          ((C1RichTextBox) a.OldValue).SelectionChanged -= new EventHandler(eventHandler2.Invoke);
+          ((C1RichTextBox) a.OldValue).SelectionChanged -= new EventHandler(oldSelectionChangedHandler.Invoke);
           d.ClearValue(C1RichTextTool.SelectionChangedHandlerProperty);
         }
-        EventHandler eventHandler3 = d.GetValue(C1RichTextTool.DocumentChangedHandlerProperty) as EventHandler;
-        if (eventHandler3 != null)
+        EventHandler oldDocumentChangedHandler = d.GetValue(C1RichTextTool.DocumentChangedHandlerProperty) as EventHandler;
+        if (oldDocumentChangedHandler != null)
         {
-          ((C1RichTextBox) a.OldValue).DocumentChanged -= new EventHandler(eventHandler3.Invoke);
+          ((C1RichTextBox) a.OldValue).DocumentChanged -= new EventHandler(oldDocumentChangedHandler.Invoke);
           d.ClearValue(C1RichTextTool.DocumentChangedHandlerProperty);
         }
-        EventHandler<C1.Silverlight.PropertyChangedEventArgs<TextViewMode>> eventHandler4 = d.GetValue(C1RichTextTool.ViewModeChangedHandlerProperty) as EventHandler<C1.Silverlight.PropertyChangedEventArgs<TextViewMode>>;
-        if (eventHandler4 != null)
+        EventHandler<C1.Silverlight.PropertyChangedEventArgs<TextViewMode>> oldViewModeChangedHandler = d.GetValue(C1RichTextTool.ViewModeChangedHandlerProperty) as EventHandler<C1.Silverlight.PropertyChangedEventArgs<TextViewMode>>;
+        if (oldViewModeChangedHandler != null)
         {
-          ((C1RichTextBox) a.OldValue).ViewModeChanged -= new EventHandler<C1.Silverlight.PropertyChangedEventArgs<TextViewMode>>(eventHandler4.Invoke);
+          ((C1RichTextBox) a.OldValue).ViewModeChanged -= new EventHandler<C1.Silverlight.PropertyChangedEventArgs<TextViewMode>>(oldViewModeChangedHandler.Invoke);
           d.ClearValue(C1RichTextTool.ViewModeChangedHandlerProperty);
         }
         // Undo and redo are refreshed again once the old editor is gone, so they can drop their
@@ -85,18 +85,18 @@ namespace C1.Silverlight.RichTextBox
         return;
       // Each lambda captures the tool, so every text, selection, document or view-mode event
       // refreshes it.
-      EventHandler<C1TextChangedEventArgs> eventHandler5 = new EventHandler<C1TextChangedEventArgs>((object s, C1TextChangedEventArgs e) => current.Update());
-      element.TextChanged += new EventHandler<C1TextChangedEventArgs>(eventHandler5.Invoke);
-      d.SetValue(C1RichTextTool.TextChangedHandlerProperty, eventHandler5);
-      EventHandler eventHandler6 = (s, e) => current.Update();
-      element.SelectionChanged += new EventHandler(eventHandler6.Invoke);
-      d.SetValue(C1RichTextTool.SelectionChangedHandlerProperty, eventHandler6);
-      EventHandler eventHandler7 = (s, e) => current.Update();
-      element.DocumentChanged += new EventHandler(eventHandler7.Invoke);
-      d.SetValue(C1RichTextTool.DocumentChangedHandlerProperty, eventHandler7);
-      EventHandler<C1.Silverlight.PropertyChangedEventArgs<TextViewMode>> eventHandler8 = (s, e) => current.Update();
-      element.ViewModeChanged += new EventHandler<C1.Silverlight.PropertyChangedEventArgs<TextViewMode>>(eventHandler8.Invoke);
-      d.SetValue(C1RichTextTool.ViewModeChangedHandlerProperty, eventHandler8);
+      EventHandler<C1TextChangedEventArgs> textChangedHandler = new EventHandler<C1TextChangedEventArgs>((object s, C1TextChangedEventArgs e) => current.Update());
+      element.TextChanged += new EventHandler<C1TextChangedEventArgs>(textChangedHandler.Invoke);
+      d.SetValue(C1RichTextTool.TextChangedHandlerProperty, textChangedHandler);
+      EventHandler selectionChangedHandler = (s, e) => current.Update();
+      element.SelectionChanged += new EventHandler(selectionChangedHandler.Invoke);
+      d.SetValue(C1RichTextTool.SelectionChangedHandlerProperty, selectionChangedHandler);
+      EventHandler documentChangedHandler = (s, e) => current.Update();
+      element.DocumentChanged += new EventHandler(documentChangedHandler.Invoke);
+      d.SetValue(C1RichTextTool.DocumentChangedHandlerProperty, documentChangedHandler);
+      EventHandler<C1.Silverlight.PropertyChangedEventArgs<TextViewMode>> viewModeChangedHandler = (s, e) => current.Update();
+      element.ViewModeChanged += new EventHandler<C1.Silverlight.PropertyChangedEventArgs<TextViewMode>>(viewModeChangedHandler.Invoke);
+      d.SetValue(C1RichTextTool.ViewModeChangedHandlerProperty, viewModeChangedHandler);
     }
   }
 }

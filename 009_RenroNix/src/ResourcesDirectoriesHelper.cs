@@ -485,24 +485,24 @@ namespace RenroNix
                     throw new Exception("error reading sql script file : " + scriptFile.FullName, ex);
                 }
                 log.LogDebug("executing sql script");
-                string[] array = new string[] { text };
+                string[] statements = new string[] { text };
                 // With no driver delimiters, the whole file is sent as one command.
                 if (DynamicORM.DatabaseDriver.CommandDelimiters != null)
-                    array = text.Split(DynamicORM.DatabaseDriver.CommandDelimiters, StringSplitOptions.RemoveEmptyEntries);
-                string[] array2 = array;
+                    statements = text.Split(DynamicORM.DatabaseDriver.CommandDelimiters, StringSplitOptions.RemoveEmptyEntries);
+                string[] array2 = statements;
                 for (int i = 0; i < array2.Length; i++)
                 {
-                    string text2 = array2[i];
+                    string statement = array2[i];
                     // Statements that are empty or whitespace-only after splitting are skipped
                     // instead of being sent to the database.
-                    if (string.IsNullOrEmpty(text2.TrimEnd()))
+                    if (string.IsNullOrEmpty(statement.TrimEnd()))
                     {
                         continue;
                     }
-                    log.LogDebug("runnning sql statement :\r\n{0}", text2);
+                    log.LogDebug("runnning sql statement :\r\n{0}", statement);
                     try
                     {
-                        orm.RunCommand(new SqlStatementQuery(text2, false));
+                        orm.RunCommand(new SqlStatementQuery(statement, false));
                     }
                     catch (Exception ex)
                     {

@@ -93,12 +93,12 @@ namespace Decisions.Silverlight.UI.Forms
 				// does not write a partial value back.
 				list.SelectionChanged -= new SelectionChangedEventHandler(OnListSelectionChanged);
 				list.SelectedItems.Clear();
-				IEnumerable<string> list2 = (list.ItemsSource as IEnumerable<string>) ?? new string[0];
+				IEnumerable<string> controlsOnForm = (list.ItemsSource as IEnumerable<string>) ?? new string[0];
 				foreach (string item in (value ?? new string[0]))
 				{
 					// Stored names for controls no longer on the form are dropped, and the trimmed
 					// selection is saved back once.
-					if (list2.Contains(item))
+					if (controlsOnForm.Contains(item))
 						list.SelectedItems.Add(item);
 					else
 						changed = true;

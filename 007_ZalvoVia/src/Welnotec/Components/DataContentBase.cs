@@ -143,21 +143,21 @@ namespace Welnotec.Components
                 return ((this.OutcomePaths ?? new string[0])).Where(p => !usedPaths.Contains(p)).ToArray();
             }
             set {
-                List<string> list1 = new List<string>(this.requiredOnOutputs ?? new string[0]);
-                List<string> list2 = new List<string>(this.optionalOnOutputs ?? new string[0]);
+                List<string> required = new List<string>(this.requiredOnOutputs ?? new string[0]);
+                List<string> optional = new List<string>(this.optionalOnOutputs ?? new string[0]);
                 // Setting paths as not used takes each one out of both required and optional;
                 // values not in either list are ignored.
                 foreach (string str in value ?? new string[0])
                 {
-                    if (list1.Contains(str))
-                        list1.Remove(str);
-                    if (list2.Contains(str))
-                        list2.Remove(str);
+                    if (required.Contains(str))
+                        required.Remove(str);
+                    if (optional.Contains(str))
+                        optional.Remove(str);
                 }
-                if ((this.requiredOnOutputs ?? new string[0]).Length != list1.Count)
-                    this.RequiredOnOutputs = list1.ToArray();
-                if ((this.optionalOnOutputs ?? new string[0]).Length != list2.Count)
-                    this.OptionalOnOutputs = list2.ToArray();
+                if ((this.requiredOnOutputs ?? new string[0]).Length != required.Count)
+                    this.RequiredOnOutputs = required.ToArray();
+                if ((this.optionalOnOutputs ?? new string[0]).Length != optional.Count)
+                    this.OptionalOnOutputs = optional.ToArray();
                 this.OnPropertyChanged("NotUsedOnOutputs");
                 this.OnPropertyChanged("OutcomeScenarios");
             }
@@ -345,9 +345,9 @@ namespace Welnotec.Components
                     source.AddRange(this.RequiredOnOutputs);
                 if (this.OptionalOnOutputs != null && OptionalOnOutputs.Length > 0)
                     source.AddRange(this.OptionalOnOutputs);
-                string[] array1 = source.ToArray();
+                string[] selectedPaths = source.ToArray();
                 // No name or no selected paths means no scenarios at all.
-                if (string.IsNullOrEmpty(dataName) || array1.Length == 0) return new OutcomeScenarioData[0];
+                if (string.IsNullOrEmpty(dataName) || selectedPaths.Length == 0) return new OutcomeScenarioData[0];
                    bool isThreeState = false;
                     Type innerType = typeof (DT);
                     // Nullable DT is described by its inner type marked as three-state. A checkbox

@@ -159,7 +159,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
             // of adding a second one.
             foreach (DataPair dataPair in filters)
             {
-                var columnDataPair = currentFilterValues.FirstOrDefault(dataPair1 => dataPair1.Name == dataPair.Name);
+                var columnDataPair = currentFilterValues.FirstOrDefault(existing => existing.Name == dataPair.Name);
                 if (columnDataPair != null)
                 {
                     // The list is a new List, but its elements are the same DataPair objects as in
