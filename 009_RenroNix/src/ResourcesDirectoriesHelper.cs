@@ -489,10 +489,9 @@ namespace RenroNix
                 // With no driver delimiters, the whole file is sent as one command.
                 if (DynamicORM.DatabaseDriver.CommandDelimiters != null)
                     statements = text.Split(DynamicORM.DatabaseDriver.CommandDelimiters, StringSplitOptions.RemoveEmptyEntries);
-                string[] array2 = statements;
-                for (int i = 0; i < array2.Length; i++)
+                for (int i = 0; i < statements.Length; i++)
                 {
-                    string statement = array2[i];
+                    string statement = statements[i];
                     // Statements that are empty or whitespace-only after splitting are skipped
                     // instead of being sent to the database.
                     if (string.IsNullOrEmpty(statement.TrimEnd()))

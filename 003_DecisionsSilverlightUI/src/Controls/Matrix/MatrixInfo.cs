@@ -156,9 +156,8 @@ namespace Decisions.Silverlight.UI.Controls.Matrix
             Queue<HeaderInfo> queue = new Queue<HeaderInfo>();
             foreach (var row in headers)
             {
-                var tmp = row;
-                maxLevel = Math.Max(maxLevel, tmp.Level);
-                queue.Enqueue(tmp);
+                maxLevel = Math.Max(maxLevel, row.Level);
+                queue.Enqueue(row);
             }
             while (queue.Count > 0)
             {
@@ -193,8 +192,7 @@ namespace Decisions.Silverlight.UI.Controls.Matrix
             var queue = new Queue<HeaderInfo>();
             foreach (var row in headers)
             {
-                var tmp = row;
-                queue.Enqueue(tmp);
+                queue.Enqueue(row);
             }
             while (queue.Count > 0)
             {

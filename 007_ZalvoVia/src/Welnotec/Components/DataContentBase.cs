@@ -418,10 +418,8 @@ namespace Welnotec.Components
                         this.isFirstConsume = false;
                         if (convertedObj != null)
                         {
-                            DataContentBase<CT, DT> dataContentBase = this;
-                            DT obj1;
-                            lastSetValue = (obj1 = (DT) convertedObj);
-                            dataContentBase.SetValue(obj1);
+                            lastSetValue = (DT) convertedObj;
+                            SetValue(lastSetValue);
                         }
                         else
                             SetValue(lastSetValue);

@@ -285,7 +285,6 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
 				bytes2 = ms.ToArray();
 			}
 			var guid2 = FileHolder.StorInSession(new FileData(Request["qqfile"], bytes2),"");
-			var tmp = Request["qqfile"].Remove(0);
 			return new JsonResult { Data = new { id = guid2, size = bytes2.Length } };
 		}
 		public ActionResult UploadFileAndReturnResult(string actionUniqueId)
@@ -301,7 +300,6 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
 			}
 			string base64filestring = System.Convert.ToBase64String(bytes, 0, bytes.Length);
 			List<string> data = new List<string>() { Request["qqfile"], base64filestring, Convert.ToString(bytes.Length) };
-			var tmp = Request["qqfile"].Remove(0);
 			return new JsonResult { Data = data, MaxJsonLength = Int32.MaxValue, JsonRequestBehavior = JsonRequestBehavior.AllowGet };
 		}
 
