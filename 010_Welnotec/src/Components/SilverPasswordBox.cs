@@ -37,7 +37,7 @@ namespace Welnotec.Components
             }
         }
         [PropertyClassification(6, "Passowrd Minimum Length", new string[] { "Data" })]
-        [NumberAboveRule(-1)]
+        [NumberAboveRule(SilverPasswordBox.Minimum_Length)]
         [WritableValue()]
         [NumberBelowRule(SilverPasswordBox.Maximum_Length)]
         public int MinimumLength
@@ -57,7 +57,7 @@ namespace Welnotec.Components
 
         }
         [PropertyClassification(7, "Password Maximum Length", new string[] { "Data" })]
-        [NumberAboveRule(-1)]
+        [NumberAboveRule(SilverPasswordBox.Minimum_Length)]
         [WritableValue()]
         [NumberBelowRule(SilverPasswordBox.Maximum_Length)]
         public int MaximumLength

@@ -18,12 +18,12 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Models
         public double Height;
 
         /// <summary>
-        /// The constructor overwrites these field values with 3. Any value set here is never seen
+        /// The constructor overwrites these field values with Stretch. Any value set here is never seen
         /// after construction.
         /// </summary>
-        public TemplateHorizontalAlignment HorizontalContentAlignment = (TemplateHorizontalAlignment)1;
+        public TemplateHorizontalAlignment HorizontalContentAlignment = TemplateHorizontalAlignment.Center;
 
-        public TemplateVerticalAlignment VerticalContentAlignment = (TemplateVerticalAlignment)1;
+        public TemplateVerticalAlignment VerticalContentAlignment = TemplateVerticalAlignment.Center;
 
         /// <summary>
         /// Starts as an empty string, not null.
@@ -32,8 +32,8 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Models
 
         public SilverImage()
         {
-            HorizontalContentAlignment = (TemplateHorizontalAlignment)3;
-            VerticalContentAlignment = (TemplateVerticalAlignment)3;
+            HorizontalContentAlignment = TemplateHorizontalAlignment.Stretch;
+            VerticalContentAlignment = TemplateVerticalAlignment.Stretch;
         }
 
         public Stretch ImageStretch { get; set; }
