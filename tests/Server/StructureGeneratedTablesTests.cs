@@ -19,7 +19,7 @@ namespace Tests.Server
 
     /// <summary>The boot step CheckStructureGeneratedTables. Needs the local PostgreSQL.</summary>
     [Collection("Server")]
-    public class MoreBootStepsTests
+    public class StructureGeneratedTablesTests
     {
         [Fact]
         public void GeneratedTablesAreMadeForStructuresWhoseTypeIsLoaded()
