@@ -38,7 +38,7 @@ using PortalContexts = ZalvoVia.Mvc.Host.Models.PropertyGrid.DynamicObjectContex
 namespace Tests.Portal
 {
     /// <summary>
-    /// PageController's folder parts and editors (PageController.6/.20/.22/.23) as MVC calls them: a request of the
+    /// PageController's folder parts and editors (PageController.FolderParts/.KnowledgeBaseAndDownloads/.ContactDetails/.DataGridRows) as MVC calls them: a request of the
     /// logged-in default administrator, the core's services hosted as the server hosts them. Needs the local PostgreSQL.
     /// </summary>
     [Collection("Server")]

@@ -20,7 +20,7 @@ namespace Tests.Portal
 {
     /// <summary>
     /// A report's row actions, its text, rich text and cells output, the text search and chart series through PageController
-    /// as MVC calls it (PageController.7/.8/.9/.10). Needs the local PostgreSQL.
+    /// as MVC calls it (PageController.ReportRowActions/.TextOutputs/.OutputFilters/.ChartData). Needs the local PostgreSQL.
     /// </summary>
     [Collection("Server")]
     public class PageReportOutputTests

@@ -17,7 +17,7 @@ using ZalvoVia.Security;
 namespace Tests.Portal
 {
     /// <summary>
-    /// Running a report through PageController as MVC calls it (PageController.3/.4/.5/.12/.13): its rows built from stored
+    /// Running a report through PageController as MVC calls it (PageController.ReportRows/.ReportGrid/.ReportPicker/.ColumnsAndFilters/.ReportLoading): its rows built from stored
     /// entities, sorted, grouped, filtered and paged, its viewer, picker and column editor. Needs the local PostgreSQL.
     /// </summary>
     [Collection("Server")]

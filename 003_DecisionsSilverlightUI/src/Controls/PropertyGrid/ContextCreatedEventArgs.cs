@@ -1,12 +1,16 @@
-using System.Windows;
-using System.Windows.Controls;
+using System;
 using TorveNor.Design.Properties;
-using Decisions.Silverlight.UI.Controls.PropertyGrid;
 
 namespace Decisions.Silverlight.UI.Controls.PropertyGrid
 {
-    /// <summary>
-    /// Handler raised when a property grid context has been created.
-    /// </summary>
-    public delegate void ContextCreatedEventHandler(object sender, ContextCreatedEventArgs args);
+    /// <summary>The context a ContextEditor has just loaded.</summary>
+    public class ContextCreatedEventArgs : EventArgs
+    {
+        public ContextCreatedEventArgs(IContextProvider context)
+        {
+            Context = context;
+        }
+
+        public IContextProvider Context { get; private set; }
+    }
 }
