@@ -1,5 +1,5 @@
 #!/bin/bash
-# Installs Debian's slapd as the directory 005_ActiveDirectory talks to, on 127.0.0.1:389
+# Installs Debian's slapd as the directory ActiveDirectory talks to, on 127.0.0.1:389
 # (suffix dc=corp,dc=local, admin cn=admin,dc=corp,dc=local / admin), adds the AD-style
 # schema of scripts/ldap/adschema.ldif and the OU/user of scripts/ldap/users.ldif, and starts it.
 # Safe to run twice.

@@ -1,6 +1,6 @@
 #!/bin/bash
 # Installs PostgreSQL (Debian) when missing and starts a local cluster on 127.0.0.1:5432 with the user,
-# password and database that 009_RenroNix/Settings.xml names (safe to run twice).
+# password and database that RenroNix/Settings.xml names (safe to run twice).
 set -e
 DB_USER=${DB_USER:-renronix}
 DB_PASSWORD=${DB_PASSWORD:-renronix}

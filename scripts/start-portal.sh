@@ -1,5 +1,5 @@
 #!/bin/bash
-# Starts the web portal (007_ZalvoVia) on http://127.0.0.1:<port>/ (default 8080) in the stand-in ASP.NET host
+# Starts the web portal (ZalvoVia) on http://127.0.0.1:<port>/ (default 8080) in the stand-in ASP.NET host
 # (stubs/AspNetHost), building what changed first. Runs until stopped (Ctrl-C).
 set -e
 cd "$(dirname "$0")/.."
@@ -7,30 +7,30 @@ port="${1:-8080}"
 export MONO_IOMAP=all
 bash scripts/setup.sh
 
-# PostgreSQL and the server (009_RenroNix) that the portal talks to: the server's control instance hosts the core's
+# PostgreSQL and the server (RenroNix) that the portal talks to: the server's control instance hosts the core's
 # services on http://127.0.0.1:<HttpEndpointPort>/<VirtualDirectoryName>/<DefaultInstanceName>/API/ (Settings.xml).
 [ -f run/server.lock ] && kill -0 "$(cat run/server.lock)" 2>/dev/null || bash scripts/start-server.sh
 # The portal's start asks the server configuration service (ServerConfigurationAddress:ServerConfigurationPort) for its
 # configuration, and fails for good when it is not open yet: wait until the server's control instance has opened it.
-setting() { sed -n "s:.*<$1>\(.*\)</$1>.*:\1:p" 009_RenroNix/Settings.xml; }
+setting() { sed -n "s:.*<$1>\(.*\)</$1>.*:\1:p" RenroNix/Settings.xml; }
 configuration="/dev/tcp/$(setting ServerConfigurationAddress)/$(setting ServerConfigurationPort)"
 for i in $(seq 300); do
   (exec 3<>"$configuration") 2>/dev/null && break
-  [ $i = 300 ] && { echo "the server did not open it: see 009_RenroNix/bin/Debug/Logs"; exit 1; }
+  [ $i = 300 ] && { echo "the server did not open it: see RenroNix/bin/Debug/Logs"; exit 1; }
   sleep 1
 done
 
 dotnet build stubs/AspNetHost/AspNetHost.csproj -nologo -v q
-dotnet build 007_ZalvoVia/ZalvoVia.csproj -nologo -v q
+dotnet build ZalvoVia/ZalvoVia.csproj -nologo -v q
 
 # The portal reads the server's settings (where the server configuration service and the services are) from its
 # own folder; ThemeData/ receives the generated theme CSS; the start requires the KnownTypes folder of the server's
 # default instance (Global.asax.cs), which the server's web-host deployment fills.
-cp 009_RenroNix/Settings.xml 007_ZalvoVia/Settings.xml
+cp RenroNix/Settings.xml ZalvoVia/Settings.xml
 instance=$(setting DefaultInstanceName)
-mkdir -p 007_ZalvoVia/ThemeData "007_ZalvoVia/Instances/${instance:-Control}/KnownTypes"
+mkdir -p ZalvoVia/ThemeData "ZalvoVia/Instances/${instance:-Control}/KnownTypes"
 
-mono stubs/AspNetHost/bin/Debug/AspNetHost.exe 007_ZalvoVia "$port" &
+mono stubs/AspNetHost/bin/Debug/AspNetHost.exe ZalvoVia "$port" &
 host=$!
 trap 'kill $host 2>/dev/null' EXIT INT TERM
 

@@ -1,14 +1,14 @@
 #!/bin/bash
-# Builds the server (009_RenroNix) and starts it under mono-service.
-# Its log: 009_RenroNix/bin/Debug/Logs/Server.log (host instance), Logs/Decisions.CONTROLINSTANCE.log (control instance).
+# Builds the server (RenroNix) and starts it under mono-service.
+# Its log: RenroNix/bin/Debug/Logs/Server.log (host instance), Logs/Decisions.CONTROLINSTANCE.log (control instance).
 # Stop it (runs OnStop): kill $(cat run/server.lock)
 set -e
 cd "$(dirname "$0")/.."
 bash scripts/setup.sh
 bash scripts/start-db.sh
-dotnet build 009_RenroNix/RenroNix.csproj -nologo -v q
+dotnet build RenroNix/RenroNix.csproj -nologo -v q
 bash scripts/register-webhost.sh
-bin="$PWD/009_RenroNix/bin/Debug"
+bin="$PWD/RenroNix/bin/Debug"
 mkdir -p run
 # mono-service refuses to start (exit 1, no message) while the lock file of a server that ended without its stop is there
 [ -f run/server.lock ] && ! kill -0 "$(cat run/server.lock)" 2>/dev/null && rm run/server.lock

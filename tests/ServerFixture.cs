@@ -35,7 +35,7 @@ namespace Tests
             InstanceType.ControlInstance, null, new EndPointDefinition[0], Settings.GetSettings().VirtualDirectoryName, -1);
 
         /// <summary>The portal's ThemeData folder, where the tests' portal and the theme service write stylesheets.</summary>
-        static readonly string themes = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../007_ZalvoVia/ThemeData"));
+        static readonly string themes = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../ZalvoVia/ThemeData"));
 
         /// <summary>ThemeData's stylesheets as the tests found them (null: no folder).</summary>
         readonly Dictionary<string, byte[]> themeFiles = Directory.Exists(themes) ? Directory.GetFiles(themes).ToDictionary(f => f, File.ReadAllBytes) : null;
@@ -60,7 +60,7 @@ namespace Tests
         /// <summary>The portal's folder as the application's (what ASP.NET's host sets): System.Web reads its Web.config and views there.</summary>
         internal static void UsePortalFolder()
         {
-            AppDomain.CurrentDomain.SetData(".appPath", Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../007_ZalvoVia/")));
+            AppDomain.CurrentDomain.SetData(".appPath", Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../ZalvoVia/")));
             AppDomain.CurrentDomain.SetData(".appVPath", "/");
             AppDomain.CurrentDomain.SetData(".hostingVirtualPath", "/");
             AppDomain.CurrentDomain.SetData(".hostingInstallDir", Path.GetDirectoryName(typeof(object).Assembly.Location));

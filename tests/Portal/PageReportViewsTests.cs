@@ -166,7 +166,7 @@ namespace Tests.Portal
             using (var xlsx = System.IO.Compression.ZipFile.OpenRead(print("xls") + "xlsx"))
             using (var sheet = new StreamReader(xlsx.GetEntry("xl/worksheets/sheet1.xml").Open()))
                 Assert.Contains("<t>Ann</t>", sheet.ReadToEnd());
-            Assert.Contains(typeof(PDFCreator.PDFExportRenderer), TorveNor.Utilities.TypeUtilities.FindAllPublicTypes(typeof(IPDFExportRenderer))); // loaded, as the server loads 012
+            Assert.Contains(typeof(PDFCreator.PDFExportRenderer), TorveNor.Utilities.TypeUtilities.FindAllPublicTypes(typeof(IPDFExportRenderer))); // loaded, as the server loads PDFCreator
             Assert.StartsWith("%PDF-", File.ReadAllText(print("pdf") + "pdf"));
         }
 

@@ -12,7 +12,7 @@ using Xunit;
 namespace Tests.Portal
 {
     /// <summary>
-    /// The portal as it runs: the stand-in ASP.NET host (stubs/AspNetHost) serving 007_ZalvoVia in a process of its own,
+    /// The portal as it runs: the stand-in ASP.NET host (stubs/AspNetHost) serving ZalvoVia in a process of its own,
     /// its settings pointing at this test's server (the core services of the "Server" collection, and the server
     /// configuration service opened here in a domain of its own). Needs the local PostgreSQL of scripts/start-db.sh.
     /// </summary>
@@ -50,7 +50,7 @@ namespace Tests.Portal
             Directory.CreateDirectory(Path.Combine(dir, "Instances", Settings.GetSettings().DefaultInstanceName, "KnownTypes"));
             Directory.CreateDirectory(Path.Combine(dir, "ThemeData"));
             foreach (string name in new[] { "Web.config", "Global.asax", "Views", "Areas", "bin" })
-                Process.Start("ln", string.Format("-s \"{0}\" \"{1}\"", Path.Combine(root, "007_ZalvoVia", name), Path.Combine(dir, name))).WaitForExit();
+                Process.Start("ln", string.Format("-s \"{0}\" \"{1}\"", Path.Combine(root, "ZalvoVia", name), Path.Combine(dir, name))).WaitForExit();
             string settings = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Settings.xml"));
             File.WriteAllText(Path.Combine(dir, "Settings.xml"), Regex.Replace(settings, "<ServerConfigurationPort>\\d*</ServerConfigurationPort>",
                 "<ServerConfigurationPort>" + configurationPort + "</ServerConfigurationPort>"));

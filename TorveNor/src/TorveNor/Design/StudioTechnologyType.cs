@@ -1,6 +1,6 @@
 namespace TorveNor.Design
 {
-    /// <summary>The UI the designer studio runs in: the Silverlight UI (003) or the HTML portal.</summary>
+    /// <summary>The UI the designer studio runs in: the Silverlight UI (Decisions.Silverlight.UI) or the HTML portal.</summary>
     public enum StudioTechnologyType
     {
         Silverlight,

@@ -117,7 +117,7 @@ namespace Welnotec.Designers.Forms.Containers
     public sealed class SilverGridRow : SilverGridLayoutEntity { }
 }
 
-#if WELNOTEC010_COPIES // copies: built from 007/src/Welnotec (ComponentEnums.cs, PageEnums.cs, a file per class) and 007/src/Decisions; SilverHorizontalStack from 011
+#if WELNOTEC010_COPIES // copies: built from ZalvoVia/src/Welnotec (ComponentEnums.cs, PageEnums.cs, a file per class) and ZalvoVia/src/Decisions; SilverHorizontalStack from 011
 namespace Welnotec.Components
 {
     /// <summary>
@@ -578,7 +578,7 @@ namespace Welnotec.Designers.Forms.Containers
 #endif
 namespace Welnotec.Components.Page.ReportViewer
 {
-#if WELNOTEC010_COPIES // copies: built from 007/src/Welnotec (ComponentEnums.cs, PageEnums.cs, a file per class) and 007/src/Decisions
+#if WELNOTEC010_COPIES // copies: built from ZalvoVia/src/Welnotec (ComponentEnums.cs, PageEnums.cs, a file per class) and ZalvoVia/src/Decisions
     public class TextOutputReportViewer : ReportViewerPart
     {
     }
@@ -700,7 +700,7 @@ namespace Welnotec.Components.Page.ReportViewer
     }
 }
 
-#if WELNOTEC010_COPIES // copies: built from 007/src/Welnotec (ComponentEnums.cs, PageEnums.cs, a file per class) and 007/src/Decisions
+#if WELNOTEC010_COPIES // copies: built from ZalvoVia/src/Welnotec (ComponentEnums.cs, PageEnums.cs, a file per class) and ZalvoVia/src/Decisions
 namespace Welnotec.Components.Page.Charts
 {
     public enum ChartDataSourceMode
@@ -780,7 +780,7 @@ namespace Welnotec.Components.Page.Components
     }
 }
 
-#if WELNOTEC010_COPIES // copies: built from 007/src/Welnotec (ComponentEnums.cs, PageEnums.cs, a file per class) and 007/src/Decisions
+#if WELNOTEC010_COPIES // copies: built from ZalvoVia/src/Welnotec (ComponentEnums.cs, PageEnums.cs, a file per class) and ZalvoVia/src/Decisions
 namespace Welnotec.Components.Page
 {
     public enum FolderButtonType

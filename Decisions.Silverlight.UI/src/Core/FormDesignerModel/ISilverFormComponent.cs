@@ -99,7 +99,7 @@ namespace Decisions.Silverlight.UI.Core.FormDesignerModel
         void Paste(ISilverFormComponent component);
     }
 
-#if SILVERLIGHT_UI_COPIES // copy: built in 007_ZalvoVia (Decisions/Silverlight/UI/Core/FormDesignerModel/FormDesignerInterfaces.cs)
+#if SILVERLIGHT_UI_COPIES // copy: built in ZalvoVia (Decisions/Silverlight/UI/Core/FormDesignerModel/FormDesignerInterfaces.cs)
     /// <summary>
     /// Must be implemented by anything that wants to provide the list of outcomes for a Form.  Subordinate components need to do
     /// this sometimes, also.
@@ -146,7 +146,7 @@ namespace Decisions.Silverlight.UI.Core.FormDesignerModel
     };
 
 
-#if SILVERLIGHT_UI_COPIES // copies: built in 007_ZalvoVia (Decisions/Silverlight/UI/Core/FormDesignerModel/FormDesignerInterfaces.cs)
+#if SILVERLIGHT_UI_COPIES // copies: built in ZalvoVia (Decisions/Silverlight/UI/Core/FormDesignerModel/FormDesignerInterfaces.cs)
     /// <summary>
     /// This interface allows for the implementing object to get data from other data producers and determine which will produce data on the output path.
     /// As a rule if you implement this interface you must immediately submit a call to SubmitProducedData after this method returns.
