@@ -160,7 +160,7 @@ namespace RenroNix
                     WCFServiceManager.GetInstance().RegisterService("ServiceInstaller", service, typeof(IServiceInstaller), new EndPointDefinition[] { Settings.GetSettings().InitializationEndPoint }, false);
                     // The fetcher is not added to infoList; only the installer and the non-ping
                     // admin services are. The list is filled but is not read later in this method.
-                    infoList.Add(new ServiceInfo("ServiceInstaller", typeof(ServiceHostManager).FullName, typeof(IServiceInstaller).FullName, (BasicHTTPEndPointDefinition)null, null));//Don't add the http endpoint here
+                    infoList.Add(new ServiceInfo("ServiceInstaller", typeof(ServiceHostManager).FullName, typeof(IServiceInstaller).FullName, null, null));//Don't add the http endpoint here
 				}
 				catch (Exception ex)
 				{
@@ -200,7 +200,7 @@ namespace RenroNix
 					}
 					// The ping service is hosted but left out of the info list.
 					if (t != typeof (IPingService))
-					    infoList.Add(new ServiceInfo(aras[0].Name, type.FullName, t.FullName, (BasicHTTPEndPointDefinition)null, null));//Don't add the http endpoint here
+					    infoList.Add(new ServiceInfo(aras[0].Name, type.FullName, t.FullName, null, null));//Don't add the http endpoint here
 					#endregion
 				}
 

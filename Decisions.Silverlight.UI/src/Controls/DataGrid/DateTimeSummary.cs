@@ -22,7 +22,7 @@ namespace Decisions.Silverlight.UI.Controls.DataGrid
                     long avg = Sum.Value / dateCount * 1000L;
                     // Returns null instead of letting a negative average make DateTime throw.
                     return avg < DateTime.MinValue.Ticks
-                        ? (DateTime?)null
+                        ? null
                         : new DateTime(avg);
                 }
                 else
@@ -57,7 +57,7 @@ namespace Decisions.Silverlight.UI.Controls.DataGrid
             // Since the DateTime's can get really big, ticks overflow,
             // so scale the ticks down before calculating sum/avg.
             Sum = Sum == null
-                ? (long?)(dt.Ticks / 1000L)
+                ? dt.Ticks / 1000L
                 : Sum + dt.Ticks / 1000L;
             dateCount++;
 

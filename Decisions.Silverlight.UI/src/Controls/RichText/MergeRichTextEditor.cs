@@ -157,7 +157,7 @@ namespace Decisions.Silverlight.UI.Controls.RichText
                 height = Math.Max(child.LineHeight * child.FontSize, height);
                 if (child.Children.Count > 0)
                 {
-                    height = Math.Max(GetMaxHeight((C1TextElement)child), height);
+                    height = Math.Max(GetMaxHeight(child), height);
                 }
             }
             return height;

@@ -101,7 +101,7 @@ namespace Welnotec.Components
 		protected override void SetValue(DateTime value)
 		{
             // MinValue means no input and is replaced by DefaultValue, which is never MinValue.
-            ConsumeDataReturnValue = value == DateTime.MinValue ? DefaultValue : (object)value;
+            ConsumeDataReturnValue = value == DateTime.MinValue ? DefaultValue : value;
 		}
     }
 }

@@ -62,7 +62,7 @@ namespace Welnotec.Components{
         private TorveNor.Design.Report.TextAlignment rowTextAlignment;
         [PropertyClassification(0, "Columns", new string[] { "Column Information" })]
         [TorveNor.Design.ConfigurationStorage.Attributes.WritableValue]
-        [PropertyHiddenByValue("Type", (object)null, true)]
+        [PropertyHiddenByValue("Type", null, true)]
         [GridColumnEditor("Fields", "FieldTypes")]
         public GridColumn[] Columns
         {

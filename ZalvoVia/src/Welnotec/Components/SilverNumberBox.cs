@@ -541,7 +541,7 @@ namespace Welnotec.Components
             // a null value gives 0.
             if (!string.IsNullOrEmpty(this.DataName) && data.ContainsKey(this.DataName))
             {
-                var val = data[this.DataName] != null ? (double)Convert.ToDouble(data[this.DataName]) : (double)0;
+                var val = data[this.DataName] != null ? (double)Convert.ToDouble(data[this.DataName]) : 0;
                 this.ValueObject = val;
             }
             else

@@ -145,16 +145,16 @@ namespace Welnotec.Components.OpenURLComponents
                 if (data.ContainsKey(this.DataName))
                 {
                     object obj = data[this.DataName];
-                    this.ConsumeDataReturnValue = obj != null ? (object) obj.ToString() : (object) string.Empty;
+                    this.ConsumeDataReturnValue = obj != null ? obj.ToString() : string.Empty;
                 }
                 else
                 {
-                    this.ConsumeDataReturnValue = (object) string.Empty;
+                    this.ConsumeDataReturnValue = string.Empty;
                 }
             }
             else
             {
-                this.ConsumeDataReturnValue = (object) this.URL;
+                this.ConsumeDataReturnValue = this.URL;
             }
         }
 
@@ -167,7 +167,7 @@ namespace Welnotec.Components.OpenURLComponents
                         new DataDescription((DecisionsType) typeof (string),
                             this.dataName, false, false, true)
                     };
-                return (DataDescription[]) null;
+                return null;
             }
         }
         #endregion

@@ -381,7 +381,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
                                 rawString.Append(endOfStartOrEndTag);
                                 var nativeType = childNode.Type as DecisionsNativeType;
                                 if (nativeType != null)
-                                    rawString.Append(HttpUtility.HtmlEncode(GetDefault(TypeUtilities.FindTypeByFullName(nativeType.FullName, true), (DataPair)null)));
+                                    rawString.Append(HttpUtility.HtmlEncode(GetDefault(TypeUtilities.FindTypeByFullName(nativeType.FullName, true), null)));
                                 else
                                     rawString.Append("null");
                                 // This closing tag is built from a literal "</" instead of

@@ -74,7 +74,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
         private FilteredContextProvider GetContextProviderForReportRow(object obj, string[] selectedColumns)
         {
             IContextProvider baseContextProvider = (obj is DynamicObject)
-                                                    ? (IContextProvider) new TorveNor.Design.Properties.DynamicObjectContextProvider((DynamicObject) obj)
+                                                    ? new TorveNor.Design.Properties.DynamicObjectContextProvider((DynamicObject) obj)
                                                     : new ReflectionContextProvider(obj);
             FilteredContextProvider contextProvider = new FilteredContextProvider(
                 (contextProviderObj, path) => selectedColumns.Contains(path[0]), baseContextProvider, true);
@@ -344,7 +344,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
                 SetValue(editingContextId, path, memoryStream.ToArray());
             }
 
-            float contentLengthInBytes = (float)buffer.Length;
+            float contentLengthInBytes = buffer.Length;
             float contentLengthInKB = (float)contentLengthInBytes / 1024;
             string valueToDisplay = (contentLengthInBytes > (10 * 1024)) ? Math.Round(contentLengthInKB) + "K" : (float)(Math.Round(contentLengthInKB, 2)) + "K";
             return Json(valueToDisplay);

@@ -62,7 +62,7 @@ namespace ZalvoVia.MVC.Host.Controllers
 
             InitializeViewBag();
             items.Clear();
-            var model = new IndexViewModel(parameter == null ? (ChromeSetting?)null : parameter.Chrome);
+            var model = new IndexViewModel(parameter == null ? null : parameter.Chrome);
             model.UrlParameters = parameter;
 
             if (parameter != null)

@@ -276,7 +276,7 @@ namespace ZalvoVia.Mvc.Host.Helpers
             if (string.IsNullOrEmpty(configurationId))
                 return null;
             UserCustomPageInfo[] userCustomPages = GetUserCustomPages();
-            UserCustomPageInfo userCustomPageInfo = (userCustomPages ?? new UserCustomPageInfo[0]).FirstOrDefault<UserCustomPageInfo>((Func<UserCustomPageInfo, bool>)(c => c.OriginalElementConfigurationId == configurationId));
+            UserCustomPageInfo userCustomPageInfo = (userCustomPages ?? new UserCustomPageInfo[0]).FirstOrDefault<UserCustomPageInfo>(c => c.OriginalElementConfigurationId == configurationId);
             if (userCustomPageInfo != null)
             {
                 byte[] pageConfigurationData = GetValue(userCustomPageInfo.OriginalElementConfigurationId) as byte[];

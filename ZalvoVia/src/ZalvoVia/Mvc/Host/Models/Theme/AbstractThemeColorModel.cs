@@ -98,7 +98,7 @@ namespace ZalvoVia.Mvc.Host.Models.Theme
             System.Drawing.Color c = System.Drawing.ColorTranslator.FromHtml(color);
             // Alpha is scaled from 0–255 to 0–1 with decimal arithmetic. For example, A=128 gives
             // 128/255, about 0.50196.
-            return String.Format(System.Globalization.CultureInfo.InvariantCulture, "rgba({0}, {1}, {2}, {3})", c.R, c.G, c.B, ((decimal)c.A) / 255.0m);
+            return String.Format(System.Globalization.CultureInfo.InvariantCulture, "rgba({0}, {1}, {2}, {3})", c.R, c.G, c.B, c.A / 255.0m);
         }
         protected Func<string> _colorFunc;
         protected ThemeData _themeData;

@@ -68,7 +68,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers {
                 // otherwise the page with the lowest Order is used.
                 page = pages.FirstOrDefault(p => String.Equals(p.DeviceType, "Any", StringComparison.CurrentCultureIgnoreCase) || String.Equals(p.DeviceType, Utilities.CurrentDeviceType, StringComparison.CurrentCultureIgnoreCase)) ?? pages.OrderBy(p => p.Order).FirstOrDefault();
                 if (page != null)
-                    firstPage = ((ViewPageData)page).ViewPageName;
+                    firstPage = page.ViewPageName;
             }
 
             // If no page matches, firstPage stays empty and Index gets an empty page name.

@@ -69,7 +69,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
             // filter and sort them without loading them again.
             ControlDataCache.Store(Designer_Folder_Prefix + folderId, new ControlDataModel() { Model = designerFolderItems, FolderId = folderId });
             var viewmodel =
-                (DesignerFilteredModel)DesignerFilter(instanceId, folderId, "Name", designerFolderItems);
+                DesignerFilter(instanceId, folderId, "Name", designerFolderItems);
 
             // These strings must match the case labels in DesignerFilter exactly, or the chosen
             // sort is ignored.
@@ -112,7 +112,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
                     ElementType.Subprocess, ElementType.Flowchart, ElementType.Interactive,
                     ElementType.Rule, ElementType.Report, ElementType.ServiceProvider, ElementType.Integration,
                     ElementType.DataType, ElementType.Stage, ElementType.Event, ElementType.Widget
-                }.Select((et) => ((ElementType)et).ToString()).ToArray();
+                }.Select((et) => et.ToString()).ToArray();
 
             // Used the to find the item type's count for filtering type
             foreach (var designerFolderItem in designerFolderItems)
@@ -303,8 +303,8 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
             // the parameter null, and DesignerFilter then skips name and tag matching.
             var viewModel =
                 (String.IsNullOrEmpty(searchText)) ?
-                    (DesignerFilteredModel)DesignerFilter(instanceId, folderid, sortby, itemsList, filterby_result, filterbytag_result) :
-                    (DesignerFilteredModel)DesignerFilter(instanceId, folderid, sortby, itemsList, filterby_result, filterbytag_result, searchText);
+                    DesignerFilter(instanceId, folderid, sortby, itemsList, filterby_result, filterbytag_result) :
+                    DesignerFilter(instanceId, folderid, sortby, itemsList, filterby_result, filterbytag_result, searchText);
 
             viewModel.FolderId = folderid;
             viewModel.ComponentId = componentid;
@@ -324,8 +324,8 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
 
             DesignerFilteredModel viewmodel =
                 (String.IsNullOrEmpty(searchText)) ?
-                (DesignerFilteredModel)DesignerFilter(instanceId, folderid, sortby, designerFolderItems, filterby_result,filterbytag_result) :
-                (DesignerFilteredModel)DesignerFilter(instanceId, folderid, sortby, designerFolderItems, filterby_result,filterbytag_result, searchText);
+                DesignerFilter(instanceId, folderid, sortby, designerFolderItems, filterby_result,filterbytag_result) :
+                DesignerFilter(instanceId, folderid, sortby, designerFolderItems, filterby_result,filterbytag_result, searchText);
 
             viewmodel.currentPage = currentpage;
             viewmodel.numberOfPages = totalPages;

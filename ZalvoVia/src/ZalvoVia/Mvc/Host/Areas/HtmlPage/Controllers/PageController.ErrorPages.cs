@@ -306,7 +306,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
             // The error view is sent with status 500 so that clients treat the response as a
             // failure.
             Response.StatusCode = 500;
-            return View("CommonErrorPage", (object)model);
+            return View("CommonErrorPage", model);
 
         }
 

@@ -323,7 +323,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
         {
             CalenderModel _calendarModel = date.HasValue ? new CalenderModel(date) : new CalenderModel();
             DateTime firstDateOfMonth = _calendarModel.FirstDateOfMonth();
-            int previousMonthDays = (int)_calendarModel.PreviousMonthDays(firstDateOfMonth);
+            int previousMonthDays = _calendarModel.PreviousMonthDays(firstDateOfMonth);
             DateTime calendarBeginDate;
             // The grid normally starts on the first weekday slot before the 1st of the month by
             // stepping back previousMonthDays. For the earliest representable month, stepping back
@@ -359,7 +359,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
                 // DateTime date, so AddDays cannot overflow past DateTime.MaxValue.
                 if (lastDate.HasValue && DateTime.Compare(lastDate.Value, calendarBeginDate) > 0)
                 {
-                    calendarBeginDate = _calendarModel.Calendar.AddDays(((DateTime)calendarBeginDate), 1);
+                    calendarBeginDate = _calendarModel.Calendar.AddDays(calendarBeginDate, 1);
                 }
             }
             _calendarModel.InstanceId = instanceId;

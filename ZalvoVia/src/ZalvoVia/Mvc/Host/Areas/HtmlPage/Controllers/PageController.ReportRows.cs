@@ -333,7 +333,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
                         {
                             // The match is case-insensitive and on a substring. A null value never
                             // matches a non-empty filter, so the whole row is dropped.
-                            if (pair.OutputValue == null || pair.OutputValue.ToString().IndexOf((string)col.FilterText, StringComparison.OrdinalIgnoreCase) < 0)
+                            if (pair.OutputValue == null || pair.OutputValue.ToString().IndexOf(col.FilterText, StringComparison.OrdinalIgnoreCase) < 0)
                             {
                                 blnfilter1 = false;
                                 break;
