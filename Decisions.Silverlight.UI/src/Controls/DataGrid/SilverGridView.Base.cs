@@ -1168,18 +1168,16 @@ namespace Decisions.Silverlight.UI.Controls.DataGrid
             {
                 foreach (var item in e.NewItems)
                 {
-                    var dgi = item;
-                    if (!SelectedItems.Contains(dgi))
-                        SelectedItems.Add(dgi);
+                    if (!SelectedItems.Contains(item))
+                        SelectedItems.Add(item);
                 }
             }
             else if (e.Action == NotifyCollectionChangedAction.Remove)
             {
                 foreach (var item in e.OldItems)
                 {
-                    var dgi = item;
-                    if (SelectedItems.Contains(dgi))
-                        SelectedItems.Remove(dgi);
+                    if (SelectedItems.Contains(item))
+                        SelectedItems.Remove(item);
                 }
             }
             else if (e.Action == NotifyCollectionChangedAction.Reset)

@@ -42,10 +42,9 @@ namespace ZalvoVia.Mvc.Host.Controllers
             object objToRender = new object();
             var registeredObject = DynamicObjectContextProvider.GetRegisteredObject(dynamicGridEditorModel.ContextIDForFormData);
             var rowId = dynamicGridEditorModel.CurrentRowId;
-            var dynamicObject = registeredObject;
-            if (dynamicObject != null) // Not Null
+            if (registeredObject != null) // Not Null
             {
-                var objArr = (dynamic[])dynamicObject;
+                var objArr = (dynamic[])registeredObject;
                 if (objArr.Length >= Convert.ToInt32(rowId))
                 {
                     rowId = Convert.ToInt32(rowId) > 0 ? (Convert.ToInt32(rowId) - 1).ToString() : rowId;

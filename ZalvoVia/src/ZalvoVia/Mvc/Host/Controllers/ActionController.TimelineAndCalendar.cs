@@ -270,8 +270,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
 				// Only show events matching filter(s)
 				foreach (string filter in filtersArray)
 				{
-					var filter1 = filter;
-					model.items.AddRange(folderTimeLineDataModel.items.Where(f => f.ImageType.ToString() == filter1).ToArray());
+					model.items.AddRange(folderTimeLineDataModel.items.Where(f => f.ImageType.ToString() == filter).ToArray());
 				}
 			}
 

@@ -362,10 +362,9 @@ namespace ZalvoVia.MVC.Host.Controllers
                 home.HasChildren = ServiceHolder.FolderService.HasSubFoldersInTree(ContextHolder.GetCurrentUserContext(),
                     currentAccount.HomeFolderID);
                 items.Add(home);
-                var newFolder = homeFOlder;
-                newFolder.FolderName = homeFolderName;
-                newFolder.HasSubFolders = home.HasChildren ;
-                var forTreeViewModel = new FolderForTreeViewModel() { FolderForTree = newFolder };
+                homeFOlder.FolderName = homeFolderName;
+                homeFOlder.HasSubFolders = home.HasChildren ;
+                var forTreeViewModel = new FolderForTreeViewModel() { FolderForTree = homeFOlder };
                 folders.Add(forTreeViewModel);
             }
 

@@ -83,8 +83,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers {
         private bool HasViewForMobile(IFormComponent child, ViewPageData page = null, List <ViewPageData> filtered = null, ViewPageData[] orignal = null) {
             if (child is SilverContainerBase) {
                 foreach (var childInfo in child.GetChildrenOneLevel<IFormComponent>()) {
-                    var children = childInfo;
-                    if (HasViewForMobile(children, orignal != null ? orignal.FirstOrDefault(item => String.Equals(item.ElementId, children.ComponentName, StringComparison.CurrentCultureIgnoreCase)) : null, filtered, orignal)) {
+                    if (HasViewForMobile(childInfo, orignal != null ? orignal.FirstOrDefault(item => String.Equals(item.ElementId, childInfo.ComponentName, StringComparison.CurrentCultureIgnoreCase)) : null, filtered, orignal)) {
                         return true;
                     }
                 }
