@@ -271,10 +271,10 @@ namespace RenroNix
 
             // Unlike the other steps this is not wrapped in a try, so a serialization or write
             // failure propagates and the temp folder and temp file are left behind.
-            XmlSerializer serializer2 = new XmlSerializer(manifest.GetType());
+            XmlSerializer manifestSerializer = new XmlSerializer(manifest.GetType());
             using (MemoryStream ms = new MemoryStream())
             {
-                serializer2.Serialize(ms, manifest);
+                manifestSerializer.Serialize(ms, manifest);
                 File.WriteAllBytes(Path.Combine(expandedXap.FullName, "welnotec.manifest"), ms.ToArray());
             }
 

@@ -306,26 +306,26 @@ namespace Decisions.Silverlight.UI.Forms
 			add
 			{
 				PropertyChangedEventHandler handler = propertyChangedHandler;
-				PropertyChangedEventHandler value2;
+				PropertyChangedEventHandler previousHandler;
 				do
 				{
-					value2 = handler;
-					PropertyChangedEventHandler value3 = (PropertyChangedEventHandler)Delegate.Combine(value2, value);
-					handler = System.Threading.Interlocked.CompareExchange(ref propertyChangedHandler, value3, value2);
+					previousHandler = handler;
+					PropertyChangedEventHandler newHandler = (PropertyChangedEventHandler)Delegate.Combine(previousHandler, value);
+					handler = System.Threading.Interlocked.CompareExchange(ref propertyChangedHandler, newHandler, previousHandler);
 				}
-				while ((object)handler != value2);
+				while ((object)handler != previousHandler);
 			}
 			remove
 			{
 				PropertyChangedEventHandler handler = propertyChangedHandler;
-				PropertyChangedEventHandler value2;
+				PropertyChangedEventHandler previousHandler;
 				do
 				{
-					value2 = handler;
-					PropertyChangedEventHandler value3 = (PropertyChangedEventHandler)Delegate.Remove(value2, value);
-					handler = System.Threading.Interlocked.CompareExchange(ref propertyChangedHandler, value3, value2);
+					previousHandler = handler;
+					PropertyChangedEventHandler newHandler = (PropertyChangedEventHandler)Delegate.Remove(previousHandler, value);
+					handler = System.Threading.Interlocked.CompareExchange(ref propertyChangedHandler, newHandler, previousHandler);
 				}
-				while ((object)handler != value2);
+				while ((object)handler != previousHandler);
 			}
 		}
 
@@ -606,26 +606,26 @@ namespace Decisions.Silverlight.UI.Forms
 			add
 			{
 				PropertyChangedEventHandler handler = propertyChangedHandler;
-				PropertyChangedEventHandler value2;
+				PropertyChangedEventHandler previousHandler;
 				do
 				{
-					value2 = handler;
-					PropertyChangedEventHandler value3 = (PropertyChangedEventHandler)Delegate.Combine(value2, value);
-					handler = System.Threading.Interlocked.CompareExchange(ref propertyChangedHandler, value3, value2);
+					previousHandler = handler;
+					PropertyChangedEventHandler newHandler = (PropertyChangedEventHandler)Delegate.Combine(previousHandler, value);
+					handler = System.Threading.Interlocked.CompareExchange(ref propertyChangedHandler, newHandler, previousHandler);
 				}
-				while ((object)handler != value2);
+				while ((object)handler != previousHandler);
 			}
 			remove
 			{
 				PropertyChangedEventHandler handler = propertyChangedHandler;
-				PropertyChangedEventHandler value2;
+				PropertyChangedEventHandler previousHandler;
 				do
 				{
-					value2 = handler;
-					PropertyChangedEventHandler value3 = (PropertyChangedEventHandler)Delegate.Remove(value2, value);
-					handler = System.Threading.Interlocked.CompareExchange(ref propertyChangedHandler, value3, value2);
+					previousHandler = handler;
+					PropertyChangedEventHandler newHandler = (PropertyChangedEventHandler)Delegate.Remove(previousHandler, value);
+					handler = System.Threading.Interlocked.CompareExchange(ref propertyChangedHandler, newHandler, previousHandler);
 				}
-				while ((object)handler != value2);
+				while ((object)handler != previousHandler);
 			}
 		}
 

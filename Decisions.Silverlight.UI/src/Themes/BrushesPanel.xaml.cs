@@ -170,13 +170,13 @@ namespace Decisions.Silverlight.UI.Themes
             // category, so a category with no matching control gets no folder.
             var items =
                 this.EditorContext.Brushes.GroupBy(themeBrush => themeBrush.Category)
-                    .SelectMany(level1 => level1.GroupBy(themeBrush => themeBrush.Control),
-                        (level1, level2) => new
+                    .SelectMany(categoryGroup => categoryGroup.GroupBy(themeBrush => themeBrush.Control),
+                        (categoryGroup, controlGroup) => new
                         {
-                            level1,
-                            level2
-                        }).Where(a => string.IsNullOrEmpty(filter) || a.level2.Key.StartsWith(filter, StringComparison.InvariantCultureIgnoreCase))
-                    .GroupBy(a => a.level1.Key, a => a.level2);
+                            categoryGroup,
+                            controlGroup
+                        }).Where(a => string.IsNullOrEmpty(filter) || a.controlGroup.Key.StartsWith(filter, StringComparison.InvariantCultureIgnoreCase))
+                    .GroupBy(a => a.categoryGroup.Key, a => a.controlGroup);
 
             foreach (var item in items)
             {

@@ -170,10 +170,10 @@ namespace Decisions.Silverlight.UI.Controls.RichText
                 };
             var selectFieldItem = new ContextMenuItem("Select Data Field", string.Empty, SelectDataField, false);
             selectFieldItem.Tag = dataFieldUI;
-            var ddd = editor.ViewManager.GetRectFromPosition(editor.Selection.End);
+            var selectionEndRect = editor.ViewManager.GetRectFromPosition(editor.Selection.End);
             // Converts the selection end from document coordinates to coordinates in the box's
             // view, by removing the scroll offsets and adding the padding.
-            Point point = new Point(ddd.X - editor.HorizontalOffset, ddd.Bottom - editor.VerticalOffset + offsetY);
+            Point point = new Point(selectionEndRect.X - editor.HorizontalOffset, selectionEndRect.Bottom - editor.VerticalOffset + offsetY);
             point.X += editor.Padding.Left;
             point.Y += editor.Padding.Top;
 

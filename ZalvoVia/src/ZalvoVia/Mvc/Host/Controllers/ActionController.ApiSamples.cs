@@ -502,9 +502,9 @@ namespace ZalvoVia.Mvc.Host.Controllers
             // final one is stripped here. The search covers every character built so far,
             // including names, default values and the "//of type" hints, so a comma in any of
             // these after the last separator would be removed instead.
-            var lastIndexComma1 = rawString.ToString().LastIndexOf(',');
-            if (lastIndexComma1 >= 0)
-                rawString.Remove(lastIndexComma1, 1);
+            var finalCommaIndex = rawString.ToString().LastIndexOf(',');
+            if (finalCommaIndex >= 0)
+                rawString.Remove(finalCommaIndex, 1);
             return rawString.ToString();
         }
         private string GetUrlByDataDescriptions(ElementInputTypeDescription elementInputTypeDescription, string elementParam, bool isPost, ViewIntegrationDetailsModel apiModel)

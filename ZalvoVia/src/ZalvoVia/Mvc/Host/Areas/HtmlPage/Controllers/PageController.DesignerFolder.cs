@@ -82,9 +82,9 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
             // Text and value are the same string, so the posted value is the sort key itself.
             var selectList = sortBy.Select((s) => new { Text = s, Value = s });
             var dprs = selectList.ToList();
-            var blah = new SelectList(dprs, "Text", "Value");
+            var sortByList = new SelectList(dprs, "Text", "Value");
 
-            ViewData["sortBylist"] = blah;
+            ViewData["sortBylist"] = sortByList;
             viewmodel.HasDesignerActions = hasDesignerActions;
             return View("~/Areas/HtmlPage/Views/Page/_DesignerFolderViewer.cshtml", viewmodel);
         }

@@ -399,14 +399,14 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
             ViewData["userEmailId"] = account.EmailAddress;
             ViewData["context"] = context;
             Type typedModelType = typeof(TypedSilverlightComponentModel<>).MakeGenericType(model.GetType());
-            SilverlightComponentModel model2 = null;
+            SilverlightComponentModel viewModel = null;
             ConstructorInfo typedModelConstructor = typedModelType.GetConstructor(new Type[] { model.GetType(), typeof(SilverlightComponentModel) });
             if (typedModelConstructor != null)
-                model2 = (SilverlightComponentModel)typedModelConstructor.Invoke(new object[] { model, ParentModel });
+                viewModel = (SilverlightComponentModel)typedModelConstructor.Invoke(new object[] { model, ParentModel });
             else
-                model2 = new SilverlightComponentModel(model, ParentModel);
+                viewModel = new SilverlightComponentModel(model, ParentModel);
             
-            return PartialView("~/Areas/HtmlPage/Views/Page/ChatPartView.cshtml", model2);
+            return PartialView("~/Areas/HtmlPage/Views/Page/ChatPartView.cshtml", viewModel);
             
         }
         /// <summary>

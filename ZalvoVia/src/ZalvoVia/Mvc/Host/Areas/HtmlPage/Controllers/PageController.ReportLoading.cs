@@ -48,9 +48,9 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
             // ["Tiles", "Text view"], neither contains "Data" or "Blurb", so "Text view" is chosen
             // at "Text". With no match the mode is "Data".
             model.ReportViewerModel.DefaultMode =
-                (from m in modes.SelectMany(a => reportViewer.SelectedReportViews, (a2, a1) => new { a2, a1 })
-                 where m.a1.Contains(m.a2)
-                 select m.a1).ToList().FirstOrDefault() ?? "Data";
+                (from m in modes.SelectMany(a => reportViewer.SelectedReportViews, (mode, view) => new { mode, view })
+                 where m.view.Contains(m.mode)
+                 select m.view).ToList().FirstOrDefault() ?? "Data";
 
             model.ReportViewerModel.SelectedReportViews = reportViewer.SelectedReportViews;
             model.ReportViewerModel.IsDrillDown = false;
@@ -73,7 +73,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
                     // Same ordering as BuildReportConfiguration: sorts whose text contains a group
                     // name come first, then the remaining sorts. No '@' splitting happens on this
                     // path.
-                    var sorts = from s in groupBy.SelectMany(a => sortBy ?? new string[0], (a2, a1) => new { a2, a1 }) where s.a1.Contains(s.a2) select s.a1;
+                    var sorts = from s in groupBy.SelectMany(a => sortBy ?? new string[0], (groupName, sortName) => new { groupName, sortName }) where s.sortName.Contains(s.groupName) select s.sortName;
 
                     // With an empty group list, the browser's sort list is used as is.
                     model.ReportContextInfo.Configuration.Sorts = groupBy.Length == 0
@@ -153,9 +153,9 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
             string[] modes = new string[] { "Data", "Blurb", "Text", "Matrix", "Cells", "Calendar", "Tiles" };
             // Same default-mode rule as LoadReport.
             model.ReportViewerModel.DefaultMode =
-                (from m in modes.SelectMany(a => reportViewer.SelectedReportViews, (a2, a1) => new { a2, a1 })
-                 where m.a1.Contains(m.a2)
-                 select m.a1).ToList().FirstOrDefault() ?? "Data";
+                (from m in modes.SelectMany(a => reportViewer.SelectedReportViews, (mode, view) => new { mode, view })
+                 where m.view.Contains(m.mode)
+                 select m.view).ToList().FirstOrDefault() ?? "Data";
 
             model.ReportViewerModel.SelectedReportViews = reportViewer.SelectedReportViews;
             model.ReportViewerModel.IsDrillDown = false;
@@ -179,7 +179,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
                 {
                     if (groupBy != null)
                     {
-                        var sorts = from s in groupBy.SelectMany(a => sortBy ?? new string[0], (a2, a1) => new { a2, a1 }) where s.a1.Contains(s.a2) select s.a1;
+                        var sorts = from s in groupBy.SelectMany(a => sortBy ?? new string[0], (groupName, sortName) => new { groupName, sortName }) where s.sortName.Contains(s.groupName) select s.sortName;
 
                         model.ReportContextInfo.Configuration.Sorts = groupBy.Length == 0
                             ? sortBy
@@ -298,7 +298,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
             // Contains is a substring test, so a sort whose id contains a group name counts as
             // that group's sort; "DeptId@asc" split to "DeptId" matches group "Dept". Matches are
             // listed in group order.
-            var query = from s in groupings.SelectMany(a => sortng, (a2, a1) => new { a2, a1 }) where s.a1.Contains(s.a2) select s.a1;
+            var query = from s in groupings.SelectMany(a => sortng, (groupName, sortName) => new { groupName, sortName }) where s.sortName.Contains(s.groupName) select s.sortName;
             if (groupings.Count == 0)
             {
                 // Empty lists become null rather than empty arrays, for both sorts and groups.

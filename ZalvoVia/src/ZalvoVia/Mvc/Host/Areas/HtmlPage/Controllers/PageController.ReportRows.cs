@@ -147,7 +147,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
 
             // Group names that contain a sort column name as a substring are picked out here.
             // Example: groups ["Status"], sorts ["Name", "Stat"] gives ["Status"].
-            var matching = grp.SelectMany(a => sortng, (a1, a2) => new { a1, a2 }).Where(a => a.a1.Contains(a.a2)).Select(a => a.a1);
+            var matching = grp.SelectMany(a => sortng, (groupName, sortName) => new { groupName, sortName }).Where(a => a.groupName.Contains(a.sortName)).Select(a => a.groupName);
 
 
             // With no grouping, the sort order is exactly the order the client sent.
@@ -262,20 +262,20 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
                 // is therefore tied to the row's position in the result, not to its position in
                 // the output.
                 counter++;
-                bool blnfilter;
+                bool matchesSearch;
                 // An empty search matches every row. Anything else is checked against all columns
                 // by FilterRows.
                 if (searchFilter == "")
                 {
-                    blnfilter = true;
+                    matchesSearch = true;
                 }
                 else
                 {
-                    blnfilter = FilterRows(row, report.Configuration.Columns, searchFilter);
+                    matchesSearch = FilterRows(row, report.Configuration.Columns, searchFilter);
                 }
                 var rowData = new Dictionary<string, object>();
-                bool blnfilter1 = true;
-                if (blnfilter)
+                bool matchesColumnFilters = true;
+                if (matchesSearch)
                 {
                     foreach (var pair in row.Data)
                     {
@@ -335,7 +335,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
                             // matches a non-empty filter, so the whole row is dropped.
                             if (pair.OutputValue == null || pair.OutputValue.ToString().IndexOf(col.FilterText, StringComparison.OrdinalIgnoreCase) < 0)
                             {
-                                blnfilter1 = false;
+                                matchesColumnFilters = false;
                                 break;
                             }
                         }
@@ -366,7 +366,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
                         else
                             rowData[pair.Name] = string.Empty;
                     }
-                    if (blnfilter1)
+                    if (matchesColumnFilters)
                     {
                         // An "id" column from the report wins. Otherwise the id is instanceId plus
                         // the first entity's ID, or the row counter, e.g. "grid1_42". Invalid

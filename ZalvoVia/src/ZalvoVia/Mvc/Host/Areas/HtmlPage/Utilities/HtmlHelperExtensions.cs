@@ -452,13 +452,13 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Utilities
             //END
 
             //SpinCtrl here
-            TagBuilder builderForSpinDown = new TagBuilder("span");
-            builderForSpinDown.AddCssClass("SilverTimePickerClock");
-            builderForSpinDown.GenerateId("clock_" + model.InstanceId);
+            TagBuilder builderForClock = new TagBuilder("span");
+            builderForClock.AddCssClass("SilverTimePickerClock");
+            builderForClock.GenerateId("clock_" + model.InstanceId);
 
-            TagBuilder builderForSpinParentDiv = new TagBuilder("div");
-            builderForSpinParentDiv.AddCssClass("time-picker-image-parent");
-            builderForSpinParentDiv.InnerHtml = builderForSpinDown.ToString();
+            TagBuilder builderForClockParentDiv = new TagBuilder("div");
+            builderForClockParentDiv.AddCssClass("time-picker-image-parent");
+            builderForClockParentDiv.InnerHtml = builderForClock.ToString();
 
             //INput, Placeholder and value labels etc..
             TagBuilder builderForTextBox = new TagBuilder("input");
@@ -476,9 +476,9 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Utilities
             TagBuilder builderSpinUp = new TagBuilder("span");
             builderSpinUp.AddCssClass("arrowt-n");
             builderSpinUp.GenerateId("upArrow_" + model.InstanceId);
-            TagBuilder builderSpinDown2nd = new TagBuilder("span");
-            builderSpinDown2nd.AddCssClass("arrowt-s");
-            builderSpinDown2nd.GenerateId("downArrow_" + model.InstanceId);
+            TagBuilder builderSpinDown = new TagBuilder("span");
+            builderSpinDown.AddCssClass("arrowt-s");
+            builderSpinDown.GenerateId("downArrow_" + model.InstanceId);
 
             TagBuilder builderForSpinownDiv = new TagBuilder("div");
             builderForSpinownDiv.AddCssClass("CATB");
@@ -486,7 +486,7 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Utilities
             builderForSpinownDiv.AddCssClass("SilverTimePicker");
             // This container holds the down arrow, while builderSpinParentDiv holds the up arrow;
             // the up arrow is appended first.
-            builderForSpinownDiv.InnerHtml = builderSpinDown2nd.ToString();
+            builderForSpinownDiv.InnerHtml = builderSpinDown.ToString();
 
             TagBuilder builderSpinParentDiv = new TagBuilder("div");
             builderSpinParentDiv.AddCssClass("CATB");
@@ -516,9 +516,9 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Utilities
             builderParentForTimePicker.AddCssClass("parentForTimePicker");
             builderParentForTimePicker.GenerateId("parentForTimePicker_" + model.InstanceId);
             htmlControllerCombiner.Clear();
-            // builderForSpinParentDiv is the clock icon wrapper, which is different from
+            // builderForClockParentDiv is the clock icon wrapper, which is different from
             // builderSpinParentDiv, the up-arrow wrapper.
-            htmlControllerCombiner.Append(builderForSpinParentDiv);
+            htmlControllerCombiner.Append(builderForClockParentDiv);
             htmlControllerCombiner.Append(builderForMainSpinWrapper);
             builderParentForTimePicker.InnerHtml = htmlControllerCombiner.ToString();
 
