@@ -198,13 +198,13 @@ namespace Welnotec.Components
             {
                 // The equality check ends the mutual calls between the required and optional
                 // setters; removing it causes endless recursion.
-                if (ArrayUtilities.AreEqual<string>(this.requiredOnOutputs, (IEnumerable<string>)value))
+                if (ArrayUtilities.AreEqual<string>(this.requiredOnOutputs, value))
                     return;
                 this.requiredOnOutputs = value;
                 this.OnPropertyChanged("RequiredOnOutputs");
                 // Required and optional stay disjoint: paths just made required are removed from
                 // the optional list, e.g. required {A} and optional {A,B} leaves optional {B}.
-                List<string> stringList = new List<string>((IEnumerable<string>)((object)this.optionalOnOutputs ?? (object)new string[0]));
+                List<string> stringList = new List<string>(this.optionalOnOutputs ?? new string[0]);
                 foreach (string str in this.requiredOnOutputs ?? new string[0])
                 {
                     if (stringList.Contains(str))
@@ -228,12 +228,12 @@ namespace Welnotec.Components
             set
             {
                 // Same recursion guard as RequiredOnOutputs.
-                if (ArrayUtilities.AreEqual<string>(this.optionalOnOutputs, (IEnumerable<string>)value)) return;
+                if (ArrayUtilities.AreEqual<string>(this.optionalOnOutputs, value)) return;
                 this.optionalOnOutputs = value;
                 this.OnPropertyChanged("OptionalOnOutputs");
                 this.OnPropertyChanged("UseAdditionalOutputProperties");
                 // Paths now optional are removed from the required list to keep the two disjoint.
-                List<string> l = new List<string>((IEnumerable<string>)((object)this.requiredOnOutputs ?? (object)new string[0]));
+                List<string> l = new List<string>(this.requiredOnOutputs ?? new string[0]);
                 foreach (string p in this.optionalOnOutputs ?? new string[0])
                 {
                     if (l.Contains(p)) l.Remove(p);
@@ -262,8 +262,8 @@ namespace Welnotec.Components
             {
                 // Setting a path as unused strips it from both the required and optional lists;
                 // null input changes nothing.
-                List<string> l = new List<string>((IEnumerable<string>)((object)this.requiredOnOutputs ?? (object)new string[0]));
-                List<string> o = new List<string>((IEnumerable<string>)((object)this.optionalOnOutputs ?? (object)new string[0]));
+                List<string> l = new List<string>(this.requiredOnOutputs ?? new string[0]);
+                List<string> o = new List<string>(this.optionalOnOutputs ?? new string[0]);
                 foreach (string p in value ?? new string[0])
                 {
                     if (l.Contains(p))

@@ -318,7 +318,7 @@ namespace Welnotec.Components
                 {
                     // Resolution is attempted only when both names are present; otherwise a
                     // display member is assumed to be needed.
-                    if (!string.IsNullOrEmpty(decisionsNativeType.SilverlightAssemblyQualifiedName) && !string.IsNullOrEmpty(((DecisionsNativeType)decisionsNativeType).FullName))
+                    if (!string.IsNullOrEmpty(decisionsNativeType.SilverlightAssemblyQualifiedName) && !string.IsNullOrEmpty(decisionsNativeType.FullName))
                     {
                         Type type;
 

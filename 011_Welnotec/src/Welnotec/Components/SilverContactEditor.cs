@@ -40,7 +40,7 @@ namespace Welnotec.Components
                 if (this.DataNameRequired && !string.IsNullOrEmpty(this.DataName))
                     return new DataDescription[1]
                     {
-                        new DataDescription((DecisionsNativeType)typeof (string), (string) this.DataName, false, false, true)
+                        new DataDescription((DecisionsNativeType)typeof (string), this.DataName, false, false, true)
                     };
                 else
                     return null;
