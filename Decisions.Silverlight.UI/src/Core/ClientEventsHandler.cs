@@ -190,7 +190,7 @@ namespace Decisions.Silverlight.UI.Core
                 if (poolingEnabled)
                 {
                     // -1 for both values stops the timer.
-                    timer.Change(-1, -1);
+                    timer.Change(Timeout.Infinite, Timeout.Infinite);
                     poolingEnabled = false;
                 }
             }
@@ -246,7 +246,7 @@ namespace Decisions.Silverlight.UI.Core
 
             // This runs even if polling is disabled, so GetNow can fetch events without starting
             // the timer.
-            timer.Change(-1, -1);
+            timer.Change(Timeout.Infinite, Timeout.Infinite);
             try
             {
                 HandleEvents();
@@ -256,7 +256,7 @@ namespace Decisions.Silverlight.UI.Core
                 lock (lockObject)
                 {
                     if (poolingEnabled)
-                        timer.Change(POOLING_INTERVAL, -1);
+                        timer.Change(POOLING_INTERVAL, Timeout.Infinite);
                 }
             }
         }
@@ -358,7 +358,7 @@ namespace Decisions.Silverlight.UI.Core
 
 
             //ok on a browser refresh, the pooling stops, I do not know why
-            timer.Change(250, -1);
+            timer.Change(250, Timeout.Infinite);
         }
     }
 }

@@ -76,10 +76,10 @@ namespace Welnotec.Components.Page.Charts
         {
             // Mode is derived from ChartInfo.UseMatrixAsSource, not stored on its own: Matrix is 1
             // and Page is 0.
-            get => (ChartDataSourceMode)(ChartInfo.UseMatrixAsSource ? 1 : 0);
+            get => ChartInfo.UseMatrixAsSource ? ChartDataSourceMode.Matrix : ChartDataSourceMode.Report;
             set
             {
-                var original = (ChartDataSourceMode)(ChartInfo.UseMatrixAsSource ? 1 : 0);
+                var original = ChartInfo.UseMatrixAsSource ? ChartDataSourceMode.Matrix : ChartDataSourceMode.Report;
                 // Setting the same mode does nothing, so the chosen report and series are kept.
                 if (original != value)
                 {

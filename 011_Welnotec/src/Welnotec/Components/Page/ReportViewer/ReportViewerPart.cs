@@ -81,7 +81,7 @@ namespace Welnotec.Components.Page.ReportViewer
         private int matrixMaxColumns = 100;
         private string rootFolderLabel = "Browse All Reports";
         // Matches ReportViewerVersion. ViewSwitchMode only rewrites Tabs when this is below 4.
-        private int version = 4;
+        private int version = ReportViewerVersion;
 
         private OptionShowMode showRefreshButton;
         private OptionShowMode showExportButton;
