@@ -15,8 +15,8 @@ namespace Tests.Portal
 {
     public partial class RunningPortalTests
     {
-        /// <summary>The component types of views-B, by namespace.</summary>
-        static readonly string[] viewsBTypes =
+        /// <summary>The component types rendered each alone on a page, by namespace.</summary>
+        static readonly string[] typesRenderedAlone =
         {
             "Welnotec.Components: ApprovalChainEditor CurrentLogoSilverImage SilverAutoCompleteBox SilverCheckBox",
             "Welnotec.Components: SilverCloseFormButton SilverCompactTag SilverCSVEditor SilverCurrentUser",
@@ -65,7 +65,7 @@ namespace Tests.Portal
 
         /// <summary>
         /// A stored page of components rendered by PageController in the running portal, each component through the view of its
-        /// MVCViewName; then every type of views-B alone on a page: each compiles and none falls to UnknownItemView.
+        /// MVCViewName; then every type of <see cref="typesRenderedAlone"/> alone on a page: each compiles and none falls to UnknownItemView.
         /// </summary>
         [Fact]
         public void PortalRendersEachComponentThroughItsOwnView()
@@ -77,7 +77,7 @@ namespace Tests.Portal
             StorePage(folderId, "Overview", tabs, new SilverTextArea { StaticInput = true, DefaultValue = "Some notes" },
                 new RichTextPart { Title = "News", RichText = "All is well" }, new SilverCurrentUser());
             List<string> types = new List<string>();
-            foreach (string line in viewsBTypes)
+            foreach (string line in typesRenderedAlone)
                 foreach (string name in line.Split(':')[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
                 {
                     types.Add(name);

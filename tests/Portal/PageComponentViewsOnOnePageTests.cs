@@ -37,7 +37,7 @@ namespace Tests.Portal
     {
         /// <summary>Components of a stored page, each rendered by PageController through its own view (Areas/HtmlPage/Views/Page/&lt;MVCViewName&gt;.cshtml) in the running portal.</summary>
         [Collection("Server")]
-        public class ComponentViewsA
+        public class ComponentViewsOnOnePage
         {
             static readonly Type[] types =
             {
