@@ -19,7 +19,7 @@ namespace Welnotec.Components
         private bool showHeaders = false;
         private int expectedColumns;
         private bool readOnly = false;
-        private List<ColumnValidator> dg; 
+        private List<ColumnValidator> colValidators; 
 
         [PropertyClassification(0, "First Row is Header", new string[] { "Header" })]
         [WritableValue]
@@ -71,8 +71,8 @@ namespace Welnotec.Components
         [PropertyHidden]
         public List<ColumnValidator> ColValidators 
         {
-            get { return dg; }
-            set { dg = value; }
+            get { return colValidators; }
+            set { colValidators = value; }
         }
         public override void Read(ReadStream stream)
         {

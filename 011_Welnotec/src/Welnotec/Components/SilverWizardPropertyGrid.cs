@@ -52,11 +52,11 @@ namespace Welnotec.Components
             return null;
         }
 
-        private OutcomeScenarioData[] dw;
+        private OutcomeScenarioData[] outcomeScenarios;
         public OutcomeScenarioData[] OutcomeScenarios
         {
-            get { return dw; }
-            private set { dw = value; }
+            get { return outcomeScenarios; }
+            private set { outcomeScenarios = value; }
         }
         #endregion
 

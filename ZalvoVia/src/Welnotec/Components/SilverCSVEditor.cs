@@ -25,7 +25,7 @@ namespace Welnotec.Components
         private int expectedColumns;
         private bool readOnly;
         private FileData file;
-        private List<ColumnValidator> aos;
+        private List<ColumnValidator> colValidators;
 
         [PropertyClassification(0, "First Row is Header", "Header")]
         [WritableValue]
@@ -92,11 +92,11 @@ namespace Welnotec.Components
         { 
             get 
             {
-                return aos;
+                return colValidators;
             }
             set 
             {
-                this.aos = value;
+                this.colValidators = value;
             }
         }
 

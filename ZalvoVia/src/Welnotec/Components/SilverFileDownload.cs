@@ -172,8 +172,8 @@ namespace Welnotec.Components
             }
         }
 
-        private object apo;
-        public object ConsumeDataReturnValue { get => apo; set => apo = value; }
+        private object consumeDataReturnValue;
+        public object ConsumeDataReturnValue { get => consumeDataReturnValue; set => consumeDataReturnValue = value; }
 
         /// <summary>
         /// Turns the incoming flow value into a DownloadFileInfo stored in ConsumeDataReturnValue;

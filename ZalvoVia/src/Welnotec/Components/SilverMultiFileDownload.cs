@@ -120,10 +120,10 @@ namespace Welnotec.Components {
 		/// After ConsumeData has run, this holds an array of DownloadFileInfo, one entry per file,
 		/// in input order.
 		/// </summary>
-		object arc;
+		object consumeDataReturnValue;
 		public object ConsumeDataReturnValue {
-			get { return arc; }
-			set { arc = value; }
+			get { return consumeDataReturnValue; }
+			set { consumeDataReturnValue = value; }
 		}
 		public void ConsumeData(IDictionary<string, object> data) {
 			DownloadFileInfo downloadFileInfo;
