@@ -15,15 +15,15 @@ namespace Welnotec.Components
 		private bool translate = true;
 		private string text;
 		private bool isThreeState;
-		private bool cw;
+		private bool staticInput;
 
 		/// <summary>
 		/// StaticInput only stores its value in a private field here; it adds no other behaviour.
 		/// </summary>
 		[PropertyHidden]
 		public override bool StaticInput {
-			get { return cw; }
-			set { cw = value; }
+			get { return staticInput; }
+			set { staticInput = value; }
 		}
 
 		[WritableValue]

@@ -64,11 +64,11 @@ namespace Welnotec.Components
             return retVal;
         }
 
-        private OutcomeScenarioData[] dv;
+        private OutcomeScenarioData[] outcomeScenarios;
         public OutcomeScenarioData[] OutcomeScenarios
         {
-            get { return dv; }
-            private set { dv = value; }
+            get { return outcomeScenarios; }
+            private set { outcomeScenarios = value; }
         }
         #endregion
 

@@ -583,8 +583,8 @@ namespace Welnotec.Designers.Flows.Executioner
             }
         }
 
-        object apq;
-        public object ConsumeDataReturnValue { get => apq; set => apq = value; }
+        object consumeDataReturnValue;
+        public object ConsumeDataReturnValue { get => consumeDataReturnValue; set => consumeDataReturnValue = value; }
 
         /// <summary>
         /// The input is declared but nothing is read here, so ConsumeDataReturnValue stays as it

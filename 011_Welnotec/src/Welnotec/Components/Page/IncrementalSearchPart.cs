@@ -31,7 +31,7 @@ namespace Welnotec.Components.Page
         public string componentName;
         
         public bool searchAllTypes;
-        private bool cf;
+        private bool showDescription;
 
         /// <summary>
         /// Hidden while SearchAllTypes is true, because a per-type selection has no effect when
@@ -44,7 +44,7 @@ namespace Welnotec.Components.Page
 		public string[] Type { get { return type; } set { type = value; OnPropertyChanged("Type"); } }
         [PropertyClassification(0, "Search Description in result", new string[] { "Search Configuration" })]
         [WritableValue]
-        public bool ShowDescription { get { return cf; } set { cf = value; } }
+        public bool ShowDescription { get { return showDescription; } set { showDescription = value; } }
         [WritableValue]
         [PropertyClassification(0, "Name", new string[] { "Common" })]
         [EmptyStringRule]

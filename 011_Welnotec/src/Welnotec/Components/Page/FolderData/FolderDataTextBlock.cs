@@ -31,13 +31,13 @@ namespace Welnotec.Components.Page.FolderData
         /// <summary>
         /// Unlike DataName, this flag raises no property change when it is set.
         /// </summary>
-        bool bt;
+        bool stripHTMLFromText;
         [WritableValue]
         [PropertyClassification(1, "Strip HTML from Text", new string[] { "Data Settings" })]
         public bool StripHTMLFromText
         {
-            get { return bt; }
-            set { bt = value; }
+            get { return stripHTMLFromText; }
+            set { stripHTMLFromText = value; }
         }
     }
 }
