@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
-using System.Web.Script.Serialization;
 using Decisions.Silverlight.UI.Forms;
 using ZalvoVia.Security;
 using TorveNor;
@@ -183,12 +182,11 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
 			silverlightPageViewModel.PageName = viewData.DefaultPageName;
 			silverlightPageViewModel.IsSLPage = false;
 			silverlightPageViewModel.ViewData = viewData;
-			// A serialized copy of the cached folder data takes the filtered pages and action
-			// headers, so the cached object itself keeps all of its entries.
-			var serializer = new JavaScriptSerializer();
-			var filteredData = (Dictionary<string, object>)serializer.DeserializeObject(serializer.Serialize(viewData));
-			filteredData["Pages"] = GetFilteredPagesForMobile(silverlightPageViewModel);
-			filteredData["ActionHeaders"] = FilterActionsMobile(viewData.ActionHeaders);
+			// A copy of the cached folder data takes the filtered pages and action headers, so the
+			// cached object itself keeps all of its entries.
+			var filteredData = (FolderViewData)CloneObject(viewData);
+			filteredData.Pages = GetFilteredPagesForMobile(silverlightPageViewModel);
+			filteredData.ActionHeaders = FilterActionsMobile(viewData.ActionHeaders);
 			return Json(filteredData, JsonRequestBehavior.AllowGet);
 		}
 
