@@ -31,10 +31,9 @@ namespace ZalvoVia.MVC.Host.Controllers
         private string _themeName = "Default";
 
         /// <summary>
-        /// The lockers guard LoadedFragments, _theme, Initlize and LoadFragemtInThemeData in a multithreaded environment to avoid race conditions when multiple threads request the same theme
+        /// The locker guards LoadedFragments, _theme, Initlize and LoadFragemtInThemeData in a multithreaded environment to avoid race conditions when multiple threads request the same theme
         /// </summary>
         private static readonly object ThemeLocker = new object();
-        private static readonly object IntLocker = new object();
 
         /// <summary>
         /// Loads each fragment type at most once per theme name; a type already in LoadedFragments
