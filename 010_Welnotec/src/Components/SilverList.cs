@@ -41,6 +41,11 @@ namespace Welnotec.Components
             }
         }
 
+        public override OutputSelectionType GetOutputType()
+        {
+            return this.OutputType;
+        }
+
 
         /// <summary>
         /// Hidden alias kept so older bindings and saved names still map to SelectedItemDataName.
