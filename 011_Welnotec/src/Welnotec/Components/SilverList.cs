@@ -40,6 +40,11 @@ namespace Welnotec.Components
             }
         }
 
+        public override OutputSelectionType GetOutputType()
+        {
+            return OutputType;
+        }
+
         [PropertyClassification(2, "Label attributes", "Common")]
         [PropertyEditor("Welnotec.Editors.LabelAttributesEditor,Welnotec.Editors, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
         [WritableValue]
