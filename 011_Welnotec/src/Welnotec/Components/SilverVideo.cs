@@ -52,7 +52,7 @@ namespace Welnotec.Components
         [FileContentPickerEditor(default(FileType))]
 		[PropertyClassification( 1, "Video File", new[] { "Video Data" })]
 		[WritableValue]
-        [PropertyHiddenByValue("PickVideoFile", true)]
+        [PropertyHiddenByValue("PickVideoFile", true, false)]
         public byte[] VideoData
 		{
 			get { return this.videoFile; }
