@@ -92,9 +92,8 @@ namespace Welnotec.Components
                 return DateTime.MinValue;
             }
 
-            // Unlike the date picker, parsing uses the culture of the current thread rather than
-            // the user's culture.
-            return DateTime.Parse(dateTimeString); 
+            // Parsing uses the current user's culture date format, as the date picker does.
+            return DateTime.Parse(dateTimeString, ZalvoVia.Mvc.Host.Helpers.UserSpecificCache.GetUserCulture().DateTimeFormat); 
 
 		}
 
