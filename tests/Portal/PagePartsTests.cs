@@ -291,5 +291,14 @@ namespace Tests.Portal
             Assert.Equal(new object[] { "a", null, "c" }, (object[])PortalContexts.GetRegisteredObject(formData));
             Assert.Same(PortalContexts.GetRegisteredObject(formData), PortalContexts.GetRegisteredObject(processed));
         }
+
+        [Fact]
+        public void DeletedGridRowPastTheRowsThereRemovesNone()
+        {
+            string formData = PortalContexts.RegisterDynamicObjectContext(new object[] { "a", null, "b" }, Guid.NewGuid().ToString());
+            string processed = PortalContexts.RegisterDynamicObjectContext(new object[0], Guid.NewGuid().ToString());
+            Page().DeleteDataGridFromEditorContext(new DynamicGridEditorModel { ContextIDForFormData = formData, ContextIDForProcessedData = processed, CurrentRowId = "3" });
+            Assert.Equal(new object[] { "a", null, "b" }, (object[])PortalContexts.GetRegisteredObject(formData));
+        }
     }
 }

@@ -37,15 +37,17 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
                 if (Convert.ToInt32(rowId) > 0)
                     rowId = (Convert.ToInt32(rowId) - 1).ToString();
                 int deletedIndex = -1;
+                int position = -1;
                 // The position counts only non-null entries, and the loop maps it to the physical
                 // array index. For example, with [a, null, b] and rowId "2" (so "1"), the count
-                // reaches 1 at i = 2, and slot 2 is removed.
+                // reaches 1 at i = 2, and slot 2 is removed. A rowId past the last non-null entry
+                // matches nothing, so deletedIndex stays -1 and no row is removed.
                 for (int i = 0; i < arrData.Length; i++)
                 {
                     if (arrData[i] != null)
                     {
-                        deletedIndex++;
-                        if (deletedIndex.ToString().Equals(rowId))
+                        position++;
+                        if (position.ToString().Equals(rowId))
                         {
                             deletedIndex = i;
                             break;
