@@ -173,6 +173,17 @@ namespace Tests.Portal
         }
 
         [Fact]
+        public void DesignerItemsWithoutPagingShowsAllItems()
+        {
+            string folderId = Guid.NewGuid().ToString();
+            Store(folderId, "Order flow", ElementType.Flowchart);
+            Store(folderId, "Stock flow", ElementType.Flowchart);
+
+            DesignerFilteredModel view = (DesignerFilteredModel)((ViewResult)Page().RenderDesignerItem("i1", folderId, "c1", null, null, null, "Name")).Model;
+            Assert.Equal(new[] { "Order flow", "Stock flow" }, view.itemSource.Select(i => i.Name));
+        }
+
+        [Fact]
         public void TabContainerPanelShownUntilItsCacheIsCleared()
         {
             string componentId = Guid.NewGuid().ToString();

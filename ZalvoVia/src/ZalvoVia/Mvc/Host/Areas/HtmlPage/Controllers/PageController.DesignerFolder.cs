@@ -348,9 +348,10 @@ namespace ZalvoVia.Mvc.Host.Areas.HtmlPage.Controllers
             }
 
             List<DesignerFolderItem> items = new List<DesignerFolderItem>();
-            // The slice is applied only when this check holds. Otherwise itemSource stays as the
-            // full filtered and sorted list.
-            if (lastActualIndex <= viewmodel.itemSource.Count)
+            // The slice is applied only when paging is asked (a page and a page size above 0) and
+            // this check holds. Otherwise, as with the default 0s, itemSource stays as the full
+            // filtered and sorted list.
+            if (currentpage > 0 && numberOfItemsOnOnepage > 0 && lastActualIndex <= viewmodel.itemSource.Count)
             {
                 for (int i = initialPage; i <= lastActualIndex; i++)
                 {
