@@ -135,6 +135,19 @@ namespace Tests.Components
         }
 
         [Fact]
+        public void WizardPropertyGridKeepsItsButtonNamesThroughSaveAndRead()
+        {
+            var stack = new SilverVerticalStack();
+            stack.Children.Add(new SilverStackChildInfo(new SilverWizardPropertyGrid { WizardNextButtonName = "Onward", WizardPreviousButtonName = "Back" }));
+
+            FormSurface back = new FormSurface { RootContainer = stack }.WriteSurface().ReadSurface();
+
+            var grid = Assert.IsType<SilverWizardPropertyGrid>(Assert.Single(((IFormContainer)back.RootContainer).Children));
+            Assert.Equal("Onward", grid.WizardNextButtonName);
+            Assert.Equal("Back", grid.WizardPreviousButtonName);
+        }
+
+        [Fact]
         public void NavigationTreeOffersItsPickersWhenTheirOptionsAreOn()
         {
             var tree = new Welnotec.Components.Navigation.NavigationTreeFormControl { StaticInput = true, SpecifyRootFolder = true };

@@ -25,8 +25,7 @@ namespace Welnotec.Components
         {
             base.Read(stream);
 
-            // Only the outcome lists and type round-trip through Save; the button names are read
-            // here but never written by Save.
+            // The outcome lists, type and button names round-trip through Save.
             this.requiredOnOutputs = stream.GetValue<string[]>("RequiredOnOutputs");
             this.optionalOnOutputs = stream.GetValue<string[]>("OptionalOnOutputs");
             this.type = stream.GetValue<DecisionsType>("Type");
@@ -46,6 +45,8 @@ namespace Welnotec.Components
             stream.Add("RequiredOnOutputs", this.requiredOnOutputs);
             stream.Add("OptionalOnOutputs", this.optionalOnOutputs);
             stream.Add("Type", this.type);
+            stream.Add("WizardNextButton", new SilverWizardNextButton { NextCaption = this.wizardNextButtonName });
+            stream.Add("PreviousButton", this.wizardPreviousButtonName);
         }
 
 

@@ -128,14 +128,13 @@ namespace Welnotec.Components
             // leaves the caption null.
             SilverWizardNextButton storedNextButton = stream.GetValue<SilverWizardNextButton>("WizardNextButton");
             this.wizardNextButtonName = storedNextButton == null ? null : storedNextButton.NextCaption;
-            // Reads a key that Save never writes, so the previous button caption comes back only
-            // if something else stores it.
+            // The previous button caption is stored as a plain string.
             this.wizardPreviousButtonName = stream.GetValue<string>("PreviousButton");
         }
 
         /// <summary>
-        /// Writes only the routing lists and type. The button captions and
-        /// PreviousButtonOnFirstScreen are not written here.
+        /// Writes the routing lists, type and button captions. PreviousButtonOnFirstScreen is not
+        /// written here.
         /// </summary>
         public override void Save(WriteStream stream)
         {
@@ -143,7 +142,8 @@ namespace Welnotec.Components
             stream.Add("RequiredOnOutputs", requiredOnOutputs);
             stream.Add("OptionalOnOutputs", optionalOnOutputs);
             stream.Add("Type", type);
-            
+            stream.Add("WizardNextButton", new SilverWizardNextButton { NextCaption = wizardNextButtonName });
+            stream.Add("PreviousButton", wizardPreviousButtonName);
         }
 
         #endregion

@@ -62,8 +62,8 @@ namespace Welnotec.Components
         #region Wizard Methods
 
         /// <summary>
-        /// The next caption comes from a stored SilverWizardNextButton object (none when Save wrote
-        /// none). The previous caption is read as a plain string.
+        /// The next caption comes from a stored SilverWizardNextButton object, as Save writes it.
+        /// The previous caption is read as a plain string.
         /// </summary>
         public override void Read(ReadStream stream)
         {
@@ -76,8 +76,8 @@ namespace Welnotec.Components
         }
 
         /// <summary>
-        /// Only the outcome lists and the type are written here. Any other member persists only if
-        /// the base Save handles it, for example through the WritableValue attributes.
+        /// Writes the outcome lists, the type and the button names. Any other member persists only
+        /// if the base Save handles it, for example through the WritableValue attributes.
         /// </summary>
         public override void Save(WriteStream stream)
         {
@@ -85,6 +85,8 @@ namespace Welnotec.Components
             stream.Add("RequiredOnOutputs", requiredOnOutputs);
             stream.Add("OptionalOnOutputs", optionalOnOutputs);
             stream.Add("Type", type);
+            stream.Add("WizardNextButton", new SilverWizardNextButton { NextCaption = wizardNextButtonName });
+            stream.Add("PreviousButton", wizardPreviousButtonName);
         }
 
         #endregion Wizard Methods
