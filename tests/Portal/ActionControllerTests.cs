@@ -210,6 +210,17 @@ namespace Tests.Portal
         }
 
         [Fact]
+        public void DataDefinitionTreeReportsAFailedLoad()
+        {
+            Controller(); // the request the tree is built in
+            RootDataDefinitionNodeModel root = new RootDataDefinitionNodeModel(Guid.NewGuid().ToString(), TorveNor.Utilities.Data.DataDescriptionType.readable);
+            Exception error = null;
+            root.Model.InitializeError += (s, e) => error = e.Error;
+            root.Model.Initialize();
+            Assert.Contains("No rule session", error?.Message);
+        }
+
+        [Fact]
         public void AssignmentsOfAFolderInAState()
         {
             string folderId = Guid.NewGuid().ToString();

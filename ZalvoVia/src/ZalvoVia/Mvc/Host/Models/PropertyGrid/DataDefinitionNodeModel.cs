@@ -158,7 +158,8 @@ namespace ZalvoVia.Mvc.Host.Models.PropertyGrid {
           });
           source.nodes = array.Select<DataDescription, IHtmlNodeModel>(selector).ToArray<IHtmlNodeModel>();
         }
-      } catch (Exception) {
+      } catch (Exception ex) {
+        if (this.initializeError != null) this.initializeError(this, new HtmlTreeAsyncModelErrorArgs(ex));
       }
     }
     /// <summary>
