@@ -239,6 +239,7 @@ namespace Decisions.Silverlight.UI.Controls.RichText
         {
             PropertyGrid.ContextEditor editor = sender as PropertyGrid.ContextEditor;
             if (editor != null) editor.EditComplete -= OnInsertItemEditorEditComplete;
+            ignoreLostFocus = false;
             if (editor != null && editor.DialogResult == true && editor.Tag is UIElement)
             {
                 var container = new C1InlineUIContainer();
