@@ -52,10 +52,10 @@ namespace Decisions.Silverlight.UI.Controls.PropertyGrid.Model
 
         internal void AddNode(ContextNode contextNode)
         {
-            // A property with the same name already present is ignored, so repeated adds are
-            // harmless; categories are not checked here.
+            // A property (row or embedded grid) with the same name already present is ignored, so
+            // repeated adds are harmless; categories are not checked here.
             var existingPropertyNode = (nodes ?? new ISilverNodeModel[0]).OfType<PropertyNode>().Where(x => x.Name == contextNode.Name).FirstOrDefault();
-            if (existingPropertyNode != null)
+            if (existingPropertyNode != null || (nodes ?? new ISilverNodeModel[0]).OfType<PropertyGridModel>().Any(x => x.Name == contextNode.Name))
                 return;
 
             List<ISilverNodeModel> laNodes = new List<ISilverNodeModel>(nodes ?? new ISilverNodeModel[0]);

@@ -64,5 +64,11 @@ namespace Decisions.Silverlight.UI.Controls.PropertyGrid.Model
         {
             get { return this.Model.ContextId; }
         }
+
+        /// <summary>Property name of an embedded grid (last element of its path); null for a root grid.</summary>
+        internal string Name
+        {
+            get { return path == null ? null : path[path.Length - 1]; }
+        }
     }
 }
