@@ -71,5 +71,17 @@ namespace Tests.Server
             Assert.Equal(typeof(GroupService).FullName, group.ServiceImplementationName);
             Assert.Equal(typeof(IGroupService).FullName, group.ServiceInterfaceName);
         }
+
+        /// <summary>
+        /// In the test host the parser's domain cannot load RenroNix (see above), so its setup fails; the
+        /// domain is unloaded again and a second call does not meet it.
+        /// </summary>
+        [Fact]
+        public void AFailedParserDomainSetupLeavesNoDomainBehind()
+        {
+            string path = typeof(GroupService).Assembly.Location;
+            Assert.ThrowsAny<Exception>(() => ServiceAssemblyParser.ParseAssemblyFile(path));
+            Assert.NotEqual("AppDomain is already created", Assert.ThrowsAny<Exception>(() => ServiceAssemblyParser.ParseAssemblyFile(path)).Message);
+        }
     }
 }

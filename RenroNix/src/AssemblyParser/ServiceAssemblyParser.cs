@@ -118,7 +118,7 @@ namespace RenroNix.AssemblyParser
 
         /// <summary>
         /// Precondition: no parser domain exists. On success both _appDomain and _parser are set;
-        /// on a failed proxy creation both are reset to null.
+        /// on a failed setup or proxy creation both are reset to null.
         /// </summary>
         private static void CreateParserDomain()
         {
@@ -132,15 +132,15 @@ namespace RenroNix.AssemblyParser
             if (log.IsDebugEnabled) log.LogDebug(null, "Creating Parser AppDomain");
             _appDomain = AppDomain.CreateDomain(PARSER_DOMAIN_NAME);
 
-            //setup the app domain
-            if (log.IsDebugEnabled) log.LogDebug(null, "Setting up new AppDomain");
-            AssemblyParserAppDomainSetup appDomainSetup = (AssemblyParserAppDomainSetup)_appDomain.CreateInstanceAndUnwrap(typeof(AssemblyParserAppDomainSetup).Assembly.FullName, typeof(AssemblyParserAppDomainSetup).FullName);
-            // The setup object must run before the parser is created so the resolve handlers and
-            // user context are in place when plug-in dependencies load.
-            appDomainSetup.Setup(UserContextHolder.GetCurrent()); //pass current context from this appdomain to the new appdomain
-
             try
             {
+                //setup the app domain
+                if (log.IsDebugEnabled) log.LogDebug(null, "Setting up new AppDomain");
+                AssemblyParserAppDomainSetup appDomainSetup = (AssemblyParserAppDomainSetup)_appDomain.CreateInstanceAndUnwrap(typeof(AssemblyParserAppDomainSetup).Assembly.FullName, typeof(AssemblyParserAppDomainSetup).FullName);
+                // The setup object must run before the parser is created so the resolve handlers and
+                // user context are in place when plug-in dependencies load.
+                appDomainSetup.Setup(UserContextHolder.GetCurrent()); //pass current context from this appdomain to the new appdomain
+
                 //create parser instance in the new app domain
                 if (log.IsDebugEnabled) log.LogDebug(null, "Creating RemoteAssemblyParser instance");
                 _parser = (RemoteAssemblyParser)_appDomain.CreateInstanceAndUnwrap(typeof(RemoteAssemblyParser).Assembly.FullName, typeof(RemoteAssemblyParser).FullName);
