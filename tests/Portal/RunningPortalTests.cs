@@ -81,7 +81,7 @@ namespace Tests.Portal
             try
             {
                 CookieContainer cookies = new CookieContainer();
-                Body(Get(port, "/Home/Index?UserId=admin@localhost&Password=admin", cookies));
+                Body(Get(port, "/Home/Index", cookies, "UserId=admin@localhost&Password=admin"));
                 test(port, cookies);
             }
             finally
@@ -90,12 +90,20 @@ namespace Tests.Portal
             }
         }
 
-        static HttpWebResponse Get(int port, string path, CookieContainer cookies)
+        /// <summary>The path got, or, given a form's fields (URL-encoded), posted them as a browser posts Login.html.</summary>
+        static HttpWebResponse Get(int port, string path, CookieContainer cookies, string form = null)
         {
             HttpWebRequest request = WebRequest.CreateHttp(string.Format("http://127.0.0.1:{0}{1}", port, path));
             request.CookieContainer = cookies;
             request.AllowAutoRedirect = false;
             request.Timeout = 180000;
+            if (form != null)
+            {
+                request.Method = "POST";
+                request.ContentType = "application/x-www-form-urlencoded";
+                using (StreamWriter writer = new StreamWriter(request.GetRequestStream()))
+                    writer.Write(form);
+            }
             try
             {
                 return (HttpWebResponse)request.GetResponse();
@@ -123,7 +131,7 @@ namespace Tests.Portal
             {
                 CookieContainer cookies = new CookieContainer();
                 // The application's start finds the KnownTypes folder from the first request's path, which must lie below the root.
-                HttpWebResponse login = Get(port, "/Home/Index?UserId=admin@localhost&Password=admin", cookies);
+                HttpWebResponse login = Get(port, "/Home/Index", cookies, "UserId=admin@localhost&Password=admin");
                 Assert.Equal(HttpStatusCode.OK, login.StatusCode);
                 Assert.NotNull(cookies.GetCookies(login.ResponseUri)[".MONOAUTH"]);
                 Body(login);
@@ -133,9 +141,14 @@ namespace Tests.Portal
                 Assert.Contains("<h1>My Home</h1>", shell);
                 Assert.Contains("<a href=\"/Path/Public\">Public</a>", shell);
 
-                HttpWebResponse refused = Get(port, "/Home/Index?UserId=admin@localhost&Password=wrong", new CookieContainer());
+                HttpWebResponse refused = Get(port, "/Home/Index", new CookieContainer(), "UserId=admin@localhost&Password=wrong");
                 Assert.Equal(HttpStatusCode.Found, refused.StatusCode);
                 Assert.StartsWith("/Login.html", refused.Headers["Location"]);
+
+                // credentials in the URL (kept in logs, history and referrers) no longer log in
+                HttpWebResponse inUrl = Get(port, "/Home/Index?UserId=admin@localhost&Password=admin", new CookieContainer());
+                Assert.Equal(HttpStatusCode.Found, inUrl.StatusCode);
+                Assert.StartsWith("/Login.html", inUrl.Headers["Location"]);
             }
             finally
             {

@@ -265,8 +265,8 @@ namespace ZalvoVia.MVC.Host
                         catch { }
                     }
 
-                    string userId = HttpContext.Current.Request.QueryString["UserId"];
-                    string password = HttpContext.Current.Request.QueryString["Password"];
+                    string userId = HttpContext.Current.Request.Form["UserId"];
+                    string password = HttpContext.Current.Request.Form["Password"];
                     string authId = HttpContext.Current.Request.QueryString["AuthID"];
                     if (!string.IsNullOrEmpty(authId)) {
                         byte[] encryptedAuthID = System.Convert.FromBase64String(authId);
