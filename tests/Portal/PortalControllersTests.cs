@@ -3,6 +3,8 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using TorveNor.Data.ORMapper;
+using TorveNor.ServiceLayer;
+using TorveNor.ServiceLayer.Services.Accounts;
 using TorveNor.ServiceLayer.Services.Portal;
 using TorveNor.ServiceLayer.Services.ServiceInformation;
 using TorveNor.ServiceLayer.Services.Theme;
@@ -133,6 +135,30 @@ namespace Tests.Portal
             string flowId = FormTests.StoreFlow(out string formId, out Guid boxId);
             ViewResult view = (ViewResult)ServerFixture.Request(new IntegrationController(), session, "/Integration/ExternalFormIntegrationDetail").ExternalFormIntegrationDetail(flowId, "ask");
             Assert.Equal("Greeting form", ((TorveNor.ServiceLayer.Services.ConfigurationStorage.ExternalFormStepInfo)view.Model).StepName);
+        }
+
+        [Fact]
+        public void TwoUsersLoadingHomeAtOnceEachSeeTheirOwnHomeFolder()
+        {
+            string email = "second@localhost";
+            string secondHome = TorveNor.ServiceLayer.Services.Folder.FolderService.Instance.EnsureFolder(email + " HOME", email, null).FolderID;
+            AccountService.Instance.EnsureAccount(email, email, "second", secondHome);
+            SessionUserContext second = new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext() { UserID = email, Password = "second" });
+            string adminHome = AccountService.Instance.GetByEmail(session, Settings.GetSettings().DefaultAccountEmailAddress).HomeFolderID;
+            string theme = ThemeService.DEFAULT_THEME_NAME; // its stylesheet made already (no view engine here)
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(HttpRuntime.AppDomainAppPath, "ThemeData"));
+            System.IO.File.WriteAllText(System.IO.Path.Combine(HttpRuntime.AppDomainAppPath, "ThemeData", theme + ".css"), "");
+
+            // each user's Index, again and again while the other's runs: its navigation's "My Home" is its own home folder alone
+            Func<SessionUserContext, string, bool> ownHome = (user, own) => Enumerable.Range(0, 10).All(i =>
+            {
+                HomeController home = ServerFixture.Request(new HomeController(), user, "/Home/Index", "theme=" + theme);
+                FolderNavigationItem[] items = (FolderNavigationItem[])((ViewResult)home.Index()).ViewBag.NavigationItems;
+                return items.Where(n => n.CustomLabel == "My Home").Select(n => n.FolderId).SequenceEqual(new[] { own });
+            });
+            System.Threading.Tasks.Task<bool> admin = System.Threading.Tasks.Task.Run(() => ownHome(session, adminHome));
+            Assert.True(ownHome(second, secondHome));
+            Assert.True(admin.Result);
         }
     }
 }

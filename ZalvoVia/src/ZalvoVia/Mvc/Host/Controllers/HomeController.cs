@@ -46,9 +46,9 @@ namespace ZalvoVia.MVC.Host.Controllers
         public const string DesignerViewName = "Designer View";
         public static string StartupAssignmentsPageName = "Startup Assignments";
         public static bool ShowAppStoreNode = true;
-        private static FolderNavigationItem root;
-        public static Dictionary<string, FolderNavigationItem> items = new Dictionary<string, FolderNavigationItem>();
-        private static int rootCustomNodesCount;
+        private FolderNavigationItem root;
+        public Dictionary<string, FolderNavigationItem> items = new Dictionary<string, FolderNavigationItem>();
+        private int rootCustomNodesCount;
 
         [DecisionsAuthorize]
         public ActionResult Index(FolderNavType nav = FolderNavType.Default, string folder = null, HomeIndexParameters parameter = null)
@@ -383,9 +383,9 @@ namespace ZalvoVia.MVC.Host.Controllers
             for (var i = 0; i < items.Count; i++)
             {
                 items[i].Index = i;
-                if (!string.IsNullOrEmpty(items[i].FolderId) && !HomeController.items.ContainsKey(items[i].FolderId))
+                if (!string.IsNullOrEmpty(items[i].FolderId) && !this.items.ContainsKey(items[i].FolderId))
                 {
-                    HomeController.items.Add(items[i].FolderId, items[i]);
+                    this.items.Add(items[i].FolderId, items[i]);
                 }
             }
             return folders;
@@ -395,7 +395,7 @@ namespace ZalvoVia.MVC.Host.Controllers
         /// Gets the file navigation items from the roots.
         /// </summary>
         /// <param name="rootFolders">The FolderForTree[] root folders.</param>
-        public static Dictionary<string, FolderNavigationItem> GetNavigationItems(FolderForTree[] rootFolders = null)
+        public Dictionary<string, FolderNavigationItem> GetNavigationItems(FolderForTree[] rootFolders = null)
         {
             var r = new FolderNavigationItem { Label = "Root", IsWellKnownNode = true };
             var items = new List<FolderNavigationItem>();
@@ -854,7 +854,7 @@ namespace ZalvoVia.MVC.Host.Controllers
         /// <param name="foldersForTree">The folders for tree.</param>
         /// <param name="parent">The parent.</param>
         /// <param name="isVirtualParent">if set to <c>true</c> [is virtual parent].</param>
-        private static IEnumerable<FolderNavigationItem> LoadNavigationItems(IEnumerable<FolderForTree> foldersForTree, FolderNavigationItem parent, bool isVirtualParent)
+        private IEnumerable<FolderNavigationItem> LoadNavigationItems(IEnumerable<FolderForTree> foldersForTree, FolderNavigationItem parent, bool isVirtualParent)
         {
             var folders = new List<FolderNavigationItem>();
             foreach (var folderForTree in foldersForTree)
@@ -879,7 +879,7 @@ namespace ZalvoVia.MVC.Host.Controllers
             return folders;
         }
 
-        public static FolderNavigationItem GetNavigationItemById(string folderId)
+        public FolderNavigationItem GetNavigationItemById(string folderId)
         {
             FolderNavigationItem node = null;
             if (folderId != null)
