@@ -5,6 +5,7 @@ using System.Web;
 using System.Web.Mvc;
 using TorveNor.Data.ORMapper;
 using TorveNor.Design.Properties;
+using TorveNor.Design.Properties.Attributes;
 using TorveNor.Design.Report;
 using TorveNor.Design.Report.Service;
 using TorveNor.Design.Report.Service.Comunication;
@@ -253,6 +254,28 @@ namespace Tests.Portal
             ContentResult result = (ContentResult)Controller().LoadEntities(new EntityPickerContentModel { EntityTypeInfos = new[] { new EntityTypeInfo { EntityTypeName = type } } }, folderId);
             Assert.StartsWith("<li data-entityId=", result.Content);
             Assert.EndsWith(">Invoice 7</li>", result.Content);
+        }
+
+        [Fact]
+        public void EntityPickerKeepsTheUsersFolderVisibilityAndFavoritesWhileAnotherUserPicks()
+        {
+            string email = "second@localhost", type = "Favored" + Guid.NewGuid().ToString("N");
+            AccountService.Instance.EnsureAccount(email, email, "second", FolderService.Instance.EnsureFolder(email + " HOME", email, null).FolderID);
+            SessionUserContext second = new AccountServiceClient().LoginUser(new PasswordCredentialsUserContext { UserID = email, Password = "second" });
+            string[] favorites = new[] { session, second }.Select(user =>
+            {
+                EntityHeaderData entity = new EntityHeaderData { Id = Guid.NewGuid().ToString(), EntityName = "Favorite", FolderID = SystemFolder.PublicFolder.ToString(), TypeName = type };
+                new ORM<EntityHeaderData>().Store(entity);
+                new ORM<FavoriteReturn>().Store(new FavoriteReturn { Id = Guid.NewGuid().ToString(), AccountId = AccountService.Instance.GetCurrentAccountID(user), ReferenceId = entity.Id });
+                return entity.Id;
+            }).ToArray();
+            Func<PickerFolders, string> model = shown => "{\"EntityTypeInfos\":[{\"EntityTypeName\":\"" + type + "\"}],\"Settings\":{\"ShowFolders\":" + (int)shown + "}}";
+
+            // the user's choice of folder visibility shows the shared folder; another user's picker does not take the user's favorites
+            PartialViewResult tree = (PartialViewResult)Controller().UpdateFolderVisibilityAndRefreshTree(null, model(PickerFolders.FAVORITES | PickerFolders.SHARED), null, null, "ManagedVisibility");
+            Assert.Contains("[Shared: Public]", ((FolderInfoData[])tree.ViewBag.FolderDataList).Select(f => f.FolderName));
+            ServerFixture.Request(new ActionController(), second, "/Action").RefreshEntityPickerRootFolderTreeView(null, model(PickerFolders.FAVORITES), null, null);
+            Assert.Equal(favorites[0], ((JsonResult)Controller().GetUpdatedFavoriteFolders(model(PickerFolders.FAVORITES))).Data);
         }
 
         [Fact]

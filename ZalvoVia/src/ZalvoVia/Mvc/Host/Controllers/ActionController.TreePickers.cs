@@ -38,9 +38,11 @@ namespace ZalvoVia.Mvc.Host.Controllers
         {
             FolderInfoData[] folders = new FolderInfoData[] { };
             // Folders are only fetched when some type, filter or setting narrows the tree;
-            // otherwise the view gets an empty list.
+            // otherwise the view gets an empty list. The picker's folder visibility becomes the
+            // user's current one, which its sub-folder loads keep.
             if (Model.EntityTypeInfos != null || Model.Filters != null || Model.Settings != null)
             {
+                ElementRegistrationHelper.InitializeElementRegistrationHelper(CurrentFolderId, Model.EntityTypeInfos, Model.Filters, Model.Settings);
                 folders = ElementRegistrationHelper.GetFolders("", CurrentFolderId, Model.EntityTypeInfos, Model.Filters, Model.Settings);
             }
             ViewBag.FolderDataList = folders;

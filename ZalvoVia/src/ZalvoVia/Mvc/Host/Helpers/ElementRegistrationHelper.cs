@@ -19,7 +19,12 @@ namespace ZalvoVia.Mvc.Host.Helpers
     public static class ElementRegistrationHelper
     {
         private static FolderServiceClient folderService = new FolderServiceClient();
-        public static EntityPickerDataLoader dataLoader;
+        // The picker's loader and folder visibility are the current user's (UserSpecificCache), not shared by all users.
+        public static EntityPickerDataLoader dataLoader
+        {
+            get { return UserSpecificCache.GetValue("ENTITY_PICKER_DATA_LOADER") as EntityPickerDataLoader; }
+            set { UserSpecificCache.Store("ENTITY_PICKER_DATA_LOADER", value); }
+        }
         public const string ALL_FOLDERS_ID = "ALL_FOLDERS_FFEEDCD7-6D9A-45A2-B288-D956F90E01EC";
         public const string RECENT_FOLDER_ID = "RECENTS_FOLDER_ACF4DB50-7CA6-4122-85D4-C434095C425F";
         public const string FAVORITES_FOLDER_ID = "FAVORITES_FOLDER_1E3BB419-730B-4475-AB8D-D3A4F14D58C1";
@@ -27,7 +32,11 @@ namespace ZalvoVia.Mvc.Host.Helpers
         private const string ALL_FOLDERS_NAME = "[All Folders]";
         private const string FAVORITES_FOLDER_NAME = "[Favorites]";
         private const string RECENT_FOLDER_NAME = "[Recent]";
-        public static PickerFolderVisibility currentDisplayType;
+        public static PickerFolderVisibility currentDisplayType
+        {
+            get { return UserSpecificCache.GetValue("PICKER_FOLDER_VISIBILITY") as PickerFolderVisibility? ?? PickerFolderVisibility.All; }
+            set { UserSpecificCache.Store("PICKER_FOLDER_VISIBILITY", value); }
+        }
 
         public static EntityHeaderData[] FavoriteItems
         {
