@@ -274,7 +274,9 @@ namespace Tests.Portal
             // the user's choice of folder visibility shows the shared folder; another user's picker does not take the user's favorites
             PartialViewResult tree = (PartialViewResult)Controller().UpdateFolderVisibilityAndRefreshTree(null, model(PickerFolders.FAVORITES | PickerFolders.SHARED), null, null, "ManagedVisibility");
             Assert.Contains("[Shared: Public]", ((FolderInfoData[])tree.ViewBag.FolderDataList).Select(f => f.FolderName));
-            ServerFixture.Request(new ActionController(), second, "/Action").RefreshEntityPickerRootFolderTreeView(null, model(PickerFolders.FAVORITES), null, null);
+            // a picker left at the default visibility (All) shows its folders too
+            tree = (PartialViewResult)ServerFixture.Request(new ActionController(), second, "/Action").RefreshEntityPickerRootFolderTreeView(null, model(PickerFolders.FAVORITES | PickerFolders.SHARED), null, null);
+            Assert.Contains("[Shared: Public]", ((FolderInfoData[])tree.ViewBag.FolderDataList).Select(f => f.FolderName));
             Assert.Equal(favorites[0], ((JsonResult)Controller().GetUpdatedFavoriteFolders(model(PickerFolders.FAVORITES))).Data);
         }
 

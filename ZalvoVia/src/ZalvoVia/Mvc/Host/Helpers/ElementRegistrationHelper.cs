@@ -573,6 +573,7 @@ namespace ZalvoVia.Mvc.Host.Helpers
                 case PickerFolderVisibility.HiddenAndPublic:
                     return !folder.Hidden;
 
+                case PickerFolderVisibility.All:
                 case PickerFolderVisibility.ManagedVisibility:
                     return true;
 
