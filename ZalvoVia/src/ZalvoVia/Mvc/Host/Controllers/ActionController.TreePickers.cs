@@ -42,7 +42,7 @@ namespace ZalvoVia.Mvc.Host.Controllers
             // user's current one, which its sub-folder loads keep.
             if (Model.EntityTypeInfos != null || Model.Filters != null || Model.Settings != null)
             {
-                ElementRegistrationHelper.InitializeElementRegistrationHelper(CurrentFolderId, Model.EntityTypeInfos, Model.Filters, Model.Settings);
+                ElementRegistrationHelper.SetFolderVisibility(Model.Settings.FolderVisibility);
                 folders = ElementRegistrationHelper.GetFolders("", CurrentFolderId, Model.EntityTypeInfos, Model.Filters, Model.Settings);
             }
             ViewBag.FolderDataList = folders;
